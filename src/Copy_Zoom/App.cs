@@ -28,6 +28,10 @@ namespace Copy_Zoom
             // Revit raises ViewActivating before ViewActivated, so the corners of the view being
             // left are captured before the new view is zoomed.
             a.ViewActivating += OnViewActivating;
+            _app = this;
+            PushButtonData data = new PushButtonData("Copy_Zoom", "Off", typeof(App).Assembly.Location, "Copy_Zoom.ToggleCommand");
+            data.AvailabilityClassName = "ToggleButton.Availability";
+            _button = a.CreateRibbonPanel("Copy_Zoom").AddItem(data);
             return Result.Succeeded;
         }
 

@@ -1,0 +1,50 @@
+// Test helper: answers a modal WinForms dialog that a command opens.
+using System;
+using System.Linq;
+using System.Windows.Forms;
+
+namespace PELROLIN.Tests
+{
+    /// <summary>
+    /// A modal dialog blocks the command until it closes. Start a WinForms timer first; when it
+    /// finds the dialog open it hands it to <c>answer</c>, which fills controls and clicks OK
+    /// (or sets DialogResult). If no dialog shows, the timer gives up after the timeout.
+    /// </summary>
+    public static class DialogDriver
+    {
+        public static T Answer<T>(Func<T> openingAction, Action<Form> answer, int timeoutMs = 15000)
+        {
+            Exception failure = null;
+            var started = DateTime.UtcNow;
+            var timer = new Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                var form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Modal);
+                if (form == null)
+                {
+                    if ((DateTime.UtcNow - started).TotalMilliseconds > timeoutMs) timer.Stop();
+                    return;
+                }
+                timer.Stop();
+                try { answer(form); }
+                catch (Exception ex) { failure = ex; }
+                // a dialog the answer left open is closed, so the test never hangs
+                if (form.Visible && failure != null) form.DialogResult = DialogResult.Cancel;
+            };
+            timer.Start();
+            try { return openingAction(); }
+            finally
+            {
+                timer.Stop();
+                timer.Dispose();
+                if (failure != null) throw new Exception("answering the dialog failed", failure);
+            }
+        }
+
+        /// <summary>The control of that name anywhere in the form.</summary>
+        public static T Find<T>(Control root, string name) where T : Control
+            => root.Controls.Find(name, true).OfType<T>().FirstOrDefault() ?? throw new Exception("no " + typeof(T).Name + " named " + name + " in " + root.Name);
+
+        public static void Click(Control root, string buttonName) => Find<Button>(root, buttonName).PerformClick();
+    }
+}
