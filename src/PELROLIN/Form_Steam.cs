@@ -451,8 +451,8 @@ namespace PELROLIN
         }
 
         /// <summary>
-        /// KeyPreview is on, so these keys work from any control. Enter closes with OK without
-        /// running button5_Click.
+        /// KeyPreview is on, so these keys work from any control. Enter runs button5_Click and
+        /// closes with OK.
         /// </summary>
         private void Form_Steam_KeyDown(object sender, KeyEventArgs e)
         {
@@ -462,6 +462,7 @@ namespace PELROLIN
             }
             else if (e.KeyCode == Keys.Enter)
             {
+                button5_Click(button5, EventArgs.Empty);
                 this.DialogResult = DialogResult.OK;
             }
         }

@@ -36,8 +36,8 @@ namespace PELROLIN
         public string BFvalvePath { get { return m_BFpath; } set { m_BFpath = value; } }
         public string DrainvalvePath { get { return m_Drainpath; } set { m_Drainpath = value; } }
         public string SafevalvePath { get { return m_Safepath; } set { m_Safepath = value; } }
-        public string PGaugePath { get { return m_BFpath; } set { m_BFpath = value; } }
-        public string TGaugePath { get { return m_PGpath; } set { m_PGpath = value; } }
+        public string PGaugePath { get { return m_PGpath; } set { m_PGpath = value; } }
+        public string TGaugePath { get { return m_TGpath; } set { m_TGpath = value; } }
         #endregion
 
         #region 변수
@@ -511,6 +511,7 @@ namespace PELROLIN
             }
             else if (e.KeyCode == Keys.Return)
             {
+                button5_Click(button5, EventArgs.Empty);
                 this.DialogResult = DialogResult.OK;
             }
         }

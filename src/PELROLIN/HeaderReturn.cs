@@ -68,7 +68,7 @@ namespace PELROLIN
                     }
                 }
 
-                Form_Return form_return = new Form_Return();
+                Form_Supply form_return = new Form_Supply();
                 form_return.m_nMode = 3;
                 form_return.m_HeadHgt = 800;
                 form_return.m_ValHgt = 1300;
@@ -280,7 +280,7 @@ namespace PELROLIN
                     placed = parameter1.Set(Unit.MMToFeet(m_headHight));
                     uidoc.Document.Regenerate();
 
-                    Parameter pr = fi1.get_Parameter(BuiltInParameter.STRUCTURAL_ELEVATION_AT_BOTTOM);
+                    Parameter pr = fi1.get_Parameter(BuiltInParameter.INSTANCE_ELEVATION_PARAM);
                     double feetsize = Unit.FeetToMM(pr.AsDouble());
                     pr.Set(0);
 
@@ -983,7 +983,7 @@ namespace PELROLIN
         //Pipe Size를 즉시 바꾸고 싶을 때는 Size변경을 원하는 Pipe와 바꿀 Pipe의 구경을 입력하면 됩니다.
         public void ChangePipeSize(Autodesk.Revit.DB.Plumbing.Pipe pipe, double bore)
         {
-            Parameter dnParameter1 = pipe.get_Parameter(BuiltInParameter.RBS_CURVE_DIAMETER_PARAM);
+            Parameter dnParameter1 = pipe.get_Parameter(BuiltInParameter.RBS_PIPE_DIAMETER_PARAM);
             // The bore is given in mm and converted to feet, the internal length unit used by
             // Revit.
             dnParameter1.Set(Unit.MMToFeet(bore));

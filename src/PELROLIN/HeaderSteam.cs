@@ -4,8 +4,6 @@ using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Plumbing;
 using Autodesk.Revit.UI;
-using DoClass;
-using PELROLIN.ConfigWithWPF;
 using PELROLIN.Revit.Tools;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -13,9 +11,6 @@ using System.Linq;
 using WELBENO.Utils;
 using Autodesk.Revit.DB.Structure;
 using System.IO;
-using PELROLIN.ValueClass;
-using PELROLIN.Classinfo.Form_MEP;
-using DevExpress.XtraEditors;
 using System.Windows.Forms;
 
 
@@ -38,7 +33,7 @@ namespace PELROLIN
         Document doc;
         Autodesk.Revit.Creation.Application creApp;
         Autodesk.Revit.Creation.Document creDoc;
-        View view;
+        Autodesk.Revit.DB.View view;
         Autodesk.Revit.DB.Connector outvalveconn = null;
         Autodesk.Revit.DB.Connector trapvalveconn = null;
         LanguageType lang;
@@ -279,8 +274,7 @@ namespace PELROLIN
             // The support layouts are tried from 2 to 5 spacings until one has an inner span no
             // longer than hh2. For example, with hd2 = 5000 and hh2 = 1250, the 2-, 3- and
             // 4-spacing layouts give inner spans of 2200, 1850 and 1350, so the 5-spacing layout
-            // with 1050 is taken. If even 5 spacings fail, i_type passes 3 and the loop never
-            // ends.
+            // with 1050 is taken. If even 5 spacings fail, the default case ends the loop.
             while (loopflg)
             {
 
@@ -313,7 +307,7 @@ namespace PELROLIN
                         break;
 
 
-                    default: break;
+                    default: loopflg = false; break;
                 }
 
                 if (gi_ListEA != 0)

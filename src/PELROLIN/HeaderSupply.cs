@@ -272,6 +272,10 @@ namespace PELROLIN
                         gi_ListEA = this.HDR_5D(hd2, num5);
                         num9++;
                         break;
+
+                    default:
+                        flag = false;
+                        break;
                 }
                 if (gi_ListEA != 0)
                 {
