@@ -104,9 +104,7 @@ namespace PELROLIN
 
             if (!Util.PickPoint(uidoc, Revit.Tools.Properties.Resources.HCoil_Select_1st, ref rm1)) return false;
             if (!Util.PickPoint(uidoc, Revit.Tools.Properties.Resources.HCoil_Select_2nd, ref rm2)) return false;
-            // FeetToMM gives millimetres while cdst is in feet here, so this compares unlike units
-            // and only rejects very small spans.
-            if (FeetToMM(rm1, rm2) < cdst * 4)
+            if (FeetToMM(rm1, rm2) < WELBENO.Utils.Unit.FeetToMM(cdst) * 4)
             {
                 TaskDialog.Show("오류", "지정된 방의 크기가 작아서 작도할 수 없습니다.");
                 return false;
@@ -130,7 +128,7 @@ namespace PELROLIN
                 Util.DeleteElement(doc, ElementList1);
                 return false;
             }
-            if (FeetToMM(rm2, rm3) < cdst * 4)
+            if (FeetToMM(rm2, rm3) < WELBENO.Utils.Unit.FeetToMM(cdst) * 4)
             {
                 TaskDialog.Show("오류", "지정된 방의 크기가 작아서 작도할 수 없습니다.");
                 Util.DeleteElement(doc, ElementList1);
@@ -151,7 +149,7 @@ namespace PELROLIN
                 Util.DeleteElement(doc, ElementList1);
                 return false;
             }
-            if (FeetToMM(rm3, rm4) < cdst * 4)
+            if (FeetToMM(rm3, rm4) < WELBENO.Utils.Unit.FeetToMM(cdst) * 4)
             {
                 TaskDialog.Show("오류", "지정된 방의 크기가 작아서 작도할 수 없습니다.");
                 Util.DeleteElement(doc, ElementList1);

@@ -85,7 +85,7 @@ namespace PELROLIN
                 return false;
             // Each side is checked as soon as its end is picked, so a short room is rejected
             // before more outline lines are drawn.
-            if (FeetToMM(pt1, pt2) < cdst * 4)
+            if (FeetToMM(pt1, pt2) < WELBENO.Utils.Unit.FeetToMM(cdst) * 4)
             {
                 TaskDialog.Show("오류", "지정된 방의 크기가 작아서 작도할 수 없습니다.");
                 return false;
@@ -105,7 +105,7 @@ namespace PELROLIN
                 WELBENO.Utils.Util.DeleteElement(doc, emList);
                 return false;
             }
-            if (FeetToMM(pt2, pt3) < cdst * 4)
+            if (FeetToMM(pt2, pt3) < WELBENO.Utils.Unit.FeetToMM(cdst) * 4)
             {
                 TaskDialog.Show("오류", "지정된 방의 크기가 작아서 작도할 수 없습니다.");
                 WELBENO.Utils.Util.DeleteElement(doc, emList);
@@ -123,7 +123,7 @@ namespace PELROLIN
                 WELBENO.Utils.Util.DeleteElement(doc, emList);
                 return false;
             }
-            if (FeetToMM(pt3, pt4) < cdst * 4)
+            if (FeetToMM(pt3, pt4) < WELBENO.Utils.Unit.FeetToMM(cdst) * 4)
             {
                 TaskDialog.Show("오류", "지정된 방의 크기가 작아서 작도할 수 없습니다.");
                 WELBENO.Utils.Util.DeleteElement(doc, emList);
@@ -536,7 +536,7 @@ namespace PELROLIN
         {
             // Rejects only when both adjacent sides are short. One long side is enough to proceed.
             // Returns null, which callers must handle before use.
-            if (FeetToMM(rm11, rm22) < cdst * 4 && FeetToMM(rm22, rm33) < cdst * 4)
+            if (FeetToMM(rm11, rm22) < WELBENO.Utils.Unit.FeetToMM(cdst) * 4 && FeetToMM(rm22, rm33) < WELBENO.Utils.Unit.FeetToMM(cdst) * 4)
             {
                 TaskDialog.Show("오류", "지정된 방의 크기가 작아서 작도할 수 없습니다.");
                 return null;
@@ -1384,15 +1384,14 @@ namespace PELROLIN
         }
 
         /// <summary>
-        /// Total polyline length in feet. The loop stops at Count - 2, so the final segment is not
-        /// included in the returned length.
+        /// Total polyline length in feet.
         /// </summary>
         public double VRT_PL_DRW1(UIApplication uiapp, Document doc, List<XYZ> VAPP)
         {
             View view = doc.ActiveView;
             double vdst = 0;
             double dst_s = 0;
-            for(int i=0; i<VAPP.Count()-2;i++)
+            for(int i=0; i<VAPP.Count()-1;i++)
             {
                 dst_s = VAPP[i].DistanceTo(VAPP[i + 1]);
                 vdst = vdst + dst_s;

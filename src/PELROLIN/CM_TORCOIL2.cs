@@ -1759,7 +1759,7 @@ namespace PELROLIN
                         ElementId pid = Ipipe.Id;
 
                         // Pipe의 Diameter 조정하기
-                        Ipipe.LookupParameter("크기").Set(Coil_Dia);
+                        Ipipe.get_Parameter(BuiltInParameter.RBS_PIPE_DIAMETER_PARAM).Set(Coil_Dia);
                     }
                 }
                 // Regenerate updates the connector positions of the new pipes before they are

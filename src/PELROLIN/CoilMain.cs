@@ -13,7 +13,7 @@ namespace PELROLIN
     #endregion
     //Revit Method for OPen Transaction Mode 
     [TransactionAttribute(TransactionMode.Manual)]
-    class CoilMain : IExternalCommand
+    public class CoilMain : IExternalCommand
     {
         #region   Field
         double cdst = 0;       //코일간 거리

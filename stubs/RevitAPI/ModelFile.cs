@@ -48,6 +48,8 @@ namespace RevitStandIn
                 // types and plain elements first, then instances (they need their family), then what hangs on others
                 foreach (var e in elements.OrderBy(Rank)) ReadElement(doc, e, keepId: true);
                 foreach (var e in elements) ReadConnections(doc, e);
+                foreach (var e in elements)
+                    if (e["sketchPlane"] != null && doc.GetElement(Id(e["id"])) is View v) v.SketchPlane = doc.GetElement(Id(e["sketchPlane"])) as SketchPlane;
             }
             var av = (string)root["activeView"];
             if (av != null)
@@ -388,6 +390,7 @@ namespace RevitStandIn
                     j["viewDirection"] = J(v.ViewDirection); j["upDirection"] = J(v.UpDirection); j["rightDirection"] = J(v.RightDirection);
                     j["origin"] = J(v.Origin); j["scale"] = v.Scale;
                     j["open"] = v.IsOpen; j["zoom"] = new JArray(J(v.ZoomMin), J(v.ZoomMax));
+                    if (v.SketchPlane != null) j["sketchPlane"] = v.SketchPlane.Id.IntegerValue;
                     break;
                 case MEPCurveType t:
                     j["diameter"] = R(t.DefaultDiameter); j["width"] = R(t.DefaultWidth); j["height"] = R(t.DefaultHeight); j["shape"] = t.Shape.ToString();
