@@ -233,22 +233,41 @@ namespace Autodesk.Revit.UI
 
     public enum ExternalEventRequest { Accepted = 0, Pending = 1, Denied = 2, TimedOut = 3 }
 
-    /// <summary>A request to run a handler when the host is idle; the stand-in host runs it at once.</summary>
+    /// <summary>
+    /// A request to run a handler when the host is idle: Raise only marks it pending; the host runs
+    /// the pending ones (<see cref="RunPending"/>) once the code that raised them has returned.
+    /// </summary>
     public partial class ExternalEvent : IDisposable
     {
+        private static readonly List<ExternalEvent> _pending = new List<ExternalEvent>();
         private readonly IExternalEventHandler _handler;
         private ExternalEvent(IExternalEventHandler handler) { _handler = handler; }
         /// <summary>The UI application raised events run against (set by the host).</summary>
         public static UIApplication HostApplication { get; set; }
         public static ExternalEvent Create(IExternalEventHandler handler) => new ExternalEvent(handler ?? throw new Autodesk.Revit.Exceptions.ArgumentNullException("handler"));
-        public bool IsPending => false;
+        public bool IsPending => _pending.Contains(this);
         public ExternalEventRequest Raise()
         {
             if (HostApplication == null) return ExternalEventRequest.Denied;
-            _handler.Execute(HostApplication);
+            if (IsPending) return ExternalEventRequest.Pending;
+            _pending.Add(this);
             return ExternalEventRequest.Accepted;
         }
-        public void Dispose() { }
+        /// <summary>Runs the raised events, oldest first (the stand-in host's idle step); returns how many ran.</summary>
+        public static int RunPending()
+        {
+            int n = 0;
+            while (_pending.Count > 0)
+            {
+                var ev = _pending[0];
+                _pending.RemoveAt(0);
+                try { ev._handler.Execute(HostApplication); }
+                catch (Exception ex) { RevitStandIn.HostConsole.Print("External event " + ev._handler.GetName() + " failed: " + ex.Message); }
+                n++;
+            }
+            return n;
+        }
+        public void Dispose() { _pending.Remove(this); }
     }
 }
 

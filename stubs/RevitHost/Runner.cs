@@ -326,6 +326,7 @@ namespace RevitHost
             // like the host program: a command that fails or is cancelled leaves the model as it was
             doc.EndCommandScope(rollBack: rr.Result != Result.Succeeded);
             rr.Message = message;
+            using (Capture(rr.Dialogs)) RunIdle();
 
             var after = Snapshot(doc);
             rr.Added.AddRange(after.Keys.Where(k => !before.ContainsKey(k)).OrderBy(k => k));
@@ -339,6 +340,21 @@ namespace RevitHost
             Print("  changed: " + Ids(rr.Changed));
             Print("  deleted: " + Ids(rr.Deleted));
             return rr;
+        }
+
+        /// <summary>
+        /// The host's idle time after a command: runs the external events raised, and keeps going
+        /// (handling the windows' messages) while a modeless form the command left open is shown.
+        /// </summary>
+        private static void RunIdle()
+        {
+            ExternalEvent.RunPending();
+            while (System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Any(f => f.Visible && !f.Modal))
+            {
+                System.Windows.Forms.Application.DoEvents();
+                ExternalEvent.RunPending();
+                System.Threading.Thread.Sleep(10);
+            }
         }
 
         private static string Ids(List<int> ids) => ids.Count == 0 ? "(none)" : string.Join(" ", ids);

@@ -57,6 +57,28 @@ namespace PELROLIN.Revit.Tools
             return Result.Succeeded;
         }
 
+        /// <summary>The UI application of the last avoid-obstruction run (element sizes read its active view).</summary>
+        public static UIApplication uiApplication = null;
+        /// <summary>The modeless avoid-obstruction form, while it is open.</summary>
+        public AvoidObstruction.FormAvoidObstruction m_wfAvoidObstruction = null;
+
+        /// <summary>Creates the avoid-obstruction form with its request handler and external event, unless one is open.</summary>
+        public void OpenFormAvoidObstruction(UIApplication uiapp)
+        {
+            uiApplication = uiapp;
+            if (m_wfAvoidObstruction != null && !m_wfAvoidObstruction.IsDisposed) return;
+            WELBENORequestHandler handler = new WELBENORequestHandler();
+            ExternalEvent exEvent = ExternalEvent.Create(handler);
+            m_wfAvoidObstruction = new AvoidObstruction.FormAvoidObstruction(uiapp, exEvent, handler);
+        }
+
+        /// <summary>Shows the avoid-obstruction form modeless: the command ends, the form stays.</summary>
+        public void ShowFormAvoidObstruction(UIApplication uiapp)
+        {
+            m_wfAvoidObstruction.Show();
+            m_wfAvoidObstruction.Activate();
+        }
+
         public Result OnShutdown(UIControlledApplication application)
         {
             return Result.Succeeded;
