@@ -29,7 +29,7 @@ namespace PELROLIN
         #region reference Variable
         private UIApplication uiapp = null;
         private UIDocument uidoc = null;
-        private Document doc = null;
+        private Autodesk.Revit.DB.Document doc = null;
         private Autodesk.Revit.Creation.Application creApp = null;
         private Autodesk.Revit.Creation.Document creDoc = null;
         private ExternalCommandData m_commandData = null;
@@ -55,7 +55,7 @@ namespace PELROLIN
 
                 LanguageType _languageType = commandData.Application.Application.Language;
 
-                View CurrentView = doc.ActiveView; // Active View 가져오는 부분
+                Autodesk.Revit.DB.View CurrentView = doc.ActiveView; // Active View 가져오는 부분
 
                 // Any element that is not a pipe is ignored, and the command still reports
                 // success.
@@ -80,7 +80,7 @@ namespace PELROLIN
                         textTrans.Start("1");
 
                         // Only EquipA is placed. EquipB is loaded but not used below.
-                        EquipA = getFamilySymbol(EquipFamily, @"C:\ProgramData\RALNEZO.CO.KR\PELROLIN\Libraries\Header\family\2019\KS_Butterfly Valve -Lever.rfa");
+                        EquipA = getFamilySymbol(EquipFamily, Util.GetPELROLINLibraryFolder(@"Libraries\Header") + "\\family\\" + doc.Application.VersionNumber + @"\KS_Butterfly Valve -Lever.rfa");
                         EquipB = getFamilySymbol(EquipFamily, @"C:\ProgramData\Autodesk\RVT 2019\Libraries\Korea\배관\액세서리\M_Y 스트레이너 - 50-500mm - 플랜지.rfa");
 
                         FamilyInstance insertFamily = insertFamilyAndConnectPipe(_pickRef.GlobalPoint, MainElement as Pipe, EquipA);

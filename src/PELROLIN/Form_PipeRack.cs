@@ -5,9 +5,7 @@ using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Plumbing;
 using Autodesk.Revit.UI;
-using WELBENO.Core;
 using WELBENO.Utils;
-using PELROLIN.Properties;
 using System.Linq;
 
 namespace PELROLIN

@@ -1,0 +1,116 @@
+// 가대, 버팀대, 묶음: the rack, brace and valve commands run from the ribbon on pipes made here.
+using System.Linq;
+using System.Windows.Forms;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Plumbing;
+using Autodesk.Revit.UI;
+using RevitHost;
+using Xunit;
+
+namespace PELROLIN.Tests
+{
+    public class PipeRackTests
+    {
+        private static Runner Start(TestModel model)
+        {
+            var runner = new Runner();
+            runner.Start();
+            runner.Open(model.WriteTempFile());
+            return runner;
+        }
+
+        private static FamilyInstance[] Instances(Document doc, string family)
+            => doc.AllElements.OfType<FamilyInstance>().Where(f => f.Symbol.Family.Name == family).ToArray();
+        private static double Param(Element e, string name) => e.LookupParameter(name).AsDouble();
+
+        /// <summary>Picks the pipes, answers the dialog (level base, given type, 100 mm margin), then clicks pipe 101 at x = 5.</summary>
+        private static RunResult Rack(Runner runner, string typeRadio)
+        {
+            runner.QueuePick(101, 102);
+            runner.QueuePick(new[] { new ElementId(101) }, new XYZ(5, 0, 3));
+            return DialogDriver.Answer(() => runner.Run("가대"), form =>
+            {
+                DialogDriver.Find<RadioButton>(form, "radioButtonInstallTypeLevel").Checked = true;
+                DialogDriver.Find<RadioButton>(form, typeRadio).Checked = true;
+                DialogDriver.Find<TextBox>(form, "txt_RackMarginDist").Text = "100";
+                DialogDriver.Click(form, "buttonPlacement");
+            });
+        }
+
+        [Fact]
+        public void RackGoesUnderBothPipesWithAShoeOrUBoltOnEachAndEscChangesNothing()
+        {
+            // 50 mm pipe at y = 0 and 100 mm pipe at y = 1, both 3 ft over level 1F
+            var model = TestModel.Basic()
+                .Pipe(101, new XYZ(0, 0, 3), new XYZ(10, 0, 3), diameter: 0.164)
+                .Pipe(102, new XYZ(0, 1, 3), new XYZ(10, 1, 3), diameter: 0.328);
+            var runner = Start(model);
+            var run = Rack(runner, "rad_guideShoe");
+
+            Assert.Equal(Result.Succeeded, run.Result);
+            var doc = runner.Document;
+            var rack = Instances(doc, "Chanel_Support_lower").Single();
+            var shoes = Instances(doc, "Guide_Shoe");
+            Assert.Equal(2, shoes.Length);
+            Assert.Equal(new[] { 0.0, 1.0 }, shoes.Select(s => ((LocationPoint)s.Location).Point.Y).OrderBy(y => y).ToArray());
+            Assert.Equal(1, rack.LookupParameter("First_Chanel").AsInteger());
+            Assert.Equal(0.164 + 0.328 + 1 + 100 / 304.8, Param(rack, "Support_Width"), 6);
+            // under the larger pipe's bottom by the shoe stack (cover 5 mm + plate + shoe height)
+            var stack = 5 / 304.8 + 0.0197 + 0.328;
+            var rackPt = ((LocationPoint)rack.Location).Point;
+            Assert.Equal(3 - 0.328 / 2 - stack, rackPt.Z, 6);
+            Assert.Equal(0.5, rackPt.Y, 6);
+            Assert.Equal(3 - 0.328 / 2 - stack, Param(rack, "Support_Height1"), 6);
+            // the smaller pipe's shoe is taller by the radius difference
+            var small = shoes.Single(s => ((LocationPoint)s.Location).Point.Y < 0.5);
+            Assert.Equal(0.328 + 0.082, Param(small, "SupportHeight"), 6);
+            Assert.Equal(0.082, Param(small, "GuideShoeCoverInRad"), 6);
+
+            var ubolts = Start(model);
+            Assert.Equal(Result.Succeeded, Rack(ubolts, "rad_Ubolt").Result);
+            var bolts = Instances(ubolts.Document, "U_bolt");
+            Assert.Equal(2, bolts.Length);
+            Assert.Empty(Instances(ubolts.Document, "Guide_Shoe"));
+            Assert.Equal(16 / 304.8, Param(bolts.Single(b => ((LocationPoint)b.Location).Point.Y > 0.5), "Bolt_Diameter"), 6);
+
+            var esc = Start(model).Run("가대");
+            Assert.Empty(esc.Added);
+            Assert.Empty(esc.Changed);
+        }
+
+        [Fact]
+        public void BraceIsPlacedOnAPlaneAtThePickWithItsParameters()
+        {
+            var runner = Start(TestModel.Basic().Pipe(101, new XYZ(0, 0, 3), new XYZ(10, 0, 3), diameter: 0.328));
+            runner.QueuePick(new[] { new ElementId(101) }, new XYZ(4, 2, 3));
+            Assert.Equal(Result.Succeeded, runner.Run("버팀대").Result);
+
+            var brace = Instances(runner.Document, "횡방향버팀대").Single();
+            Assert.True(((LocationPoint)brace.Location).Point.IsAlmostEqualTo(new XYZ(4, 0, 3)));
+            Assert.IsType<ReferencePlane>(brace.Host);
+            Assert.Equal(0.164, Param(brace, "BCoverInRad"), 6);
+            Assert.Equal(System.Math.PI / 4, Param(brace, "PipeAngle"), 6);
+            Assert.Equal(1000 / 304.8, Param(brace, "Totaldist"), 6);
+        }
+
+        [Fact]
+        public void ValveGoesOnTheNearerEndConnectedWithA200mmPipeOut()
+        {
+            var runner = Start(TestModel.Basic().Pipe(101, new XYZ(0, 0, 3), new XYZ(10, 0, 3)));
+            runner.QueuePick(new[] { new ElementId(101) }, new XYZ(8, 0, 3));
+            Assert.Equal(Result.Succeeded, runner.Run("묶음").Result);
+
+            var doc = runner.Document;
+            var valve = Instances(doc, "KS_Butterfly Valve -Lever").Single();
+            var pipe = (Pipe)doc.GetElement(new ElementId(101));
+            var end = pipe.ConnectorManager.Connectors.Cast<Connector>().Single(c => c.Origin.X > 5);
+            Assert.True(end.Origin.IsAlmostEqualTo(new XYZ(9.85, 0, 3)), "pipe end pulled back to the valve: " + end.Origin);
+            Assert.True(end.AllRefs.Cast<Connector>().Any(c => c.Owner.Id == valve.Id));
+            var outPipe = doc.AllElements.OfType<Pipe>().Single(p => p.Id.IntegerValue != 101);
+            var line = (Line)((LocationCurve)outPipe.Location).Curve;
+            Assert.True(line.GetEndPoint(0).IsAlmostEqualTo(new XYZ(10.15, 0, 3)));
+            Assert.Equal(200 / 304.8, line.Length, 6);
+            Assert.Equal(pipe.Diameter, outPipe.Diameter, 6);
+        }
+    }
+}
