@@ -42,12 +42,13 @@ namespace PELROLIN.Tests
         private static RunResult Avoid(Runner runner, string modeRadio, Action queueAvoiderPicks)
         {
             int step = 0;
+            Exception failure = null;
             var timer = new Timer { Interval = 100 };
             timer.Tick += (s, e) =>
             {
                 var form = Application.OpenForms.OfType<Revit.Tools.AvoidObstruction.FormAvoidObstruction>().FirstOrDefault(f => f.Visible);
                 if (form == null) return;
-                if (step++ == 0)
+                if (step++ == 0) try
                 {
                     DialogDriver.Find<RadioButton>(form, modeRadio).Checked = true;
                     DialogDriver.Find<NumericUpDown>(form, "numericUpDownFreeSpaceHeight").Value = 50;
@@ -58,11 +59,12 @@ namespace PELROLIN.Tests
                     queueAvoiderPicks();
                     DialogDriver.Click(form, "buttonSelectAvoidElement");
                 }
+                catch (Exception ex) { failure = ex; }
                 else { timer.Stop(); form.Close(); }
             };
             timer.Start();
             try { return runner.Run("간섭 회피"); }
-            finally { timer.Stop(); timer.Dispose(); }
+            finally { timer.Stop(); timer.Dispose(); if (failure != null) throw new Exception("driving the form failed", failure); }
         }
 
         private static Line Axis(Document doc, int id) => (Line)((LocationCurve)doc.GetElement(new ElementId(id)).Location).Curve;
