@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Autodesk.Revit.DB;
+using WELBENO.Utils;
 
 namespace PELROLIN.Revit.Tools
 {
@@ -24,6 +25,16 @@ namespace PELROLIN.Revit.Tools
         public bool IsValid
         {
             get { return m_bValid; }
+        }
+
+        /// <summary>
+        /// Sends the licence request ("key=value|...") to the licence web service. The licence is
+        /// valid only when the service's reply says result=1; any other reply leaves it invalid.
+        /// </summary>
+        internal bool Authorize(string request, ref List<string> reply)
+        {
+            m_bValid = CommonFunc.CallAspx(request, ref reply);
+            return m_bValid;
         }
 
         public Element CopiedParametersElement { get; set; }
