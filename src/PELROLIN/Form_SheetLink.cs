@@ -919,16 +919,17 @@ namespace PELROLIN
                                 if (i == 1 && tParamInfo[k].m_CategortName == modelCat.m_CategortName)
                                 {
                                     ParameterInfo Param = tParamInfo.ElementAt(k);
+                                    if (Param.IsType)
+                                        exWs.Cells[i, j] = Param.m_ParamName + "\n" + Param.m_StorageType + "\nType" + "";
+                                    else
+                                        exWs.Cells[i, j] = Param.m_ParamName + "\n" + Param.m_StorageType + "\nInstance" + "";
                                     exWs.get_Range(exWs.Cells[1, j], exWs.Cells[1, j]).Columns.AutoFit();
                                     double a = (double)exWs.get_Range(exWs.Cells[1, j], exWs.Cells[1, j]).ColumnWidth;
                                     // Column width is AutoFit width plus 2.5 characters. For
                                     // example, 10.0 becomes 12.5.
                                     exWs.get_Range(exWs.Cells[1, j], exWs.Cells[1, j]).ColumnWidth = a + 2.5;
-                                    exWs.get_Range(exWs.Cells[1, j], exWs.Cells[1, j]).Interior.Color = ColHeaderClr;
-                                    if (Param.IsType)
-                                        exWs.Cells[i, j++] = Param.m_ParamName + "\n" + Param.m_StorageType + "\nType" + "";
-                                    else
-                                        exWs.Cells[i, j++] = Param.m_ParamName + "\n" + Param.m_StorageType + "\nInstance" + "";
+                                    exWs.get_Range(exWs.Cells[1, j], exWs.Cells[1, j]).Interior.Color = ColorTranslator.ToOle(ColHeaderClr);
+                                    j++;
                                 }
                             }
 
@@ -951,7 +952,7 @@ namespace PELROLIN
                                 // order as the headers, so values line up with their header
                                 // columns. That only holds if the header loop and this loop filter
                                 // by the same category test.
-                                exWs.Cells[i, j++] = elemLst[m].Id;
+                                exWs.Cells[i, j++] = elemLst[m].Id.IntegerValue;
 
                                 foreach (ParameterInfo param in tParamInfo)
                                 {
@@ -968,11 +969,11 @@ namespace PELROLIN
                                         {
                                             Parameter param_inst = elemLst[m].get_Parameter(definition);
                                             if (param_inst.IsReadOnly == true)
-                                                exWs.get_Range(exWs.Cells[i, j], exWs.Cells[i, j]).Interior.Color = PastelRed;
+                                                exWs.get_Range(exWs.Cells[i, j], exWs.Cells[i, j]).Interior.Color = ColorTranslator.ToOle(PastelRed);
 
                                             if (param_inst.Id.IntegerValue == -1002050 || param_inst.Id.IntegerValue == -1002051 ||
                                                 param_inst.Id.IntegerValue == -1002052)
-                                                exWs.get_Range(exWs.Cells[i, j], exWs.Cells[i, j]).Interior.Color = PastelRed;
+                                                exWs.get_Range(exWs.Cells[i, j], exWs.Cells[i, j]).Interior.Color = ColorTranslator.ToOle(PastelRed);
 
                                             if (param_inst.StorageType.ToString() == "Integer" || param_inst.StorageType.ToString() == "String" ||
                                                 param_inst.StorageType.ToString() == "ElementId" || param_inst.StorageType.ToString() == "None")
@@ -985,21 +986,19 @@ namespace PELROLIN
                                         {
                                             Element Elemtype = m_doc.GetElement(elemLst[m].GetTypeId());
                                             IList<Parameter> parameters = Elemtype.GetParameters(param.m_ParamName);
-                                            // First() throws when the type has no parameter of
-                                            // this name, so the null check below is never reached
-                                            // in that case. The exception aborts the whole export
-                                            // into the catch.
-                                            Parameter param_tye = parameters.First();
+                                            // The type may have no parameter of this name; the
+                                            // null check below skips it.
+                                            Parameter param_tye = parameters.FirstOrDefault();
 
                                             if (param_tye == null)
                                                 continue;
 
                                             if (param_tye.IsReadOnly == true)
-                                                exWs.get_Range(exWs.Cells[i, j], exWs.Cells[i, j]).Interior.Color = PastelRed;
+                                                exWs.get_Range(exWs.Cells[i, j], exWs.Cells[i, j]).Interior.Color = ColorTranslator.ToOle(PastelRed);
                                             else
                                             {
                                                 if (param.IsType)
-                                                    exWs.get_Range(exWs.Cells[i, j], exWs.Cells[i, j]).Interior.Color = PastelYellow;
+                                                    exWs.get_Range(exWs.Cells[i, j], exWs.Cells[i, j]).Interior.Color = ColorTranslator.ToOle(PastelYellow);
                                             }
 
                                             if (param_tye.StorageType.ToString() == "Integer" || param_tye.StorageType.ToString() == "ElementId" || param_tye.StorageType.ToString() == "None")
@@ -1081,7 +1080,9 @@ namespace PELROLIN
             System.GC.WaitForPendingFinalizers();
             foreach (object item in items)
             {
-                Marshal.ReleaseComObject(item);
+                // Only Excel's own COM objects have a wrapper to release.
+                if (item != null && Marshal.IsComObject(item))
+                    Marshal.ReleaseComObject(item);
             }
         }
         #endregion

@@ -1,0 +1,114 @@
+// 카테고리별 물량산출 (Form_SheetLink): parameters of a category exported to an .xlsx, run from the host's ribbon.
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using ClosedXML.Excel;
+using Newtonsoft.Json.Linq;
+using PELROLIN.Revit.Tools;
+using RevitHost;
+using Xunit;
+
+namespace PELROLIN.Tests
+{
+    public class SheetLinkTests : IDisposable
+    {
+        private static readonly FieldInfo Valid = typeof(WorkMain).GetField("m_bValid", BindingFlags.NonPublic | BindingFlags.Instance);
+        public SheetLinkTests() => Valid.SetValue(WorkMain.GetInstance(), true);
+        public void Dispose() => Valid.SetValue(WorkMain.GetInstance(), false);
+
+        /// <summary>Two pipes (10 ft, 20 ft; 50 mm) and a duct, started the host's way.</summary>
+        private static Runner Start()
+        {
+            var model = TestModel.Basic()
+                .Pipe(101, new XYZ(0, 0, 10), new XYZ(10, 0, 10), 50 / 304.8)
+                .Pipe(102, new XYZ(0, 5, 10), new XYZ(20, 5, 10), 50 / 304.8)
+                .Add(new JObject { ["id"] = 5, ["class"] = "DuctType", ["name"] = "Rect", ["shape"] = "Rectangular" })
+                .Add(new JObject { ["id"] = 6, ["class"] = "MechanicalSystemType", ["name"] = "Supply Air" })
+                .Add(new JObject
+                {
+                    ["id"] = 201, ["class"] = "Duct", ["type"] = 5, ["system"] = 6, ["level"] = 1, ["width"] = 1.0, ["height"] = 0.5,
+                    ["curve"] = new JArray(new JArray(0, 10, 10), new JArray(10, 10, 10)),
+                });
+            var runner = new Runner();
+            runner.Start();
+            runner.Open(model.WriteTempFile());
+            return runner;
+        }
+
+        /// <summary>전체, check the category, then move the named parameters to the chosen list.</summary>
+        private static void Choose(Form form, string category, params string[] parameters)
+        {
+            DialogDriver.Find<RadioButton>(form, "rad_SL_Total").Checked = true;
+            var cats = DialogDriver.Find<CheckedListBox>(form, "chkLst_SL_Category");
+            int idx = cats.Items.IndexOf(category);
+            cats.SetItemChecked(idx, true);
+            cats.SelectedIndex = idx;
+            foreach (ListViewItem item in DialogDriver.Find<ListView>(form, "listView_SL_Parameter").Items)
+                item.Selected = parameters.Contains(item.Text);
+            DialogDriver.Click(form, "btn_SL_Add");
+        }
+
+        /// <summary>Clicks 저장 and answers the dialog it opens.</summary>
+        private static void Export(Form form, Action<Form> answer)
+            => DialogDriver.Answer(() => { DialogDriver.Click(form, "btn_SL_Export"); return 0; }, answer);
+
+        [Fact]
+        public void ExportWritesOneSheetPerCategoryWithARowPerElementInMillimetres()
+        {
+            var runner = Start();
+            string path = Path.Combine(Path.GetTempPath(), "sheetlink-" + Guid.NewGuid().ToString("N"), "Pipes.xlsx");
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+
+            var run = DialogDriver.Answer(() => runner.Run("카테고리별 물량산출"), form =>
+            {
+                Choose(form, "Pipes", "Diameter", "Length");
+                Export(form, save =>
+                {
+                    save.Controls.OfType<ComboBox>().First(c => c.Text.EndsWith(".xlsx")).Text = path;
+                    save.Controls.OfType<Button>().First(b => b.Text == "Save").PerformClick();
+                });
+                form.DialogResult = DialogResult.Cancel;
+            });
+
+            Assert.Equal(Result.Succeeded, run.Result);
+            using (var wb = new XLWorkbook(path))
+            {
+                var ws = Assert.Single(wb.Worksheets);
+                Assert.Equal("Pipes", ws.Name);
+                Assert.Equal("Element ID\nCustom Parameter", ws.Cell(1, 1).GetString());
+                Assert.Equal("Diameter\nDouble\nInstance", ws.Cell(1, 2).GetString());
+                Assert.Equal("Length\nDouble\nInstance", ws.Cell(1, 3).GetString());
+                Assert.Equal(3, ws.LastRowUsed().RowNumber());
+                var rows = Enumerable.Range(2, 2).Select(r => (id: ws.Cell(r, 1).GetDouble(), d: ws.Cell(r, 2).GetDouble(), l: ws.Cell(r, 3).GetDouble()))
+                    .OrderBy(x => x.id).ToList();
+                Assert.Equal(101, rows[0].id);
+                Assert.Equal(50, rows[0].d, 6);
+                Assert.Equal(3048, rows[0].l, 6);
+                Assert.Equal(102, rows[1].id);
+                Assert.Equal(6096, rows[1].l, 6);
+            }
+        }
+
+        [Fact]
+        public void SavingWithNoParameterChosenGivesTheCodesMessage()
+        {
+            var runner = Start();
+            string shown = null;
+            DialogDriver.Answer(() => runner.Run("카테고리별 물량산출"), form =>
+            {
+                Choose(form, "Pipes");
+                Export(form, box =>
+                {
+                    shown = (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(box) ?? box.Text;
+                    box.DialogResult = DialogResult.OK;
+                });
+                form.DialogResult = DialogResult.Cancel;
+            });
+            Assert.Equal("선택된 데이터가 없습니다.", shown);
+        }
+    }
+}
