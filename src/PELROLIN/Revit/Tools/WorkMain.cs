@@ -29,7 +29,7 @@ namespace PELROLIN.Revit.Tools
 
         /// <summary>
         /// Sends the licence request ("key=value|...") to the licence web service. The licence is
-        /// valid only when the service's reply says result=1; any other reply leaves it invalid.
+        /// valid only when the service's reply says result=1; any other reply makes it invalid.
         /// </summary>
         internal bool Authorize(string request, ref List<string> reply)
         {
