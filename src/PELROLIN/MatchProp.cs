@@ -19,7 +19,6 @@ using DialogResult = System.Windows.Forms.DialogResult;
 using View = Autodesk.Revit.DB.View;
 using WELBENO.Utils;
 using PELROLIN.Revit.Tools.Cmd.MatchProp;
-using Spreadsheet = Microsoft.Office.Interop.Excel.Application;
 using OpenFileDialog = System.Windows.Forms.OpenFileDialog;
 #endregion
 
@@ -77,7 +76,7 @@ namespace PELROLIN
                         fsp1.ShowDialog();
                     }
                 }
-                catch (OperationCanceledException)
+                catch (Autodesk.Revit.Exceptions.OperationCanceledException)
                 {
                     return Result.Cancelled;
                 }
@@ -475,11 +474,11 @@ namespace PELROLIN
                         //직사각형
                         if (famInst.LookupParameter("덕트 높이") != null)
                         {
-                            SetParameterValue(pa[0], famInst, "덕트 높이", false);
+                            SetParameterValue(pa[1], famInst, "덕트 높이", false);
                         }
                         if (famInst.LookupParameter("덕트 폭") != null)
                         {
-                            SetParameterValue(pa[1], famInst, "덕트 폭", false);
+                            SetParameterValue(pa[0], famInst, "덕트 폭", false);
                         }
                         //둥근
                         if (famInst.LookupParameter("덕트 반지름") != null)
@@ -492,11 +491,11 @@ namespace PELROLIN
                         //직사각형
                         if (famInst.LookupParameter("덕트 높이") != null)
                         {
-                            SetParameterValue(pa[0], famInst, "덕트 높이", false);
+                            SetParameterValue(pa[1], famInst, "덕트 높이", false);
                         }
                         if (famInst.LookupParameter("덕트 폭") != null)
                         {
-                            SetParameterValue(pa[1], famInst, "덕트 폭", false);
+                            SetParameterValue(pa[0], famInst, "덕트 폭", false);
                         }
                         //둥근
                         if (famInst.LookupParameter("덕트 반지름 1") != null)
@@ -513,11 +512,11 @@ namespace PELROLIN
                         //직사각형
                         if (famInst.LookupParameter("덕트 높이") != null)
                         {
-                            SetParameterValue(pa[0], famInst, "덕트 높이", false);
+                            SetParameterValue(pa[1], famInst, "덕트 높이", false);
                         }
                         if (famInst.LookupParameter("덕트 폭") != null)
                         {
-                            SetParameterValue(pa[1], famInst, "덕트 폭", false);
+                            SetParameterValue(pa[0], famInst, "덕트 폭", false);
                         }
                         break;
                         //end of switch
@@ -527,11 +526,11 @@ namespace PELROLIN
             {
                 if (famInst.LookupParameter("덕트 높이") != null)
                 {
-                    SetParameterValue(pa[0], famInst, "덕트 높이", false);
+                    SetParameterValue(pa[1], famInst, "덕트 높이", false);
                 }
                 if (famInst.LookupParameter("덕트 폭") != null)
                 {
-                    SetParameterValue(pa[1], famInst, "덕트 폭", false);
+                    SetParameterValue(pa[0], famInst, "덕트 폭", false);
                 }
             }
         }

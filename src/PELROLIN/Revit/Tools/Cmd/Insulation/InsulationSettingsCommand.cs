@@ -15,6 +15,8 @@ using WELBENO.Utils;
 
 namespace PELROLIN.Revit.Tools.Cmd.Insulation
 {
+    using Parameter = Autodesk.Revit.DB.Parameter;
+
     /// <summary>
     /// InsulationSettingsCommand 명령 구현 클래스 - 배관/덕트 보온재 설정 및 적용 기능 구현
     /// </summary>
@@ -206,7 +208,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
                         List<double> dias = Util.GetPipeSegmentSizes(doc, ds.strType);
                         foreach (double dia in dias)
                         {
-                            PipeData.Find("기본", true, ds.strType).BoreList.Add(new PipeDiameterOfThickness((int)dia, (int)ds.dblLaggingThickness));
+                            PipeData.Find(site.Key, true, ds.strType).BoreList.Add(new PipeDiameterOfThickness((int)dia, (int)ds.dblLaggingThickness));
                         }
                     }
                 }

@@ -7,11 +7,12 @@ using System;
 using System.Collections;
 using System.Linq;
 using System.Windows.Forms;
-using PELROLIN.Revit.Family;
 using WELBENO.Utils;
 
 namespace PELROLIN.Revit.Tools.Cmd.Parameter
 {
+    using Parameter = Autodesk.Revit.DB.Parameter;
+
     // 패밀리 매개변수 붙여넣기 (ver 21-06-24)
     [Transaction(TransactionMode.Manual)]
     [Regeneration(RegenerationOption.Manual)] 
