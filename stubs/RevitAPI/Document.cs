@@ -159,6 +159,7 @@ namespace Autodesk.Revit.DB
             }
             element.Document = this;
             element.IsValidObject = true;
+            ApplyDisplayNames(element);
             _elements[element.Id] = element;
             var id = element.Id;
             RecordUndo(() => { _elements.Remove(id); element.IsValidObject = false; });

@@ -41,6 +41,7 @@ namespace RevitStandIn
             app = app ?? new Autodesk.Revit.ApplicationServices.Application();
             if (root["versionNumber"] != null) app.VersionNumber = (string)root["versionNumber"];
             var doc = new Document(app);
+            if (root["names"] is JObject names) doc.SetDisplayNames(names);
             if (root["title"] != null) doc.Title = (string)root["title"];
             var elements = (root["elements"] as JArray ?? new JArray()).Cast<JObject>().ToList();
             using (doc.Loading())
@@ -82,6 +83,7 @@ namespace RevitStandIn
             var cls = (string)j["class"] ?? throw new InvalidDataException("element without class: " + j);
             if (!Classes.TryGetValue(cls, out var type)) throw new InvalidDataException("unknown element class " + cls);
             var e = (Element)Activator.CreateInstance(type, true);
+            doc.ApplyDisplayNames(e);
             if (keepId && j["id"] != null) e.Id = new ElementId((int)j["id"]);
             if (j["name"] != null) e.SetNameRaw((string)j["name"]);
             if (j["category"] != null) e.BuiltInCategoryValue = FamilyFile.ParseEnum<BuiltInCategory>(j["category"]);
@@ -363,6 +365,7 @@ namespace RevitStandIn
                 ["activeView"] = doc.ActiveView?.Name,
                 ["elements"] = new JArray(doc.AllElements.Select(WriteElement).Where(x => x != null)),
             };
+            if (doc.DisplayNames.Count > 0) root["names"] = JObject.FromObject(doc.DisplayNames);
             return root.ToString(Formatting.Indented);
         }
 

@@ -135,7 +135,7 @@ namespace Autodesk.Revit.DB
         protected Definition(string name, BuiltInParameterGroup group, ForgeTypeId dataType)
         { Name = name; ParameterGroup = group; _dataType = dataType ?? new ForgeTypeId(""); }
         private readonly ForgeTypeId _dataType;
-        public string Name { get; }
+        public string Name { get; internal set; }
         public BuiltInParameterGroup ParameterGroup { get; }
         public ForgeTypeId GetDataType() => _dataType;
         public ForgeTypeId GetGroupTypeId() => new ForgeTypeId("group:" + ParameterGroup);

@@ -116,7 +116,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
                         {
                             // The cast to int drops the fractional part of the size. For example,
                             // 21.3 is stored as 21. SetInsulation later compares these integers
-                            // against the measured outer diameter in mm.
+                            // against the measured outer diameter in mm, cut the same way.
                             PipeData.Find("기본", true, pit.Name).BoreList.Add(new PipeDiameterOfThickness((int)dia, 25));
                         }
 
@@ -381,11 +381,11 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
                             if (GetPipeInsulationType(PipeData.Find(strcategory, true, p.PipeType.Name).strLaggingType).Id != null)//장비가 설정되어 잇을 때
                             {
                                 Parameter p1 = p.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
-                                // The outer diameter is converted from Revit feet to mm and then
-                                // compared for exact equality with the stored integer sizes. A
-                                // pipe whose size has no equal entry is left as it is.
+                                // The outer diameter is converted from Revit feet to mm and cut to
+                                // whole mm, as the stored sizes are. A pipe whose size has no
+                                // equal entry is left as it is.
                                 double dia = Unit.FeetToMM(p1.AsDouble());
-                                PipeDiameterOfThickness pipe = PipeData.Find(strcategory, true, p.PipeType.Name).BoreList.Find(i => i.nDiameter == dia);
+                                PipeDiameterOfThickness pipe = PipeData.Find(strcategory, true, p.PipeType.Name).BoreList.Find(i => i.nDiameter == (int)dia);
                                 if (pipe != null)
                                 {
                                     // A thickness of 0 removes the existing insulation instead of
@@ -414,7 +414,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
                     {
                         Parameter p1 = p.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
                         double dia = Unit.FeetToMM(p1.AsDouble());
-                        PipeDiameterOfThickness pipe = PipeData.Find(strcategory, true, p.PipeType.Name).BoreList.Find(i => i.nDiameter == dia);
+                        PipeDiameterOfThickness pipe = PipeData.Find(strcategory, true, p.PipeType.Name).BoreList.Find(i => i.nDiameter == (int)dia);
                         if (pipe != null)
                         {
                             if (pipe.dblThickness > 0)
@@ -586,7 +586,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
                                     // not the fitting's own size.
                                     Parameter p1 = p.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
                                     double dia = Unit.FeetToMM(p1.AsDouble());
-                                    PipeDiameterOfThickness pipe = PipeData.Find(strcategory, true, p.PipeType.Name).BoreList.Find(i => i.nDiameter == dia);
+                                    PipeDiameterOfThickness pipe = PipeData.Find(strcategory, true, p.PipeType.Name).BoreList.Find(i => i.nDiameter == (int)dia);
                                     if (pipe != null)
                                     {
                                         if (pipe.dblThickness > 0)
@@ -614,7 +614,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
                         {
                             Parameter p1 = p.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
                             double dia = Unit.FeetToMM(p1.AsDouble());
-                            PipeDiameterOfThickness pipe = PipeData.Find(strcategory, true, p.PipeType.Name).BoreList.Find(i => i.nDiameter == dia);
+                            PipeDiameterOfThickness pipe = PipeData.Find(strcategory, true, p.PipeType.Name).BoreList.Find(i => i.nDiameter == (int)dia);
                             if (pipe != null)
                             {
                                 if (pipe.dblThickness > 0)
@@ -647,10 +647,10 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
                                 if (GetPipeInsulationType(PipeData.Find(strcategory, true, p.PipeType.Name).strLaggingType).Id != null)//장비가 설정되어 잇을 때
                                 {
                                     // The diameter comes from the attached pipe, converted from
-                                    // feet to mm, and must equal a stored size exactly.
+                                    // feet to mm and cut to whole mm, and must equal a stored size.
                                     Parameter p1 = p.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
                                     double dia = Unit.FeetToMM(p1.AsDouble());
-                                    PipeDiameterOfThickness pipe = PipeData.Find(strcategory, true, p.PipeType.Name).BoreList.Find(i => i.nDiameter == dia);
+                                    PipeDiameterOfThickness pipe = PipeData.Find(strcategory, true, p.PipeType.Name).BoreList.Find(i => i.nDiameter == (int)dia);
                                     if (pipe != null)
                                     {
                                         if (pipe.dblThickness > 0)
@@ -677,7 +677,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
                         {
                             Parameter p1 = p.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
                             double dia = Unit.FeetToMM(p1.AsDouble());
-                            PipeDiameterOfThickness pipe = PipeData.Find(strcategory, true, p.PipeType.Name).BoreList.Find(i => i.nDiameter == dia);
+                            PipeDiameterOfThickness pipe = PipeData.Find(strcategory, true, p.PipeType.Name).BoreList.Find(i => i.nDiameter == (int)dia);
                             if (pipe != null)
                             {
                                 if (pipe.dblThickness > 0)
