@@ -17,9 +17,9 @@ using Parameter = Autodesk.Revit.DB.Parameter;
 using StructuralType = Autodesk.Revit.DB.Structure.StructuralType;
 using DialogResult = System.Windows.Forms.DialogResult;
 using View = Autodesk.Revit.DB.View;
+using Spreadsheet = Microsoft.Office.Interop.Excel.Application;
 using WELBENO.Utils;
 using PELROLIN.Revit.Tools.Cmd.MatchProp;
-using Spreadsheet = Microsoft.Office.Interop.Excel.Application;
 using OpenFileDialog = System.Windows.Forms.OpenFileDialog;
 #endregion
 
@@ -77,7 +77,7 @@ namespace PELROLIN
                         fsp1.ShowDialog();
                     }
                 }
-                catch (OperationCanceledException)
+                catch (Autodesk.Revit.Exceptions.OperationCanceledException)
                 {
                     return Result.Cancelled;
                 }
@@ -475,11 +475,11 @@ namespace PELROLIN
                         //직사각형
                         if (famInst.LookupParameter("덕트 높이") != null)
                         {
-                            SetParameterValue(pa[0], famInst, "덕트 높이", false);
+                            SetParameterValue(pa[1], famInst, "덕트 높이", false);
                         }
                         if (famInst.LookupParameter("덕트 폭") != null)
                         {
-                            SetParameterValue(pa[1], famInst, "덕트 폭", false);
+                            SetParameterValue(pa[0], famInst, "덕트 폭", false);
                         }
                         //둥근
                         if (famInst.LookupParameter("덕트 반지름") != null)
@@ -492,11 +492,11 @@ namespace PELROLIN
                         //직사각형
                         if (famInst.LookupParameter("덕트 높이") != null)
                         {
-                            SetParameterValue(pa[0], famInst, "덕트 높이", false);
+                            SetParameterValue(pa[1], famInst, "덕트 높이", false);
                         }
                         if (famInst.LookupParameter("덕트 폭") != null)
                         {
-                            SetParameterValue(pa[1], famInst, "덕트 폭", false);
+                            SetParameterValue(pa[0], famInst, "덕트 폭", false);
                         }
                         //둥근
                         if (famInst.LookupParameter("덕트 반지름 1") != null)
@@ -513,11 +513,11 @@ namespace PELROLIN
                         //직사각형
                         if (famInst.LookupParameter("덕트 높이") != null)
                         {
-                            SetParameterValue(pa[0], famInst, "덕트 높이", false);
+                            SetParameterValue(pa[1], famInst, "덕트 높이", false);
                         }
                         if (famInst.LookupParameter("덕트 폭") != null)
                         {
-                            SetParameterValue(pa[1], famInst, "덕트 폭", false);
+                            SetParameterValue(pa[0], famInst, "덕트 폭", false);
                         }
                         break;
                         //end of switch
@@ -527,11 +527,11 @@ namespace PELROLIN
             {
                 if (famInst.LookupParameter("덕트 높이") != null)
                 {
-                    SetParameterValue(pa[0], famInst, "덕트 높이", false);
+                    SetParameterValue(pa[1], famInst, "덕트 높이", false);
                 }
                 if (famInst.LookupParameter("덕트 폭") != null)
                 {
-                    SetParameterValue(pa[1], famInst, "덕트 폭", false);
+                    SetParameterValue(pa[0], famInst, "덕트 폭", false);
                 }
             }
         }

@@ -15,6 +15,8 @@ using WELBENO.Utils;
 
 namespace PELROLIN.Revit.Tools.Cmd.Insulation
 {
+    using Parameter = Autodesk.Revit.DB.Parameter;
+
     /// <summary>
     /// InsulationSettingsCommand 명령 구현 클래스 - 배관/덕트 보온재 설정 및 적용 기능 구현
     /// </summary>
@@ -114,7 +116,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
                         {
                             // The cast to int drops the fractional part of the size. For example,
                             // 21.3 is stored as 21. SetInsulation later compares these integers
-                            // against the measured outer diameter in mm.
+                            // against the measured outer diameter in mm, cut the same way.
                             PipeData.Find("기본", true, pit.Name).BoreList.Add(new PipeDiameterOfThickness((int)dia, 25));
                         }
 
@@ -206,7 +208,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
                         List<double> dias = Util.GetPipeSegmentSizes(doc, ds.strType);
                         foreach (double dia in dias)
                         {
-                            PipeData.Find("기본", true, ds.strType).BoreList.Add(new PipeDiameterOfThickness((int)dia, (int)ds.dblLaggingThickness));
+                            PipeData.Find(site.Key, true, ds.strType).BoreList.Add(new PipeDiameterOfThickness((int)dia, (int)ds.dblLaggingThickness));
                         }
                     }
                 }
@@ -379,11 +381,11 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
                             if (GetPipeInsulationType(PipeData.Find(strcategory, true, p.PipeType.Name).strLaggingType).Id != null)//장비가 설정되어 잇을 때
                             {
                                 Parameter p1 = p.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
-                                // The outer diameter is converted from Revit feet to mm and then
-                                // compared for exact equality with the stored integer sizes. A
-                                // pipe whose size has no equal entry is left as it is.
+                                // The outer diameter is converted from Revit feet to mm and cut to
+                                // whole mm, as the stored sizes are. A pipe whose size has no
+                                // equal entry is left as it is.
                                 double dia = Unit.FeetToMM(p1.AsDouble());
-                                PipeDiameterOfThickness pipe = PipeData.Find(strcategory, true, p.PipeType.Name).BoreList.Find(i => i.nDiameter == dia);
+                                PipeDiameterOfThickness pipe = PipeData.Find(strcategory, true, p.PipeType.Name).BoreList.Find(i => i.nDiameter == (int)dia);
                                 if (pipe != null)
                                 {
                                     // A thickness of 0 removes the existing insulation instead of
@@ -412,7 +414,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
                     {
                         Parameter p1 = p.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
                         double dia = Unit.FeetToMM(p1.AsDouble());
-                        PipeDiameterOfThickness pipe = PipeData.Find(strcategory, true, p.PipeType.Name).BoreList.Find(i => i.nDiameter == dia);
+                        PipeDiameterOfThickness pipe = PipeData.Find(strcategory, true, p.PipeType.Name).BoreList.Find(i => i.nDiameter == (int)dia);
                         if (pipe != null)
                         {
                             if (pipe.dblThickness > 0)
@@ -584,7 +586,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
                                     // not the fitting's own size.
                                     Parameter p1 = p.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
                                     double dia = Unit.FeetToMM(p1.AsDouble());
-                                    PipeDiameterOfThickness pipe = PipeData.Find(strcategory, true, p.PipeType.Name).BoreList.Find(i => i.nDiameter == dia);
+                                    PipeDiameterOfThickness pipe = PipeData.Find(strcategory, true, p.PipeType.Name).BoreList.Find(i => i.nDiameter == (int)dia);
                                     if (pipe != null)
                                     {
                                         if (pipe.dblThickness > 0)
@@ -612,7 +614,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
                         {
                             Parameter p1 = p.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
                             double dia = Unit.FeetToMM(p1.AsDouble());
-                            PipeDiameterOfThickness pipe = PipeData.Find(strcategory, true, p.PipeType.Name).BoreList.Find(i => i.nDiameter == dia);
+                            PipeDiameterOfThickness pipe = PipeData.Find(strcategory, true, p.PipeType.Name).BoreList.Find(i => i.nDiameter == (int)dia);
                             if (pipe != null)
                             {
                                 if (pipe.dblThickness > 0)
@@ -645,10 +647,10 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
                                 if (GetPipeInsulationType(PipeData.Find(strcategory, true, p.PipeType.Name).strLaggingType).Id != null)//장비가 설정되어 잇을 때
                                 {
                                     // The diameter comes from the attached pipe, converted from
-                                    // feet to mm, and must equal a stored size exactly.
+                                    // feet to mm and cut to whole mm, and must equal a stored size.
                                     Parameter p1 = p.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
                                     double dia = Unit.FeetToMM(p1.AsDouble());
-                                    PipeDiameterOfThickness pipe = PipeData.Find(strcategory, true, p.PipeType.Name).BoreList.Find(i => i.nDiameter == dia);
+                                    PipeDiameterOfThickness pipe = PipeData.Find(strcategory, true, p.PipeType.Name).BoreList.Find(i => i.nDiameter == (int)dia);
                                     if (pipe != null)
                                     {
                                         if (pipe.dblThickness > 0)
@@ -675,7 +677,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
                         {
                             Parameter p1 = p.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
                             double dia = Unit.FeetToMM(p1.AsDouble());
-                            PipeDiameterOfThickness pipe = PipeData.Find(strcategory, true, p.PipeType.Name).BoreList.Find(i => i.nDiameter == dia);
+                            PipeDiameterOfThickness pipe = PipeData.Find(strcategory, true, p.PipeType.Name).BoreList.Find(i => i.nDiameter == (int)dia);
                             if (pipe != null)
                             {
                                 if (pipe.dblThickness > 0)
