@@ -144,9 +144,7 @@ namespace PELROLIN
                 XYZ dirSp = null;
                 XYZ dirEp = null;
                 Util.GetStartEndPoint(this.doc.GetElement(pickedref) as Pipe, ref dirSp, ref dirEp);
-                // Unit direction from end to start of the main. T2 receives it as its Dirpt
-                // argument, so its near-end test compares distances from this vector, not from the
-                // pick point.
+                // Unit direction from end to start of the main.
                 XYZ tp = (dirSp - dirEp).Normalize();
                 //-----------------------------------------------
                 // ---작도한다.
@@ -156,7 +154,7 @@ namespace PELROLIN
                     TeeType1Process(mainPipe, pickedPoint, bottomConLst);
                 //---T2
                 else if (Rad_Idx == 1)
-                    TeeType2Process(mainPipe, tp, dist_D1, bottomConLst);
+                    TeeType2Process(mainPipe, pickedPoint, dist_D1, bottomConLst);
                 //-----------------------------------------------
                 //---Y1
                 else if (Rad_Idx == 2)
@@ -364,8 +362,6 @@ namespace PELROLIN
             XYZ mainPipeEp = null;
             Util.GetStartEndPoint(mainPipe, ref mainPipeSp, ref mainPipeEp);
             bool isSp = false; //--마우스 클릭한 시작점이 연결된 커넥터 끝점 방향 설정.
-            // Dirpt here is the direction vector passed by Execute, not a pick point. Distances
-            // are measured from that vector taken as a point.
             if (Dirpt.DistanceTo(mainPipeEp) < Dirpt.DistanceTo(mainPipeSp)) isSp = true;
 
             try

@@ -116,7 +116,7 @@ namespace Autodesk.Revit.DB
             deleted.Add(id);
         }
 
-        public void Regenerate() { }
+        public void Regenerate() => RegenerateFormulas();
         public bool Close() => Close(false);
         public bool Close(bool saveModified) => true;
         public void Dispose() { }

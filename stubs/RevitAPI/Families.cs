@@ -14,8 +14,8 @@ namespace Autodesk.Revit.DB
     {
         Undefined = 0, Normal = 1, DuctMounted = 2, JunctionBox = 3, AttachesTo = 4, BreaksInto = 5, Elbow = 6, Tee = 7,
         Transition = 8, Cross = 9, Cap = 10, TapPerpendicular = 11, TapAdjustable = 12, Offset = 13, Union = 14, PanelBoard = 15,
-        Transformer = 16, SwitchBoard = 17, OtherPanel = 18, EquipmentSwitch = 19, Switch = 20, Wye = 21, LateralTee = 22,
-        LateralCross = 23, ValveBreaksInto = 24, ValveNormal = 25, Damper = 26, MultiPort = 27, PipeFlange = 28, SpudPerpendicular = 29,
+        Transformer = 16, SwitchBoard = 17, OtherPanel = 18, EquipmentSwitch = 19, Switch = 20, ValveBreaksInto = 21, LateralTee = 22,
+        LateralCross = 23, Wye = 24, ValveNormal = 25, Damper = 26, MultiPort = 27, PipeFlange = 28, SpudPerpendicular = 29,
         SpudAdjustable = 30, Pants = 31, Plug = 32, EndCap = 33, PipeMechanicalCoupling = 34, Sleeve = 35,
     }
 
@@ -219,6 +219,7 @@ namespace Autodesk.Revit.DB
                         Width = (double?)c["width"] ?? 0,
                         Height = (double?)c["height"] ?? 0,
                         Domain = c["domain"] != null ? ParseEnum<Domain>(c["domain"]) : Domain.DomainPiping,
+                        Formulas = c["formulas"] as JObject,
                     };
                     fam.ConnectorDefinitions.Add(d);
                 }

@@ -511,7 +511,10 @@ namespace RevitStandIn
         {
             var j = ModelFile.WriteElement(e);
             j.Remove("id"); j.Remove("connections");
-            return ModelFile.ReadElement(doc, j, keepId: false);
+            var copy = ModelFile.ReadElement(doc, j, keepId: false);
+            // the file form rounds; a copy keeps the exact line and size
+            if (e is MEPCurve m && copy is MEPCurve mc) { mc.SetCurveRaw(m.Curve.Clone()); mc.SetSizeRaw(m.RawDiameter, m.RawWidth, m.RawHeight); }
+            return copy;
         }
     }
 }

@@ -1,0 +1,105 @@
+// Drain branches to plumbing fixtures (배수 연결), duct S-offset (덕트 옵셋) and pipe interval (배관 간격), run from the ribbon.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Plumbing;
+using Autodesk.Revit.UI;
+using Newtonsoft.Json.Linq;
+using PELROLIN.Revit.Tools;
+using RevitHost;
+using Xunit;
+
+namespace PELROLIN.Tests
+{
+    public class DrainTests : IDisposable
+    {
+        private static readonly FieldInfo Valid = typeof(WorkMain).GetField("m_bValid", BindingFlags.NonPublic | BindingFlags.Instance);
+        public DrainTests() => Valid.SetValue(WorkMain.GetInstance(), true);
+        public void Dispose() => Valid.SetValue(WorkMain.GetInstance(), false);
+
+        private static double MM(double mm) => mm / 304.8;
+        private static JArray P(double x, double y, double z) => new JArray(x, y, z);
+
+        /// <summary>Answers the dialogs a run opens, in order; the texts of message boxes go to <paramref name="messages"/>.</summary>
+        internal static T Dialogs<T>(Func<T> run, List<string> messages, params Action<Form>[] answers)
+        {
+            int next = 0;
+            var seen = new HashSet<Form>();
+            var timer = new Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                var form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Modal && !seen.Contains(f));
+                if (form == null) return;
+                seen.Add(form);
+                var text = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(form) as string;
+                if (text != null) { messages.Add(text); form.DialogResult = DialogResult.OK; return; }
+                if (next < answers.Length) answers[next++](form); else form.DialogResult = DialogResult.Cancel;
+            };
+            timer.Start();
+            try { return run(); } finally { timer.Stop(); timer.Dispose(); }
+        }
+
+        /// <summary>A drain main (100 mm) along X at z 0, fixtures with a 50 mm outlet 1.5 ft up beside it at x 5, 12 and 25 (past its end).</summary>
+        private static Runner DrainModel()
+        {
+            var m = new TestModel()
+                .Add(new JObject { ["id"] = 1, ["class"] = "Level", ["name"] = "1F", ["elevation"] = 0.0 })
+                .Add(new JObject { ["id"] = 2, ["class"] = "ViewPlan", ["name"] = "1F plan", ["level"] = 1 })
+                .Add(new JObject { ["id"] = 3, ["class"] = "PipeType", ["name"] = "Drain", ["fittings"] = new JObject { ["Elbows"] = 21, ["Junctions"] = 23 } })
+                .Add(new JObject { ["id"] = 4, ["class"] = "PipingSystemType", ["name"] = "Sanitary" })
+                .Add(new JObject { ["id"] = 20, ["class"] = "Family", ["name"] = "Elbow", ["category"] = "OST_PipeFitting", ["partType"] = "Elbow" })
+                .Add(new JObject { ["id"] = 21, ["class"] = "FamilySymbol", ["name"] = "Elbow", ["family"] = 20 })
+                .Add(new JObject { ["id"] = 22, ["class"] = "Family", ["name"] = "Tee", ["category"] = "OST_PipeFitting", ["partType"] = "Tee" })
+                .Add(new JObject { ["id"] = 23, ["class"] = "FamilySymbol", ["name"] = "Tee", ["family"] = 22 })
+                .Add(new JObject
+                {
+                    ["id"] = 30, ["class"] = "Family", ["name"] = "Basin", ["category"] = "OST_PlumbingFixtures",
+                    ["connectors"] = new JArray(new JObject { ["origin"] = P(0, 0, -0.5), ["direction"] = P(0, 0, -1), ["radius"] = MM(25) }),
+                })
+                .Add(new JObject { ["id"] = 31, ["class"] = "FamilySymbol", ["name"] = "Basin", ["family"] = 30, ["active"] = true })
+                .Pipe(100, new XYZ(0, 0, 0), new XYZ(20, 0, 0), MM(100));
+            int id = 101;
+            foreach (var x in new[] { 5.0, 12.0, 25.0 })
+                m.Add(new JObject { ["id"] = id++, ["class"] = "FamilyInstance", ["type"] = 31, ["level"] = 1, ["point"] = P(x, 2, 2) });
+            var runner = new Runner();
+            runner.Start();
+            var doc = runner.Open(m.WriteTempFile());
+            using (doc.Loading()) doc.LoadFamily(WELBENO.Utils.Util.GetPELROLINLibraryFolder("Libraries\\DrainConnect") + "\\Drain_Y.rfa");
+            return runner;
+        }
+
+        private static void Drain(int layout, string fitting, string unreached)
+        {
+            var runner = DrainModel();
+            var doc = runner.Document;
+            runner.QueuePick(100);
+            runner.QueuePick(101, 102, 103);
+            var messages = new List<string>();
+            var run = Dialogs(() => runner.Run("배수 연결"), messages, f =>
+            {
+                DialogDriver.Find<RadioButton>(f, "rad" + (layout + 1)).Checked = true;
+                DialogDriver.Click(f, "btnOK");
+            });
+
+            Assert.Equal(Result.Succeeded, run.Result);
+            var added = run.Added.Select(i => doc.GetElement(new ElementId(i))).ToList();
+            var fittings = added.OfType<FamilyInstance>().Where(f => f.Symbol.FamilyName == fitting).ToList();
+            Assert.Equal(2, fittings.Count);
+            foreach (var c in fittings.SelectMany(f => WELBENO.Utils.Util.GetElementConnectors(f)))   // each joined to a pipe of its size
+                Assert.Equal(((Pipe)c.AllRefs.Cast<Connector>().Single().Owner).Diameter / 2, c.Radius, 9);
+            var pipes = added.OfType<Pipe>().ToList();
+            Assert.Equal(2, pipes.Count(p => Math.Abs(p.Diameter - MM(100)) < 1e-9));                       // the main's new pieces
+            Assert.True(pipes.Where(p => Math.Abs(p.Diameter - MM(100)) > 1e-9).All(p => Math.Abs(p.Diameter - MM(50)) < 1e-9));
+            Assert.Equal(5, fittings.SelectMany(f => WELBENO.Utils.Util.GetElementConnectors(f)).Select(c => c.AllRefs.Cast<Connector>().Single().Owner.Id).Distinct().Count());
+            Assert.Contains(unreached, Assert.Single(messages));
+        }
+
+        [Fact] public void DrainT1FacingTees() => Drain(0, "Tee", "1개의 위생기기와 메인배관이 교차하지 않습니다.");
+        [Fact] public void DrainT2RightAngleTees() => Drain(1, "Tee", "1개의 파이프와 메인배관이 교차하지 않습니다.");
+        [Fact] public void DrainY1FacingWyes() => Drain(2, "Drain_Y", "1개의 45도 파이프가 메인관에 교차하지 않습니다.");
+        [Fact] public void DrainY2RightAngleWyes() => Drain(3, "Drain_Y", "1개의 45도 파이프와 메인배관이 교차하지 않습니다.");
+    }
+}
