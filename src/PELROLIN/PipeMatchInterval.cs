@@ -225,8 +225,8 @@ namespace PELROLIN
                 SetOffset dlg = new SetOffset();           
                 // The dialog is modal. The interval, direction choice and confirmation are read
                 // only after it closes.
-                dlg.ShowDialog();
                 dlg.doc = doc;
+                dlg.ShowDialog();
                 double userInterval = dlg.offsetValue;
                 int radBtnIdx = dlg.m_RadIdx;
                 

@@ -101,5 +101,43 @@ namespace PELROLIN.Tests
         [Fact] public void DrainT2RightAngleTees() => Drain(1, "Tee", "1개의 파이프와 메인배관이 교차하지 않습니다.");
         [Fact] public void DrainY1FacingWyes() => Drain(2, "Drain_Y", "1개의 45도 파이프가 메인관에 교차하지 않습니다.");
         [Fact] public void DrainY2RightAngleWyes() => Drain(3, "Drain_Y", "1개의 45도 파이프와 메인배관이 교차하지 않습니다.");
+        /// <summary>Reference pipe 100 (100 mm) along X; pipes 101-103 (50, 65, 80 mm; 102 with 20 mm insulation) beside and above it, unevenly.</summary>
+        [Fact]
+        public void PipeIntervalHorizontalThenVertical()
+        {
+            var m = TestModel.Basic()
+                .Add(new JObject { ["id"] = 5, ["class"] = "PipeInsulationType", ["name"] = "Glass wool" })
+                .Pipe(100, new XYZ(0, 0, 10), new XYZ(20, 0, 10), MM(100))
+                .Pipe(101, new XYZ(0, 1.0, 11.2), new XYZ(20, 1.0, 11.2), MM(50))
+                .Pipe(102, new XYZ(0, 1.7, 12.1), new XYZ(20, 1.7, 12.1), MM(65))
+                .Pipe(103, new XYZ(0, 3.1, 12.9), new XYZ(20, 3.1, 12.9), MM(80))
+                .Add(new JObject { ["id"] = 110, ["class"] = "PipeInsulation", ["host"] = 102, ["type"] = 5, ["thickness"] = MM(20) });
+            var runner = new Runner();
+            runner.Start();
+            var doc = runner.Open(m.WriteTempFile());
+            Func<int, Line> line = id => (Line)((LocationCurve)doc.GetElement(new ElementId(id)).Location).Curve;
+            double[] od = { 100, 50, 65, 80 }, ins = { 0, 0, 20, 25 };
+            foreach (var vertical in new[] { false, true })
+            {
+                runner.QueuePick(100, 101, 102, 103);
+                runner.QueuePick(100);
+                var run = DialogDriver.Answer(() => runner.Run("배관 간격"), f =>
+                {
+                    DialogDriver.Find<TextBox>(f, "txt_Offset").Text = "100";
+                    DialogDriver.Find<RadioButton>(f, vertical ? "rad_Vertical" : "rad_Horizontal").Checked = true;
+                    var grid = DialogDriver.Find<DataGridView>(f, "grid_Insulation");
+                    if (!vertical) grid.Rows.Cast<DataGridViewRow>().Single(r => ((string)r.Cells[0].Value).StartsWith("103 ")).Cells[2].Value = "25";
+                    DialogDriver.Click(f, "btnOK");
+                });
+                Assert.Equal(Result.Succeeded, run.Result);
+                for (int i = 1; i < 4; i++)
+                {
+                    XYZ a = line(99 + i).GetEndPoint(0), b = line(100 + i).GetEndPoint(0);
+                    double centres = vertical ? b.Z - a.Z : b.Y - a.Y;
+                    Assert.Equal(100, centres * 304.8 - (od[i - 1] + od[i]) / 2 - ins[i - 1] - ins[i], 6);
+                }
+            }
+            Assert.Equal(MM(25), doc.GetElement(new ElementId(103)).get_Parameter(BuiltInParameter.RBS_REFERENCE_INSULATION_THICKNESS).AsDouble(), 9);
+        }
     }
 }
