@@ -139,5 +139,45 @@ namespace PELROLIN.Tests
             }
             Assert.Equal(MM(25), doc.GetElement(new ElementId(103)).get_Parameter(BuiltInParameter.RBS_REFERENCE_INSULATION_THICKNESS).AsDouble(), 9);
         }
+        /// <summary>Two 400x200 ducts along X, the upper one ending 5 ft before the lower one starts and 1 m higher.</summary>
+        [Fact]
+        public void DuctOffsetJoinsTwoDuctsAtFortyFiveDegrees()
+        {
+            double z1 = 10 + MM(1000);
+            Func<int, double, JObject> duct = (id, z) => new JObject
+            {
+                ["id"] = id, ["class"] = "Duct", ["type"] = 6, ["system"] = 7, ["level"] = 1, ["width"] = MM(400), ["height"] = MM(200),
+                ["curve"] = id == 200 ? new JArray(P(0, 0, z), P(10, 0, z)) : new JArray(P(15, 0, z), P(25, 0, z)),
+            };
+            var m = TestModel.Basic()
+                .Add(new JObject { ["id"] = 6, ["class"] = "DuctType", ["name"] = "Rect", ["shape"] = "Rectangular" })
+                .Add(new JObject { ["id"] = 7, ["class"] = "MechanicalSystemType", ["name"] = "Supply Air" })
+                .Add(duct(200, z1)).Add(duct(201, 10));
+            var runner = new Runner();
+            runner.Start();
+            var doc = runner.Open(m.WriteTempFile());
+            runner.QueuePick(new[] { new ElementId(200) }, new XYZ(9, 0, z1));
+            runner.QueuePick(new[] { new ElementId(201) }, new XYZ(16, 0, 10));
+            var run = DialogDriver.Answer(() => runner.Run("덕트 옵셋"), f =>
+            {
+                DialogDriver.Find<TextBox>(f, "txt_Angle").Text = "45";
+                DialogDriver.Click(f, "btnOK");
+            });
+
+            Assert.Equal(Result.Succeeded, run.Result);
+            var fi = Assert.Single(run.Added.Select(i => doc.GetElement(new ElementId(i))).OfType<FamilyInstance>());   // with its loaded family
+            var cons = WELBENO.Utils.Util.GetElementConnectors(fi).OrderBy(c => c.Origin.Z).ToList();
+            Assert.Equal(new[] { 201, 200 }, cons.Select(c => c.AllRefs.Cast<Connector>().Single().Owner.Id.IntegerValue));
+            Assert.True(cons[0].Origin.IsAlmostEqualTo(new XYZ(15, 0, 10), 1e-9), "lower end stays: " + cons[0].Origin);
+            var rise = cons[1].Origin - cons[0].Origin;
+            Assert.Equal(MM(1000), rise.Z, 9);
+            Assert.Equal(-rise.Z, rise.X, 9);                                               // 45 degrees
+            Assert.Equal(MM(400), cons[1].Width, 9);
+            Assert.True(((LocationCurve)doc.GetElement(new ElementId(200)).Location).Curve.GetEndPoint(1).IsAlmostEqualTo(cons[1].Origin, 1e-9));
+
+            var esc = runner.Run("덕트 옵셋");                                           // Esc at the first pick
+            Assert.Equal(Result.Succeeded, esc.Result);
+            Assert.Empty(esc.Added.Concat(esc.Changed).Concat(esc.Deleted));
+        }
     }
 }
