@@ -43,13 +43,6 @@ namespace WELBENO.Utils
             return pipes;
         }
 
-        public static List<Pipe> CreatePipe(UIApplication uiapp, Document doc, List<XYZ> points,
-            ElementId systemTypeId, ElementId pipeTypeId, ElementId levelId)
-        {
-            double diameter = (doc.GetElement(pipeTypeId) as MEPCurveType)?.DefaultDiameter ?? 0;
-            return CreatePipe2(uiapp, doc, points, diameter, systemTypeId, pipeTypeId, levelId);
-        }
-
         /// <summary>
         /// Splits a pipe at the point (brought onto it): the pipe keeps its start, a copy runs from the
         /// point to the old end and takes over that end's connections. Returns both ids, or none when
