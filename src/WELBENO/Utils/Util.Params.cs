@@ -31,13 +31,6 @@ namespace WELBENO.Utils
             return false;
         }
 
-        /// <summary>True when the element is an instance of a family of that part type (elbow, tee, transition...).</summary>
-        public static bool GetFamilyPartType(Element element, PartType partType)
-        {
-            Parameter p = (element as FamilyInstance)?.Symbol?.Family?.get_Parameter(BuiltInParameter.FAMILY_CONTENT_PART_TYPE);
-            return p != null && p.AsInteger() == (int)partType;
-        }
-
         /// <summary>The outer diameters (mm) of the sizes of the named pipe type's segment; empty when there is none.</summary>
         public static List<double> GetPipeSegmentSizes(Document doc, string pipeTypeName)
         {
