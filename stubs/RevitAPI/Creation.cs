@@ -53,7 +53,7 @@ namespace Autodesk.Revit.Creation
         {
             if (reference == null) throw new Autodesk.Revit.Exceptions.ArgumentNullException("reference");
             var host = Doc.GetElement(reference);
-            var normal = XYZ.BasisZ;
+            var normal = reference.Face == null ? XYZ.BasisZ : (host as Instance)?.GetTransform().OfVector(reference.Face.FaceNormal) ?? reference.Face.FaceNormal;
             return FamilyInstance.Place(Doc, symbol, location, referenceDirection, normal, host?.LevelId ?? LevelFor(location), host?.Id);
         }
         public FamilyInstance NewFamilyInstance(Line line, FamilySymbol symbol, Level level, StructuralType structuralType)

@@ -441,7 +441,7 @@ namespace Autodesk.Revit.DB
         public UV UVPoint { get; internal set; }
         public ElementReferenceType ElementReferenceType { get; internal set; } = ElementReferenceType.REFERENCE_TYPE_NONE;
         public Reference CreateLinkReference(RevitLinkInstance linkInstance)
-            => new Reference(linkInstance.Id, GlobalPoint) { LinkedElementId = ElementId, ElementReferenceType = ElementReferenceType };
+            => new Reference(linkInstance.Id, GlobalPoint) { LinkedElementId = ElementId, ElementReferenceType = ElementReferenceType, Face = Face };
         public string ConvertToStableRepresentation(Document document) => ElementId.IntegerValue.ToString();
         public static Reference ParseFromStableRepresentation(Document document, string representation)
             => new Reference(new ElementId(int.Parse(representation.Split(':')[0])), null);

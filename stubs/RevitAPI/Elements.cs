@@ -90,7 +90,7 @@ namespace Autodesk.Revit.DB
         public FloorType FloorType => Document?.GetElement(GetTypeId()) as FloorType;
         /// <summary>The floor's outline (closed loop of points at its top face's level).</summary>
         internal List<XYZ> Outline { get; set; } = new List<XYZ>();
-        internal override IEnumerable<XYZ> BoundingPoints() => Outline;
+        internal override IEnumerable<XYZ> BoundingPoints() => Outline.Concat(Outline.Select(p => p - XYZ.BasisZ * Thickness));
     }
 
     public partial class RevitLinkType : ElementType

@@ -18,6 +18,8 @@ using System.Windows.Forms;
 
 namespace PELROLIN.Revit.Tools.Cmd.Sleeve
 {
+    using Parameter = Autodesk.Revit.DB.Parameter;
+
     [Transaction(TransactionMode.Manual)]
     [Regeneration(RegenerationOption.Manual)]
     [Journaling(JournalingMode.NoCommandData)]
@@ -76,7 +78,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                 return Result.Succeeded;
             }
 
-            String addinPath = Assembly.GetExecutingAssembly().Location;
+            String addinPath = System.Reflection.Assembly.GetExecutingAssembly().Location;
 
             UIApplication uiapp = commandData.Application;
             UIDocument uidoc = uiapp.ActiveUIDocument;
@@ -442,6 +444,13 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
             // Registry value naming the settings category whose rows supply the forced insulation,
             // both for sizing sleeves and for SetInsulation.
             string ForcedOpeningInsulationType = WELBENO.Utils.Reg.getReg("welbenoInsulationDefaultType");
+            // An empty or unknown category falls back to the table's first one, written back so
+            // SetInsulation reads the same.
+            if (!PipeData.m_table.ContainsKey(ForcedOpeningInsulationType))
+            {
+                ForcedOpeningInsulationType = PipeData.m_table.First().Key;
+                WELBENO.Utils.Reg.setReg("welbenoInsulationDefaultType", ForcedOpeningInsulationType);
+            }
             // Insulation is committed before the sleeve transaction begins, so
             // GetInsulationThickness in the sizing step reads the insulation that was just created
             // or changed.
@@ -635,9 +644,9 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                                         opRadiusParam.Set(WELBENO.Utils.Unit.MMToFeet(result.First()) * 0.5);
 
                                         opTypeParam.Set(titleWall);
-                                        // The length parameter gets the required size in mm, not
-                                        // the wall thickness in feet as the duct sleeves do.
-                                        opLengthParam.Set(dbltotalThick);
+                                        // The length parameter gets the wall thickness in feet, as
+                                        // the duct sleeves do.
+                                        opLengthParam.Set(dblThickness);
                                         opLevelParam.Set(pipeLevel.Name);
                                         opInsTypetParam.Set(strSleeveType);
 
@@ -1112,7 +1121,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                                 }
 
                                 opRadiusParam.Set(WELBENO.Utils.Unit.MMToFeet(result.First()) * 0.5);
-                                opLengthParam.Set(dbltotalThick);
+                                opLengthParam.Set(dblThickness);
                             }
 
                                 foreach (Duct duct0 in lstRectDucts)

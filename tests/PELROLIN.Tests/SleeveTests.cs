@@ -1,0 +1,167 @@
+// Sleeves where runs cross linked walls and floors, and the schedules made of them.
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Plumbing;
+using Autodesk.Revit.UI;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using PELROLIN.Revit.Tools;
+using RevitHost;
+using Xunit;
+
+namespace PELROLIN.Tests
+{
+    public class SleeveTests : IDisposable
+    {
+        private static readonly FieldInfo Valid = typeof(WorkMain).GetField("m_bValid", BindingFlags.NonPublic | BindingFlags.Instance);
+        private static double MM(double mm) => mm / 304.8;
+        private static JArray P(double x, double y, double z) => new JArray(x, y, z);
+        private static JArray Line(JArray a, JArray b) => new JArray(a, b);
+
+        private readonly string _settings = Path.Combine(WELBENO.Utils.Util.GetPELROLINLibraryFolder(@"\Libraries\Insulation"), "settings.kins");
+        private readonly string _saved;
+
+        public SleeveTests()
+        {
+            Valid.SetValue(WorkMain.GetInstance(), true);
+            _saved = File.Exists(_settings) ? File.ReadAllText(_settings) : null;
+        }
+
+        public void Dispose()
+        {
+            Valid.SetValue(WorkMain.GetInstance(), false);
+            if (_saved != null) File.WriteAllText(_settings, _saved);
+            else if (File.Exists(_settings)) File.Delete(_settings);
+        }
+
+        /// <summary>The linked model: a 200 mm wall along Y at x = 10 (0..20 ft up) and a 0.5 ft slab whose top is at z = 10.</summary>
+        private static string LinkModel() => new TestModel()
+            .Add(new JObject { ["id"] = 1, ["class"] = "Level", ["name"] = "L1", ["elevation"] = 0.0 })
+            .Add(new JObject { ["id"] = 2, ["class"] = "ViewPlan", ["name"] = "1F plan", ["level"] = 1 })
+            .Add(new JObject { ["id"] = 3, ["class"] = "WallType", ["name"] = "Generic 200", ["width"] = MM(200) })
+            .Add(new JObject { ["id"] = 4, ["class"] = "Wall", ["type"] = 3, ["level"] = 1, ["height"] = 20.0, ["curve"] = Line(P(10, -10, 0), P(10, 30, 0)) })
+            .Add(new JObject { ["id"] = 5, ["class"] = "FloorType", ["name"] = "Slab" })
+            .Add(new JObject { ["id"] = 6, ["class"] = "Floor", ["type"] = 5, ["level"] = 1, ["outline"] = new JArray(P(0, 0, 10), P(8, 0, 10), P(8, 8, 10), P(0, 8, 10)) })
+            .WriteTempFile();
+
+        /// <summary>Levels 1F (0) and 2F (10), pipe type 3 on segment 6; pipes 101 (through the wall) and 102 (up through the slab), rectangular duct 103 (through the wall), insulation types unless left out.</summary>
+        private static TestModel HostModel(bool pipeInsulationType = true)
+        {
+            var m = new TestModel()
+                .Add(new JObject { ["id"] = 1, ["class"] = "Level", ["name"] = "1F", ["elevation"] = 0.0 })
+                .Add(new JObject { ["id"] = 2, ["class"] = "ViewPlan", ["name"] = "1F plan", ["level"] = 1 })
+                .Add(new JObject { ["id"] = 3, ["class"] = "PipeType", ["name"] = "Standard", ["segment"] = 6 })
+                .Add(new JObject { ["id"] = 4, ["class"] = "PipingSystemType", ["name"] = "Hydronic Supply" })
+                .Add(new JObject { ["id"] = 5, ["class"] = "Level", ["name"] = "2F", ["elevation"] = 10.0 })
+                .Add(new JObject { ["id"] = 6, ["class"] = "PipeSegment", ["name"] = "Steel", ["sizes"] = new JArray(new[] { 50, 100, 150, 200, 250 }.Select(s => new JArray(MM(s)))) })
+                .Add(new JObject { ["id"] = 7, ["class"] = "DuctType", ["name"] = "Rect", ["shape"] = "Rectangular" })
+                .Add(new JObject { ["id"] = 8, ["class"] = "MechanicalSystemType", ["name"] = "Supply Air" })
+                .Add(new JObject { ["id"] = 10, ["class"] = "DuctInsulationType", ["name"] = "Duct Ins" })
+                .Add(new JObject { ["id"] = 11, ["class"] = "RevitLinkType", ["name"] = "Arch" })
+                .Add(new JObject { ["id"] = 12, ["class"] = "RevitLinkInstance", ["type"] = 11, ["model"] = LinkModel() })
+                .Pipe(101, new XYZ(0, 0, 5), new XYZ(20, 0, 5), MM(100))
+                .Pipe(102, new XYZ(5, 5, 2), new XYZ(5, 5, 15), MM(100))
+                .Add(new JObject { ["id"] = 103, ["class"] = "Duct", ["type"] = 7, ["system"] = 8, ["level"] = 1, ["width"] = 1.0, ["height"] = 0.5, ["curve"] = Line(P(0, 10, 5), P(20, 10, 5)) });
+            if (pipeInsulationType) m.Add(new JObject { ["id"] = 9, ["class"] = "PipeInsulationType", ["name"] = "Glass Fiber" });
+            return m;
+        }
+
+        /// <summary>settings.kins: one JSON string holding the table; category "기본" gives pipes 25 mm of Glass Fiber.</summary>
+        private void WriteSettings()
+        {
+            var table = new JObject
+            {
+                ["기본"] = new JObject
+                {
+                    ["pipe"] = new JArray(new JObject { ["strType"] = "Standard", ["strLaggingType"] = "Glass Fiber", ["dblLaggingThickness"] = 25.0, ["BoreList"] = new JArray(new JObject { ["nDiameter"] = 100, ["dblThickness"] = 25.0 }) }),
+                    ["duct"] = new JArray(new JObject { ["strType"] = "Rect", ["strLaggingType"] = "Duct Ins", ["dblLaggingThickness"] = 25.0, ["BoreList"] = new JArray() }),
+                },
+            };
+            Directory.CreateDirectory(Path.GetDirectoryName(_settings));
+            File.WriteAllText(_settings, JsonConvert.SerializeObject(table.ToString(Formatting.None)));
+        }
+
+        /// <summary>Runs 슬리브 on 101, 102, 103 with forced insulation on pipes (gaps 25 mm / 50 mm).</summary>
+        private RunResult PlaceSleeves(Runner runner)
+        {
+            WriteSettings();
+            runner.QueuePick(101, 102, 103);
+            return DialogDriver.Answer(() => runner.Run("슬리브"), form =>
+            {
+                DialogDriver.Find<CheckBox>(form, "chkInsulation").Checked = true;
+                DialogDriver.Find<CheckBox>(form, "chkApplyDuct").Checked = false;
+                DialogDriver.Click(form, "btnOK");
+            });
+        }
+
+        private static double D(Element e, string name) => e.LookupParameter(name).AsDouble();
+        private static string S(Element e, string name) => e.LookupParameter(name).AsString();
+
+        [Fact]
+        public void SleevesStandWhereRunsCrossTheLinkedWallAndSlab()
+        {
+            var runner = new Runner();
+            runner.Start();
+            var doc = runner.Open(HostModel().WriteTempFile());
+
+            var run = PlaceSleeves(runner);
+
+            Assert.Equal(Result.Succeeded, run.Result);
+            var sleeves = doc.AllElements.OfType<FamilyInstance>().ToList();
+            Assert.Equal(3, sleeves.Count);
+            FamilyInstance At(XYZ p) => sleeves.Single(s => s.GetTransform().Origin.IsAlmostEqualTo(p, 1e-6));
+            var wallPipe = At(new XYZ(10 - MM(100), 0, 5));
+            var slabPipe = At(new XYZ(5, 5, 10));
+            var wallDuct = At(new XYZ(10 - MM(100), 10, 5));
+
+            // forced insulation first: 25 mm from settings.kins on both pipes, and the pipe sleeves grow by it (100 + 2·25 + 2·25 → 200)
+            foreach (var id in new[] { 101, 102 })
+                Assert.Equal(MM(25), doc.AllElements.OfType<PipeInsulation>().Single(i => i.HostElementId.IntegerValue == id).Thickness, 9);
+            foreach (var (s, type, level, thick) in new[] { (wallPipe, "Wall", "1F", MM(200)), (slabPipe, "Floor", "2F", 0.5) })
+            {
+                Assert.Equal("PELROLIN - Pipe Sleeve", s.Symbol.FamilyName);
+                Assert.Equal(MM(100), D(s, "Diameter"), 9);
+                Assert.Equal(MM(25), D(s, "InsulationThickness"), 9);
+                Assert.Equal(MM(100), D(s, "Radius"), 9);
+                Assert.Equal(thick, D(s, "Thickness"), 9);
+                Assert.Equal(thick, D(s, "Slv_Slv_Length"), 9);
+                Assert.Equal(type, S(s, "Slv_Slv_Type"));
+                Assert.Equal(level, S(s, "Slv_Slv_Level"));
+                Assert.Equal("관통형", S(s, "Slv_Slv_InstallType"));
+            }
+            Assert.True(wallPipe.GetTransform().BasisZ.IsAlmostEqualTo(-XYZ.BasisX), "sleeve axis along the wall normal");
+
+            Assert.Equal("PELROLIN - Rectangular Duct Sleeve", wallDuct.Symbol.FamilyName);
+            Assert.Equal(1.0, D(wallDuct, "Width"), 9);
+            Assert.Equal(0.5, D(wallDuct, "Height"), 9);
+            Assert.Equal(MM(200), D(wallDuct, "Thickness"), 9);
+            Assert.Equal(MM(50), D(wallDuct, "Gap"), 9);
+            Assert.Equal("Wall", S(wallDuct, "Slv_Slv_Type"));
+            Assert.Equal("1F", S(wallDuct, "Slv_Slv_Level"));
+        }
+
+        [Fact]
+        public void NoPipeInsulationTypeGivesTheMessageAndFails()
+        {
+            var runner = new Runner();
+            runner.Start();
+            runner.Open(HostModel(pipeInsulationType: false).WriteTempFile());
+
+            string text = null;
+            var run = DialogDriver.Answer(() => runner.Run("슬리브"), form =>
+            {
+                text = string.Join(" ", form.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Where(f => f.FieldType == typeof(string)).Select(f => f.GetValue(form)));
+                form.Close();
+            });
+
+            Assert.Equal(Result.Failed, run.Result);
+            Assert.Contains("파이프 보온재 타입이 없습니다", text);
+            Assert.Empty(run.Added);
+        }
+    }
+}
