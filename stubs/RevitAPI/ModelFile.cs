@@ -101,6 +101,7 @@ namespace RevitStandIn
                     v.IsOpen = (bool?)j["open"] ?? false;
                     if (j["zoom"] != null) { v.ZoomMin = P(j["zoom"][0]); v.ZoomMax = P(j["zoom"][1]); }
                     if (j["scale"] != null) v.Scale = (int)j["scale"];
+                    if (v is ViewSchedule vs) vs.ReadSchedule(j);
                     break;
                 case MEPCurveType t:
                     if (j["diameter"] != null) t.DefaultDiameter = (double)j["diameter"];
@@ -388,6 +389,7 @@ namespace RevitStandIn
                     j["viewDirection"] = J(v.ViewDirection); j["upDirection"] = J(v.UpDirection); j["rightDirection"] = J(v.RightDirection);
                     j["origin"] = J(v.Origin); j["scale"] = v.Scale;
                     j["open"] = v.IsOpen; j["zoom"] = new JArray(J(v.ZoomMin), J(v.ZoomMax));
+                    if (v is ViewSchedule vs) vs.WriteSchedule(j);
                     break;
                 case MEPCurveType t:
                     j["diameter"] = R(t.DefaultDiameter); j["width"] = R(t.DefaultWidth); j["height"] = R(t.DefaultHeight); j["shape"] = t.Shape.ToString();

@@ -163,5 +163,56 @@ namespace PELROLIN.Tests
             Assert.Contains("파이프 보온재 타입이 없습니다", text);
             Assert.Empty(run.Added);
         }
+        private static string[] Fields(ViewSchedule v) => Enumerable.Range(0, v.Definition.GetFieldCount()).Select(i => v.Definition.GetField(i).GetName()).ToArray();
+
+        [Fact]
+        public void SleeveScheduleListsTheSleevesWithTheParametersTheCommandWrites()
+        {
+            var runner = new Runner();
+            runner.Start();
+            var doc = runner.Open(HostModel().WriteTempFile());
+            PlaceSleeves(runner);
+
+            var run = runner.Run("슬리브 일람표");
+
+            Assert.Equal(Result.Succeeded, run.Result);
+            var schedule = (ViewSchedule)doc.GetElement(new ElementId(run.Added.Single()));
+            Assert.Equal("슬리브 일람표", schedule.Name);
+            Assert.Equal(new ElementId(BuiltInCategory.OST_GenericModel), schedule.Definition.CategoryId);
+            Assert.Equal(new[] { "Slv_Slv_Type", "Slv_Slv_Level", "Slv_Slv_InstallType", "Slv_Slv_Length", "Diameter", "Width", "Height" }, Fields(schedule));
+        }
+
+        [Fact]
+        public void BomMakesAPipeScheduleWithTheFieldsInTheOrderChosenAndCancelMakesNothing()
+        {
+            var runner = new Runner();
+            runner.Start();
+            var doc = runner.Open(TestModel.Basic().Pipe(101, new XYZ(0, 0, 5), new XYZ(20, 0, 5)).WriteTempFile());
+
+            var cancelled = DialogDriver.Answer(() => runner.Run("BOM 일람표"), form => DialogDriver.Click(form, "btnCancel"));
+            Assert.Equal(Result.Succeeded, cancelled.Result);
+            Assert.Empty(cancelled.Added);
+
+            var run = DialogDriver.Answer(() => runner.Run("BOM 일람표"), form =>
+            {
+                var cats = DialogDriver.Find<CheckedListBox>(form, "clbCategories");
+                cats.SelectedIndex = cats.Items.IndexOf("Pipes");
+                cats.SetItemChecked(cats.SelectedIndex, true);
+                var fields = DialogDriver.Find<CheckedListBox>(form, "clbFields");
+                fields.SetItemChecked(fields.Items.IndexOf("Length"), true);
+                fields.SetItemChecked(fields.Items.IndexOf("Diameter"), true);
+                DialogDriver.Click(form, "btnOK");
+            });
+
+            Assert.Equal(Result.Succeeded, run.Result);
+            var schedule = (ViewSchedule)doc.GetElement(new ElementId(run.Added.Single()));
+            Assert.Equal(new ElementId(BuiltInCategory.OST_PipeCurves), schedule.Definition.CategoryId);
+            Assert.Equal(new[] { "Length", "Diameter" }, Fields(schedule));
+            var saved = Path.GetTempFileName();
+            runner.Save(saved);
+            var written = JObject.Parse(File.ReadAllText(saved))["elements"].Single(e => (int)e["id"] == schedule.Id.IntegerValue);
+            Assert.Equal("OST_PipeCurves", (string)written["scheduleCategory"]);
+            Assert.Equal(new[] { "Length", "Diameter" }, written["fields"].Select(f => (string)f["name"]).ToArray());
+        }
     }
 }
