@@ -53,7 +53,9 @@ namespace Autodesk.Revit.Creation
         {
             if (reference == null) throw new Autodesk.Revit.Exceptions.ArgumentNullException("reference");
             var host = Doc.GetElement(reference);
-            var normal = (host as ReferencePlane)?.Normal ?? XYZ.BasisZ;
+            var normal = reference.Face != null
+                ? (host as Instance)?.GetTransform().OfVector(reference.Face.FaceNormal) ?? reference.Face.FaceNormal
+                : (host as ReferencePlane)?.Normal ?? XYZ.BasisZ;
             return FamilyInstance.Place(Doc, symbol, location, referenceDirection, normal, host?.LevelId ?? LevelFor(location), host?.Id);
         }
         public FamilyInstance NewFamilyInstance(Line line, FamilySymbol symbol, Level level, StructuralType structuralType)

@@ -31,13 +31,13 @@ namespace WELBENO.Utils
             return false;
         }
 
-        /// <summary>The outer diameters (mm) of the sizes of the named pipe type's segment; empty when there is none.</summary>
+        /// <summary>The outer diameters (mm, ascending) of the sizes of the named pipe type's segment; empty when there is none.</summary>
         public static List<double> GetPipeSegmentSizes(Document doc, string pipeTypeName)
         {
             PipeType pt = new FilteredElementCollector(doc).OfClass(typeof(PipeType)).Cast<PipeType>().FirstOrDefault(t => t.Name == pipeTypeName);
             Segment seg = pt == null ? null : doc.GetElement(pt.SegmentId) as Segment;
             if (seg == null) return new List<double>();
-            return seg.GetSizes().Select(s => Unit.FeetToMM(s.OuterDiameter)).ToList();
+            return seg.GetSizes().Select(s => Unit.FeetToMM(s.OuterDiameter)).OrderBy(d => d).ToList();
         }
     }
 }

@@ -80,13 +80,14 @@ namespace WELBENO.Utils
             return RotateVector((to - from).Normalize(), angle);
         }
 
-        /// <summary>The two end points of a curve-based element (pipe, duct, tray, conduit...).</summary>
-        public static void GetStartEndPoint(Element element, ref XYZ start, ref XYZ end)
+        /// <summary>The two end points of a curve-based element (pipe, duct, tray, conduit...); false when it has no location line.</summary>
+        public static bool GetStartEndPoint(Element element, ref XYZ start, ref XYZ end)
         {
             LocationCurve lc = element.Location as LocationCurve;
-            if (lc == null) return;
+            if (lc == null || lc.Curve == null || !lc.Curve.IsBound) return false;
             start = lc.Curve.GetEndPoint(0);
             end = lc.Curve.GetEndPoint(1);
+            return true;
         }
 
         /// <summary>The connectors at the start and at the end of a curve-based element.</summary>
