@@ -19,7 +19,6 @@ using System.Windows.Controls;
 using Application = Autodesk.Revit.ApplicationServices.Application;
 using MessageBox = System.Windows.MessageBox;
 using System.Net.Http;
-using DevExpress.XtraEditors;
 using Newtonsoft.Json.Serialization;
 using Newtonsoft.Json;
 namespace PELROLIN

@@ -15,7 +15,6 @@ using Autodesk.Revit.DB.Structure;
 using System.IO;
 using PELROLIN.ValueClass;
 using PELROLIN.Classinfo.Form_MEP;
-using DevExpress.XtraEditors;
 using System.Windows.Forms;
 
 

@@ -33,8 +33,8 @@ namespace PELROLIN
         public int rootLogic = 0;
 
         /// <summary>
-        /// Static fields outlive a single run of the command, so the category lists grow on each
-        /// run and duplicates in the list of categories are never removed.
+        /// Static fields outlive a single run of the command, so Execute clears the lists first;
+        /// duplicates in the list of categories are kept.
         /// </summary>
         public static Document doc = null;
         public static List<Category> currentViewElementsCatList = new List<Category>();
@@ -55,11 +55,13 @@ namespace PELROLIN
             uidoc = uiapp.ActiveUIDocument;
             app = uiapp.Application;
             doc = uidoc.Document;
+            currentViewElementsCatList.Clear();
+            currentViewElementsCatName.Clear();
 
             // Collector scoped to the active view, so only elements visible in that view are
             // candidates for filtering.
             var elementsInCurrentView = new FilteredElementCollector(doc, doc.ActiveView.Id);
-            IList<Element> elementsInView = elementsInCurrentView.ToElements();
+            IList<Element> elementsInView = elementsInCurrentView.WhereElementIsNotElementType().ToElements();
             // 뷰에 있는 카테고리 목록 
             foreach (Element element in elementsInView)
             {
@@ -79,11 +81,13 @@ namespace PELROLIN
             // 폼 보여주고 대기
             PELROLIN.Revit.Tools.Cmd.Filter.FilterForm fltrForm = new PELROLIN.Revit.Tools.Cmd.Filter.FilterForm();
             fltrForm.doc = doc;
-            fltrForm.ShowDialog();
+            fltrForm.vft = this;
+            if (fltrForm.ShowDialog() != DialogResult.OK) return Result.Cancelled;
 
-            // Filtering runs after the modal form closes and uses the bundles and rootLogic of
-            // this instance, so an empty bundle list gives an empty result.
+            // Filtering runs after the form closes with OK and uses the bundles and rootLogic the
+            // form handed to this instance; the matching elements are selected.
             result = FilteringRootLogical(elementsInView.ToList());
+            uidoc.Selection.SetElementIds(result.Select(x => x.Id).ToList());
 
             return Autodesk.Revit.UI.Result.Succeeded;
         }
@@ -93,8 +97,8 @@ namespace PELROLIN
         /// </summary>
         public IList<Element> FilteringParamValue(IList<Element> elements, PELROLIN.Revit.Tools.Cmd.Filter.Data data)
         {
-            // The comparison code selects the operator: 0 equal, 1 not equal, 2 less, 3 less or
-            // equal, 4 greater, 5 greater or equal.
+            // The comparison code selects the operator as the form's list reads: 0 equal, 1 not
+            // equal, 2 greater, 3 greater or equal, 4 less, 5 less or equal.
             string category = data.category;
             string parameter = data.parameter;
             int comparison = data.comparison;
@@ -115,42 +119,43 @@ namespace PELROLIN
                 {
                     // 선택한 카테고리명과 해당 element의 카테고리명이 같은것만 실시
                     Parameter param = element.LookupParameter(parameter);
+                    // Lengths are compared in whole millimetres, the unit the form offers values in.
+                    double pv = param != null && param.StorageType == StorageType.Double ? Math.Round(Unit.FeetToMM(param.AsDouble())) : param?.AsDouble() ?? 0;
                     switch (comparison)
                     {
                         case 0:
-                            // Equality goes through a tolerance compare, since AsDouble returns
-                            // internal-unit doubles that rarely match a typed value exactly.
-                            if (param != null && WELBENO.Utils.Util.fuzzyEqual(param.AsDouble(), value))
+                            // Equality goes through a tolerance compare.
+                            if (param != null && WELBENO.Utils.Util.fuzzyEqual(pv, value))
                             {
                                 res.Add(element);
                             }
                             break;
                         case 1:
-                            if (param != null && !WELBENO.Utils.Util.fuzzyEqual(param.AsDouble(), value))
+                            if (param != null && !WELBENO.Utils.Util.fuzzyEqual(pv, value))
                             {
                                 res.Add(element);
                             }
                             break;
                         case 2:
-                            if (param != null && param.AsDouble() < value)
+                            if (param != null && pv > value)
                             {
                                 res.Add(element);
                             }
                             break;
                         case 3:
-                            if (param != null && param.AsDouble() <= value)
+                            if (param != null && pv >= value)
                             {
                                 res.Add(element);
                             }
                             break;
                         case 4:
-                            if (param != null && param.AsDouble() > value)
+                            if (param != null && pv < value)
                             {
                                 res.Add(element);
                             }
                             break;
                         case 5:
-                            if (param != null && param.AsDouble() >= value)
+                            if (param != null && pv <= value)
                             {
                                 res.Add(element);
                             }
@@ -248,8 +253,7 @@ namespace PELROLIN
             {
                 List<Element> oneBundleElements = null;
                 // Each filter pre-narrows the view elements and then the whole bundle is applied
-                // again on that subset; successive rounds are intersected regardless of the
-                // bundle's own logic.
+                // again on that subset; successive rounds are joined by the bundle's own logic.
                 foreach (var data in bundle.data)// 통합묶음 내에서 단위필터들을 하나씩 적용
                 {
                     List<Element> rhsList = new List<Element>();// 중간단계 결과 리스트
@@ -264,7 +268,7 @@ namespace PELROLIN
                         rhsList = FilteringLogical(bundle, filteredList);
 
                         // lhsList와 rhsList에 남은 원소가 중복되는 요소들
-                        oneBundleElements = DuplicateElement(rhsList, oneBundleElements);
+                        oneBundleElements = bundle.logical == 1 ? rhsList.Union(oneBundleElements).ToList() : DuplicateElement(rhsList, oneBundleElements);
                     }
                 }
 

@@ -72,7 +72,7 @@ namespace PELROLIN.Revit.Tools.Cmd.ColorSort
             // Only elements visible in the active view are collected.
             var c = new FilteredElementCollector(this.doc, this.doc.ActiveView.Id);
 
-            var list = c.ToElements();
+            var list = c.WhereElementIsNotElementType().ToElements();
 
             List<CategoryInfo> selCatList = new List<CategoryInfo>();
             foreach (var elem in list) {

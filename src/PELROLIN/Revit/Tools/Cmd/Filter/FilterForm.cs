@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using DevExpress.Utils.Layout;
-using DevExpress.XtraEditors.Popup;
 using Newtonsoft.Json;
 using Application = Autodesk.Revit.ApplicationServices.Application;
 using Bundle = PELROLIN.Revit.Tools.Cmd.Filter.Bundle;
@@ -35,6 +34,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Filter
 
         string selCat = null;
         List<Bundle> lst_Bundle = new List<Bundle>();
+        public VisibleFilter vft;
         public FilterForm()
         {
             InitializeComponent();
@@ -72,7 +72,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Filter
             //그리드에 카테고리를 보여준다.
             FilteredElementCollector collector = new FilteredElementCollector(doc, doc.ActiveView.Id);
 
-            IList<Element> elems = collector.ToElements();
+            IList<Element> elems = collector.WhereElementIsNotElementType().ToElements();
             List<CategoryInfo> catInfoList = new List<CategoryInfo>();
             
             foreach (Element myElem in elems)
@@ -113,7 +113,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Filter
 
             if(lastdt != null)
             {   
-                lastdt.data.category = grd_Category.CurrentRow.DataBoundItem.ToString();
+                lastdt.data.category = (grd_Category.CurrentRow.DataBoundItem as CategoryInfo).Name;
             }
         }
 
@@ -367,7 +367,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Filter
             {
                 (lastdt.ctrl as UserControlValue).cb_Values.DataSource = null;
                 (lastdt.ctrl as UserControlValue).cb_Values.DataSource = svStrList;
-                lastdt.data.parameter = grd_Parameter.CurrentRow.DataBoundItem.ToString();
+                lastdt.data.parameter = (grd_Parameter.CurrentRow.DataBoundItem as ParameterInfo).Name;
             }
             
         }
@@ -547,11 +547,8 @@ namespace PELROLIN.Revit.Tools.Cmd.Filter
                 }
                 else if (item.ctrl is UserControlSet)
                 {
-                    // Each nested set closes the bundle collected so far and passes it on with
-                    // that set's logic.
-                    sBundle.logical = item.data.logical;
-                    lst_Bundle.Add(sBundle);
-                    sBundle.Clear();
+                    // Each nested set makes a bundle of its own, with its own logic.
+                    setlst.Add(item.ctrl as UserControlSet);
                 }
                 else
                 {
@@ -562,9 +559,12 @@ namespace PELROLIN.Revit.Tools.Cmd.Filter
             }
          
  
+            // The rules directly under this set form its bundle.
+            sBundle.logical = logic;
+            if (sBundle.data.Count > 0) lst_Bundle.Add(sBundle);
             foreach (UserControlSet co in setlst)
             {
-                GetFilterBundle(co.uuidString);
+                if (GetFilterBundle(co.uuidString) == 99) return 99;
             }
 
             return logic;
@@ -583,8 +583,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Filter
             tablePanel1.Controls.Add(add);
             filterData.findNode(set.uuidString).AddChild(new Frame(add.uuidString));
             filterData.findNode(add.uuidString).ctrl = add;
-            // The parent's logic is taken from the new set's combo box at the time it is created.
-            filterData.findNode(set.uuidString).data.logical = add.cb_Logic.SelectedIndex;
+            filterData.findNode(add.uuidString).data.logical = add.cb_Logic.SelectedIndex;
             int newRow = -1;
             // Indexes are recomputed before the row is added so the new node gets its place in
             // tree order.
@@ -639,13 +638,13 @@ namespace PELROLIN.Revit.Tools.Cmd.Filter
             tablePanel1.Controls.Add(add);            
             filterData.findNode(set.uuidString).AddChild(new Frame(add.uuidString));
             filterData.findNode(add.uuidString).ctrl = add;
-            if (add.cb_Values.SelectedItem != null) filterData.findNode(set.uuidString).data.value = add.cb_Values.SelectedItem.ToString();
+            if (add.cb_Values.SelectedItem != null) filterData.findNode(add.uuidString).data.value = add.cb_Values.SelectedItem.ToString();
             // The new rule becomes the target of later category and parameter clicks.
             lastdt = filterData.findNode(add.uuidString);
             if (grd_Parameter.CurrentRow != null)
             {
-                filterData.findNode(set.uuidString).data.category = grd_Category.CurrentRow.DataBoundItem.ToString();
-                filterData.findNode(set.uuidString).data.parameter = grd_Parameter.CurrentRow.DataBoundItem.ToString();
+                filterData.findNode(add.uuidString).data.category = (grd_Category.CurrentRow.DataBoundItem as CategoryInfo).Name;
+                filterData.findNode(add.uuidString).data.parameter = (grd_Parameter.CurrentRow.DataBoundItem as ParameterInfo).Name;
             }
 
             int newRow = -1;
@@ -732,8 +731,8 @@ namespace PELROLIN.Revit.Tools.Cmd.Filter
             // Later parameter clicks refill this rule's value list and record the parameter on it.
             lastdt = filterData.findNode(add.uuidString);
             if(add.cb_Values.SelectedItem != null) filterData.findNode(add.uuidString).data.value = add.cb_Values.SelectedItem.ToString();
-            filterData.findNode("first").data.category = grd_Category.CurrentRow.DataBoundItem.ToString();
-            filterData.findNode("first").data.parameter = grd_Parameter.CurrentRow.DataBoundItem.ToString();
+            filterData.findNode(add.uuidString).data.category = (grd_Category.CurrentRow.DataBoundItem as CategoryInfo).Name;
+            filterData.findNode(add.uuidString).data.parameter = (grd_Parameter.CurrentRow.DataBoundItem as ParameterInfo).Name;
 
             this.tablePanel1.SetCell(add, this.tablePanel1.Rows.Count - 1, 0);
         }
@@ -840,16 +839,16 @@ namespace PELROLIN.Revit.Tools.Cmd.Filter
         {
             
             // The bundles are collected by walking the tree from the root set "first".
+            lst_Bundle.Clear();
             int rootLogic = GetFilterBundle("first");
+            if (rootLogic == 99) return;
 
-            VisibleFilter vft = new VisibleFilter();
-
-            // The filter receives the bundles gathered by GetFilterBundle and the root logic
-            // index.
+            // The running command receives the bundles gathered by GetFilterBundle and the root
+            // logic index.
             vft.bundles = lst_Bundle;
             vft.rootLogic = rootLogic;
 
-            string _test = vft.result.Count.ToString();
+            DialogResult = DialogResult.OK;
         }
     }
 }

@@ -9,6 +9,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Filter
         public int Idx { get; set; }
 
         public Data data { get; set; }
+        [Newtonsoft.Json.JsonIgnore] // the row control is not part of the rules written out
         public System.Windows.Forms.Control ctrl { get; set; }
 
         public Frame(string id)

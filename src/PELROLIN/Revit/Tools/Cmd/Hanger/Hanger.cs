@@ -8,7 +8,6 @@ using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Selection;
 
-using DevExpress.XtraEditors;
 using Newtonsoft.Json;
 
 using PELROLIN.Revit.Util;

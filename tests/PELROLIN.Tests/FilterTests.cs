@@ -1,0 +1,154 @@
+// 필터 (PELROLIN.VisibleFilter + FilterForm): rules built in the dialog select the matching elements of the active view.
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using Newtonsoft.Json.Linq;
+using PELROLIN.Revit.Tools;
+using PELROLIN.Revit.Tools.Cmd.Filter;
+using RevitHost;
+using Xunit;
+
+namespace PELROLIN.Tests
+{
+    public class FilterTests : IDisposable
+    {
+        private static readonly FieldInfo Valid = typeof(WorkMain).GetField("m_bValid", BindingFlags.NonPublic | BindingFlags.Instance);
+        public FilterTests() => Valid.SetValue(WorkMain.GetInstance(), true);
+        public void Dispose() => Valid.SetValue(WorkMain.GetInstance(), false);
+
+        /// <summary>Pipes 101-103 of 25, 65 and 100 mm and a 300 x 200 mm duct 201, all in the active plan.</summary>
+        public static Runner Start()
+        {
+            var model = TestModel.Basic()
+                .Pipe(101, new XYZ(0, 0, 10), new XYZ(20, 0, 10), 25 / 304.8)
+                .Pipe(102, new XYZ(0, 5, 10), new XYZ(20, 5, 10), 65 / 304.8)
+                .Pipe(103, new XYZ(0, 9, 10), new XYZ(20, 9, 10), 100 / 304.8)
+                .Add(new JObject { ["id"] = 5, ["class"] = "DuctType", ["name"] = "Rect", ["shape"] = "Rectangular" })
+                .Add(new JObject { ["id"] = 6, ["class"] = "MechanicalSystemType", ["name"] = "Supply Air" })
+                .Add(new JObject
+                {
+                    ["id"] = 201, ["class"] = "Duct", ["type"] = 5, ["system"] = 6, ["level"] = 1, ["width"] = 300 / 304.8, ["height"] = 200 / 304.8,
+                    ["curve"] = new JArray(new JArray(0, 20, 10), new JArray(20, 20, 10)),
+                });
+            var runner = new Runner();
+            runner.Start();
+            runner.Open(model.WriteTempFile());
+            return runner;
+        }
+
+        /// <summary>A user's click on the grid row showing that text.</summary>
+        public static void ClickCell(Control form, string grid, string text)
+        {
+            var g = DialogDriver.Find<DataGridView>(form, grid);
+            var row = g.Rows.Cast<DataGridViewRow>().First(r => (string)r.Cells[0].Value == text);
+            g.CurrentCell = row.Cells[0];
+            typeof(DataGridView).GetMethod("OnCellClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(g, new object[] { new DataGridViewCellEventArgs(0, row.Index) });
+        }
+
+        /// <summary>규칙 추가 in the given row (the root's panel1 or a set), then category, parameter, comparison and value of the new rule.</summary>
+        private static void Rule(Form form, Control addIn, string category, string parameter, int comparison, string value)
+        {
+            DialogDriver.Click(addIn, "btn_AddRule");
+            // Mono's grid fails to rebind a shorter list while its old position is past the end
+            ((BindingSource)form.GetType().GetField("ParamInfoBindingSource", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form)).Position = 0;
+            ClickCell(form, "grd_Category", category);
+            ClickCell(form, "grd_Parameter", parameter);
+            var rule = DialogDriver.Find<Control>(form, "tablePanel1").Controls.OfType<UserControlValue>().Last();
+            DialogDriver.Find<ComboBox>(rule, "cb_Comparison").SelectedIndex = comparison;
+            if (value != null) rule.cb_Values.SelectedItem = value;
+        }
+
+        private static void FirstPick(Form form)
+        {
+            ClickCell(form, "grd_Category", "Pipes");
+            ClickCell(form, "grd_Parameter", "Diameter");
+        }
+
+        public static System.Collections.Generic.IEnumerable<Control> All(Control c) => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x)));
+
+        private static int[] Selected(Runner runner) => runner.UIDocument.Selection.GetElementIds().Select(i => i.IntegerValue).OrderBy(i => i).ToArray();
+
+        [Fact]
+        public void DiameterAtLeast65SelectsTheTwoLargerPipes()
+        {
+            var runner = Start();
+            var run = DialogDriver.Answer(() => runner.Run("필터"), form =>
+            {
+                FirstPick(form);
+                Rule(form, DialogDriver.Find<Panel>(form, "panel1"), "Pipes", "Diameter", 3, "65");
+                DialogDriver.Click(form, "btn_Confirm");
+            });
+            Assert.Equal(Result.Succeeded, run.Result);
+            Assert.Equal(new[] { 102, 103 }, Selected(runner));
+        }
+
+        [Fact]
+        public void OrSetAddsItsRulesToTheRootRule()
+        {
+            var runner = Start();
+            var run = DialogDriver.Answer(() => runner.Run("필터"), form =>
+            {
+                FirstPick(form);
+                DialogDriver.Find<ComboBox>(DialogDriver.Find<Panel>(form, "panel1"), "cb_Logic").SelectedIndex = 1;
+                Rule(form, DialogDriver.Find<Panel>(form, "panel1"), "Pipes", "Diameter", 3, "65");
+                DialogDriver.Click(DialogDriver.Find<Panel>(form, "panel1"), "btn_AddSet");
+                var set = DialogDriver.Find<Control>(form, "tablePanel1").Controls.OfType<UserControlSet>().Last();
+                set.cb_Logic.SelectedIndex = 1;
+                Rule(form, set, "Ducts", "Width", 0, "300");
+                Rule(form, set, "Pipes", "Diameter", 5, "25");
+                DialogDriver.Click(form, "btn_Confirm");
+            });
+            Assert.Equal(Result.Succeeded, run.Result);
+            Assert.Equal(new[] { 101, 102, 103, 201 }, Selected(runner));
+        }
+
+        [Fact]
+        public void RuleWithoutANumberShowsTheMessageAndFiltersNothing()
+        {
+            var runner = Start();
+            string message = null;
+            var run = DialogDriver.Answer(() => runner.Run("필터"), form =>
+            {
+                FirstPick(form);
+                Rule(form, DialogDriver.Find<Panel>(form, "panel1"), "Pipes", "Reference Level", 0, null);
+                DialogDriver.Answer(() => { DialogDriver.Click(form, "btn_Confirm"); return 0; }, box =>
+                {
+                    message = (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(box);
+                    box.DialogResult = DialogResult.OK;
+                });
+                Assert.True(form.Visible, "the dialog stays open");
+                DialogDriver.Click(form, "btn_Close");
+            });
+            Assert.Equal("해당 카테고리는 조건으로 사용 할 수 없습니다.", message);
+            Assert.Equal(Result.Cancelled, run.Result);
+            Assert.Empty(Selected(runner));
+        }
+
+        [Fact]
+        public void ExportWritesTheRulesToTheFtrFile()
+        {
+            var runner = Start();
+            var file = Path.Combine(Path.GetTempPath(), runner.Document.Title + "_settings.ftr");
+            File.Delete(file);
+            DialogDriver.Answer(() => runner.Run("필터"), form =>
+            {
+                FirstPick(form);
+                Rule(form, DialogDriver.Find<Panel>(form, "panel1"), "Pipes", "Diameter", 3, "65");
+                DialogDriver.Answer(() => { DialogDriver.Click(form, "btn_Export"); return 0; }, save =>
+                {
+                    var name = All(save).OfType<ComboBox>().First(c => c.Text.EndsWith(".ftr"));
+                    name.Text = Path.Combine(Path.GetTempPath(), name.Text);
+                    All(save).OfType<Button>().First(b => b.Text.Contains("Save")).PerformClick();
+                });
+                DialogDriver.Click(form, "btn_Close");
+            });
+            var json = JToken.Parse(JToken.Parse(File.ReadAllText(file)).ToString());
+            var rule = json["child"][0]["data"];
+            Assert.Equal(new[] { "Pipes", "Diameter", "65", "3" }, new[] { (string)rule["category"], (string)rule["parameter"], (string)rule["value"], (string)rule["comparison"] });
+        }
+    }
+}
