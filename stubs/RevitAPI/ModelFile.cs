@@ -388,6 +388,7 @@ namespace RevitStandIn
                     j["viewDirection"] = J(v.ViewDirection); j["upDirection"] = J(v.UpDirection); j["rightDirection"] = J(v.RightDirection);
                     j["origin"] = J(v.Origin); j["scale"] = v.Scale;
                     j["open"] = v.IsOpen; j["zoom"] = new JArray(J(v.ZoomMin), J(v.ZoomMax));
+                    if (v.OverridesJson() is JObject ov) j["overrides"] = ov;
                     break;
                 case MEPCurveType t:
                     j["diameter"] = R(t.DefaultDiameter); j["width"] = R(t.DefaultWidth); j["height"] = R(t.DefaultHeight); j["shape"] = t.Shape.ToString();

@@ -1,3 +1,5 @@
+using CategoryInfo = PELROLIN.Revit.Tools.Cmd.Filter.CategoryInfo;
+
 namespace PELROLIN.Revit.Tools.Cmd.ColorSort
 {
     partial class ColorSortForm
@@ -413,7 +415,7 @@ namespace PELROLIN.Revit.Tools.Cmd.ColorSort
             // 
             // ValueBindingSource
             // 
-            this.ValueBindingSource.DataSource = typeof(ColorSelectByValue);
+            this.ValueBindingSource.DataSource = typeof(ShowValue);
             // 
             // categoryInfoBindingSource
             // 

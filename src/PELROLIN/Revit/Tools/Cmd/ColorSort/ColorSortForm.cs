@@ -20,9 +20,12 @@ using Newtonsoft.Json.Linq;
 
 using Color = System.Drawing.Color;
 using Form = System.Windows.Forms.Form;
+using CategoryInfo = PELROLIN.Revit.Tools.Cmd.Filter.CategoryInfo;
 
 namespace PELROLIN.Revit.Tools.Cmd.ColorSort
 {
+    using Parameter = Autodesk.Revit.DB.Parameter;
+
     public partial class ColorSortForm : Form
     {
         /// <summary>
@@ -45,7 +48,7 @@ namespace PELROLIN.Revit.Tools.Cmd.ColorSort
         /// </summary>
         public bool ConfirmOrCancle = true;
 
-        private string selCat = null;
+        public string selCat = null;
         public string selParam = null;
 
         /// <summary>
@@ -307,25 +310,25 @@ namespace PELROLIN.Revit.Tools.Cmd.ColorSort
 
         private void dgv_SelectColorByRange_CellEndEdit(object sender, DataGridViewCellEventArgs e)
         {
-            // This treats column 0 as the lower bound, column 1 as the upper bound and column 2 as
-            // the colour, and runs only after a column 1 edit on the range tab.
+            // The Designer's columns: 0 the colour, 1 the lower bound, 2 the upper bound. This runs
+            // only after an upper bound edit on the range tab.
             if (this.dgv_SelectColorByRange.SelectedCells[0].Value != null
-               && this.dgv_SelectColorByRange.SelectedCells[0].ColumnIndex == 1
+               && this.dgv_SelectColorByRange.SelectedCells[0].ColumnIndex == 2
                && !ValueOrRange)
             {
                 for (int i = 0; i < this.dgv_SelectColorByRange.Rows.Count; i++)
                 {
-                    if (this.dgv_SelectColorByRange.Rows[i].Cells[1].Value != null)
+                    if (this.dgv_SelectColorByRange.Rows[i].Cells[2].Value != null)
                     {
-                        var value1 = this.dgv_SelectColorByRange.Rows[i].Cells[1].Value.ToString();
+                        var value1 = this.dgv_SelectColorByRange.Rows[i].Cells[2].Value.ToString();
                         // The next row's lower bound becomes this row's upper bound plus one. For
                         // example, an upper bound of 1000 gives the next row 1001. This applies
                         // only where the next row already has a lower bound.
                         var ddV = Convert.ToDouble(value1) + 1;
 
-                        if (this.dgv_SelectColorByRange.Rows[i + 1].Cells[0].Value != null)
+                        if (this.dgv_SelectColorByRange.Rows[i + 1].Cells[1].Value != null)
                         {
-                            this.dgv_SelectColorByRange.Rows[i + 1].Cells[0].Value = ddV;
+                            this.dgv_SelectColorByRange.Rows[i + 1].Cells[1].Value = ddV;
                         }
                     }
                 }
@@ -433,8 +436,8 @@ namespace PELROLIN.Revit.Tools.Cmd.ColorSort
                     SelectColorByRange scr = this.dgv_SelectColorByRange.Rows[i].DataBoundItem as SelectColorByRange;
                     if (scr != null)
                     {
-                        this.dgv_SelectColorByRange.Rows[i].Cells[2].Style.BackColor = scr.SelCol;
-                        this.dgv_SelectColorByRange.Rows[i].Cells[2].Style.SelectionBackColor = scr.SelCol;
+                        this.dgv_SelectColorByRange.Rows[i].Cells[0].Style.BackColor = scr.SelCol;
+                        this.dgv_SelectColorByRange.Rows[i].Cells[0].Style.SelectionBackColor = scr.SelCol;
 
                     }
                 }
@@ -444,7 +447,7 @@ namespace PELROLIN.Revit.Tools.Cmd.ColorSort
         private void dgv_SelectColorByRange_CellMouseUp(object sender, DataGridViewCellMouseEventArgs e)
         {
             if (this.dgv_SelectColorByRange.CurrentCell != null
-                && this.dgv_SelectColorByRange.CurrentCell.ColumnIndex == 2)
+                && this.dgv_SelectColorByRange.CurrentCell.ColumnIndex == 0)
             {
                 SelectColorByRange scr = this.dgv_SelectColorByRange.CurrentRow.DataBoundItem as SelectColorByRange;
                 if (scr != null)
@@ -501,7 +504,7 @@ namespace PELROLIN.Revit.Tools.Cmd.ColorSort
                         // Reaching it ends the whole handler, skipping the rebuild below.
                         if (scr == null) return;
                         scr.SelCol = this.RandColor();
-                        this.dgv_SelectColorByRange.Rows[i].Cells[2].Style.BackColor = scr.SelCol;
+                        this.dgv_SelectColorByRange.Rows[i].Cells[0].Style.BackColor = scr.SelCol;
                     }
 
                     CategoryInfo category = this.dgv_Category.CurrentRow.DataBoundItem as CategoryInfo;
@@ -527,7 +530,7 @@ namespace PELROLIN.Revit.Tools.Cmd.ColorSort
                         {
                             SelectColorByRange scr = new SelectColorByRange();
 
-                            if (this.dgv_SelectColorByRange.Rows[i].Cells[0].Value == null)
+                            if (this.dgv_SelectColorByRange.Rows[i].Cells[1].Value == null)
                             {
 
                             }
@@ -535,9 +538,9 @@ namespace PELROLIN.Revit.Tools.Cmd.ColorSort
                             {
                                 // Bound cells are unboxed directly, so they must hold double
                                 // values.
-                                double d = (double)this.dgv_SelectColorByRange.Rows[i].Cells[0].Value;
-                                double u = (double)this.dgv_SelectColorByRange.Rows[i].Cells[1].Value;
-                                Color sc = this.dgv_SelectColorByRange.Rows[i].Cells[2].Style.BackColor;
+                                double d = (double)this.dgv_SelectColorByRange.Rows[i].Cells[1].Value;
+                                double u = (double)this.dgv_SelectColorByRange.Rows[i].Cells[2].Value;
+                                Color sc = this.dgv_SelectColorByRange.Rows[i].Cells[0].Style.BackColor;
 
                                 scr.Down = d;
                                 scr.Up = u;
@@ -767,11 +770,11 @@ namespace PELROLIN.Revit.Tools.Cmd.ColorSort
                         {
                             SelectColorByRange scr = new SelectColorByRange();
 
-                            if (this.dgv_SelectColorByRange.Rows[i].Cells[0].Value != null)
+                            if (this.dgv_SelectColorByRange.Rows[i].Cells[1].Value != null)
                             {
-                                double d = (double)this.dgv_SelectColorByRange.Rows[i].Cells[0].Value;
-                                double u = (double)this.dgv_SelectColorByRange.Rows[i].Cells[1].Value;
-                                Color sc = this.dgv_SelectColorByRange.Rows[i].Cells[2].Style.BackColor;
+                                double d = (double)this.dgv_SelectColorByRange.Rows[i].Cells[1].Value;
+                                double u = (double)this.dgv_SelectColorByRange.Rows[i].Cells[2].Value;
+                                Color sc = this.dgv_SelectColorByRange.Rows[i].Cells[0].Style.BackColor;
 
                                 scr.Down = d;
                                 scr.Up = u;
@@ -876,9 +879,9 @@ namespace PELROLIN.Revit.Tools.Cmd.ColorSort
                             {
                                 SelectColorByRange scr = new SelectColorByRange();
 
-                                var d = this.dgv_SelectColorByRange.Rows[i].Cells[0].Value;
-                                var u = this.dgv_SelectColorByRange.Rows[i].Cells[1].Value;
-                                Color sc = this.dgv_SelectColorByRange.Rows[i].Cells[2].Style.BackColor;
+                                var d = this.dgv_SelectColorByRange.Rows[i].Cells[1].Value;
+                                var u = this.dgv_SelectColorByRange.Rows[i].Cells[2].Value;
+                                Color sc = this.dgv_SelectColorByRange.Rows[i].Cells[0].Style.BackColor;
 
                                 // Rows missing a bound, or with equal bounds, are skipped. This
                                 // matches the Down equal to Up stop used when importing.
@@ -887,8 +890,8 @@ namespace PELROLIN.Revit.Tools.Cmd.ColorSort
                                     continue;
                                 }
 
-                                scr.Down = (double)this.dgv_SelectColorByRange.Rows[i].Cells[0].Value;
-                                scr.Up = (double)this.dgv_SelectColorByRange.Rows[i].Cells[1].Value;
+                                scr.Down = (double)this.dgv_SelectColorByRange.Rows[i].Cells[1].Value;
+                                scr.Up = (double)this.dgv_SelectColorByRange.Rows[i].Cells[2].Value;
                                 scr.SelCol = sc;
 
                                 this.scrList.Add(scr);

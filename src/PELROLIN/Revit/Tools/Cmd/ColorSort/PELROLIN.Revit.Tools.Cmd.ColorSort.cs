@@ -664,9 +664,9 @@ namespace PELROLIN.Revit.Tools.Cmd.ColorSort
 
                 List<Autodesk.Revit.DB.ElementId> eltIdList = new List<Autodesk.Revit.DB.ElementId>();
 
-                foreach (Autodesk.Revit.DB.Element e in pc.ParamBySelElem)
+                foreach (Autodesk.Revit.DB.Element elt in pc.ParamBySelElem)
                 {
-                    Autodesk.Revit.DB.ElementId eltId = e.Id;
+                    Autodesk.Revit.DB.ElementId eltId = elt.Id;
                     eltIdList.Add(eltId);
                 }
 

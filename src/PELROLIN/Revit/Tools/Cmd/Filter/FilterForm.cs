@@ -12,6 +12,8 @@ using Bundle = PELROLIN.Revit.Tools.Cmd.Filter.Bundle;
 
 namespace PELROLIN.Revit.Tools.Cmd.Filter
 {
+    using Parameter = Autodesk.Revit.DB.Parameter;
+
     public partial class FilterForm : System.Windows.Forms.Form
     {
         public List<ParameterInfo> piList = new List<ParameterInfo>();
