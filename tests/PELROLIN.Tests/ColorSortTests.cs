@@ -1,0 +1,117 @@
+// 색상 지정 (PELROLIN.ColorSort + ColorSortForm): each pipe of the active view gets the colour of its diameter, or of the range holding it.
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using PELROLIN.Revit.Tools;
+using PELROLIN.Revit.Tools.Cmd.ColorSort;
+using RevitHost;
+using Xunit;
+
+namespace PELROLIN.Tests
+{
+    public class ColorSortTests : IDisposable
+    {
+        private static readonly FieldInfo Valid = typeof(WorkMain).GetField("m_bValid", BindingFlags.NonPublic | BindingFlags.Instance);
+        public ColorSortTests() => Valid.SetValue(WorkMain.GetInstance(), true);
+        public void Dispose() => Valid.SetValue(WorkMain.GetInstance(), false);
+
+        private static string Colour(Runner runner, int id)
+        {
+            var c = runner.Document.ActiveView.GetElementOverrides(new ElementId(id)).ProjectionLineColor;
+            return c.Red + "," + c.Green + "," + c.Blue;
+        }
+
+        private static void PickPipesDiameter(Form form)
+        {
+            FilterTests.ClickCell(form, "dgv_Category", "Pipes");
+            FilterTests.ClickCell(form, "dgv_Parameter", "Diameter");
+        }
+
+        /// <summary>Mono's file dialog: types the file name and clicks Open/Save.</summary>
+        private static void AnswerFile(Form dialog, string path)
+        {
+            var owner = dialog.GetType().GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog);
+            object Field(string name) => typeof(FileDialog).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+            ((ComboBox)Field("fileNameComboBox")).Text = path;
+            ((Button)Field("openSaveButton")).PerformClick();
+        }
+
+        [Fact]
+        public void ByValueEachDiameterGetsItsOwnColourAndImportRestoresTheRules()
+        {
+            var file = Path.Combine(Path.GetTempPath(), "pelrolin-colour-" + Guid.NewGuid().ToString("N") + ".kins");
+            var first = FilterTests.Start();
+            var run = DialogDriver.Answer(() => first.Run("색상 지정"), form =>
+            {
+                PickPipesDiameter(form);
+                DialogDriver.Click(form, "btn_Random");
+                DialogDriver.Answer(() => { DialogDriver.Click(form, "btn_Export"); return 0; }, d => AnswerFile(d, file));
+                DialogDriver.Click(form, "btn_Confirm");
+            });
+            Assert.Equal(Result.Succeeded, run.Result);
+            var colours = new[] { 101, 102, 103 }.Select(id => Colour(first, id)).ToList();
+            Assert.Equal(3, colours.Distinct().Count());
+            Assert.DoesNotContain("0,0,0", colours);
+            Assert.Equal("0,0,0", Colour(first, 201));
+            Assert.Contains("\"overrides\"", File.ReadAllText(Save(first)));
+
+            var second = FilterTests.Start();
+            DialogDriver.Answer(() => second.Run("색상 지정"), form =>
+            {
+                PickPipesDiameter(form);
+                DialogDriver.Answer(() => { DialogDriver.Click(form, "btn_Import"); return 0; }, d => AnswerFile(d, file));
+                DialogDriver.Click(form, "btn_Confirm");
+            });
+            Assert.Equal(colours, new[] { 101, 102, 103 }.Select(id => Colour(second, id)).ToList());
+        }
+
+        private static string Save(Runner runner)
+        {
+            var path = Path.GetTempFileName();
+            runner.Save(path);
+            return path;
+        }
+
+        [Fact]
+        public void ByRangeColoursEachPipeByItsRangeAndCancelChangesNothing()
+        {
+            var runner = FilterTests.Start();
+            void Ranges(Form form)
+            {
+                PickPipesDiameter(form);
+                DialogDriver.Find<TabControl>(form, "tc_SelectMod").SelectedIndex = 1;
+                var grid = DialogDriver.Find<DataGridView>(form, "dgv_SelectColorByRange");
+                grid.AllowUserToAddRows = false; // Mono's new-row placeholder breaks when rows are added; the rows are added to the grid's list as typing does
+                var rows = (BindingSource)grid.DataSource;
+                rows.Add(new SelectColorByRange { Down = 0, Up = 60 });
+                rows.Add(new SelectColorByRange { Down = 60, Up = 200 });
+                foreach (var (row, colour) in new[] { (0, System.Drawing.Color.Red), (1, System.Drawing.Color.Blue) })
+                {
+                    grid.CurrentCell = grid.Rows[row].Cells[0];
+                    DialogDriver.Answer(() =>
+                    {
+                        typeof(DataGridView).GetMethod("OnCellMouseUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid,
+                            new object[] { new DataGridViewCellMouseEventArgs(0, row, 1, 1, new MouseEventArgs(MouseButtons.Left, 1, 1, 1, 0)) });
+                        return 0;
+                    }, d =>
+                    {
+                        ((ColorDialog)d.GetType().GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(d)).Color = colour;
+                        d.DialogResult = DialogResult.OK;
+                    });
+                }
+            }
+
+            var cancelled = DialogDriver.Answer(() => runner.Run("색상 지정"), form => { Ranges(form); DialogDriver.Click(form, "btn_Close"); });
+            Assert.Equal(Result.Cancelled, cancelled.Result);
+            Assert.Empty(cancelled.Changed);
+
+            var run = DialogDriver.Answer(() => runner.Run("색상 지정"), form => { Ranges(form); DialogDriver.Click(form, "btn_Confirm"); });
+            Assert.Equal(Result.Succeeded, run.Result);
+            Assert.Equal(new[] { "255,0,0", "0,0,255", "0,0,255" }, new[] { 101, 102, 103 }.Select(id => Colour(runner, id)));
+        }
+    }
+}
