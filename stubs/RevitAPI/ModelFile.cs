@@ -396,6 +396,7 @@ namespace RevitStandIn
                     j["open"] = v.IsOpen; j["zoom"] = new JArray(J(v.ZoomMin), J(v.ZoomMax));
                     if (v.SketchPlane != null) j["sketchPlane"] = v.SketchPlane.Id.IntegerValue;
                     if (v is ViewSchedule vs) vs.WriteSchedule(j);
+                    if (v.OverridesJson() is JObject ov) j["overrides"] = ov;
                     break;
                 case MEPCurveType t:
                     j["diameter"] = R(t.DefaultDiameter); j["width"] = R(t.DefaultWidth); j["height"] = R(t.DefaultHeight); j["shape"] = t.Shape.ToString();
