@@ -20,7 +20,7 @@ namespace PELROLIN.Tests
 
             Assert.Contains("PELROLIN", runner.UIApplication.GetRibbonTabs());
             var names = runner.UIApplication.GetRibbonPanels("PELROLIN").SelectMany(p => p.GetItems()).Select(i => i.Name).ToList();
-            foreach (var expected in new[] { "신축" })
+            foreach (var expected in new[] { "신축", "인증", "계산", "가대", "묶음" })
                 Assert.Contains(expected, names);
             Assert.Contains("tab PELROLIN", runner.Output);
         }
