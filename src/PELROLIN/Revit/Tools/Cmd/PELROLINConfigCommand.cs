@@ -7,6 +7,7 @@ namespace PELROLIN.Revit.Tools.Cmd {
     using Autodesk.Revit.DB.Plumbing;
     using Autodesk.Revit.UI;
     using Autodesk.Revit.UI.Selection;
+    using PELROLIN.Revit.Tools.AvoidObstruction;
     using PELROLIN.Revit.Tools.License;
     using PELROLIN.Revit.Tools.Properties;
     using PELROLIN.Revit.Tools.Utils;
