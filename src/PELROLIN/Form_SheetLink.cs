@@ -928,7 +928,7 @@ namespace PELROLIN
                                     // Column width is AutoFit width plus 2.5 characters. For
                                     // example, 10.0 becomes 12.5.
                                     exWs.get_Range(exWs.Cells[1, j], exWs.Cells[1, j]).ColumnWidth = a + 2.5;
-                                    exWs.get_Range(exWs.Cells[1, j], exWs.Cells[1, j]).Interior.Color = ColorTranslator.ToOle(ColHeaderClr);
+                                    exWs.get_Range(exWs.Cells[1, j], exWs.Cells[1, j]).Interior.Color = ColHeaderClr;
                                     j++;
                                 }
                             }
@@ -952,7 +952,7 @@ namespace PELROLIN
                                 // order as the headers, so values line up with their header
                                 // columns. That only holds if the header loop and this loop filter
                                 // by the same category test.
-                                exWs.Cells[i, j++] = elemLst[m].Id.IntegerValue;
+                                exWs.Cells[i, j++] = elemLst[m].Id;
 
                                 foreach (ParameterInfo param in tParamInfo)
                                 {
@@ -969,11 +969,11 @@ namespace PELROLIN
                                         {
                                             Parameter param_inst = elemLst[m].get_Parameter(definition);
                                             if (param_inst.IsReadOnly == true)
-                                                exWs.get_Range(exWs.Cells[i, j], exWs.Cells[i, j]).Interior.Color = ColorTranslator.ToOle(PastelRed);
+                                                exWs.get_Range(exWs.Cells[i, j], exWs.Cells[i, j]).Interior.Color = PastelRed;
 
                                             if (param_inst.Id.IntegerValue == -1002050 || param_inst.Id.IntegerValue == -1002051 ||
                                                 param_inst.Id.IntegerValue == -1002052)
-                                                exWs.get_Range(exWs.Cells[i, j], exWs.Cells[i, j]).Interior.Color = ColorTranslator.ToOle(PastelRed);
+                                                exWs.get_Range(exWs.Cells[i, j], exWs.Cells[i, j]).Interior.Color = PastelRed;
 
                                             if (param_inst.StorageType.ToString() == "Integer" || param_inst.StorageType.ToString() == "String" ||
                                                 param_inst.StorageType.ToString() == "ElementId" || param_inst.StorageType.ToString() == "None")
@@ -994,11 +994,11 @@ namespace PELROLIN
                                                 continue;
 
                                             if (param_tye.IsReadOnly == true)
-                                                exWs.get_Range(exWs.Cells[i, j], exWs.Cells[i, j]).Interior.Color = ColorTranslator.ToOle(PastelRed);
+                                                exWs.get_Range(exWs.Cells[i, j], exWs.Cells[i, j]).Interior.Color = PastelRed;
                                             else
                                             {
                                                 if (param.IsType)
-                                                    exWs.get_Range(exWs.Cells[i, j], exWs.Cells[i, j]).Interior.Color = ColorTranslator.ToOle(PastelYellow);
+                                                    exWs.get_Range(exWs.Cells[i, j], exWs.Cells[i, j]).Interior.Color = PastelYellow;
                                             }
 
                                             if (param_tye.StorageType.ToString() == "Integer" || param_tye.StorageType.ToString() == "ElementId" || param_tye.StorageType.ToString() == "None")

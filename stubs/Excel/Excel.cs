@@ -188,7 +188,7 @@ namespace Microsoft.Office.Interop.Excel
                 case DateTime d: cell.Value = d; break;
                 case double _: case float _: case int _: case long _: case short _: case decimal _: case byte _:
                     cell.Value = Convert.ToDouble(value); break;
-                default: throw new ArgumentException("A cell cannot hold a value of type " + value.GetType().FullName + ".");
+                default: cell.Value = value.ToString(); break;
             }
         }
 
@@ -206,7 +206,7 @@ namespace Microsoft.Office.Interop.Excel
         }
     }
 
-    /// <summary>A range's fill. Color is an OLE colour number (0x00BBGGRR), as Excel takes it.</summary>
+    /// <summary>A range's fill. Color is an OLE colour number (0x00BBGGRR) or a System.Drawing.Color.</summary>
     public class Interior
     {
         private readonly IXLRange _range;
@@ -217,8 +217,7 @@ namespace Microsoft.Office.Interop.Excel
             get => ColorTranslator.ToOle(_range.Style.Fill.BackgroundColor.Color);
             set
             {
-                if (!(value is int || value is double || value is long)) throw new ArgumentException("Interior.Color takes an OLE colour number.");
-                var c = ColorTranslator.FromOle(Convert.ToInt32(value));
+                var c = value is Color color ? color : ColorTranslator.FromOle(Convert.ToInt32(value));
                 _range.Style.Fill.BackgroundColor = XLColor.FromArgb(c.R, c.G, c.B);
             }
         }

@@ -83,7 +83,7 @@ namespace PELROLIN.Tests
                 Assert.Equal("Diameter\nDouble\nInstance", ws.Cell(1, 2).GetString());
                 Assert.Equal("Length\nDouble\nInstance", ws.Cell(1, 3).GetString());
                 Assert.Equal(3, ws.LastRowUsed().RowNumber());
-                var rows = Enumerable.Range(2, 2).Select(r => (id: ws.Cell(r, 1).GetDouble(), d: ws.Cell(r, 2).GetDouble(), l: ws.Cell(r, 3).GetDouble()))
+                var rows = Enumerable.Range(2, 2).Select(r => (id: double.Parse(ws.Cell(r, 1).Value.ToString()), d: ws.Cell(r, 2).GetDouble(), l: ws.Cell(r, 3).GetDouble()))
                     .OrderBy(x => x.id).ToList();
                 Assert.Equal(101, rows[0].id);
                 Assert.Equal(50, rows[0].d, 6);
