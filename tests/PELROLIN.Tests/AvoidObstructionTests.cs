@@ -1,42 +1,29 @@
 // 간섭 회피: a pipe crossing under a duct is rerouted over it through the modeless form and its external event.
 using System;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Plumbing;
 using Autodesk.Revit.UI;
 using Newtonsoft.Json.Linq;
-using PELROLIN.Revit.Tools;
 using RevitHost;
 using Xunit;
 
 namespace PELROLIN.Tests
 {
-    public class AvoidObstructionTests : IDisposable
+    public class AvoidObstructionTests : LicensedTest
     {
-        private static readonly FieldInfo Valid = typeof(WorkMain).GetField("m_bValid", BindingFlags.NonPublic | BindingFlags.Instance);
-        public AvoidObstructionTests() { Valid.SetValue(WorkMain.GetInstance(), true); }
-        public void Dispose() { Valid.SetValue(WorkMain.GetInstance(), false); }
-
         // duct 201 (2 ft wide, 1 ft high, centre z 10) along Y at x = 10; pipe 101 along X at z 9.45, just under it
         private static Runner Start(double pipeY = 0)
-        {
-            var path = TestModel.Basic()
+            => TestModel.Basic()
                 .Add(new JObject { ["id"] = 10, ["class"] = "Family", ["name"] = "Elbow", ["category"] = "OST_PipeFitting", ["partType"] = "Elbow",
                     ["connectors"] = new JArray(new JObject { ["origin"] = new JArray(-0.1, 0, 0), ["direction"] = new JArray(-1, 0, 0) }, new JObject { ["origin"] = new JArray(0, 0.1, 0), ["direction"] = new JArray(0, 1, 0) }) })
                 .Add(new JObject { ["id"] = 11, ["class"] = "FamilySymbol", ["name"] = "Standard", ["family"] = 10 })
                 .Add(new JObject { ["id"] = 12, ["class"] = "PipeType", ["name"] = "Elbowed", ["fittings"] = new JObject { ["Elbows"] = 11 } })
-                .Add(new JObject { ["id"] = 20, ["class"] = "DuctType", ["name"] = "Rect", ["shape"] = "Rectangular", ["width"] = 2.0, ["height"] = 1.0 })
-                .Add(new JObject { ["id"] = 21, ["class"] = "MechanicalSystemType", ["name"] = "Supply Air" })
-                .Add(new JObject { ["id"] = 201, ["class"] = "Duct", ["type"] = 20, ["system"] = 21, ["level"] = 1, ["curve"] = new JArray(new JArray(10, -10, 10), new JArray(10, 10, 10)) })
+                .DuctTypes(20, 21)
+                .Duct(201, new XYZ(10, -10, 10), new XYZ(10, 10, 10), 2.0, 1.0, 20, 21)
                 .Pipe(101, new XYZ(0, pipeY, 9.45), new XYZ(20, pipeY, 9.45), type: 12)
-                .WriteTempFile();
-            var runner = new Runner();
-            runner.Start();
-            runner.Open(path);
-            return runner;
-        }
+                .Start();
 
         /// <summary>Runs the button; while the modeless form is open, picks the duct and then the pipe in the given mode, then closes it.</summary>
         private static RunResult Avoid(Runner runner, string modeRadio, Action queueAvoiderPicks)

@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Plumbing;
@@ -13,24 +12,15 @@ using Xunit;
 
 namespace PELROLIN.Tests
 {
-    public class CoilTests : IDisposable
+    public class CoilTests : LicensedTest
     {
         private const double Elevation = 10, OffsetMm = 300;
-        private readonly Runner runner = new Runner();
+        private Runner runner;
         private readonly List<string> forms = new List<string>();
         private string coilLength;
 
-        public CoilTests() { runner.Start(); SetLicence(true); }
-        public void Dispose() => SetLicence(false);
-
-        private static void SetLicence(bool valid)
-        {
-            var t = AppDomain.CurrentDomain.GetAssemblies().First(a => a.GetName().Name == "PELROLIN").GetType("PELROLIN.Revit.Tools.WorkMain");
-            t.GetField("m_bValid", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(t.GetMethod("GetInstance").Invoke(null, null), valid);
-        }
-
         /// <summary>A level at 10 ft, its plan view with a work plane, an elbow family, a pipe type using it, a piping system type.</summary>
-        private static string Model() => new TestModel()
+        private static TestModel Model() => new TestModel()
             .Add(new JObject { ["id"] = 1, ["class"] = "Level", ["name"] = "1F", ["elevation"] = Elevation })
             .Add(new JObject { ["id"] = 5, ["class"] = "SketchPlane", ["name"] = "1F", ["origin"] = new JArray(0, 0, Elevation), ["normal"] = new JArray(0, 0, 1) })
             .Add(new JObject { ["id"] = 2, ["class"] = "ViewPlan", ["name"] = "1F plan", ["level"] = 1, ["sketchPlane"] = 5 })
@@ -39,13 +29,12 @@ namespace PELROLIN.Tests
                                             new JObject { ["origin"] = new JArray(0, 0.1, 0), ["direction"] = new JArray(0, 1, 0) }) })
             .Add(new JObject { ["id"] = 11, ["class"] = "FamilySymbol", ["name"] = "Standard", ["family"] = 10 })
             .Add(new JObject { ["id"] = 3, ["class"] = "PipeType", ["name"] = "Standard", ["fittings"] = new JObject { ["Elbows"] = 11 } })
-            .Add(new JObject { ["id"] = 4, ["class"] = "PipingSystemType", ["name"] = "Hydronic Supply" })
-            .WriteTempFile();
+            .Add(new JObject { ["id"] = 4, ["class"] = "PipingSystemType", ["name"] = "Hydronic Supply" });
 
         /// <summary>Runs 코일 with the given layout on a room of w × h mm picked as 4 corners; every dialog is answered OK.</summary>
         private RunResult Draw(int layout, double w, double h)
         {
-            runner.Open(Model());
+            runner = Model().Start();
             double x = w / 304.8, y = h / 304.8;
             runner.QueuePoint(0, 0, 0); runner.QueuePoint(x, 0, 0); runner.QueuePoint(x, y, 0); runner.QueuePoint(0, y, 0);
             var timer = new Timer { Interval = 100 };

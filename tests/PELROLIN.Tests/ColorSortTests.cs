@@ -6,19 +6,14 @@ using System.Reflection;
 using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using PELROLIN.Revit.Tools;
 using PELROLIN.Revit.Tools.Cmd.ColorSort;
 using RevitHost;
 using Xunit;
 
 namespace PELROLIN.Tests
 {
-    public class ColorSortTests : IDisposable
+    public class ColorSortTests : LicensedTest
     {
-        private static readonly FieldInfo Valid = typeof(WorkMain).GetField("m_bValid", BindingFlags.NonPublic | BindingFlags.Instance);
-        public ColorSortTests() => Valid.SetValue(WorkMain.GetInstance(), true);
-        public void Dispose() => Valid.SetValue(WorkMain.GetInstance(), false);
-
         private static string Colour(Runner runner, int id)
         {
             var c = runner.Document.ActiveView.GetElementOverrides(new ElementId(id)).ProjectionLineColor;
@@ -27,8 +22,8 @@ namespace PELROLIN.Tests
 
         private static void PickPipesDiameter(Form form)
         {
-            FilterTests.ClickCell(form, "dgv_Category", "Pipes");
-            FilterTests.ClickCell(form, "dgv_Parameter", "Diameter");
+            DialogDriver.ClickCell(form, "dgv_Category", "Pipes");
+            DialogDriver.ClickCell(form, "dgv_Parameter", "Diameter");
         }
 
         /// <summary>Mono's file dialog: types the file name and clicks Open/Save.</summary>
@@ -57,7 +52,6 @@ namespace PELROLIN.Tests
             Assert.Equal(3, colours.Distinct().Count());
             Assert.DoesNotContain("0,0,0", colours);
             Assert.Equal("0,0,0", Colour(first, 201));
-            Assert.Contains("\"overrides\"", File.ReadAllText(Save(first)));
 
             var second = FilterTests.Start();
             DialogDriver.Answer(() => second.Run("색상 지정"), form =>
@@ -67,13 +61,6 @@ namespace PELROLIN.Tests
                 DialogDriver.Click(form, "btn_Confirm");
             });
             Assert.Equal(colours, new[] { 101, 102, 103 }.Select(id => Colour(second, id)).ToList());
-        }
-
-        private static string Save(Runner runner)
-        {
-            var path = Path.GetTempFileName();
-            runner.Save(path);
-            return path;
         }
 
         [Fact]

@@ -22,9 +22,7 @@ namespace PELROLIN.Tests
             var model = new TestModel { ActiveView = "A" }
                 .Add(new JObject { ["id"] = 1, ["class"] = "Level", ["name"] = "1F", ["elevation"] = 0.0 })
                 .Add(PlanView(2, "A", 0, 10)).Add(PlanView(5, "B", 100, 200)).Add(PlanView(6, "C", 300, 400));
-            var runner = new Runner();
-            runner.Start();
-            runner.Open(model.WriteTempFile());
+            var runner = model.Start();
 
             Assert.Equal(Result.Succeeded, runner.Run("Copy_Zoom").Result);
             Assert.Equal("On", runner.FindButton("Copy_Zoom").ItemText);

@@ -1,6 +1,7 @@
 // Test helper: answers a modal WinForms dialog that a command opens.
 using System;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 
 namespace PELROLIN.Tests
@@ -46,5 +47,17 @@ namespace PELROLIN.Tests
             => root.Controls.Find(name, true).OfType<T>().FirstOrDefault() ?? throw new Exception("no " + typeof(T).Name + " named " + name + " in " + root.Name);
 
         public static void Click(Control root, string buttonName) => Find<Button>(root, buttonName).PerformClick();
+
+        /// <summary>A user's click on the grid row showing that text.</summary>
+        public static void ClickCell(Control form, string grid, string text)
+        {
+            var g = Find<DataGridView>(form, grid);
+            var row = g.Rows.Cast<DataGridViewRow>().First(r => (string)r.Cells[0].Value == text);
+            g.CurrentCell = row.Cells[0];
+            typeof(DataGridView).GetMethod("OnCellClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(g, new object[] { new DataGridViewCellEventArgs(0, row.Index) });
+        }
+
+        /// <summary>The text of a message box (Mono's message box form keeps it in a private field).</summary>
+        public static string Message(Form box) => box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(box) as string;
     }
 }

@@ -2,24 +2,18 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Plumbing;
 using Autodesk.Revit.UI;
 using Newtonsoft.Json.Linq;
-using PELROLIN.Revit.Tools;
 using RevitHost;
 using Xunit;
 
 namespace PELROLIN.Tests
 {
-    public class DrainTests : IDisposable
+    public class DrainTests : LicensedTest
     {
-        private static readonly FieldInfo Valid = typeof(WorkMain).GetField("m_bValid", BindingFlags.NonPublic | BindingFlags.Instance);
-        public DrainTests() => Valid.SetValue(WorkMain.GetInstance(), true);
-        public void Dispose() => Valid.SetValue(WorkMain.GetInstance(), false);
-
         private static double MM(double mm) => mm / 304.8;
         private static JArray P(double x, double y, double z) => new JArray(x, y, z);
 
@@ -34,7 +28,7 @@ namespace PELROLIN.Tests
                 var form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Modal && !seen.Contains(f));
                 if (form == null) return;
                 seen.Add(form);
-                var text = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(form) as string;
+                var text = DialogDriver.Message(form);
                 if (text != null) { messages.Add(text); form.DialogResult = DialogResult.OK; return; }
                 if (next < answers.Length) answers[next++](form); else form.DialogResult = DialogResult.Cancel;
             };
@@ -64,9 +58,8 @@ namespace PELROLIN.Tests
             int id = 101;
             foreach (var x in new[] { 5.0, 12.0, 25.0 })
                 m.Add(new JObject { ["id"] = id++, ["class"] = "FamilyInstance", ["type"] = 31, ["level"] = 1, ["point"] = P(x, 2, 2) });
-            var runner = new Runner();
-            runner.Start();
-            var doc = runner.Open(m.WriteTempFile());
+            var runner = m.Start();
+            var doc = runner.Document;
             using (doc.Loading()) doc.LoadFamily(WELBENO.Utils.Util.GetPELROLINLibraryFolder("Libraries\\DrainConnect") + "\\Drain_Y.rfa");
             return runner;
         }
@@ -112,9 +105,8 @@ namespace PELROLIN.Tests
                 .Pipe(102, new XYZ(0, 1.7, 12.1), new XYZ(20, 1.7, 12.1), MM(65))
                 .Pipe(103, new XYZ(0, 3.1, 12.9), new XYZ(20, 3.1, 12.9), MM(80))
                 .Add(new JObject { ["id"] = 110, ["class"] = "PipeInsulation", ["host"] = 102, ["type"] = 5, ["thickness"] = MM(20) });
-            var runner = new Runner();
-            runner.Start();
-            var doc = runner.Open(m.WriteTempFile());
+            var runner = m.Start();
+            var doc = runner.Document;
             Func<int, Line> line = id => (Line)((LocationCurve)doc.GetElement(new ElementId(id)).Location).Curve;
             double[] od = { 100, 50, 65, 80 }, ins = { 0, 0, 20, 25 };
             foreach (var vertical in new[] { false, true })
@@ -144,18 +136,11 @@ namespace PELROLIN.Tests
         public void DuctOffsetJoinsTwoDuctsAtFortyFiveDegrees()
         {
             double z1 = 10 + MM(1000);
-            Func<int, double, JObject> duct = (id, z) => new JObject
-            {
-                ["id"] = id, ["class"] = "Duct", ["type"] = 6, ["system"] = 7, ["level"] = 1, ["width"] = MM(400), ["height"] = MM(200),
-                ["curve"] = id == 200 ? new JArray(P(0, 0, z), P(10, 0, z)) : new JArray(P(15, 0, z), P(25, 0, z)),
-            };
-            var m = TestModel.Basic()
-                .Add(new JObject { ["id"] = 6, ["class"] = "DuctType", ["name"] = "Rect", ["shape"] = "Rectangular" })
-                .Add(new JObject { ["id"] = 7, ["class"] = "MechanicalSystemType", ["name"] = "Supply Air" })
-                .Add(duct(200, z1)).Add(duct(201, 10));
-            var runner = new Runner();
-            runner.Start();
-            var doc = runner.Open(m.WriteTempFile());
+            var runner = TestModel.Basic().DuctTypes(6, 7)
+                .Duct(200, new XYZ(0, 0, z1), new XYZ(10, 0, z1), MM(400), MM(200), 6, 7)
+                .Duct(201, new XYZ(15, 0, 10), new XYZ(25, 0, 10), MM(400), MM(200), 6, 7)
+                .Start();
+            var doc = runner.Document;
             runner.QueuePick(new[] { new ElementId(200) }, new XYZ(9, 0, z1));
             runner.QueuePick(new[] { new ElementId(201) }, new XYZ(16, 0, 10));
             var run = DialogDriver.Answer(() => runner.Run("덕트 옵셋"), f =>

@@ -1,5 +1,4 @@
 // 필터 (PELROLIN.VisibleFilter + FilterForm): rules built in the dialog select the matching elements of the active view.
-using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -7,47 +6,22 @@ using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Newtonsoft.Json.Linq;
-using PELROLIN.Revit.Tools;
 using PELROLIN.Revit.Tools.Cmd.Filter;
 using RevitHost;
 using Xunit;
 
 namespace PELROLIN.Tests
 {
-    public class FilterTests : IDisposable
+    public class FilterTests : LicensedTest
     {
-        private static readonly FieldInfo Valid = typeof(WorkMain).GetField("m_bValid", BindingFlags.NonPublic | BindingFlags.Instance);
-        public FilterTests() => Valid.SetValue(WorkMain.GetInstance(), true);
-        public void Dispose() => Valid.SetValue(WorkMain.GetInstance(), false);
-
         /// <summary>Pipes 101-103 of 25, 65 and 100 mm and a 300 x 200 mm duct 201, all in the active plan.</summary>
-        public static Runner Start()
-        {
-            var model = TestModel.Basic()
-                .Pipe(101, new XYZ(0, 0, 10), new XYZ(20, 0, 10), 25 / 304.8)
-                .Pipe(102, new XYZ(0, 5, 10), new XYZ(20, 5, 10), 65 / 304.8)
-                .Pipe(103, new XYZ(0, 9, 10), new XYZ(20, 9, 10), 100 / 304.8)
-                .Add(new JObject { ["id"] = 5, ["class"] = "DuctType", ["name"] = "Rect", ["shape"] = "Rectangular" })
-                .Add(new JObject { ["id"] = 6, ["class"] = "MechanicalSystemType", ["name"] = "Supply Air" })
-                .Add(new JObject
-                {
-                    ["id"] = 201, ["class"] = "Duct", ["type"] = 5, ["system"] = 6, ["level"] = 1, ["width"] = 300 / 304.8, ["height"] = 200 / 304.8,
-                    ["curve"] = new JArray(new JArray(0, 20, 10), new JArray(20, 20, 10)),
-                });
-            var runner = new Runner();
-            runner.Start();
-            runner.Open(model.WriteTempFile());
-            return runner;
-        }
-
-        /// <summary>A user's click on the grid row showing that text.</summary>
-        public static void ClickCell(Control form, string grid, string text)
-        {
-            var g = DialogDriver.Find<DataGridView>(form, grid);
-            var row = g.Rows.Cast<DataGridViewRow>().First(r => (string)r.Cells[0].Value == text);
-            g.CurrentCell = row.Cells[0];
-            typeof(DataGridView).GetMethod("OnCellClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(g, new object[] { new DataGridViewCellEventArgs(0, row.Index) });
-        }
+        public static Runner Start() => TestModel.Basic()
+            .Pipe(101, new XYZ(0, 0, 10), new XYZ(20, 0, 10), 25 / 304.8)
+            .Pipe(102, new XYZ(0, 5, 10), new XYZ(20, 5, 10), 65 / 304.8)
+            .Pipe(103, new XYZ(0, 9, 10), new XYZ(20, 9, 10), 100 / 304.8)
+            .DuctTypes()
+            .Duct(201, new XYZ(0, 20, 10), new XYZ(20, 20, 10), 300 / 304.8, 200 / 304.8)
+            .Start();
 
         /// <summary>규칙 추가 in the given row (the root's panel1 or a set), then category, parameter, comparison and value of the new rule.</summary>
         private static void Rule(Form form, Control addIn, string category, string parameter, int comparison, string value)
@@ -55,8 +29,8 @@ namespace PELROLIN.Tests
             DialogDriver.Click(addIn, "btn_AddRule");
             // Mono's grid fails to rebind a shorter list while its old position is past the end
             ((BindingSource)form.GetType().GetField("ParamInfoBindingSource", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form)).Position = 0;
-            ClickCell(form, "grd_Category", category);
-            ClickCell(form, "grd_Parameter", parameter);
+            DialogDriver.ClickCell(form, "grd_Category", category);
+            DialogDriver.ClickCell(form, "grd_Parameter", parameter);
             var rule = DialogDriver.Find<Control>(form, "tablePanel1").Controls.OfType<UserControlValue>().Last();
             DialogDriver.Find<ComboBox>(rule, "cb_Comparison").SelectedIndex = comparison;
             if (value != null) rule.cb_Values.SelectedItem = value;
@@ -64,8 +38,8 @@ namespace PELROLIN.Tests
 
         private static void FirstPick(Form form)
         {
-            ClickCell(form, "grd_Category", "Pipes");
-            ClickCell(form, "grd_Parameter", "Diameter");
+            DialogDriver.ClickCell(form, "grd_Category", "Pipes");
+            DialogDriver.ClickCell(form, "grd_Parameter", "Diameter");
         }
 
         public static System.Collections.Generic.IEnumerable<Control> All(Control c) => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x)));
@@ -117,7 +91,7 @@ namespace PELROLIN.Tests
                 Rule(form, DialogDriver.Find<Panel>(form, "panel1"), "Pipes", "Reference Level", 0, null);
                 DialogDriver.Answer(() => { DialogDriver.Click(form, "btn_Confirm"); return 0; }, box =>
                 {
-                    message = (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(box);
+                    message = DialogDriver.Message(box);
                     box.DialogResult = DialogResult.OK;
                 });
                 Assert.True(form.Visible, "the dialog stays open");

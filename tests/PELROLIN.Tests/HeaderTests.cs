@@ -12,28 +12,15 @@ using Xunit;
 
 namespace PELROLIN.Tests
 {
-    public class HeaderTests : IDisposable
+    public class HeaderTests : LicensedTest
     {
         private Document doc;
-
-        /// <summary>Sets WorkMain's private validity flag in the add-in the runner loaded.</summary>
-        private static void Licence(bool on)
-        {
-            var workMain = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType("PELROLIN.Revit.Tools.WorkMain")).FirstOrDefault(t => t != null);
-            if (workMain == null) return;
-            var instance = workMain.GetMethod("GetInstance").Invoke(null, null);
-            workMain.GetField("m_bValid", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(instance, on);
-        }
-
-        public void Dispose() { Licence(false); }
 
         /// <summary>Runs a header button: branch bores on a header bore, header 800 / valve 1300 mm; closes with OK, Enter or Cancel.</summary>
         private RunResult Run(string button, string close, string headDia, params string[] bores)
         {
-            var runner = new Runner();
-            runner.Start();
-            Licence(true);
-            doc = runner.Open(TestModel.Basic().WriteTempFile());
+            var runner = TestModel.Basic().Start();
+            doc = runner.Document;
             runner.QueuePoint(10, 5, 0);
             return DialogDriver.Answer(() => runner.Run(button), form =>
             {

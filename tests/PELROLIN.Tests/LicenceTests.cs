@@ -1,7 +1,5 @@
 // Licence (인증), settings (설정) and calculation pad (계산), run from the host's ribbon.
-using System;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Autodesk.Revit.UI;
 using PELROLIN.Revit.Tools;
@@ -10,19 +8,11 @@ using Xunit;
 
 namespace PELROLIN.Tests
 {
-    public class LicenceTests : IDisposable
+    public class LicenceTests : LicensedTest
     {
-        private static readonly FieldInfo Valid = typeof(WorkMain).GetField("m_bValid", BindingFlags.NonPublic | BindingFlags.Instance);
-        private static void SetValid(bool value) => Valid.SetValue(WorkMain.GetInstance(), value);
-        public void Dispose() => SetValid(false);
+        public LicenceTests() : base(licensed: false) { }
 
-        private static Runner Start()
-        {
-            var runner = new Runner();
-            runner.Start();
-            runner.Open(TestModel.Basic().WriteTempFile());
-            return runner;
-        }
+        private static Runner Start() => TestModel.Basic().Start();
 
         /// <summary>Runs 인증, enters an id and password, presses 인증 once and closes; returns the dialog's message.</summary>
         private static string AuthWithRefusal(Runner runner, out RunResult run)
@@ -40,7 +30,7 @@ namespace PELROLIN.Tests
         }
 
         [Fact]
-        public void AuthShowsTheServiceRefusalAndLeavesLicenceAndRibbonAsTheyWere()
+        public void AuthShowsTheRefusalLeavesTheRibbonAloneAndRevokesAnEarlierLicence()
         {
             var runner = Start();
             var before = runner.RibbonItems().Select(x => x.Item.Name + "=" + x.Item.Enabled).ToList();
@@ -51,15 +41,10 @@ namespace PELROLIN.Tests
             Assert.Equal("라이선스를 확인할 수 없습니다.", msg);
             Assert.False(WorkMain.GetInstance().IsValid);
             Assert.Equal(before, runner.RibbonItems().Select(x => x.Item.Name + "=" + x.Item.Enabled).ToList());
-        }
 
-        [Fact]
-        public void RefusedAnswerRevokesAnEarlierLicenceAndDisablesTheGuardedButtons()
-        {
-            var runner = Start();
-            SetValid(true);
-
-            AuthWithRefusal(runner, out var run);
+            // licensed before: the refusal flips validity, and the guarded buttons are disabled
+            Licence(true);
+            AuthWithRefusal(runner, out run);
 
             Assert.Equal(Result.Succeeded, run.Result);
             Assert.False(WorkMain.GetInstance().IsValid);
@@ -76,7 +61,7 @@ namespace PELROLIN.Tests
             Assert.Equal(Result.Succeeded, locked.Result);
             Assert.False(shown);
 
-            SetValid(true);
+            Licence(true);
             var run = DialogDriver.Answer(() => runner.Run("설정"), form => DialogDriver.Click(form, "btnCancel"));
             Assert.Equal(Result.Cancelled, run.Result);
         }

@@ -2,7 +2,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Mechanical;
@@ -15,34 +14,22 @@ using Xunit;
 
 namespace PELROLIN.Tests
 {
-    public class ParamsTests : IDisposable
+    public class ParamsTests : LicensedTest
     {
-        private static readonly FieldInfo Valid = typeof(WorkMain).GetField("m_bValid", BindingFlags.NonPublic | BindingFlags.Instance);
-        private readonly Runner runner = new Runner();
+        private Runner runner;
 
-        public ParamsTests()
-        {
-            Valid.SetValue(WorkMain.GetInstance(), true);
-            WorkMain.GetInstance().CopiedParametersElement = null;
-            runner.Start();
-        }
+        public ParamsTests() => WorkMain.GetInstance().CopiedParametersElement = null;
 
-        public void Dispose()
+        public override void Dispose()
         {
-            Valid.SetValue(WorkMain.GetInstance(), false);
+            base.Dispose();
             WorkMain.GetInstance().CopiedParametersElement = null;
             if (File.Exists(SettingsFile)) File.Delete(SettingsFile);
         }
 
         private static JArray P(double x, double y, double z) => new JArray(x, y, z);
-        private static JObject Curve(int id, string cls, int type, int system, double y, JObject size, JObject parameters = null)
-        {
-            var j = new JObject { ["id"] = id, ["class"] = cls, ["type"] = type, ["system"] = system, ["level"] = 1, ["curve"] = new JArray(P(0, y, 10), P(10, y, 10)) };
-            j.Merge(size);
-            if (parameters != null) j["parameters"] = parameters;
-            return j;
-        }
         private static double Mm(double mm) => mm / 304.8;
+        private Document Open(TestModel model) => (runner = model.Start()).Document;
         private static string Par(Document doc, int id, string name) => doc.GetElement(new ElementId(id)).LookupParameter(name).AsValueString();
 
         /// <summary>Checks the dialog's parameters whose "group/name" is listed, then OK.</summary>
@@ -54,20 +41,19 @@ namespace PELROLIN.Tests
             DialogDriver.Click(form, "btnOK");
         };
 
-        /// <summary>The text of a message box (Mono's message box form keeps it in a field).</summary>
+        /// <summary>Reads the message box's text and closes it.</summary>
         private static Action<Form> ReadMessage(Action<string> seen) => form =>
         {
-            seen(string.Join("|", form.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance)
-                .Where(f => f.FieldType == typeof(string)).Select(f => f.GetValue(form) as string)));
+            seen(DialogDriver.Message(form));
             form.DialogResult = DialogResult.OK;
         };
 
         [Fact]
         public void CopyThenPasteWritesCommentsAndMarkOntoTwoPipes()
         {
-            var doc = runner.Open(TestModel.Basic()
-                .Add(Curve(101, "Pipe", 3, 4, 0, new JObject { ["diameter"] = 0.1 }, new JObject { ["Comments"] = "온수 공급", ["Mark"] = "P-7" }))
-                .Pipe(102, new XYZ(0, 5, 10), new XYZ(10, 5, 10)).Pipe(103, new XYZ(0, 9, 10), new XYZ(10, 9, 10)).WriteTempFile());
+            var doc = Open(TestModel.Basic()
+                .Pipe(101, new XYZ(0, 0, 10), new XYZ(10, 0, 10), 0.1, parameters: new JObject { ["Comments"] = "온수 공급", ["Mark"] = "P-7" })
+                .Pipe(102, new XYZ(0, 5, 10), new XYZ(10, 5, 10)).Pipe(103, new XYZ(0, 9, 10), new XYZ(10, 9, 10)));
 
             runner.QueuePick(101);
             Assert.Equal(Result.Succeeded, DialogDriver.Answer(() => runner.Run("파라미터 복사"), Choose("Identity Data/Comments", "Identity Data/Mark")).Result);
@@ -86,7 +72,7 @@ namespace PELROLIN.Tests
         [Fact]
         public void PasteWithoutACopySaysSoAndFails()
         {
-            runner.Open(TestModel.Basic().Pipe(102, new XYZ(0, 5, 10), new XYZ(10, 5, 10)).WriteTempFile());
+            Open(TestModel.Basic().Pipe(102, new XYZ(0, 5, 10), new XYZ(10, 5, 10)));
             string text = null;
             runner.QueuePick(102);
             var paste = DialogDriver.Answer(() => runner.Run("파라미터 붙여넣기"), ReadMessage(t => text = t));
@@ -98,9 +84,7 @@ namespace PELROLIN.Tests
         [Fact]
         public void MatchPropertiesSizesADuctAndPushesWidthAndHeightIntoAnElbow()
         {
-            var model = TestModel.Basic()
-                .Add(new JObject { ["id"] = 7, ["class"] = "DuctType", ["name"] = "각형 덕트", ["shape"] = "Rectangular" })
-                .Add(new JObject { ["id"] = 8, ["class"] = "MechanicalSystemType", ["name"] = "급기" })
+            var model = TestModel.Basic().DuctTypes(7, 8)
                 .Add(new JObject
                 {
                     ["id"] = 30, ["class"] = "Family", ["name"] = "각형 엘보", ["category"] = "OST_DuctFitting", ["partType"] = "Elbow",
@@ -111,13 +95,10 @@ namespace PELROLIN.Tests
                 })
                 .Add(new JObject { ["id"] = 31, ["class"] = "FamilySymbol", ["name"] = "표준", ["family"] = 30, ["active"] = true })
                 .Add(new JObject { ["id"] = 203, ["class"] = "FamilyInstance", ["type"] = 31, ["level"] = 1, ["point"] = P(20, 20, 10) })
-                .Add(Curve(201, "Duct", 7, 8, 0, new JObject { ["width"] = Mm(800), ["height"] = Mm(400) }))
-                .Add(Curve(202, "Duct", 7, 8, 5, new JObject { ["width"] = Mm(300), ["height"] = Mm(200) }));
-            var json = JObject.Parse(model.ToJson());
-            json["names"] = new JObject { ["OST_DuctFitting"] = "덕트 부속", ["RBS_CURVE_WIDTH_PARAM"] = "폭", ["RBS_CURVE_HEIGHT_PARAM"] = "높이" };
-            var path = Path.GetTempFileName();
-            File.WriteAllText(path, json.ToString());
-            var doc = runner.Open(path);
+                .Duct(201, new XYZ(0, 0, 10), new XYZ(10, 0, 10), Mm(800), Mm(400), 7, 8)
+                .Duct(202, new XYZ(0, 5, 10), new XYZ(10, 5, 10), Mm(300), Mm(200), 7, 8);
+            model.Names = new JObject { ["OST_DuctFitting"] = "덕트 부속", ["RBS_CURVE_WIDTH_PARAM"] = "폭", ["RBS_CURVE_HEIGHT_PARAM"] = "높이" };
+            var doc = Open(model);
 
             runner.QueuePick(201);
             runner.QueuePick(202, 203);
@@ -140,15 +121,14 @@ namespace PELROLIN.Tests
             var m = TestModel.Basic()
                 .Add(new JObject { ["id"] = 20, ["class"] = "PipeSegment", ["name"] = "강관 - KS D 3507", ["sizes"] = new JArray { new JArray(Mm(50), Mm(52.9), Mm(60.5)) } })
                 .Add(new JObject { ["id"] = 5, ["class"] = "PipeType", ["name"] = "강관", ["segment"] = 20, ["wallThickness"] = Mm(5.25) })
-                .Add(new JObject { ["id"] = 7, ["class"] = "DuctType", ["name"] = "각형 덕트", ["shape"] = "Rectangular" })
-                .Add(new JObject { ["id"] = 8, ["class"] = "MechanicalSystemType", ["name"] = "급기" })
+                .DuctTypes(7, 8)
                 .Add(new JObject { ["id"] = 10, ["class"] = "DuctInsulationType", ["name"] = "덕트 보온" })
-                .Add(Curve(101, "Pipe", 5, 4, 0, new JObject { ["diameter"] = Mm(50) }))
-                .Add(Curve(201, "Duct", 7, 8, 5, new JObject { ["width"] = Mm(600), ["height"] = Mm(300) }));
+                .Pipe(101, new XYZ(0, 0, 10), new XYZ(10, 0, 10), Mm(50), type: 5)
+                .Duct(201, new XYZ(0, 5, 10), new XYZ(10, 5, 10), Mm(600), Mm(300), 7, 8);
             if (pipeInsulationType) m.Add(new JObject { ["id"] = 9, ["class"] = "PipeInsulationType", ["name"] = "글라스울" });
             foreach (var e in more) m.Add(e);
             if (File.Exists(SettingsFile)) File.Delete(SettingsFile);
-            return runner.Open(m.WriteTempFile());
+            return Open(m);
         }
 
         /// <summary>Sets the bore thickness of "강관" 60 mm and the duct thickness in the dialog, then OK.</summary>

@@ -11,14 +11,6 @@ namespace PELROLIN.Tests
 {
     public class PipeRackTests
     {
-        private static Runner Start(TestModel model)
-        {
-            var runner = new Runner();
-            runner.Start();
-            runner.Open(model.WriteTempFile());
-            return runner;
-        }
-
         private static FamilyInstance[] Instances(Document doc, string family)
             => doc.AllElements.OfType<FamilyInstance>().Where(f => f.Symbol.Family.Name == family).ToArray();
         private static double Param(Element e, string name) => e.LookupParameter(name).AsDouble();
@@ -44,7 +36,7 @@ namespace PELROLIN.Tests
             var model = TestModel.Basic()
                 .Pipe(101, new XYZ(0, 0, 3), new XYZ(10, 0, 3), diameter: 0.164)
                 .Pipe(102, new XYZ(0, 1, 3), new XYZ(10, 1, 3), diameter: 0.328);
-            var runner = Start(model);
+            var runner = model.Start();
             var run = Rack(runner, "rad_guideShoe");
 
             Assert.Equal(Result.Succeeded, run.Result);
@@ -66,14 +58,14 @@ namespace PELROLIN.Tests
             Assert.Equal(0.328 + 0.082, Param(small, "SupportHeight"), 6);
             Assert.Equal(0.082, Param(small, "GuideShoeCoverInRad"), 6);
 
-            var ubolts = Start(model);
+            var ubolts = model.Start();
             Assert.Equal(Result.Succeeded, Rack(ubolts, "rad_Ubolt").Result);
             var bolts = Instances(ubolts.Document, "U_bolt");
             Assert.Equal(2, bolts.Length);
             Assert.Empty(Instances(ubolts.Document, "Guide_Shoe"));
             Assert.Equal(16 / 304.8, Param(bolts.Single(b => ((LocationPoint)b.Location).Point.Y > 0.5), "Bolt_Diameter"), 6);
 
-            var esc = Start(model).Run("가대");
+            var esc = model.Start().Run("가대");
             Assert.Empty(esc.Added);
             Assert.Empty(esc.Changed);
         }
@@ -81,7 +73,7 @@ namespace PELROLIN.Tests
         [Fact]
         public void BraceIsPlacedOnAPlaneAtThePickWithItsParameters()
         {
-            var runner = Start(TestModel.Basic().Pipe(101, new XYZ(0, 0, 3), new XYZ(10, 0, 3), diameter: 0.328));
+            var runner = TestModel.Basic().Pipe(101, new XYZ(0, 0, 3), new XYZ(10, 0, 3), diameter: 0.328).Start();
             runner.QueuePick(new[] { new ElementId(101) }, new XYZ(4, 2, 3));
             Assert.Equal(Result.Succeeded, runner.Run("버팀대").Result);
 
@@ -96,7 +88,7 @@ namespace PELROLIN.Tests
         [Fact]
         public void ValveGoesOnTheNearerEndConnectedWithA200mmPipeOut()
         {
-            var runner = Start(TestModel.Basic().Pipe(101, new XYZ(0, 0, 3), new XYZ(10, 0, 3)));
+            var runner = TestModel.Basic().Pipe(101, new XYZ(0, 0, 3), new XYZ(10, 0, 3)).Start();
             runner.QueuePick(new[] { new ElementId(101) }, new XYZ(8, 0, 3));
             Assert.Equal(Result.Succeeded, runner.Run("묶음").Result);
 

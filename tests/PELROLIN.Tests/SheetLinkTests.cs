@@ -2,42 +2,24 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using ClosedXML.Excel;
-using Newtonsoft.Json.Linq;
-using PELROLIN.Revit.Tools;
 using RevitHost;
 using Xunit;
 
 namespace PELROLIN.Tests
 {
-    public class SheetLinkTests : IDisposable
+    public class SheetLinkTests : LicensedTest
     {
-        private static readonly FieldInfo Valid = typeof(WorkMain).GetField("m_bValid", BindingFlags.NonPublic | BindingFlags.Instance);
-        public SheetLinkTests() => Valid.SetValue(WorkMain.GetInstance(), true);
-        public void Dispose() => Valid.SetValue(WorkMain.GetInstance(), false);
-
         /// <summary>Two pipes (10 ft, 20 ft; 50 mm) and a duct, started the host's way.</summary>
-        private static Runner Start()
-        {
-            var model = TestModel.Basic()
-                .Pipe(101, new XYZ(0, 0, 10), new XYZ(10, 0, 10), 50 / 304.8)
-                .Pipe(102, new XYZ(0, 5, 10), new XYZ(20, 5, 10), 50 / 304.8)
-                .Add(new JObject { ["id"] = 5, ["class"] = "DuctType", ["name"] = "Rect", ["shape"] = "Rectangular" })
-                .Add(new JObject { ["id"] = 6, ["class"] = "MechanicalSystemType", ["name"] = "Supply Air" })
-                .Add(new JObject
-                {
-                    ["id"] = 201, ["class"] = "Duct", ["type"] = 5, ["system"] = 6, ["level"] = 1, ["width"] = 1.0, ["height"] = 0.5,
-                    ["curve"] = new JArray(new JArray(0, 10, 10), new JArray(10, 10, 10)),
-                });
-            var runner = new Runner();
-            runner.Start();
-            runner.Open(model.WriteTempFile());
-            return runner;
-        }
+        private static Runner Start() => TestModel.Basic()
+            .Pipe(101, new XYZ(0, 0, 10), new XYZ(10, 0, 10), 50 / 304.8)
+            .Pipe(102, new XYZ(0, 5, 10), new XYZ(20, 5, 10), 50 / 304.8)
+            .DuctTypes()
+            .Duct(201, new XYZ(0, 10, 10), new XYZ(10, 10, 10), 1.0, 0.5)
+            .Start();
 
         /// <summary>전체, check the category, then move the named parameters to the chosen list.</summary>
         private static void Choose(Form form, string category, params string[] parameters)
@@ -103,7 +85,7 @@ namespace PELROLIN.Tests
                 Choose(form, "Pipes");
                 Export(form, box =>
                 {
-                    shown = (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(box) ?? box.Text;
+                    shown = DialogDriver.Message(box) ?? box.Text;
                     box.DialogResult = DialogResult.OK;
                 });
                 form.DialogResult = DialogResult.Cancel;

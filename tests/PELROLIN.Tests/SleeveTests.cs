@@ -1,23 +1,19 @@
 // Sleeves where runs cross linked walls and floors, and the schedules made of them.
-using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Plumbing;
 using Autodesk.Revit.UI;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using PELROLIN.Revit.Tools;
 using RevitHost;
 using Xunit;
 
 namespace PELROLIN.Tests
 {
-    public class SleeveTests : IDisposable
+    public class SleeveTests : LicensedTest
     {
-        private static readonly FieldInfo Valid = typeof(WorkMain).GetField("m_bValid", BindingFlags.NonPublic | BindingFlags.Instance);
         private static double MM(double mm) => mm / 304.8;
         private static JArray P(double x, double y, double z) => new JArray(x, y, z);
         private static JArray Line(JArray a, JArray b) => new JArray(a, b);
@@ -25,15 +21,11 @@ namespace PELROLIN.Tests
         private readonly string _settings = Path.Combine(WELBENO.Utils.Util.GetPELROLINLibraryFolder(@"\Libraries\Insulation"), "settings.kins");
         private readonly string _saved;
 
-        public SleeveTests()
-        {
-            Valid.SetValue(WorkMain.GetInstance(), true);
-            _saved = File.Exists(_settings) ? File.ReadAllText(_settings) : null;
-        }
+        public SleeveTests() => _saved = File.Exists(_settings) ? File.ReadAllText(_settings) : null;
 
-        public void Dispose()
+        public override void Dispose()
         {
-            Valid.SetValue(WorkMain.GetInstance(), false);
+            base.Dispose();
             if (_saved != null) File.WriteAllText(_settings, _saved);
             else if (File.Exists(_settings)) File.Delete(_settings);
         }
@@ -58,14 +50,13 @@ namespace PELROLIN.Tests
                 .Add(new JObject { ["id"] = 4, ["class"] = "PipingSystemType", ["name"] = "Hydronic Supply" })
                 .Add(new JObject { ["id"] = 5, ["class"] = "Level", ["name"] = "2F", ["elevation"] = 10.0 })
                 .Add(new JObject { ["id"] = 6, ["class"] = "PipeSegment", ["name"] = "Steel", ["sizes"] = new JArray(new[] { 50, 100, 150, 200, 250 }.Select(s => new JArray(MM(s)))) })
-                .Add(new JObject { ["id"] = 7, ["class"] = "DuctType", ["name"] = "Rect", ["shape"] = "Rectangular" })
-                .Add(new JObject { ["id"] = 8, ["class"] = "MechanicalSystemType", ["name"] = "Supply Air" })
+                .DuctTypes(7, 8)
                 .Add(new JObject { ["id"] = 10, ["class"] = "DuctInsulationType", ["name"] = "Duct Ins" })
                 .Add(new JObject { ["id"] = 11, ["class"] = "RevitLinkType", ["name"] = "Arch" })
                 .Add(new JObject { ["id"] = 12, ["class"] = "RevitLinkInstance", ["type"] = 11, ["model"] = LinkModel() })
                 .Pipe(101, new XYZ(0, 0, 5), new XYZ(20, 0, 5), MM(100))
                 .Pipe(102, new XYZ(5, 5, 2), new XYZ(5, 5, 15), MM(100))
-                .Add(new JObject { ["id"] = 103, ["class"] = "Duct", ["type"] = 7, ["system"] = 8, ["level"] = 1, ["width"] = 1.0, ["height"] = 0.5, ["curve"] = Line(P(0, 10, 5), P(20, 10, 5)) });
+                .Duct(103, new XYZ(0, 10, 5), new XYZ(20, 10, 5), 1.0, 0.5, 7, 8);
             if (pipeInsulationType) m.Add(new JObject { ["id"] = 9, ["class"] = "PipeInsulationType", ["name"] = "Glass Fiber" });
             return m;
         }
@@ -104,9 +95,8 @@ namespace PELROLIN.Tests
         [Fact]
         public void SleevesStandWhereRunsCrossTheLinkedWallAndSlab()
         {
-            var runner = new Runner();
-            runner.Start();
-            var doc = runner.Open(HostModel().WriteTempFile());
+            var runner = HostModel().Start();
+            var doc = runner.Document;
 
             var run = PlaceSleeves(runner);
 
@@ -145,15 +135,12 @@ namespace PELROLIN.Tests
         [Fact]
         public void NoPipeInsulationTypeGivesTheMessageAndFails()
         {
-            var runner = new Runner();
-            runner.Start();
-            runner.Open(HostModel(pipeInsulationType: false).WriteTempFile());
+            var runner = HostModel(pipeInsulationType: false).Start();
 
             string text = null;
             var run = DialogDriver.Answer(() => runner.Run("슬리브"), form =>
             {
-                text = string.Join(" ", form.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance)
-                    .Where(f => f.FieldType == typeof(string)).Select(f => f.GetValue(form)));
+                text = DialogDriver.Message(form);
                 form.Close();
             });
 
@@ -166,9 +153,8 @@ namespace PELROLIN.Tests
         [Fact]
         public void SleeveScheduleListsTheSleevesWithTheParametersTheCommandWrites()
         {
-            var runner = new Runner();
-            runner.Start();
-            var doc = runner.Open(HostModel().WriteTempFile());
+            var runner = HostModel().Start();
+            var doc = runner.Document;
             PlaceSleeves(runner);
 
             var run = runner.Run("슬리브 일람표");
@@ -183,9 +169,8 @@ namespace PELROLIN.Tests
         [Fact]
         public void BomMakesAPipeScheduleWithTheFieldsInTheOrderChosenAndCancelMakesNothing()
         {
-            var runner = new Runner();
-            runner.Start();
-            var doc = runner.Open(TestModel.Basic().Pipe(101, new XYZ(0, 0, 5), new XYZ(20, 0, 5)).WriteTempFile());
+            var runner = TestModel.Basic().Pipe(101, new XYZ(0, 0, 5), new XYZ(20, 0, 5)).Start();
+            var doc = runner.Document;
 
             var cancelled = DialogDriver.Answer(() => runner.Run("BOM 일람표"), form => DialogDriver.Click(form, "btnCancel"));
             Assert.Equal(Result.Succeeded, cancelled.Result);

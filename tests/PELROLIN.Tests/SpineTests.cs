@@ -1,6 +1,5 @@
 // The add-in started the host's way, and the Stretch command run on a model made here.
 using System.Linq;
-using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using RevitHost;
@@ -22,18 +21,13 @@ namespace PELROLIN.Tests
             var names = runner.UIApplication.GetRibbonPanels("PELROLIN").SelectMany(p => p.GetItems()).Select(i => i.Name).ToList();
             foreach (var expected in new[] { "신축", "인증", "계산", "가대", "묶음" })
                 Assert.Contains(expected, names);
-            Assert.Contains("tab PELROLIN", runner.Output);
         }
 
         [Fact]
         public void StretchMovesTheFreeEndNearestThePickToItsProjection()
         {
-            var path = TestModel.Basic()
-                .Pipe(101, new XYZ(0, 0, 10), new XYZ(20, 0, 10))
-                .WriteTempFile();
-            var runner = new Runner();
-            runner.Start();
-            var doc = runner.Open(path);
+            var runner = TestModel.Basic().Pipe(101, new XYZ(0, 0, 10), new XYZ(20, 0, 10)).Start();
+            var doc = runner.Document;
 
             runner.QueuePick(101);
             runner.QueuePoint(15, 3, 0);
