@@ -10,7 +10,6 @@ namespace Autodesk.Revit.DB
     public enum ConnectorType { Invalid = 0, End = 1, Curve = 2, Physical = 3, Reference = 4, EndSurface = 8, Logical = 16, NonEnd = 128, MasterSurface = 256, AnyEnd = 9, BlankEnd = 512 }
     public enum Domain { DomainUndefined = 0, DomainHvac = 1, DomainElectrical = 2, DomainPiping = 3, DomainCableTrayConduit = 4 }
     public enum ConnectorProfileType { Invalid = -1, Round = 0, Rectangular = 1, Oval = 2 }
-    public enum FlowDirectionType { Bidirectional = 0, In = 1, Out = 2 }
 
     /// <summary>
     /// A place where an MEP element joins another. On a pipe/duct/tray/conduit the two end
@@ -34,12 +33,6 @@ namespace Autodesk.Revit.DB
         public Domain Domain { get; }
         private ConnectorProfileType _shape;
         public ConnectorProfileType Shape { get => Owner is MEPCurve c ? c.Shape : _shape; internal set => _shape = value; }
-        public FlowDirectionType Direction { get; internal set; } = FlowDirectionType.Bidirectional;
-        public double Angle { get; internal set; }
-        public string Description { get; internal set; } = "";
-        public bool IsValidObject => Owner != null && Owner.IsValidObject;
-
-        public ConnectorManager ConnectorManager => (Owner as MEPCurve)?.ConnectorManager ?? (Owner as FamilyInstance)?.MEPModel?.ConnectorManager;
 
         /// <summary>Origin is BasisZ's foot; BasisZ points out of the element.</summary>
         public Transform CoordinateSystem => _cs != null ? _cs() : ((FamilyInstance)Owner).GetTransform().Multiply(LocalFrame);
@@ -109,8 +102,6 @@ namespace Autodesk.Revit.DB
         public ConnectorSet AllRefs => new ConnectorSet(_refs);
         internal IReadOnlyList<Connector> Refs => _refs;
 
-        public MEPSystem MEPSystem => (Owner as MEPCurve)?.MEPSystem;
-
         /// <summary>Joins this connector and another (both ways).</summary>
         public void ConnectTo(Connector connector)
         {
@@ -164,34 +155,18 @@ namespace Autodesk.Revit.DB
     public partial class ConnectorSet : IEnumerable
     {
         private readonly List<Connector> _items;
-        public ConnectorSet() { _items = new List<Connector>(); }
         internal ConnectorSet(IEnumerable<Connector> items) { _items = items.ToList(); }
-        public int Size => _items.Count;
-        public bool IsEmpty => _items.Count == 0;
-        public bool Contains(Connector c) => _items.Contains(c);
-        public bool Insert(Connector c) { if (_items.Contains(c)) return false; _items.Add(c); return true; }
-        public bool Erase(Connector c) => _items.Remove(c);
-        public void Clear() => _items.Clear();
         public IEnumerator GetEnumerator() => _items.GetEnumerator();
-        public ConnectorSetIterator ForwardIterator() => new ConnectorSetIterator(_items);
     }
 
-    public partial class ConnectorSetIterator : IEnumerator
+    public partial class ConnectorSetIterator
     {
-        private readonly List<Connector> _items; private int _i = -1;
-        internal ConnectorSetIterator(List<Connector> items) { _items = items; }
-        public object Current => _i >= 0 && _i < _items.Count ? _items[_i] : null;
-        public bool MoveNext() => ++_i < _items.Count;
-        public void Reset() => _i = -1;
     }
 
     public partial class ConnectorManager
     {
         internal readonly List<Connector> _connectors = new List<Connector>();
-        internal ConnectorManager(Element owner) { Owner = owner; }
-        public Element Owner { get; }
+        internal ConnectorManager() { }
         public ConnectorSet Connectors => new ConnectorSet(_connectors);
-        public ConnectorSet UnusedConnectors => new ConnectorSet(_connectors.Where(c => !c.IsConnected));
-        public Connector Lookup(int index) => _connectors.FirstOrDefault(c => c.Id == index);
     }
 }

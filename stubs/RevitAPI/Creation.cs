@@ -11,17 +11,11 @@ namespace Autodesk.Revit.Creation
     {
         internal Application() { }
         public Options NewGeometryOptions() => new Options();
-        public XYZ NewXYZ(double x, double y, double z) => new XYZ(x, y, z);
     }
 
     /// <summary>Data for creating many instances at once.</summary>
     public partial class FamilyInstanceCreationData
     {
-        public FamilyInstanceCreationData(XYZ location, FamilySymbol symbol, StructuralType structuralType)
-        { Location = location; Symbol = symbol; StructuralType = structuralType; }
-        internal XYZ Location { get; }
-        internal FamilySymbol Symbol { get; }
-        internal StructuralType StructuralType { get; }
     }
 
     public abstract partial class ItemFactoryBase
@@ -41,10 +35,6 @@ namespace Autodesk.Revit.Creation
 
         public FamilyInstance NewFamilyInstance(XYZ location, FamilySymbol symbol, StructuralType structuralType)
             => FamilyInstance.Place(Doc, symbol, location, XYZ.BasisX, XYZ.BasisZ, LevelFor(location), null);
-        public FamilyInstance NewFamilyInstance(XYZ location, FamilySymbol symbol, Level level, StructuralType structuralType)
-            => FamilyInstance.Place(Doc, symbol, location, XYZ.BasisX, XYZ.BasisZ, level?.Id, null);
-        public FamilyInstance NewFamilyInstance(XYZ location, FamilySymbol symbol, Element host, StructuralType structuralType)
-            => FamilyInstance.Place(Doc, symbol, location, XYZ.BasisX, XYZ.BasisZ, host?.LevelId ?? LevelFor(location), host?.Id);
         /// <summary>Places an instance whose X axis follows referenceDirection.</summary>
         public FamilyInstance NewFamilyInstance(XYZ location, FamilySymbol symbol, XYZ referenceDirection, Element host, StructuralType structuralType)
             => FamilyInstance.Place(Doc, symbol, location, referenceDirection, XYZ.BasisZ, host?.LevelId ?? LevelFor(location), host?.Id);
@@ -58,13 +48,6 @@ namespace Autodesk.Revit.Creation
                 : (host as ReferencePlane)?.Normal ?? XYZ.BasisZ;
             return FamilyInstance.Place(Doc, symbol, location, referenceDirection, normal, host?.LevelId ?? LevelFor(location), host?.Id);
         }
-        public FamilyInstance NewFamilyInstance(Line line, FamilySymbol symbol, Level level, StructuralType structuralType)
-        {
-            var p0 = line.GetEndPoint(0);
-            return FamilyInstance.Place(Doc, symbol, p0, line.Direction, XYZ.BasisZ, level?.Id, null);
-        }
-        public ICollection<ElementId> NewFamilyInstances2(List<FamilyInstanceCreationData> dataList)
-            => dataList.Select(d => NewFamilyInstance(d.Location, d.Symbol, d.StructuralType).Id).ToList();
 
         public ModelCurve NewModelCurve(Curve curve, SketchPlane sketchPlane)
         {
@@ -86,8 +69,6 @@ namespace Autodesk.Revit.Creation
             rp.Name = "Reference Plane";
             return Doc.AddElement(rp);
         }
-        public ReferencePlane NewReferencePlane(XYZ bubbleEnd, XYZ freeEnd, XYZ cutVec, View pView)
-            => NewReferencePlane2(bubbleEnd, freeEnd, bubbleEnd + cutVec, pView);
     }
 
     public partial class FamilyItemFactory : ItemFactoryBase
@@ -113,15 +94,6 @@ namespace Autodesk.Revit.Creation
         /// </summary>
         public FamilyInstance NewTeeFitting(Connector connector1, Connector connector2, Connector connector3)
             => Fittings.Make(Doc, RoutingPreferenceRuleGroupType.Junctions, connector1, connector2, connector3);
-
-        public FamilyInstance NewCrossFitting(Connector connector1, Connector connector2, Connector connector3, Connector connector4)
-            => Fittings.Make(Doc, RoutingPreferenceRuleGroupType.Crosses, connector1, connector2, connector3, connector4);
-
-        public FamilyInstance NewTransitionFitting(Connector connector1, Connector connector2)
-            => Fittings.Make(Doc, RoutingPreferenceRuleGroupType.Transitions, connector1, connector2);
-
-        public FamilyInstance NewUnionFitting(Connector connector1, Connector connector2)
-            => Fittings.Make(Doc, RoutingPreferenceRuleGroupType.Unions, connector1, connector2);
     }
 
     internal static class Fittings

@@ -16,7 +16,6 @@ namespace Autodesk.Revit.DB
         internal Transaction _openTransaction;
         internal int _suspendCheck;
 
-        public Document() : this(new Autodesk.Revit.ApplicationServices.Application()) { }
         public Document(Autodesk.Revit.ApplicationServices.Application application)
         {
             Application = application ?? new Autodesk.Revit.ApplicationServices.Application();
@@ -31,8 +30,6 @@ namespace Autodesk.Revit.DB
         public Autodesk.Revit.Creation.FamilyItemFactory FamilyCreate => IsFamilyDocument ? _familyCreate ?? (_familyCreate = new Autodesk.Revit.Creation.FamilyItemFactory(this)) : null;
         private Autodesk.Revit.Creation.FamilyItemFactory _familyCreate;
         public bool IsFamilyDocument { get; set; }
-        public bool IsLinked { get; set; }
-        public bool IsReadOnly => false;
         public string Title { get; set; }
         public string PathName { get; set; }
         public Settings Settings { get; }
@@ -50,10 +47,6 @@ namespace Autodesk.Revit.DB
                 return _projectInfo;
             }
         }
-        public DisplayUnit DisplayUnitSystem { get; set; } = DisplayUnit.METRIC;
-        private Units _units;
-        public Units GetUnits() => _units ?? (_units = new Units(UnitSystem.Metric));
-        public void SetUnits(Units units) { _units = units; }
 
         private ElementId _activeViewId = ElementId.InvalidElementId;
         /// <summary>The view shown in the host's window.</summary>
@@ -65,7 +58,6 @@ namespace Autodesk.Revit.DB
 
         /// <summary>True while a transaction is open.</summary>
         public bool IsModifiable => _openTransaction != null || _suspendCheck > 0;
-        public bool IsModified { get; internal set; }
 
         public Element GetElement(ElementId id)
         {
@@ -76,11 +68,6 @@ namespace Autodesk.Revit.DB
         {
             if (reference == null) throw new Autodesk.Revit.Exceptions.ArgumentNullException("reference");
             return GetElement(reference.ElementId);
-        }
-        public Element GetElement(string uniqueId)
-        {
-            if (uniqueId == null) return null;
-            return _elements.Values.FirstOrDefault(e => e.UniqueId == uniqueId);
         }
 
         /// <summary>All elements in id order (the stand-in's own accessor, used by collectors and the model file).</summary>
@@ -117,8 +104,6 @@ namespace Autodesk.Revit.DB
         }
 
         public void Regenerate() => RegenerateFormulas();
-        public bool Close() => Close(false);
-        public bool Close(bool saveModified) => true;
         public void Dispose() { }
 
         // ---- the stand-in's own plumbing -------------------------------------------------------
@@ -133,7 +118,6 @@ namespace Autodesk.Revit.DB
         /// <summary>Records how to undo a change just made.</summary>
         internal void RecordUndo(Action undo)
         {
-            IsModified = true;
             _openTransaction?.Record(undo);
         }
 
@@ -189,12 +173,7 @@ namespace Autodesk.Revit.DB
         }
         /// <summary>The transaction left open, if any (the stand-in's own accessor).</summary>
         public Transaction OpenTransaction => _openTransaction;
-
-        /// <summary>The next id a new element will get.</summary>
-        public int NextElementId => _nextId;
     }
-
-    public enum DisplayUnit { IMPERIAL = 1, METRIC = 2 }
 
     public enum TransactionStatus { Uninitialized = 0, Started = 1, RolledBack = 2, Committed = 3, Pending = 4, Error = 5, Proceed = 6 }
 
@@ -215,11 +194,8 @@ namespace Autodesk.Revit.DB
         }
         public Document Document { get; }
         public TransactionStatus Status { get; private set; } = TransactionStatus.Uninitialized;
-        public bool IsValidObject => true;
         public string GetName() => _name;
-        public void SetName(string name) { _name = name; }
         public bool HasStarted() => Status == TransactionStatus.Started;
-        public bool HasEnded() => Status == TransactionStatus.Committed || Status == TransactionStatus.RolledBack;
 
         public TransactionStatus Start() => Start(_name);
         public TransactionStatus Start(string name)

@@ -21,11 +21,8 @@ namespace Autodesk.Revit.DB
         public ElementId Id { get; internal set; } = ElementId.InvalidElementId;
         public Document Document { get; internal set; }
         public bool IsValidObject { get; internal set; }
-        public string UniqueId => "standin-" + Id.IntegerValue.ToString("x8");
-        public bool Pinned { get; set; }
         /// <summary>The view an annotation belongs to (invalid for model elements).</summary>
         public ElementId OwnerViewId { get; internal set; } = ElementId.InvalidElementId;
-        public bool ViewSpecific => OwnerViewId != ElementId.InvalidElementId;
         public void Dispose() { }
 
         public virtual string Name
@@ -68,8 +65,6 @@ namespace Autodesk.Revit.DB
         /// <summary>Sets the type id without the checks (model loading and creation).</summary>
         internal void SetTypeIdRaw(ElementId id) => _typeId = id ?? ElementId.InvalidElementId;
 
-        public virtual bool CanHaveTypeAssigned() => this is ElementType == false;
-
         // ---- parameters --------------------------------------------------------------------
 
         public ParameterSet Parameters => new ParameterSet(_parameters);
@@ -82,7 +77,6 @@ namespace Autodesk.Revit.DB
             return _parameters.FirstOrDefault(p => ReferenceEquals(p.Definition, definition))
                 ?? _parameters.FirstOrDefault(p => p.Definition.Name == definition.Name && p.Definition.Equals(definition));
         }
-        public Parameter get_Parameter(Guid guid) => _parameters.FirstOrDefault(p => p.IsShared && p.GUID == guid);
         public Parameter LookupParameter(string name) => _parameters.FirstOrDefault(p => p.Definition.Name == name);
         public IList<Parameter> GetParameters(string name) => _parameters.Where(p => p.Definition.Name == name).ToList();
 
@@ -177,19 +171,6 @@ namespace Autodesk.Revit.DB
     public partial class ElementType : Element
     {
         public virtual string FamilyName => GetType().Name;
-        public bool CanBeDeleted => true;
-        /// <summary>A copy of this type under a new name (names are unique per kind of type).</summary>
-        public virtual ElementType Duplicate(string name)
-        {
-            if (Document == null) throw new Autodesk.Revit.Exceptions.InvalidOperationException("The type is not in a document.");
-            if (string.IsNullOrEmpty(name)) throw new Autodesk.Revit.Exceptions.ArgumentException("name is empty.");
-            Document.CheckModifiable();
-            if (Document.AllElements.Any(e => e.GetType() == GetType() && e.Name == name))
-                throw new Autodesk.Revit.Exceptions.ArgumentException("The name " + name + " is already in use.");
-            var copy = (ElementType)RevitStandIn.ModelCopy.Copy(Document, this);
-            copy.Name = name;
-            return copy;
-        }
     }
 
     public enum CategoryType { Invalid = 0, Model = 1, Annotation = 2, Internal = 3, AnalyticalModel = 4 }
@@ -198,22 +179,14 @@ namespace Autodesk.Revit.DB
     {
         internal Category(BuiltInCategory bic)
         {
-            BuiltInCategory = bic;
             Id = new ElementId((int)bic);
             Name = NameOf(bic);
             CategoryType = TypeOf(bic);
         }
         public ElementId Id { get; }
         public string Name { get; set; }
-        public BuiltInCategory BuiltInCategory { get; }
         public CategoryType CategoryType { get; }
         public bool AllowsBoundParameters => CategoryType == CategoryType.Model;
-        public bool IsCuttable => false;
-        public bool HasMaterialQuantities => CategoryType == CategoryType.Model;
-        public Category Parent => null;
-        public CategoryNameMap SubCategories => new CategoryNameMap();
-        public bool IsTagCategory => false;
-        public Color LineColor { get; set; } = new Color(0, 0, 0);
 
         private static readonly Dictionary<BuiltInCategory, Category> _shared = new Dictionary<BuiltInCategory, Category>();
         public static Category GetCategory(Document document, BuiltInCategory categoryId)
@@ -281,15 +254,6 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public partial class CategoryNameMap : IEnumerable<Category>
-    {
-        private readonly List<Category> _items = new List<Category>();
-        public int Size => _items.Count;
-        public bool IsEmpty => _items.Count == 0;
-        public IEnumerator<Category> GetEnumerator() => _items.GetEnumerator();
-        IEnumerator IEnumerable.GetEnumerator() => _items.GetEnumerator();
-    }
-
     /// <summary>The document's categories, one object per built-in category.</summary>
     public partial class Categories : IEnumerable<Category>
     {
@@ -299,14 +263,7 @@ namespace Autodesk.Revit.DB
             foreach (BuiltInCategory bic in Enum.GetValues(typeof(BuiltInCategory)))
                 if (bic != BuiltInCategory.INVALID && !_map.ContainsKey(bic)) _map[bic] = new Category(bic);
         }
-        public int Size => _map.Count;
-        public bool IsEmpty => _map.Count == 0;
         public Category get_Item(BuiltInCategory bic) => Get(bic);
-        public Category get_Item(string name) => _map.Values.FirstOrDefault(c => c.Name == name);
-        [System.Runtime.CompilerServices.IndexerName("ItemAt")]
-        public Category this[BuiltInCategory bic] => Get(bic);
-        [System.Runtime.CompilerServices.IndexerName("ItemAt")]
-        public Category this[string name] => get_Item(name);
         internal Category Get(BuiltInCategory bic)
         {
             if (!_map.TryGetValue(bic, out var c)) _map[bic] = c = new Category(bic);
@@ -326,20 +283,12 @@ namespace Autodesk.Revit.DB
     {
         public ProjectInfo() { Name = "Project Information"; }
         protected override BuiltInCategory DefaultCategory => BuiltInCategory.INVALID;
-        public string Number { get; set; } = "";
-        public string Address { get; set; } = "";
     }
 
     /// <summary>Where an element is: a curve or a point.</summary>
     public partial class Location
     {
         internal Element Owner { get; set; }
-        public bool Move(XYZ translation)
-        {
-            if (Owner == null) return false;
-            Owner.ApplyTransform(Transform.CreateTranslation(translation));
-            return true;
-        }
         public bool Rotate(Line axis, double angle)
         {
             if (Owner == null) return false;
@@ -362,14 +311,13 @@ namespace Autodesk.Revit.DB
                 if (Owner != null) Owner.Change(_curve, value, v => _curve = v); else _curve = value;
             }
         }
-        public ElementArray get_ElementsAtJoin(int end) => new ElementArray();
     }
 
     public partial class LocationPoint : Location
     {
-        private readonly Func<XYZ> _get; private readonly Action<XYZ> _set; private readonly Func<double> _rotation;
-        internal LocationPoint(Element owner, Func<XYZ> get, Action<XYZ> set, Func<double> rotation)
-        { Owner = owner; _get = get; _set = set; _rotation = rotation; }
+        private readonly Func<XYZ> _get;
+        internal LocationPoint(Element owner, Func<XYZ> get)
+        { Owner = owner; _get = get; }
         public XYZ Point
         {
             get => _get();
@@ -379,50 +327,19 @@ namespace Autodesk.Revit.DB
                 Owner.ApplyTransform(Transform.CreateTranslation(value - _get()));
             }
         }
-        /// <summary>Rotation about Z, radians.</summary>
-        public double Rotation => _rotation();
-    }
-
-    public partial class ElementArray : IEnumerable<Element>
-    {
-        private readonly List<Element> _items = new List<Element>();
-        public int Size => _items.Count;
-        public bool IsEmpty => _items.Count == 0;
-        public void Append(Element e) => _items.Add(e);
-        public Element get_Item(int i) => _items[i];
-        public IEnumerator<Element> GetEnumerator() => _items.GetEnumerator();
-        IEnumerator IEnumerable.GetEnumerator() => _items.GetEnumerator();
     }
 
     /// <summary>The set of elements handed to a command (empty when started from the ribbon).</summary>
     public partial class ElementSet : IEnumerable
     {
         private readonly List<Element> _items = new List<Element>();
-        public int Size => _items.Count;
-        public bool IsEmpty => _items.Count == 0;
-        public bool Insert(Element e) { if (_items.Contains(e)) return false; _items.Add(e); return true; }
-        public bool Contains(Element e) => _items.Contains(e);
-        public void Clear() => _items.Clear();
         public IEnumerator GetEnumerator() => _items.GetEnumerator();
-        public ElementSetIterator ForwardIterator() => new ElementSetIterator(_items);
-    }
-
-    public partial class ElementSetIterator : IEnumerator
-    {
-        private readonly IEnumerator _e;
-        internal ElementSetIterator(IEnumerable items) { _e = items.GetEnumerator(); }
-        public object Current => _e.Current;
-        public bool MoveNext() => _e.MoveNext();
-        public void Reset() => _e.Reset();
     }
 
     public partial class CategorySet : IEnumerable
     {
         private readonly List<Category> _items = new List<Category>();
-        public int Size => _items.Count;
-        public bool IsEmpty => _items.Count == 0;
         public bool Insert(Category c) { if (_items.Contains(c)) return false; _items.Add(c); return true; }
-        public bool Contains(Category c) => _items.Contains(c);
         public IEnumerator GetEnumerator() => _items.GetEnumerator();
     }
 
@@ -438,13 +355,9 @@ namespace Autodesk.Revit.DB
         public ElementId ElementId { get; }
         public ElementId LinkedElementId { get; internal set; } = ElementId.InvalidElementId;
         public XYZ GlobalPoint { get; internal set; }
-        public UV UVPoint { get; internal set; }
         public ElementReferenceType ElementReferenceType { get; internal set; } = ElementReferenceType.REFERENCE_TYPE_NONE;
         public Reference CreateLinkReference(RevitLinkInstance linkInstance)
             => new Reference(linkInstance.Id, GlobalPoint) { LinkedElementId = ElementId, ElementReferenceType = ElementReferenceType, Face = Face };
-        public string ConvertToStableRepresentation(Document document) => ElementId.IntegerValue.ToString();
-        public static Reference ParseFromStableRepresentation(Document document, string representation)
-            => new Reference(new ElementId(int.Parse(representation.Split(':')[0])), null);
     }
 
     public enum ElementReferenceType { REFERENCE_TYPE_NONE = 0, REFERENCE_TYPE_LINEAR = 1, REFERENCE_TYPE_SURFACE = 2, REFERENCE_TYPE_FOREIGN = 3, REFERENCE_TYPE_INSTANCE = 4, REFERENCE_TYPE_CUT_EDGE = 5, REFERENCE_TYPE_MESH = 6 }
@@ -455,7 +368,6 @@ namespace Autodesk.Revit.DB
         public byte Red { get; set; }
         public byte Green { get; set; }
         public byte Blue { get; set; }
-        public bool IsValid => true;
         public static Color InvalidColorValue => new Color(0, 0, 0);
     }
 }

@@ -7,22 +7,16 @@ namespace Autodesk.Revit.DB
     public partial class ElementId : IEquatable<ElementId>, IComparable<ElementId>
     {
         public ElementId(int id) { IntegerValue = id; }
-        public ElementId(long id) { IntegerValue = (int)id; }
         public ElementId(BuiltInCategory category) { IntegerValue = (int)category; }
-        public ElementId(BuiltInParameter parameter) { IntegerValue = (int)parameter; }
         public int IntegerValue { get; }
-        public long Value => IntegerValue;
         public static ElementId InvalidElementId { get; } = new ElementId(-1);
         public bool Equals(ElementId other) => !ReferenceEquals(other, null) && other.IntegerValue == IntegerValue;
         public override bool Equals(object obj) => Equals(obj as ElementId);
         public override int GetHashCode() => IntegerValue;
-        public int Compare(ElementId other) => IntegerValue.CompareTo(other.IntegerValue);
         public int CompareTo(ElementId other) => IntegerValue.CompareTo(other.IntegerValue);
         public override string ToString() => IntegerValue.ToString();
         public static bool operator ==(ElementId a, ElementId b) => ReferenceEquals(a, null) ? ReferenceEquals(b, null) : a.Equals(b);
         public static bool operator !=(ElementId a, ElementId b) => !(a == b);
-        public static bool operator <(ElementId a, ElementId b) => a.IntegerValue < b.IntegerValue;
-        public static bool operator >(ElementId a, ElementId b) => a.IntegerValue > b.IntegerValue;
     }
 
     /// <summary>Categories: negative ids, as the host program uses for its built-in categories.</summary>
@@ -132,7 +126,5 @@ namespace Autodesk.Revit.DB
                 default: return group.ToString();
             }
         }
-        public static string GetLabelFor(BuiltInParameter p) => p.ToString();
-        public static string GetLabelFor(BuiltInCategory c) => c.ToString();
     }
 }

@@ -16,7 +16,6 @@ namespace Autodesk.Revit.DB
             set => ((LocationCurve)Location).Curve = value;
         }
         public ElementId SketchPlaneId { get; internal set; } = ElementId.InvalidElementId;
-        public SketchPlane SketchPlane => Document?.GetElement(SketchPlaneId) as SketchPlane;
         internal void SetCurveRaw(Curve c) => Location = new LocationCurve(this, c);
         private ElementId _lineStyleId = ElementId.InvalidElementId;
         public Element LineStyle
@@ -31,8 +30,6 @@ namespace Autodesk.Revit.DB
     public partial class ModelCurve : CurveElement { public ModelCurve() { } }
     public partial class ModelLine : ModelCurve { public ModelLine() { } }
     public partial class ModelArc : ModelCurve { public ModelArc() { } }
-    public partial class DetailCurve : CurveElement { public DetailCurve() { } }
-    public partial class DetailLine : DetailCurve { public DetailLine() { } }
 
     public partial class HostObject : Element { protected HostObject() { } }
 
@@ -114,7 +111,6 @@ namespace Autodesk.Revit.DB
         protected Instance() { }
         internal Transform InstanceTransform { get; set; } = Transform.Identity;
         public Transform GetTransform() => new Transform(InstanceTransform);
-        public Transform GetTotalTransform() => GetTransform();
     }
 
     /// <summary>Moves, rotates, copies and mirrors elements.</summary>
@@ -156,8 +152,6 @@ namespace Autodesk.Revit.DB
             }
             return result;
         }
-        public static void MirrorElement(Document document, ElementId elementToMirror, Plane plane)
-            => MirrorElements(document, new List<ElementId> { elementToMirror }, plane, true);
         public static ICollection<ElementId> CopyElement(Document document, ElementId elementToCopy, XYZ translation)
         {
             document.CheckModifiable();

@@ -5,13 +5,11 @@ namespace Autodesk.Revit.Exceptions
     {
         public ApplicationException() { }
         public ApplicationException(string message) : base(message) { }
-        public ApplicationException(string message, System.Exception inner) : base(message, inner) { }
     }
     /// <summary>Thrown by picks when the user presses Esc.</summary>
     public partial class OperationCanceledException : ApplicationException
     {
         public OperationCanceledException() : base("The user aborted the pick operation.") { }
-        public OperationCanceledException(string message) : base(message) { }
     }
     public partial class InvalidOperationException : ApplicationException
     {
@@ -45,8 +43,6 @@ namespace Autodesk.Revit.Exceptions
     }
     public partial class ExternalApplicationException : ApplicationException
     {
-        public ExternalApplicationException(string message) : base(message) { }
-        public ExternalApplicationException(string message, System.Exception inner) : base(message, inner) { }
     }
 }
 
@@ -65,14 +61,12 @@ namespace Autodesk.Revit.Attributes
     [System.AttributeUsage(System.AttributeTargets.Class, Inherited = false)]
     public partial class RegenerationAttribute : System.Attribute
     {
-        public RegenerationAttribute(RegenerationOption option) { Option = option; }
-        public RegenerationOption Option { get; }
+        public RegenerationAttribute(RegenerationOption option) { }
     }
     [System.AttributeUsage(System.AttributeTargets.Class, Inherited = false)]
     public partial class JournalingAttribute : System.Attribute
     {
-        public JournalingAttribute(JournalingMode mode) { Mode = mode; }
-        public JournalingMode Mode { get; }
+        public JournalingAttribute(JournalingMode mode) { }
     }
 }
 
@@ -86,12 +80,6 @@ namespace Autodesk.Revit.ApplicationServices
         public Application() { Create = new Autodesk.Revit.Creation.Application(); }
         public Autodesk.Revit.Creation.Application Create { get; }
         public string VersionNumber { get; set; } = "2019";
-        public string VersionName => "Autodesk Revit " + VersionNumber;
-        public string VersionBuild => "stand-in";
-        public string SubVersionNumber => VersionNumber;
         public LanguageType Language { get; set; } = LanguageType.Korean;
-        public string Username { get; set; } = System.Environment.UserName;
-        public double ShortCurveTolerance => 1.0 / 256 / 12;
-        public double VertexTolerance => 1.0 / 16 / 12 / 12;
     }
 }

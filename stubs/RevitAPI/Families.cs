@@ -47,13 +47,6 @@ namespace Autodesk.Revit.DB
         {
             AddBuiltIn(BuiltInParameter.FAMILY_CONTENT_PART_TYPE, "Part Type", StorageType.Integer, 0, BuiltInParameterGroup.PG_GENERAL);
         }
-        public Category FamilyCategory
-        {
-            get => Category;
-            set => BuiltInCategoryValue = value?.BuiltInCategory ?? BuiltInCategory.INVALID;
-        }
-        public bool IsEditable => true;
-        public bool IsInPlace => false;
         public PartType PartType => (PartType)get_Parameter(BuiltInParameter.FAMILY_CONTENT_PART_TYPE).AsInteger();
         public ISet<ElementId> GetFamilySymbolIds()
             => new SortedSet<ElementId>(Document == null ? Enumerable.Empty<ElementId>() :
@@ -82,7 +75,7 @@ namespace Autodesk.Revit.DB
 
         public FamilyInstance()
         {
-            Location = new LocationPoint(this, () => _transform.Origin, null, () => Math.Atan2(_transform.BasisX.Y, _transform.BasisX.X));
+            Location = new LocationPoint(this, () => _transform.Origin);
             AddLive(BuiltInParameter.INSTANCE_ELEVATION_PARAM, "Elevation from Level", StorageType.Double,
                 () => _transform.Origin.Z - LevelElevation, v => ApplyTransform(Transform.CreateTranslation(new XYZ(0, 0, (double)v - (_transform.Origin.Z - LevelElevation)))),
                 BuiltInParameterGroup.PG_CONSTRAINTS, SpecTypeId.Length);
@@ -106,17 +99,8 @@ namespace Autodesk.Revit.DB
         public MEPModel MEPModel => _mepModel;
         public Element Host => Document?.GetElement(HostId);
         internal ElementId HostId { get; set; } = ElementId.InvalidElementId;
-        public Element SuperComponent => null;
-        public ICollection<ElementId> GetSubComponentIds() => new List<ElementId>();
-        public XYZ FacingOrientation => _transform.BasisY;
-        public XYZ HandOrientation => _transform.BasisX;
-        public bool Mirrored => _transform.HasReflection;
-        public bool HandFlipped => false;
-        public bool FacingFlipped => false;
-        public StructuralType StructuralType { get; internal set; } = Structure.StructuralType.NonStructural;
 
         public Transform GetTransform() => new Transform(_transform);
-        public Transform GetTotalTransform() => GetTransform();
         internal void SetTransformRaw(Transform t) => _transform = new Transform(t);
         internal void SetMepModelRaw(MEPModel m) => _mepModel = m;
 
@@ -315,7 +299,6 @@ namespace Autodesk.Revit.DB
             if (symbol == null) { Delete(f2.Id); return false; }
             return true;
         }
-        public bool LoadFamilySymbol(string filename, string name) => LoadFamilySymbol(filename, name, out _);
 
         /// <summary>The host program runs on Windows, where '\\' separates folders: the stand-in accepts it on any system.</summary>
         internal static string HostPath(string path)

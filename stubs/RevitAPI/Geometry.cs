@@ -13,7 +13,6 @@ namespace Autodesk.Revit.DB
         public double X { get; }
         public double Y { get; }
         public double Z { get; }
-        public double this[int i] => i == 0 ? X : i == 1 ? Y : Z;
         public static XYZ Zero => new XYZ(0, 0, 0);
         public static XYZ BasisX => new XYZ(1, 0, 0);
         public static XYZ BasisY => new XYZ(0, 1, 0);
@@ -22,19 +21,15 @@ namespace Autodesk.Revit.DB
         public static XYZ operator -(XYZ a, XYZ b) => new XYZ(a.X - b.X, a.Y - b.Y, a.Z - b.Z);
         public static XYZ operator -(XYZ a) => new XYZ(-a.X, -a.Y, -a.Z);
         public static XYZ operator *(XYZ a, double s) => new XYZ(a.X * s, a.Y * s, a.Z * s);
-        public static XYZ operator *(double s, XYZ a) => a * s;
         public static XYZ operator /(XYZ a, double s) => new XYZ(a.X / s, a.Y / s, a.Z / s);
         public XYZ Add(XYZ o) => this + o;
         public XYZ Subtract(XYZ o) => this - o;
         public XYZ Multiply(double s) => this * s;
-        public XYZ Divide(double s) => this / s;
         public XYZ Negate() => -this;
         public double DotProduct(XYZ o) => X * o.X + Y * o.Y + Z * o.Z;
         public XYZ CrossProduct(XYZ o) => new XYZ(Y * o.Z - Z * o.Y, Z * o.X - X * o.Z, X * o.Y - Y * o.X);
-        public double TripleProduct(XYZ b, XYZ c) => DotProduct(b.CrossProduct(c));
         public double GetLength() => Math.Sqrt(X * X + Y * Y + Z * Z);
         public bool IsZeroLength() => GetLength() < Tolerance;
-        public bool IsUnitLength() => Math.Abs(GetLength() - 1) < 1e-9;
         public XYZ Normalize() { var l = GetLength(); return l < Tolerance ? Zero : this / l; }
         public double DistanceTo(XYZ o) => (this - o).GetLength();
         public bool IsAlmostEqualTo(XYZ o) => IsAlmostEqualTo(o, 1e-9);
@@ -57,21 +52,11 @@ namespace Autodesk.Revit.DB
             if (ang < 0) ang += 2 * Math.PI;
             return ang;
         }
-        public static bool IsWithinLengthLimits(XYZ p) => Math.Abs(p.X) < 1e6 && Math.Abs(p.Y) < 1e6 && Math.Abs(p.Z) < 1e6;
         public override string ToString() => $"({X:0.000000000}, {Y:0.000000000}, {Z:0.000000000})";
-    }
-
-    public partial class UV
-    {
-        public UV() { }
-        public UV(double u, double v) { U = u; V = v; }
-        public double U { get; }
-        public double V { get; }
     }
 
     public partial class Transform
     {
-        public Transform() : this(Identity) { }
         public Transform(Transform source)
         {
             Origin = source.Origin; BasisX = source.BasisX; BasisY = source.BasisY; BasisZ = source.BasisZ;
@@ -82,7 +67,6 @@ namespace Autodesk.Revit.DB
         public XYZ BasisY { get; set; }
         public XYZ BasisZ { get; set; }
         public static Transform Identity => new Transform(XYZ.Zero, XYZ.BasisX, XYZ.BasisY, XYZ.BasisZ);
-        public bool IsIdentity => Origin.IsZeroLength() && BasisX.IsAlmostEqualTo(XYZ.BasisX) && BasisY.IsAlmostEqualTo(XYZ.BasisY) && BasisZ.IsAlmostEqualTo(XYZ.BasisZ);
         public XYZ OfVector(XYZ v) => BasisX * v.X + BasisY * v.Y + BasisZ * v.Z;
         public XYZ OfPoint(XYZ p) => Origin + OfVector(p);
         public static Transform CreateTranslation(XYZ v) => new Transform(v, XYZ.BasisX, XYZ.BasisY, XYZ.BasisZ);
@@ -112,7 +96,6 @@ namespace Autodesk.Revit.DB
         {
             return new Transform(OfPoint(right.Origin), OfVector(right.BasisX), OfVector(right.BasisY), OfVector(right.BasisZ));
         }
-        public static Transform operator *(Transform a, Transform b) => a.Multiply(b);
         public Transform Inverse
         {
             get
@@ -127,9 +110,6 @@ namespace Autodesk.Revit.DB
                 return t;
             }
         }
-        public double Scale => BasisX.GetLength();
-        public double Determinant => BasisX.DotProduct(BasisY.CrossProduct(BasisZ));
-        public bool HasReflection => Determinant < 0;
     }
 
     public enum SetComparisonResult { Overlap = 0, Disjoint = 1, Subset = 2, Superset = 3, Equal = 4, BothEmpty = 5 }
@@ -138,10 +118,8 @@ namespace Autodesk.Revit.DB
     {
         public IntersectionResult() { }
         public XYZ XYZPoint { get; set; }
-        public UV UVPoint { get; set; }
         public double Parameter { get; set; }
         public double Distance { get; set; }
-        public double EdgeParameter { get; set; }
     }
 
     public partial class IntersectionResultArray : IEnumerable<IntersectionResult>
@@ -149,7 +127,6 @@ namespace Autodesk.Revit.DB
         private readonly List<IntersectionResult> _items = new List<IntersectionResult>();
         public IntersectionResultArray() { }
         public int Size => _items.Count;
-        public bool IsEmpty => _items.Count == 0;
         [System.Runtime.CompilerServices.IndexerName("ItemAt")]
         public IntersectionResult this[int index] { get => _items[index]; set => _items[index] = value; }
         public IntersectionResult get_Item(int index) => _items[index];
@@ -160,8 +137,6 @@ namespace Autodesk.Revit.DB
 
     public abstract partial class GeometryObject
     {
-        public ElementId GraphicsStyleId { get; set; } = ElementId.InvalidElementId;
-        public bool Visibility { get; set; } = true;
     }
 
     public abstract partial class Curve : GeometryObject
@@ -174,13 +149,8 @@ namespace Autodesk.Revit.DB
         public abstract IntersectionResult Project(XYZ point);
         public double Distance(XYZ point) => Project(point).Distance;
         public abstract Curve CreateTransformed(Transform transform);
-        public abstract Curve CreateReversed();
         public abstract SetComparisonResult Intersect(Curve curve, out IntersectionResultArray resultArray);
-        public SetComparisonResult Intersect(Curve curve) => Intersect(curve, out _);
         public abstract Curve Clone();
-        public Reference Reference { get; internal set; }
-        public Reference GetEndPointReference(int index) => Reference;
-        public XYZ ComputeDerivatives(double p, bool normalized, out XYZ dir) { dir = null; return Evaluate(p, normalized); }
     }
 
     /// <summary>A straight line, bound (two end points) or unbound (origin + direction).</summary>
@@ -228,11 +198,6 @@ namespace Autodesk.Revit.DB
         }
         public override Curve CreateTransformed(Transform transform)
             => new Line(transform.OfPoint(_p0), transform.OfPoint(_p1), _bound);
-        public override Curve CreateReversed()
-        {
-            if (!_bound) return new Line(_p0, _p0 - (_p1 - _p0), false);
-            return new Line(_p1, _p0, true);
-        }
         public override Curve Clone() => new Line(_p0, _p1, _bound);
         public override SetComparisonResult Intersect(Curve curve, out IntersectionResultArray resultArray)
         {
@@ -282,7 +247,6 @@ namespace Autodesk.Revit.DB
         private readonly XYZ _center, _xAxis, _yAxis; private readonly double _r, _a0, _a1;
         private Arc(XYZ c, double r, double a0, double a1, XYZ x, XYZ y) { _center = c; _r = r; _a0 = a0; _a1 = a1; _xAxis = x.Normalize(); _yAxis = y.Normalize(); }
         public static Arc Create(XYZ center, double radius, double startAngle, double endAngle, XYZ xAxis, XYZ yAxis) => new Arc(center, radius, startAngle, endAngle, xAxis, yAxis);
-        public static Arc Create(Plane plane, double radius, double startAngle, double endAngle) => new Arc(plane.Origin, radius, startAngle, endAngle, plane.XVec, plane.YVec);
         public XYZ Center => _center;
         public double Radius => _r;
         public XYZ Normal => _xAxis.CrossProduct(_yAxis);
@@ -298,7 +262,6 @@ namespace Autodesk.Revit.DB
             return new IntersectionResult { XYZPoint = bpt, Parameter = bp, Distance = best };
         }
         public override Curve CreateTransformed(Transform t) => new Arc(t.OfPoint(_center), _r, _a0, _a1, t.OfVector(_xAxis), t.OfVector(_yAxis));
-        public override Curve CreateReversed() => new Arc(_center, _r, -_a1, -_a0, _xAxis, -_yAxis);
         public override Curve Clone() => new Arc(_center, _r, _a0, _a1, _xAxis, _yAxis);
         public override SetComparisonResult Intersect(Curve curve, out IntersectionResultArray resultArray) { resultArray = null; return SetComparisonResult.Disjoint; }
     }
@@ -311,7 +274,6 @@ namespace Autodesk.Revit.DB
             var helper = Math.Abs(Normal.Z) < 0.9 ? XYZ.BasisZ : XYZ.BasisX;
             XVec = helper.CrossProduct(Normal).Normalize();
             if (Normal.IsAlmostEqualTo(XYZ.BasisZ)) XVec = XYZ.BasisX;
-            YVec = Normal.CrossProduct(XVec).Normalize();
         }
         public static Plane CreateByNormalAndOrigin(XYZ normal, XYZ origin)
         {
@@ -319,19 +281,9 @@ namespace Autodesk.Revit.DB
             if (normal.IsZeroLength()) throw new Autodesk.Revit.Exceptions.ArgumentException("normal has zero length");
             return new Plane(normal, origin);
         }
-        public static Plane CreateByThreePoints(XYZ a, XYZ b, XYZ c) => new Plane((b - a).CrossProduct(c - a), a);
-        public static Plane CreateByOriginAndBasis(XYZ origin, XYZ basisX, XYZ basisY)
-        { var p = new Plane(basisX.CrossProduct(basisY), origin); p.XVec = basisX.Normalize(); p.YVec = basisY.Normalize(); return p; }
         public XYZ Normal { get; private set; }
         public XYZ Origin { get; private set; }
         public XYZ XVec { get; private set; }
-        public XYZ YVec { get; private set; }
-        public void Project(XYZ point, out UV uv, out double distance)
-        {
-            var d = point - Origin;
-            uv = new UV(d.DotProduct(XVec), d.DotProduct(YVec));
-            distance = Math.Abs(d.DotProduct(Normal));
-        }
     }
 
     public partial class BoundingBoxXYZ
@@ -339,14 +291,5 @@ namespace Autodesk.Revit.DB
         public BoundingBoxXYZ() { }
         public XYZ Min { get; set; } = XYZ.Zero;
         public XYZ Max { get; set; } = XYZ.Zero;
-        public Transform Transform { get; set; } = Transform.Identity;
-        public bool Enabled { get; set; } = true;
-    }
-
-    public partial class Outline
-    {
-        public Outline(XYZ min, XYZ max) { MinimumPoint = min; MaximumPoint = max; }
-        public XYZ MinimumPoint { get; set; }
-        public XYZ MaximumPoint { get; set; }
     }
 }

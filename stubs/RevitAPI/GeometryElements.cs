@@ -6,15 +6,12 @@ using System.Linq;
 
 namespace Autodesk.Revit.DB
 {
-    public enum ViewDetailLevelOption { Undefined = 0 }
-
     public partial class Options
     {
         public Options() { }
         public bool ComputeReferences { get; set; }
         public bool IncludeNonVisibleObjects { get; set; }
         public View View { get; set; }
-        public ViewDetailLevel DetailLevel { get; set; } = ViewDetailLevel.Fine;
     }
 
     /// <summary>The geometry of an element: the stand-in keeps no solids, so it is usually empty.</summary>
@@ -35,17 +32,13 @@ namespace Autodesk.Revit.DB
     {
         internal GeometryElement Symbol = new GeometryElement();
         internal Transform T = Transform.Identity;
-        public Transform Transform => T;
         public GeometryElement GetInstanceGeometry() => Symbol.GetTransformed(T);
-        public GeometryElement GetSymbolGeometry() => Symbol;
     }
 
     public partial class Solid : GeometryObject
     {
         internal readonly FaceArray _faces = new FaceArray();
         public FaceArray Faces => _faces;
-        public double Volume { get; internal set; }
-        public double SurfaceArea => _faces.Cast<Face>().Sum(f => f.Area);
     }
 
     public abstract partial class Face : GeometryObject
@@ -54,7 +47,6 @@ namespace Autodesk.Revit.DB
         public Reference Reference { get; internal set; }
         public abstract IntersectionResult Project(XYZ point);
         public abstract SetComparisonResult Intersect(Curve curve, out IntersectionResultArray results);
-        public SetComparisonResult Intersect(Curve curve) => Intersect(curve, out _);
     }
 
     /// <summary>A flat rectangular face: origin, two edge vectors, normal.</summary>
@@ -81,8 +73,7 @@ namespace Autodesk.Revit.DB
             var n = FaceNormal; var d = (point - Origin).DotProduct(n);
             var q = point - n * d;
             if (!Inside(q)) return null;
-            var r = q - Origin;
-            return new IntersectionResult { XYZPoint = q, Distance = Math.Abs(d), UVPoint = new UV(r.DotProduct(XVector), r.DotProduct(YVector)) };
+            return new IntersectionResult { XYZPoint = q, Distance = Math.Abs(d) };
         }
         public override SetComparisonResult Intersect(Curve curve, out IntersectionResultArray results)
         {
@@ -97,8 +88,7 @@ namespace Autodesk.Revit.DB
             var q = p0 + dir * t;
             if (!Inside(q)) return SetComparisonResult.Disjoint;
             results = new IntersectionResultArray();
-            var r = q - Origin;
-            results.Append(new IntersectionResult { XYZPoint = q, Parameter = t, UVPoint = new UV(r.DotProduct(XVector), r.DotProduct(YVector)) });
+            results.Append(new IntersectionResult { XYZPoint = q, Parameter = t });
             return SetComparisonResult.Overlap;
         }
     }
@@ -106,11 +96,6 @@ namespace Autodesk.Revit.DB
     public partial class FaceArray : IEnumerable
     {
         private readonly List<Face> _items = new List<Face>();
-        public int Size => _items.Count;
-        public bool IsEmpty => _items.Count == 0;
-        public Face get_Item(int i) => _items[i];
-        [System.Runtime.CompilerServices.IndexerName("ItemAt")]
-        public Face this[int i] => _items[i];
         public void Append(Face f) => _items.Add(f);
         public IEnumerator GetEnumerator() => _items.GetEnumerator();
     }

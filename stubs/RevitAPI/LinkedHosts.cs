@@ -15,7 +15,7 @@ namespace Autodesk.Revit.DB
         /// <summary>A box with its corner at o and edges u, v, w (right-handed); each face points out and refers to its element.</summary>
         internal static Solid Box(Element owner, XYZ o, XYZ u, XYZ v, XYZ w)
         {
-            var s = new Solid { Volume = u.CrossProduct(v).DotProduct(w) };
+            var s = new Solid();
             void Add(XYZ origin, XYZ x, XYZ y)
             {
                 var f = new PlanarFace(origin, x, y, x.GetLength(), y.GetLength());

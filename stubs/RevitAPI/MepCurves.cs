@@ -19,7 +19,7 @@ namespace Autodesk.Revit.DB
 
         protected MEPCurve()
         {
-            ConnectorManager = new ConnectorManager(this);
+            ConnectorManager = new ConnectorManager();
             for (int i = 0; i < 2; i++)
             {
                 int end = i;
@@ -146,8 +146,6 @@ namespace Autodesk.Revit.DB
             }
         }
 
-        public MEPCurveType MEPCurveType => Document?.GetElement(GetTypeId()) as MEPCurveType;
-
         internal override IEnumerable<XYZ> BoundingPoints()
         {
             var c = Curve; if (c == null) yield break;
@@ -191,15 +189,14 @@ namespace Autodesk.Revit.DB
         public double DefaultWidth { get; set; } = 1.0;
         public double DefaultHeight { get; set; } = 0.5;
         public ConnectorProfileType Shape { get; set; } = ConnectorProfileType.Round;
-        public RoutingPreferenceManager RoutingPreferenceManager => _rpm ?? (_rpm = new RoutingPreferenceManager(this));
+        public RoutingPreferenceManager RoutingPreferenceManager => _rpm ?? (_rpm = new RoutingPreferenceManager());
         private RoutingPreferenceManager _rpm;
     }
 
     /// <summary>Which fittings a run type uses (elbow, tee, ...): family symbol ids.</summary>
     public partial class RoutingPreferenceManager
     {
-        internal RoutingPreferenceManager(MEPCurveType owner) { Owner = owner; }
-        internal MEPCurveType Owner { get; }
+        internal RoutingPreferenceManager() { }
         internal readonly Dictionary<RoutingPreferenceRuleGroupType, ElementId> Fittings = new Dictionary<RoutingPreferenceRuleGroupType, ElementId>();
     }
 
@@ -217,19 +214,17 @@ namespace Autodesk.Revit.DB
 
     public partial class MEPModel
     {
-        internal MEPModel(FamilyInstance owner) { ConnectorManager = new ConnectorManager(owner); }
+        internal MEPModel(FamilyInstance owner) { ConnectorManager = new ConnectorManager(); }
         public ConnectorManager ConnectorManager { get; }
     }
 
     public partial class MEPSize
     {
-        public MEPSize(double nominalDiameter, double innerDiameter, double outerDiameter, bool usedInSizeLists, bool usedInSizing)
-        { NominalDiameter = nominalDiameter; InnerDiameter = innerDiameter; OuterDiameter = outerDiameter; UsedInSizeLists = usedInSizeLists; UsedInSizing = usedInSizing; }
+        public MEPSize(double nominalDiameter, double innerDiameter, double outerDiameter)
+        { NominalDiameter = nominalDiameter; InnerDiameter = innerDiameter; OuterDiameter = outerDiameter; }
         public double NominalDiameter { get; }
         public double InnerDiameter { get; }
         public double OuterDiameter { get; }
-        public bool UsedInSizeLists { get; }
-        public bool UsedInSizing { get; }
     }
 
     /// <summary>A pipe segment (material/schedule) with its sizes.</summary>
@@ -238,7 +233,6 @@ namespace Autodesk.Revit.DB
         internal readonly List<MEPSize> _sizes = new List<MEPSize>();
         public double Roughness { get; set; }
         public ICollection<MEPSize> GetSizes() => _sizes.ToList();
-        public void AddSize(MEPSize size) { Change(false, true, on => { if (on) _sizes.Add(size); else _sizes.Remove(size); }); }
     }
 
     public partial class PipeSegment : Segment
@@ -265,8 +259,6 @@ namespace Autodesk.Revit.DB
         internal override bool DependsOn(Element other) => other.Id == HostElementId;
         public static ICollection<ElementId> GetInsulationIds(Document document, ElementId hostElementId)
             => document.AllElements.OfType<InsulationLiningBase>().Where(i => i.HostElementId == hostElementId && !(i is LiningBase)).Select(i => i.Id).ToList();
-        public static ICollection<ElementId> GetLiningIds(Document document, ElementId hostElementId)
-            => document.AllElements.OfType<LiningBase>().Where(i => i.HostElementId == hostElementId).Select(i => i.Id).ToList();
         internal static IEnumerable<InsulationLiningBase> InsulationsOf(Element host)
             => host.Document == null ? Enumerable.Empty<InsulationLiningBase>() : host.Document.AllElements.OfType<InsulationLiningBase>().Where(i => i.HostElementId == host.Id && !(i is LiningBase));
         internal static T Place<T>(Document document, ElementId hostElementId, ElementId typeId, double thickness, Type typeClass) where T : InsulationLiningBase, new()
@@ -310,7 +302,6 @@ namespace Autodesk.Revit.DB.Plumbing
             get => Document?.GetElement(GetTypeId()) as PipeType;
             set => ChangeTypeId(value.Id);
         }
-        public PipeSegment PipeSegment => Document?.GetElement(PipeType?.SegmentId ?? ElementId.InvalidElementId) as PipeSegment;
 
         /// <summary>Creates a pipe between two points on a level, in a piping system type.</summary>
         public static Pipe Create(Document document, ElementId systemTypeId, ElementId pipeTypeId, ElementId levelId, XYZ startPoint, XYZ endPoint)
@@ -350,11 +341,7 @@ namespace Autodesk.Revit.DB.Plumbing
             AddLive(BuiltInParameter.RBS_PIPE_DIAMETER_PARAM, "Diameter", StorageType.Double, () => RawDiameter, v => SetSize((double)v, null, null), BuiltInParameterGroup.PG_MECHANICAL, SpecTypeId.PipeSize);
         }
         protected override BuiltInCategory DefaultCategory => BuiltInCategory.OST_FlexPipeCurves;
-        public FlexPipeType FlexPipeType => Document?.GetElement(GetTypeId()) as FlexPipeType;
-        public IList<XYZ> Points => new List<XYZ> { Curve.GetEndPoint(0), Curve.GetEndPoint(1) };
     }
-
-    public partial class FlexPipeType : MEPCurveType { public FlexPipeType() { } }
 
     public partial class PipeInsulation : InsulationLiningBase
     {
@@ -389,14 +376,6 @@ namespace Autodesk.Revit.DB.Mechanical
             get => Document?.GetElement(GetTypeId()) as DuctType;
             set => ChangeTypeId(value.Id);
         }
-        public static Duct Create(Document document, ElementId systemTypeId, ElementId ductTypeId, ElementId levelId, XYZ startPoint, XYZ endPoint)
-        {
-            if (!(document?.GetElement(systemTypeId) is MechanicalSystemType)) throw new Autodesk.Revit.Exceptions.ArgumentException("systemTypeId is not a duct system type.");
-            if (!(document.GetElement(ductTypeId) is DuctType)) throw new Autodesk.Revit.Exceptions.ArgumentException("ductTypeId is not a duct type.");
-            var d = Place<Duct>(document, ductTypeId, levelId, startPoint, endPoint);
-            d.SetSystemTypeRaw(systemTypeId);
-            return d;
-        }
     }
 
     public partial class DuctType : MEPCurveType { public DuctType() { } }
@@ -417,10 +396,7 @@ namespace Autodesk.Revit.DB.Mechanical
         internal override Domain CurveDomain => Domain.DomainHvac;
         protected override BuiltInCategory DefaultCategory => BuiltInCategory.OST_FlexDuctCurves;
         internal override ConnectorProfileType Shape => (Document?.GetElement(GetTypeId()) as MEPCurveType)?.Shape ?? ConnectorProfileType.Round;
-        public FlexDuctType FlexDuctType => Document?.GetElement(GetTypeId()) as FlexDuctType;
-        public IList<XYZ> Points => new List<XYZ> { Curve.GetEndPoint(0), Curve.GetEndPoint(1) };
     }
-    public partial class FlexDuctType : MEPCurveType { public FlexDuctType() { } }
 
     public partial class DuctInsulation : InsulationLiningBase
     {
@@ -451,13 +427,7 @@ namespace Autodesk.Revit.DB.Electrical
         internal override Domain CurveDomain => Domain.DomainCableTrayConduit;
         internal override ConnectorProfileType Shape => ConnectorProfileType.Rectangular;
         protected override BuiltInCategory DefaultCategory => BuiltInCategory.OST_CableTray;
-        public static CableTray Create(Document document, ElementId cableTrayType, XYZ startPoint, XYZ endPoint, ElementId levelId)
-        {
-            if (!(document?.GetElement(cableTrayType) is CableTrayType)) throw new Autodesk.Revit.Exceptions.ArgumentException("cableTrayType is not a cable tray type.");
-            return Place<CableTray>(document, cableTrayType, levelId, startPoint, endPoint);
-        }
     }
-    public partial class CableTrayType : MEPCurveType { public CableTrayType() { Shape = ConnectorProfileType.Rectangular; } }
 
     public partial class Conduit : MEPCurve
     {
@@ -467,11 +437,5 @@ namespace Autodesk.Revit.DB.Electrical
         }
         internal override Domain CurveDomain => Domain.DomainCableTrayConduit;
         protected override BuiltInCategory DefaultCategory => BuiltInCategory.OST_Conduit;
-        public static Conduit Create(Document document, ElementId conduitType, XYZ startPoint, XYZ endPoint, ElementId levelId)
-        {
-            if (!(document?.GetElement(conduitType) is ConduitType)) throw new Autodesk.Revit.Exceptions.ArgumentException("conduitType is not a conduit type.");
-            return Place<Conduit>(document, conduitType, levelId, startPoint, endPoint);
-        }
     }
-    public partial class ConduitType : MEPCurveType { public ConduitType() { } }
 }

@@ -60,7 +60,6 @@ namespace RevitStandIn
                 doc.ActiveView = view;
             }
             else doc.ActiveView = doc.AllElements.OfType<View>().FirstOrDefault(v => v is ViewPlan) ?? doc.AllElements.OfType<View>().FirstOrDefault();
-            doc.IsModified = false;
             return doc;
         }
 
@@ -99,12 +98,9 @@ namespace RevitStandIn
                     if (j["level"] != null) v.GenLevelId = Id(j["level"]);
                     if (j["viewType"] != null) v.ViewType = FamilyFile.ParseEnum<ViewType>(j["viewType"]);
                     if (j["viewDirection"] != null) v.ViewDirection = P(j["viewDirection"]);
-                    if (j["upDirection"] != null) v.UpDirection = P(j["upDirection"]);
-                    if (j["rightDirection"] != null) v.RightDirection = P(j["rightDirection"]);
                     if (j["origin"] != null) v.Origin = P(j["origin"]);
                     v.IsOpen = (bool?)j["open"] ?? false;
                     if (j["zoom"] != null) { v.ZoomMin = P(j["zoom"][0]); v.ZoomMax = P(j["zoom"][1]); }
-                    if (j["scale"] != null) v.Scale = (int)j["scale"];
                     if (v is ViewSchedule vs) vs.ReadSchedule(j);
                     break;
                 case MEPCurveType t:
@@ -203,7 +199,7 @@ namespace RevitStandIn
                 case Segment seg:
                     if (j["roughness"] != null) seg.Roughness = (double)j["roughness"];
                     if (j["sizes"] is JArray sz)
-                        foreach (JArray s in sz) seg._sizes.Add(new MEPSize((double)s[0], (double)s[s.Count > 1 ? 1 : 0], (double)s[s.Count > 2 ? 2 : 0], true, true));
+                        foreach (JArray s in sz) seg._sizes.Add(new MEPSize((double)s[0], (double)s[s.Count > 1 ? 1 : 0], (double)s[s.Count > 2 ? 2 : 0]));
                     break;
                 case RevitLinkType lt: lt.Loaded = (bool?)j["loaded"] ?? true; break;
                 case RevitLinkInstance li:
@@ -215,9 +211,6 @@ namespace RevitStandIn
                     }
                     var lto = P(j["origin"]);
                     if (lto != null) li.InstanceTransform = Transform.CreateTranslation(lto);
-                    break;
-                case ProjectInfo pi:
-                    if (j["number"] != null) pi.Number = (string)j["number"];
                     break;
             }
             if (j["ownerView"] != null) e.OwnerViewId = Id(j["ownerView"]);
@@ -391,8 +384,8 @@ namespace RevitStandIn
                 case View v:
                     if (v.GenLevelId != ElementId.InvalidElementId) j["level"] = v.GenLevelId.IntegerValue;
                     j["viewType"] = v.ViewType.ToString();
-                    j["viewDirection"] = J(v.ViewDirection); j["upDirection"] = J(v.UpDirection); j["rightDirection"] = J(v.RightDirection);
-                    j["origin"] = J(v.Origin); j["scale"] = v.Scale;
+                    j["viewDirection"] = J(v.ViewDirection);
+                    j["origin"] = J(v.Origin);
                     j["open"] = v.IsOpen; j["zoom"] = new JArray(J(v.ZoomMin), J(v.ZoomMax));
                     if (v.SketchPlane != null) j["sketchPlane"] = v.SketchPlane.Id.IntegerValue;
                     if (v is ViewSchedule vs) vs.WriteSchedule(j);
@@ -459,7 +452,6 @@ namespace RevitStandIn
                     if (li.LinkDocument?.PathName is string lp && lp != "") j["model"] = lp;
                     j["origin"] = J(li.InstanceTransform.Origin);
                     break;
-                case ProjectInfo pi: if (pi.Number != "") j["number"] = pi.Number; break;
             }
 
             var ps = new JObject();

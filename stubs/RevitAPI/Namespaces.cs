@@ -4,9 +4,6 @@ namespace Autodesk.Revit.DB
     /// <summary>A point as a geometry object.</summary>
     public partial class Point : GeometryObject
     {
-        private Point(XYZ coord) { Coord = coord; }
-        public static Point Create(XYZ coord) => new Point(coord ?? throw new Autodesk.Revit.Exceptions.ArgumentNullException("coord"));
-        public XYZ Coord { get; }
     }
 }
 
@@ -33,7 +30,6 @@ namespace Autodesk.Revit.DB
     /// <summary>A field a schedule can show: a parameter of the scheduled elements.</summary>
     public partial class SchedulableField
     {
-        public SchedulableField() { }
         public SchedulableField(ScheduleFieldType fieldType, ElementId parameterId) { FieldType = fieldType; ParameterId = parameterId; }
         public ScheduleFieldType FieldType { get; set; } = ScheduleFieldType.Instance;
         public ElementId ParameterId { get; set; } = ElementId.InvalidElementId;

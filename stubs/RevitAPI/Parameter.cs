@@ -31,9 +31,6 @@ namespace Autodesk.Revit.DB
         public ElementId Id { get; }
         public StorageType StorageType { get; }
         public bool IsReadOnly { get; internal set; }
-        public bool UserModifiable => !IsReadOnly;
-        public bool IsShared { get; internal set; }
-        public Guid GUID { get; internal set; } = Guid.Empty;
         public bool HasValue => Value != null && !(Value is string s && s.Length == 0 && StorageType != StorageType.String);
 
         private object Value => Getter != null ? Getter() : RawValue;
@@ -123,9 +120,6 @@ namespace Autodesk.Revit.DB
                 default: return null;
             }
         }
-
-        /// <summary>The stored value in its plain form (null, double, int, string or ElementId).</summary>
-        public object GetRawValue() => Value;
     }
 
     /// <summary>What a parameter is: its name, group and kind of data.</summary>
@@ -138,7 +132,6 @@ namespace Autodesk.Revit.DB
         public string Name { get; internal set; }
         public BuiltInParameterGroup ParameterGroup { get; }
         public ForgeTypeId GetDataType() => _dataType;
-        public ForgeTypeId GetGroupTypeId() => new ForgeTypeId("group:" + ParameterGroup);
         public override bool Equals(object obj) => obj is Definition d && d.Name == Name && d.GetDataType() == GetDataType() && d.ParameterGroup == ParameterGroup;
         public override int GetHashCode() => Name?.GetHashCode() ?? 0;
     }
@@ -148,36 +141,20 @@ namespace Autodesk.Revit.DB
         internal InternalDefinition(string name, BuiltInParameter bip, BuiltInParameterGroup group, ForgeTypeId dataType) : base(name, group, dataType)
         { BuiltInParameter = bip; }
         public BuiltInParameter BuiltInParameter { get; }
-        public bool Visible => true;
     }
 
     public partial class ParameterSet : IEnumerable
     {
         private readonly List<Parameter> _items;
         internal ParameterSet(IEnumerable<Parameter> items) { _items = items.ToList(); }
-        public int Size => _items.Count;
-        public bool IsEmpty => _items.Count == 0;
-        public bool Contains(Parameter p) => _items.Contains(p);
         public IEnumerator GetEnumerator() => _items.GetEnumerator();
-        public ParameterSetIterator ForwardIterator() => new ParameterSetIterator(_items);
-    }
-
-    public partial class ParameterSetIterator : IEnumerator
-    {
-        private readonly IEnumerator _e;
-        internal ParameterSetIterator(IEnumerable items) { _e = items.GetEnumerator(); }
-        public object Current => _e.Current;
-        public bool MoveNext() => _e.MoveNext();
-        public void Reset() => _e.Reset();
     }
 
     /// <summary>A text id naming a kind of data or unit; compares by its text.</summary>
     public partial class ForgeTypeId : IEquatable<ForgeTypeId>
     {
-        public ForgeTypeId() : this("") { }
         public ForgeTypeId(string typeId) { TypeId = typeId ?? ""; }
         public string TypeId { get; }
-        public bool Empty() => TypeId.Length == 0;
         public bool Equals(ForgeTypeId other) => !ReferenceEquals(other, null) && other.TypeId == TypeId;
         public override bool Equals(object obj) => Equals(obj as ForgeTypeId);
         public override int GetHashCode() => TypeId.GetHashCode();
@@ -205,10 +182,6 @@ namespace Autodesk.Revit.DB
         public static partial class Reference
         {
             public static ForgeTypeId Element => new ForgeTypeId("spec:reference.element");
-        }
-        public static partial class Boolean
-        {
-            public static ForgeTypeId YesNo => new ForgeTypeId("spec:bool.yesno");
         }
     }
 }

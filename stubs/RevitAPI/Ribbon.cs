@@ -10,12 +10,9 @@ namespace Autodesk.Revit.UI
     public partial class RibbonPanel
     {
         private readonly List<RibbonItem> _items = new List<RibbonItem>();
-        internal RibbonPanel(string tabName, string name) { TabName = tabName; Name = name; Title = name; }
+        internal RibbonPanel(string tabName, string name) { TabName = tabName; Name = name; }
         internal string TabName { get; }
         public string Name { get; set; }
-        public string Title { get; set; }
-        public bool Enabled { get; set; } = true;
-        public bool Visible { get; set; } = true;
 
         public RibbonItem AddItem(RibbonItemData itemData)
         {
@@ -25,12 +22,6 @@ namespace Autodesk.Revit.UI
             _items.Add(item);
             return item;
         }
-        public IList<RibbonItem> AddStackedItems(RibbonItemData item1, RibbonItemData item2)
-            => new List<RibbonItem> { AddItem(item1), AddItem(item2) };
-        public IList<RibbonItem> AddStackedItems(RibbonItemData item1, RibbonItemData item2, RibbonItemData item3)
-            => new List<RibbonItem> { AddItem(item1), AddItem(item2), AddItem(item3) };
-        public void AddSeparator() { }
-        public void AddSlideOut() { }
         public IList<RibbonItem> GetItems() => _items.ToList();
     }
 
@@ -38,26 +29,18 @@ namespace Autodesk.Revit.UI
     {
         internal RibbonItem(RibbonItemData data, RibbonItemType type)
         {
-            Name = data.Name; ItemType = type; ToolTip = data.ToolTip; LongDescription = data.LongDescription;
+            Name = data.Name; ItemType = type;
             ItemText = (data as ButtonData)?.Text ?? data.Name;
         }
         public string Name { get; }
         public string ItemText { get; set; }
         public bool Enabled { get; set; } = true;
-        public bool Visible { get; set; } = true;
-        public string ToolTip { get; set; }
-        public string LongDescription { get; set; }
         public RibbonItemType ItemType { get; }
     }
 
     public partial class RibbonButton : RibbonItem
     {
-        private object _image, _largeImage, _toolTipImage;
-        internal RibbonButton(ButtonData data, RibbonItemType type) : base(data, type)
-        { _image = data.ImageObject; _largeImage = data.LargeImageObject; _toolTipImage = data.ToolTipImageObject; }
-        public System.Windows.Media.ImageSource Image { get => (System.Windows.Media.ImageSource)_image; set => _image = value; }
-        public System.Windows.Media.ImageSource LargeImage { get => (System.Windows.Media.ImageSource)_largeImage; set => _largeImage = value; }
-        public System.Windows.Media.ImageSource ToolTipImage { get => (System.Windows.Media.ImageSource)_toolTipImage; set => _toolTipImage = value; }
+        internal RibbonButton(ButtonData data, RibbonItemType type) : base(data, type) { }
     }
 
     public partial class PushButton : RibbonButton
@@ -75,22 +58,12 @@ namespace Autodesk.Revit.UI
     {
         internal readonly List<PushButton> _buttons = new List<PushButton>();
         internal PulldownButton(ButtonData data, RibbonItemType type) : base(data, type) { }
-        public PushButton AddPushButton(PushButtonData buttonData)
-        {
-            var b = new PushButton(buttonData);
-            _buttons.Add(b);
-            return b;
-        }
         public IList<PushButton> GetItems() => _buttons.ToList();
-        public void AddSeparator() { }
     }
 
     public partial class SplitButton : PulldownButton
     {
-        internal SplitButton(SplitButtonData data) : base(data, RibbonItemType.SplitButton) { }
-        public PushButton CurrentButton { get => _current ?? _buttons.FirstOrDefault(); set => _current = value; }
-        private PushButton _current;
-        public bool IsSynchronizedWithCurrentItem { get; set; } = true;
+        internal SplitButton(ButtonData data) : base(data, RibbonItemType.SplitButton) { }
     }
 
     public abstract partial class RibbonItemData
@@ -106,10 +79,6 @@ namespace Autodesk.Revit.UI
     {
         protected ButtonData(string name, string text) : base(name) { Text = text; }
         public string Text { get; set; }
-        internal object ImageObject, LargeImageObject, ToolTipImageObject;
-        public System.Windows.Media.ImageSource Image { get => (System.Windows.Media.ImageSource)ImageObject; set => ImageObject = value; }
-        public System.Windows.Media.ImageSource LargeImage { get => (System.Windows.Media.ImageSource)LargeImageObject; set => LargeImageObject = value; }
-        public System.Windows.Media.ImageSource ToolTipImage { get => (System.Windows.Media.ImageSource)ToolTipImageObject; set => ToolTipImageObject = value; }
     }
 
     public partial class PushButtonData : ButtonData
@@ -120,17 +89,5 @@ namespace Autodesk.Revit.UI
         public string ClassName { get; set; }
         public string AvailabilityClassName { get; set; }
         internal override RibbonItem CreateItem() => new PushButton(this);
-    }
-
-    public partial class PulldownButtonData : ButtonData
-    {
-        public PulldownButtonData(string name, string text) : base(name, text) { }
-        internal override RibbonItem CreateItem() => new PulldownButton(this, RibbonItemType.PulldownButton);
-    }
-
-    public partial class SplitButtonData : ButtonData
-    {
-        public SplitButtonData(string name, string text) : base(name, text) { }
-        internal override RibbonItem CreateItem() => new SplitButton(this);
     }
 }

@@ -94,20 +94,14 @@ namespace Autodesk.Revit.UI.Selection
             return r;
         }
 
-        public IList<Reference> PickObjects(ObjectType objectType) => PickObjects(objectType, null, "");
         public IList<Reference> PickObjects(ObjectType objectType, string statusPrompt) => PickObjects(objectType, null, statusPrompt);
-        public IList<Reference> PickObjects(ObjectType objectType, ISelectionFilter selectionFilter) => PickObjects(objectType, selectionFilter, "");
         public IList<Reference> PickObjects(ObjectType objectType, ISelectionFilter selectionFilter, string statusPrompt)
         {
             var a = Next(false, statusPrompt);
             return Allowed(a, objectType, selectionFilter).ToList();
         }
-        public IList<Reference> PickObjects(ObjectType objectType, ISelectionFilter selectionFilter, string statusPrompt, IList<Reference> pPreSelected)
-            => PickObjects(objectType, selectionFilter, statusPrompt);
 
-        public IList<Element> PickElementsByRectangle() => PickElementsByRectangle(null, "");
         public IList<Element> PickElementsByRectangle(string statusPrompt) => PickElementsByRectangle(null, statusPrompt);
-        public IList<Element> PickElementsByRectangle(ISelectionFilter selectionFilter) => PickElementsByRectangle(selectionFilter, "");
         public IList<Element> PickElementsByRectangle(ISelectionFilter selectionFilter, string statusPrompt)
         {
             var a = Next(false, statusPrompt);
@@ -116,7 +110,6 @@ namespace Autodesk.Revit.UI.Selection
 
         public XYZ PickPoint() => PickPoint(ObjectSnapTypes.None, "");
         public XYZ PickPoint(string statusPrompt) => PickPoint(ObjectSnapTypes.None, statusPrompt);
-        public XYZ PickPoint(ObjectSnapTypes snapSettings) => PickPoint(snapSettings, "");
         /// <summary>A point on the active view's work plane: the queued point brought onto that plane.</summary>
         public XYZ PickPoint(ObjectSnapTypes snapSettings, string statusPrompt)
         {
@@ -134,6 +127,5 @@ namespace Autodesk.Revit.UI.Selection
             if (elementIds == null) throw new Autodesk.Revit.Exceptions.ArgumentNullException("elementIds");
             _selected = elementIds.ToList();
         }
-        public IList<Reference> GetReferences() => GetElementIds().Select(id => new Reference(Doc.GetElement(id))).ToList();
     }
 }

@@ -6,8 +6,6 @@ using Autodesk.Revit.DB.ExtensibleStorage;
 
 namespace Autodesk.Revit.DB.ExtensibleStorage
 {
-    public enum AccessLevel { Public = 1, Vendor = 2, Application = 3 }
-
     /// <summary>A named record layout, found again by its GUID.</summary>
     public partial class Schema
     {
@@ -16,60 +14,39 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
         internal Schema(Guid guid, string name) { GUID = guid; SchemaName = name; }
         public Guid GUID { get; }
         public string SchemaName { get; }
-        public string VendorId { get; internal set; } = "";
-        public string Documentation { get; internal set; } = "";
-        public AccessLevel ReadAccessLevel { get; internal set; } = AccessLevel.Public;
-        public AccessLevel WriteAccessLevel { get; internal set; } = AccessLevel.Public;
         public Field GetField(string fieldName) => _fields.FirstOrDefault(f => f.FieldName == fieldName);
-        public IList<Field> ListFields() => _fields.ToList();
-        public bool IsValidObject => true;
         public static Schema Lookup(Guid guid) { lock (_all) return _all.TryGetValue(guid, out var s) ? s : null; }
-        public static IList<Schema> ListSchemas() { lock (_all) return _all.Values.ToList(); }
         internal static void Register(Schema s) { lock (_all) _all[s.GUID] = s; }
     }
 
     public partial class Field
     {
-        internal Field(Schema schema, string name, Type valueType, ContainerType container) { Schema = schema; FieldName = name; ValueType = valueType; ContainerType = container; }
-        public Schema Schema { get; }
+        internal Field(string name, Type valueType, ContainerType container) { FieldName = name; ValueType = valueType; ContainerType = container; }
         public string FieldName { get; }
         public Type ValueType { get; }
         public ContainerType ContainerType { get; }
-        public Guid SubSchemaGUID => Guid.Empty;
     }
 
     public enum ContainerType { Simple = 0, Array = 1, Map = 2 }
 
     public partial class FieldBuilder
     {
-        internal FieldBuilder(Field f) { Field = f; }
-        internal Field Field { get; }
-        public FieldBuilder SetDocumentation(string text) => this;
-        public FieldBuilder SetUnitType(int unitType) => this;
-        public FieldBuilder SetSpec(ForgeTypeId spec) => this;
-        public FieldBuilder SetSubSchemaGUID(Guid guid) => this;
+        internal FieldBuilder() { }
     }
 
     public partial class SchemaBuilder
     {
         private readonly Guid _guid; private string _name = ""; private readonly List<Field> _fields = new List<Field>();
-        private readonly Schema _schemaShell;
-        public SchemaBuilder(Guid guid) { _guid = guid; _schemaShell = new Schema(guid, ""); }
+        public SchemaBuilder(Guid guid) { _guid = guid; }
         public SchemaBuilder SetSchemaName(string name) { _name = name; return this; }
-        public SchemaBuilder SetReadAccessLevel(AccessLevel level) => this;
-        public SchemaBuilder SetWriteAccessLevel(AccessLevel level) => this;
-        public SchemaBuilder SetVendorId(string vendorId) => this;
-        public SchemaBuilder SetApplicationGUID(Guid guid) => this;
-        public SchemaBuilder SetDocumentation(string text) => this;
-        public FieldBuilder AddSimpleField(string fieldName, Type fieldType) { var f = new Field(_schemaShell, fieldName, fieldType, ContainerType.Simple); _fields.Add(f); return new FieldBuilder(f); }
-        public FieldBuilder AddArrayField(string fieldName, Type fieldType) { var f = new Field(_schemaShell, fieldName, fieldType, ContainerType.Array); _fields.Add(f); return new FieldBuilder(f); }
-        public FieldBuilder AddMapField(string fieldName, Type keyType, Type valueType) { var f = new Field(_schemaShell, fieldName, valueType, ContainerType.Map); _fields.Add(f); return new FieldBuilder(f); }
+        public FieldBuilder AddSimpleField(string fieldName, Type fieldType) { var f = new Field(fieldName, fieldType, ContainerType.Simple); _fields.Add(f); return new FieldBuilder(); }
+        public FieldBuilder AddArrayField(string fieldName, Type fieldType) { var f = new Field(fieldName, fieldType, ContainerType.Array); _fields.Add(f); return new FieldBuilder(); }
         public Schema Finish()
         {
             var existing = Schema.Lookup(_guid);
             if (existing != null) return existing;
             var s = new Schema(_guid, _name);
-            foreach (var f in _fields) s._fields.Add(new Field(s, f.FieldName, f.ValueType, f.ContainerType));
+            foreach (var f in _fields) s._fields.Add(new Field(f.FieldName, f.ValueType, f.ContainerType));
             Schema.Register(s);
             return s;
         }
@@ -85,7 +62,6 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
         public Schema Schema { get; }
         public Guid SchemaGUID => Schema?.GUID ?? Guid.Empty;
         public bool IsValid() => Schema != null;
-        public bool IsValidObject => true;
         public T Get<T>(Field field) => Get<T>(field.FieldName);
         public T Get<T>(string fieldName)
         {
@@ -139,13 +115,6 @@ namespace Autodesk.Revit.DB
             var guid = entity.SchemaGUID;
             Change(old, entity.Clone(), v => { if (v == null) _entities.Remove(guid); else _entities[guid] = v; });
         }
-        public bool DeleteEntity(Schema schema)
-        {
-            if (!_entities.TryGetValue(schema.GUID, out var old)) return false;
-            Change(old, null, v => { if (v == null) _entities.Remove(schema.GUID); else _entities[schema.GUID] = v; });
-            return true;
-        }
-        public IList<Guid> GetEntitySchemaGuids() => _entities.Keys.ToList();
         internal IEnumerable<Entity> Entities => _entities.Values;
     }
 }

@@ -29,8 +29,6 @@ namespace Autodesk.Revit.UI
     {
         public ExternalCommandData(UIApplication application) { Application = application; }
         public UIApplication Application { get; }
-        public IDictionary<string, string> JournalData { get; set; } = new Dictionary<string, string>();
-        public View View => Application?.ActiveUIDocument?.ActiveView;
     }
 
     /// <summary>What the UI application and the controlled application share: the ribbon and the event handlers.</summary>
@@ -76,12 +74,10 @@ namespace Autodesk.Revit.UI
         public Autodesk.Revit.ApplicationServices.Application Application { get; }
         /// <summary>The open document's UI side (set by the host when it opens a model).</summary>
         public UIDocument ActiveUIDocument { get; set; }
-        public UIControlledApplication ControlledApplication => new UIControlledApplication(this);
 
         public void CreateRibbonTab(string tabName) => Shell.CreateRibbonTab(tabName);
         public RibbonPanel CreateRibbonPanel(string panelName) => Shell.CreateRibbonPanel(UIShell.AddInsTab, panelName);
         public RibbonPanel CreateRibbonPanel(string tabName, string panelName) => Shell.CreateRibbonPanel(tabName, panelName);
-        public List<RibbonPanel> GetRibbonPanels() => Shell.GetRibbonPanels(UIShell.AddInsTab);
         public List<RibbonPanel> GetRibbonPanels(string tabName) => Shell.GetRibbonPanels(tabName);
         /// <summary>The tabs created by add-ins (the stand-in's own accessor).</summary>
         public IList<string> GetRibbonTabs() => Shell.Tabs.ToList();
@@ -98,13 +94,9 @@ namespace Autodesk.Revit.UI
     {
         private readonly UIApplication _ui;
         public UIControlledApplication(UIApplication uiApplication) { _ui = uiApplication; }
-        public Autodesk.Revit.ApplicationServices.ControlledApplication ControlledApplication => new Autodesk.Revit.ApplicationServices.ControlledApplication(_ui.Application);
-        public string ActiveAddInId => "";
         public void CreateRibbonTab(string tabName) => _ui.CreateRibbonTab(tabName);
         public RibbonPanel CreateRibbonPanel(string panelName) => _ui.CreateRibbonPanel(panelName);
         public RibbonPanel CreateRibbonPanel(string tabName, string panelName) => _ui.CreateRibbonPanel(tabName, panelName);
-        public List<RibbonPanel> GetRibbonPanels() => _ui.GetRibbonPanels();
-        public List<RibbonPanel> GetRibbonPanels(string tabName) => _ui.GetRibbonPanels(tabName);
         public event EventHandler<ViewActivatingEventArgs> ViewActivating { add => _ui.ViewActivating += value; remove => _ui.ViewActivating -= value; }
         public event EventHandler<ViewActivatedEventArgs> ViewActivated { add => _ui.ViewActivated += value; remove => _ui.ViewActivated -= value; }
     }
@@ -113,7 +105,6 @@ namespace Autodesk.Revit.UI
     public partial class UIDocument
     {
         private readonly List<UIView> _openViews = new List<UIView>();
-        public UIDocument(Document document) : this(document, null) { }
         public UIDocument(Document document, UIApplication application)
         {
             Document = document ?? throw new Autodesk.Revit.Exceptions.ArgumentNullException("document");
@@ -125,7 +116,6 @@ namespace Autodesk.Revit.UI
         public Document Document { get; }
         public UIApplication Application { get; internal set; }
         public Autodesk.Revit.UI.Selection.Selection Selection { get; }
-        public bool IsValidObject => true;
 
         /// <summary>The view shown. Setting it switches views and raises ViewActivating, then ViewActivated.</summary>
         public View ActiveView
@@ -139,14 +129,12 @@ namespace Autodesk.Revit.UI
                     throw new Autodesk.Revit.Exceptions.InvalidOperationException("The active view cannot be changed while a transaction is open.");
                 var previous = Document.ActiveView;
                 if (previous != null && previous.Id == value.Id) return;
-                Application?.RaiseViewActivating(Application, new ViewActivatingEventArgs(Document, previous, value));
+                Application?.RaiseViewActivating(Application, new ViewActivatingEventArgs(previous));
                 Document.ActiveView = value;
                 OpenView(value);
-                Application?.RaiseViewActivated(Application, new ViewActivatedEventArgs(Document, value, previous));
+                Application?.RaiseViewActivated(Application, new ViewActivatedEventArgs(value));
             }
         }
-        public View ActiveGraphicalView => ActiveView;
-        public void RequestViewChange(View view) => ActiveView = view;
 
         private void OpenView(View v)
         {
@@ -159,9 +147,6 @@ namespace Autodesk.Revit.UI
             return _openViews.ToList();
         }
         public void RefreshActiveView() { }
-        public void ShowElements(ElementId elementId) { }
-        public void ShowElements(ICollection<ElementId> elementIds) { }
-        public void ShowElements(Element element) { }
     }
 
     /// <summary>A view's window: what part of the model it shows.</summary>
@@ -177,50 +162,16 @@ namespace Autodesk.Revit.UI
             if (viewCorner1 == null || viewCorner2 == null) throw new Autodesk.Revit.Exceptions.ArgumentNullException("corner");
             _view.ZoomMin = viewCorner1; _view.ZoomMax = viewCorner2;
         }
-        public void ZoomToFit() { }
-        public void Zoom(double zoomFactor)
-        {
-            var c = (_view.ZoomMin + _view.ZoomMax) / 2; var h = (_view.ZoomMax - _view.ZoomMin) / (2 * zoomFactor);
-            _view.ZoomMin = c - h; _view.ZoomMax = c + h;
-        }
-        public void Close() { }
     }
 
     public enum TaskDialogResult { None = 0, Ok = 1, Cancel = 2, Retry = 4, Yes = 6, No = 7, Close = 8, CommandLink1 = 1001, CommandLink2 = 1002, CommandLink3 = 1003, CommandLink4 = 1004 }
-    [Flags] public enum TaskDialogCommonButtons { None = 0, Ok = 1, Yes = 2, No = 4, Cancel = 8, Retry = 16, Close = 32 }
-    public enum TaskDialogIcon { TaskDialogIconNone = 0, TaskDialogIconWarning = 1, TaskDialogIconError = 2, TaskDialogIconInformation = 3, TaskDialogIconShield = 4 }
 
     /// <summary>The host's message box: printed to standard output, as the host stand-in has no window of its own.</summary>
     public partial class TaskDialog
     {
-        public TaskDialog(string title) { Title = title; }
-        public string Title { get; set; }
-        public string MainInstruction { get; set; } = "";
-        public string MainContent { get; set; } = "";
-        public string FooterText { get; set; } = "";
-        public string ExpandedContent { get; set; } = "";
-        public TaskDialogCommonButtons CommonButtons { get; set; } = TaskDialogCommonButtons.Close;
-        public TaskDialogResult DefaultButton { get; set; }
-        public TaskDialogIcon MainIcon { get; set; }
-        public bool AllowCancellation { get; set; } = true;
-        public TaskDialogResult Show()
-        {
-            var text = string.IsNullOrEmpty(MainContent) ? MainInstruction : (string.IsNullOrEmpty(MainInstruction) ? MainContent : MainInstruction + " " + MainContent);
-            RevitStandIn.HostConsole.Print("TaskDialog: " + Title + ": " + text);
-            if ((CommonButtons & TaskDialogCommonButtons.Ok) != 0) return TaskDialogResult.Ok;
-            if ((CommonButtons & TaskDialogCommonButtons.Yes) != 0) return TaskDialogResult.Yes;
-            return TaskDialogResult.Close;
-        }
         public static TaskDialogResult Show(string title, string mainInstruction)
         {
             RevitStandIn.HostConsole.Print("TaskDialog: " + title + ": " + mainInstruction);
-            return TaskDialogResult.Close;
-        }
-        public static TaskDialogResult Show(string title, string mainInstruction, TaskDialogCommonButtons buttons)
-        {
-            RevitStandIn.HostConsole.Print("TaskDialog: " + title + ": " + mainInstruction);
-            if ((buttons & TaskDialogCommonButtons.Ok) != 0) return TaskDialogResult.Ok;
-            if ((buttons & TaskDialogCommonButtons.Yes) != 0) return TaskDialogResult.Yes;
             return TaskDialogResult.Close;
         }
     }
@@ -271,37 +222,22 @@ namespace Autodesk.Revit.UI
     }
 }
 
-namespace Autodesk.Revit.ApplicationServices
-{
-    public partial class ControlledApplication
-    {
-        internal ControlledApplication(Application app) { Application = app; }
-        internal Application Application { get; }
-        public string VersionNumber => Application.VersionNumber;
-        public LanguageType Language => Application.Language;
-    }
-}
-
 namespace Autodesk.Revit.UI.Events
 {
     public partial class ViewActivatingEventArgs : EventArgs
     {
-        public ViewActivatingEventArgs(Document document, View currentActiveView, View newActiveView)
-        { Document = document; CurrentActiveView = currentActiveView; NewActiveView = newActiveView; }
-        public Document Document { get; }
+        public ViewActivatingEventArgs(View currentActiveView)
+        { CurrentActiveView = currentActiveView; }
         /// <summary>The view being left (null when none was active).</summary>
         public View CurrentActiveView { get; }
-        public View NewActiveView { get; }
     }
 
     public partial class ViewActivatedEventArgs : EventArgs
     {
-        public ViewActivatedEventArgs(Document document, View currentActiveView, View previousActiveView)
-        { Document = document; CurrentActiveView = currentActiveView; PreviousActiveView = previousActiveView; }
-        public Document Document { get; }
+        public ViewActivatedEventArgs(View currentActiveView)
+        { CurrentActiveView = currentActiveView; }
         /// <summary>The view just activated.</summary>
         public View CurrentActiveView { get; }
-        public View PreviousActiveView { get; }
     }
 }
 

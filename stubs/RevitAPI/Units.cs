@@ -55,31 +55,6 @@ namespace Autodesk.Revit.DB
             return true;
         }
     }
-
-    public static partial class UnitUtils
-    {
-        private static double Ratio(DisplayUnitType u)
-        {
-            switch (u)
-            {
-                case DisplayUnitType.DUT_METERS: return 0.3048;
-                case DisplayUnitType.DUT_CENTIMETERS: return 30.48;
-                case DisplayUnitType.DUT_MILLIMETERS: return 304.8;
-                case DisplayUnitType.DUT_DECIMAL_FEET:
-                case DisplayUnitType.DUT_FEET_FRACTIONAL_INCHES: return 1;
-                case DisplayUnitType.DUT_FRACTIONAL_INCHES:
-                case DisplayUnitType.DUT_DECIMAL_INCHES: return 12;
-                case DisplayUnitType.DUT_METERS_CENTIMETERS: return 0.3048;
-                case DisplayUnitType.DUT_SQUARE_FEET: return 1;
-                case DisplayUnitType.DUT_SQUARE_METERS: return 0.09290304;
-                case DisplayUnitType.DUT_CUBIC_FEET: return 1;
-                case DisplayUnitType.DUT_CUBIC_METERS: return 0.028316846592;
-                default: return 1;
-            }
-        }
-        public static double ConvertFromInternalUnits(double value, DisplayUnitType displayUnit) => value * Ratio(displayUnit);
-        public static double ConvertToInternalUnits(double value, DisplayUnitType displayUnit) => value / Ratio(displayUnit);
-    }
 }
 
 namespace Autodesk.Revit.DB.Mechanical
@@ -87,7 +62,6 @@ namespace Autodesk.Revit.DB.Mechanical
     public partial class DuctSizes : IEnumerable<MEPSize>
     {
         internal readonly List<MEPSize> _sizes = new List<MEPSize>();
-        public int Count => _sizes.Count;
         public IEnumerator<MEPSize> GetEnumerator() => _sizes.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => _sizes.GetEnumerator();
     }
@@ -103,12 +77,10 @@ namespace Autodesk.Revit.DB.Mechanical
             foreach (var mm in new[] { 100, 125, 150, 175, 200, 225, 250, 300, 350, 400, 450, 500, 550, 600, 700, 800, 900, 1000 })
             {
                 var ft = mm / 304.8;
-                _map[DuctShape.Round]._sizes.Add(new MEPSize(ft, ft, ft, true, true));
+                _map[DuctShape.Round]._sizes.Add(new MEPSize(ft, ft, ft));
             }
         }
         public static DuctSizeSettings GetDuctSizeSettings(Document document) => _perDoc.GetValue(document, d => new DuctSizeSettings());
-        public DuctSizes this[DuctShape shape] => _map[shape];
-        public bool AddSize(DuctShape shape, MEPSize size) { _map[shape]._sizes.Add(size); return true; }
         public IEnumerator<KeyValuePair<DuctShape, DuctSizes>> GetEnumerator() => _map.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }

@@ -13,15 +13,11 @@ namespace Autodesk.Revit.DB
         ColumnSchedule = 122, PanelSchedule = 123, Walkthrough = 124, Rendering = 125, SystemsAnalysisReport = 126, Internal = 214,
     }
 
-    public enum ViewDetailLevel { Undefined = 0, Coarse = 1, Medium = 2, Fine = 3 }
-    public enum ViewDiscipline { Architectural = 1, Structural = 2, Mechanical = 4, Electrical = 8, Plumbing = 16, Coordination = 4095 }
-
     /// <summary>A view: direction, origin, work plane, and the per-element graphic overrides.</summary>
     public partial class View : Element
     {
         private SketchPlane _sketchPlane;
         private readonly Dictionary<ElementId, OverrideGraphicSettings> _overrides = new Dictionary<ElementId, OverrideGraphicSettings>();
-        private readonly HashSet<ElementId> _hidden = new HashSet<ElementId>();
 
         public View() { }
         protected override BuiltInCategory DefaultCategory => BuiltInCategory.OST_Views;
@@ -32,17 +28,7 @@ namespace Autodesk.Revit.DB
         internal XYZ ZoomMin { get; set; } = new XYZ(-50, -50, 0);
         internal XYZ ZoomMax { get; set; } = new XYZ(50, 50, 0);
         public XYZ ViewDirection { get; set; } = XYZ.BasisZ;
-        public XYZ UpDirection { get; set; } = XYZ.BasisY;
-        public XYZ RightDirection { get; set; } = XYZ.BasisX;
         public XYZ Origin { get; set; } = XYZ.Zero;
-        public int Scale { get; set; } = 100;
-        public bool IsTemplate { get; set; }
-        public ViewDetailLevel DetailLevel { get; set; } = ViewDetailLevel.Fine;
-        public ViewDiscipline Discipline { get; set; } = ViewDiscipline.Coordination;
-        public string ViewName => Name;
-        public ElementId ViewTemplateId { get; set; } = ElementId.InvalidElementId;
-        public BoundingBoxXYZ CropBox { get; set; } = new BoundingBoxXYZ();
-        public bool CropBoxActive { get; set; }
 
         /// <summary>The level a plan view shows (null for other views).</summary>
         public Level GenLevel => Document?.GetElement(GenLevelId) as Level;
@@ -65,24 +51,12 @@ namespace Autodesk.Revit.DB
         public OverrideGraphicSettings GetElementOverrides(ElementId elementId)
             => _overrides.TryGetValue(elementId, out var o) ? o : new OverrideGraphicSettings();
 
-        public void HideElements(ICollection<ElementId> ids)
-        {
-            var added = ids.Where(i => !_hidden.Contains(i)).ToList();
-            Change(false, true, v => { foreach (var i in added) { if (v) _hidden.Add(i); else _hidden.Remove(i); } });
-        }
-        public void UnhideElements(ICollection<ElementId> ids)
-        {
-            var removed = ids.Where(i => _hidden.Contains(i)).ToList();
-            Change(false, true, v => { foreach (var i in removed) { if (v) _hidden.Remove(i); else _hidden.Add(i); } });
-        }
-        public bool IsElementHidden(ElementId id) => _hidden.Contains(id);
-
-        /// <summary>What a view-based collector sees: model elements (and this view's own annotations) not hidden here.</summary>
+        /// <summary>What a view-based collector sees: model elements (and this view's own annotations).</summary>
         internal virtual bool Shows(Element e)
         {
             if (e is ElementType || e is View || e.Category == null) return false;
             if (e.OwnerViewId != ElementId.InvalidElementId && e.OwnerViewId != Id) return false;
-            return !_hidden.Contains(e.Id);
+            return true;
         }
 
         /// <summary>The plane PickPoint lands on: the work plane, or for a plan its level.</summary>
@@ -99,32 +73,10 @@ namespace Autodesk.Revit.DB
         public ViewPlan() { ViewType = ViewType.FloorPlan; }
     }
 
-    public partial class View3D : View
-    {
-        public View3D() { ViewType = ViewType.ThreeD; ViewDirection = new XYZ(-1, 1, -1).Normalize(); }
-        public bool IsPerspective => false;
-    }
-
-    public partial class ViewSection : View
-    {
-        public ViewSection() { ViewType = ViewType.Section; }
-    }
-
-    public partial class ViewSheet : View
-    {
-        public ViewSheet() { ViewType = ViewType.DrawingSheet; }
-        public string SheetNumber { get; set; } = "";
-    }
-
     public partial class ViewSchedule : View
     {
         public ViewSchedule() { ViewType = ViewType.Schedule; }
         protected override BuiltInCategory DefaultCategory => BuiltInCategory.OST_Schedules;
-    }
-
-    public partial class ViewDrafting : View
-    {
-        public ViewDrafting() { ViewType = ViewType.DraftingView; }
     }
 
     public partial class Level : Element
@@ -139,13 +91,6 @@ namespace Autodesk.Revit.DB
             set => Change(_elevation, value, v => _elevation = v);
         }
         public double ProjectElevation => _elevation;
-        public static Level Create(Document document, double elevation)
-        {
-            var l = new Level();
-            l._elevation = elevation;
-            l.Name = "Level " + document.NextElementId;
-            return document.AddElement(l);
-        }
     }
 
     /// <summary>A work plane element.</summary>
@@ -160,13 +105,6 @@ namespace Autodesk.Revit.DB
             var sp = new SketchPlane { _plane = plane };
             sp.Name = "<not associated>";
             return document.AddElement(sp);
-        }
-        public static SketchPlane Create(Document document, ElementId levelId)
-        {
-            var lvl = document.GetElement(levelId) as Level ?? throw new Autodesk.Revit.Exceptions.ArgumentException("levelId is not a level.");
-            var sp = Create(document, Plane.CreateByNormalAndOrigin(XYZ.BasisZ, new XYZ(0, 0, lvl.Elevation)));
-            sp.Name = lvl.Name;
-            return sp;
         }
         public Plane GetPlane() => _plane;
         internal void SetPlaneRaw(Plane p) => _plane = p;
@@ -183,9 +121,7 @@ namespace Autodesk.Revit.DB
         public XYZ BubbleEnd { get; internal set; }
         public XYZ FreeEnd { get; internal set; }
         public XYZ Normal { get; internal set; }
-        public XYZ Direction => (FreeEnd - BubbleEnd).Normalize();
         public Reference GetReference() => new Reference(this);
-        public Plane GetPlane() => Plane.CreateByNormalAndOrigin(Normal, BubbleEnd);
         internal override IEnumerable<XYZ> BoundingPoints() { yield return BubbleEnd; yield return FreeEnd; }
         internal override void ApplyTransform(Transform t)
         {
@@ -197,12 +133,6 @@ namespace Autodesk.Revit.DB
     public partial class OverrideGraphicSettings
     {
         public OverrideGraphicSettings() { }
-        public OverrideGraphicSettings(OverrideGraphicSettings other)
-        {
-            ProjectionLineColor = other.ProjectionLineColor; SurfaceForegroundPatternColor = other.SurfaceForegroundPatternColor;
-            CutForegroundPatternColor = other.CutForegroundPatternColor; SurfaceForegroundPatternId = other.SurfaceForegroundPatternId;
-            CutForegroundPatternId = other.CutForegroundPatternId; ProjectionLinePatternId = other.ProjectionLinePatternId;
-        }
         public Color ProjectionLineColor { get; private set; } = Color.InvalidColorValue;
         public Color SurfaceForegroundPatternColor { get; private set; } = Color.InvalidColorValue;
         public Color CutForegroundPatternColor { get; private set; } = Color.InvalidColorValue;
@@ -228,20 +158,11 @@ namespace Autodesk.Revit.DB
     public partial class FillPattern
     {
         public bool IsSolidFill { get; internal set; }
-        public string Name { get; set; } = "";
-    }
-
-    public partial class LinePatternElement : Element
-    {
-        public LinePatternElement() { }
     }
 
     public partial class GraphicsStyle : Element
     {
         public GraphicsStyle() { }
         public Category GraphicsStyleCategory { get; internal set; }
-        public GraphicsStyleType GraphicsStyleType { get; internal set; } = GraphicsStyleType.Projection;
     }
-
-    public enum GraphicsStyleType { Projection = 1, Cut = 2 }
 }
