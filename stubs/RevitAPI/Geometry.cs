@@ -271,9 +271,6 @@ namespace Autodesk.Revit.DB
         private Plane(XYZ normal, XYZ origin)
         {
             Normal = normal.Normalize(); Origin = origin;
-            var helper = Math.Abs(Normal.Z) < 0.9 ? XYZ.BasisZ : XYZ.BasisX;
-            XVec = helper.CrossProduct(Normal).Normalize();
-            if (Normal.IsAlmostEqualTo(XYZ.BasisZ)) XVec = XYZ.BasisX;
         }
         public static Plane CreateByNormalAndOrigin(XYZ normal, XYZ origin)
         {
@@ -283,7 +280,6 @@ namespace Autodesk.Revit.DB
         }
         public XYZ Normal { get; private set; }
         public XYZ Origin { get; private set; }
-        public XYZ XVec { get; private set; }
     }
 
     public partial class BoundingBoxXYZ

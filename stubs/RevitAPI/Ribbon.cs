@@ -70,8 +70,6 @@ namespace Autodesk.Revit.UI
     {
         protected RibbonItemData(string name) { Name = name; }
         public string Name { get; set; }
-        public string ToolTip { get; set; }
-        public string LongDescription { get; set; }
         internal abstract RibbonItem CreateItem();
     }
 
