@@ -54,7 +54,7 @@ namespace Autodesk.Revit.Creation
             if (curve == null) throw new Autodesk.Revit.Exceptions.ArgumentNullException("curve");
             if (sketchPlane == null) throw new Autodesk.Revit.Exceptions.ArgumentNullException("sketchPlane");
             Doc.CheckModifiable();
-            ModelCurve mc = curve is Line ? new ModelLine() : (ModelCurve)new ModelArc();
+            ModelCurve mc = new ModelLine();
             mc.SetCurveRaw(curve);
             mc.SketchPlaneId = sketchPlane.Id;
             return Doc.AddElement(mc);

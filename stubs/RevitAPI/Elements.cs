@@ -29,7 +29,6 @@ namespace Autodesk.Revit.DB
 
     public partial class ModelCurve : CurveElement { public ModelCurve() { } }
     public partial class ModelLine : ModelCurve { public ModelLine() { } }
-    public partial class ModelArc : ModelCurve { public ModelArc() { } }
 
     public partial class HostObject : Element { protected HostObject() { } }
 

@@ -241,31 +241,6 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    /// <summary>A circular arc (only what the add-in needs).</summary>
-    public partial class Arc : Curve
-    {
-        private readonly XYZ _center, _xAxis, _yAxis; private readonly double _r, _a0, _a1;
-        private Arc(XYZ c, double r, double a0, double a1, XYZ x, XYZ y) { _center = c; _r = r; _a0 = a0; _a1 = a1; _xAxis = x.Normalize(); _yAxis = y.Normalize(); }
-        public static Arc Create(XYZ center, double radius, double startAngle, double endAngle, XYZ xAxis, XYZ yAxis) => new Arc(center, radius, startAngle, endAngle, xAxis, yAxis);
-        public XYZ Center => _center;
-        public double Radius => _r;
-        public XYZ Normal => _xAxis.CrossProduct(_yAxis);
-        public override bool IsBound => true;
-        public override double Length => _r * Math.Abs(_a1 - _a0);
-        private XYZ At(double a) => _center + _xAxis * (_r * Math.Cos(a)) + _yAxis * (_r * Math.Sin(a));
-        public override XYZ GetEndPoint(int index) => index == 0 ? At(_a0) : At(_a1);
-        public override XYZ Evaluate(double p, bool normalized) => At(normalized ? _a0 + (_a1 - _a0) * p : p);
-        public override IntersectionResult Project(XYZ point)
-        {
-            double best = double.MaxValue, bp = 0; XYZ bpt = null;
-            for (int i = 0; i <= 720; i++) { var a = _a0 + (_a1 - _a0) * i / 720.0; var q = At(a); var d = q.DistanceTo(point); if (d < best) { best = d; bp = a; bpt = q; } }
-            return new IntersectionResult { XYZPoint = bpt, Parameter = bp, Distance = best };
-        }
-        public override Curve CreateTransformed(Transform t) => new Arc(t.OfPoint(_center), _r, _a0, _a1, t.OfVector(_xAxis), t.OfVector(_yAxis));
-        public override Curve Clone() => new Arc(_center, _r, _a0, _a1, _xAxis, _yAxis);
-        public override SetComparisonResult Intersect(Curve curve, out IntersectionResultArray resultArray) { resultArray = null; return SetComparisonResult.Disjoint; }
-    }
-
     public partial class Plane : GeometryObject
     {
         private Plane(XYZ normal, XYZ origin)

@@ -247,20 +247,11 @@ namespace RevitStandIn
         private static Curve ReadCurve(JToken t)
         {
             if (t == null) return null;
-            if (t is JObject arc && (string)arc["kind"] == "arc")
-                return Arc.Create(P(arc["center"]), (double)arc["radius"], (double)arc["start"], (double)arc["end"], P(arc["xAxis"]) ?? XYZ.BasisX, P(arc["yAxis"]) ?? XYZ.BasisY);
             return Line.CreateBound(P(t[0]), P(t[1]));
         }
         private static JToken WriteCurve(Curve c)
         {
             if (c is Line l) return new JArray(J(l.GetEndPoint(0)), J(l.GetEndPoint(1)));
-            if (c is Arc a)
-            {
-                var x = (a.GetEndPoint(0) - a.Center).Normalize();
-                var y = a.Normal.CrossProduct(x);
-                var end = x.AngleOnPlaneTo(a.GetEndPoint(1) - a.Center, a.Normal);
-                return new JObject { ["kind"] = "arc", ["center"] = J(a.Center), ["radius"] = R(a.Radius), ["start"] = 0.0, ["end"] = R(end), ["xAxis"] = J(x), ["yAxis"] = J(y) };
-            }
             return null;
         }
 
