@@ -9,12 +9,12 @@ using Autodesk.Revit.UI;
 using Newtonsoft.Json.Linq;
 using RevitHost;
 using Xunit;
+using static WELBENO.Utils.Unit;
 
 namespace PELROLIN.Tests
 {
     public class DrainTests : LicensedTest
     {
-        private static double MM(double mm) => mm / 304.8;
         private static JArray P(double x, double y, double z) => new JArray(x, y, z);
 
         /// <summary>Answers the dialogs a run opens, in order; the texts of message boxes go to <paramref name="messages"/>.</summary>
@@ -51,10 +51,10 @@ namespace PELROLIN.Tests
                 .Add(new JObject
                 {
                     ["id"] = 30, ["class"] = "Family", ["name"] = "Basin", ["category"] = "OST_PlumbingFixtures",
-                    ["connectors"] = new JArray(new JObject { ["origin"] = P(0, 0, -0.5), ["direction"] = P(0, 0, -1), ["radius"] = MM(25) }),
+                    ["connectors"] = new JArray(new JObject { ["origin"] = P(0, 0, -0.5), ["direction"] = P(0, 0, -1), ["radius"] = MMToFeet(25) }),
                 })
                 .Add(new JObject { ["id"] = 31, ["class"] = "FamilySymbol", ["name"] = "Basin", ["family"] = 30, ["active"] = true })
-                .Pipe(100, new XYZ(0, 0, 0), new XYZ(20, 0, 0), MM(100));
+                .Pipe(100, new XYZ(0, 0, 0), new XYZ(20, 0, 0), MMToFeet(100));
             int id = 101;
             foreach (var x in new[] { 5.0, 12.0, 25.0 })
                 m.Add(new JObject { ["id"] = id++, ["class"] = "FamilyInstance", ["type"] = 31, ["level"] = 1, ["point"] = P(x, 2, 2) });
@@ -84,8 +84,8 @@ namespace PELROLIN.Tests
             foreach (var c in fittings.SelectMany(f => WELBENO.Utils.Util.GetElementConnectors(f)))   // each joined to a pipe of its size
                 Assert.Equal(((Pipe)c.AllRefs.Cast<Connector>().Single().Owner).Diameter / 2, c.Radius, 9);
             var pipes = added.OfType<Pipe>().ToList();
-            Assert.Equal(2, pipes.Count(p => Math.Abs(p.Diameter - MM(100)) < 1e-9));                       // the main's new pieces
-            Assert.True(pipes.Where(p => Math.Abs(p.Diameter - MM(100)) > 1e-9).All(p => Math.Abs(p.Diameter - MM(50)) < 1e-9));
+            Assert.Equal(2, pipes.Count(p => Math.Abs(p.Diameter - MMToFeet(100)) < 1e-9));                       // the main's new pieces
+            Assert.True(pipes.Where(p => Math.Abs(p.Diameter - MMToFeet(100)) > 1e-9).All(p => Math.Abs(p.Diameter - MMToFeet(50)) < 1e-9));
             Assert.Equal(5, fittings.SelectMany(f => WELBENO.Utils.Util.GetElementConnectors(f)).Select(c => c.AllRefs.Cast<Connector>().Single().Owner.Id).Distinct().Count());
             Assert.Contains(unreached, Assert.Single(messages));
         }
@@ -100,11 +100,11 @@ namespace PELROLIN.Tests
         {
             var m = TestModel.Basic()
                 .Add(new JObject { ["id"] = 5, ["class"] = "PipeInsulationType", ["name"] = "Glass wool" })
-                .Pipe(100, new XYZ(0, 0, 10), new XYZ(20, 0, 10), MM(100))
-                .Pipe(101, new XYZ(0, 1.0, 11.2), new XYZ(20, 1.0, 11.2), MM(50))
-                .Pipe(102, new XYZ(0, 1.7, 12.1), new XYZ(20, 1.7, 12.1), MM(65))
-                .Pipe(103, new XYZ(0, 3.1, 12.9), new XYZ(20, 3.1, 12.9), MM(80))
-                .Add(new JObject { ["id"] = 110, ["class"] = "PipeInsulation", ["host"] = 102, ["type"] = 5, ["thickness"] = MM(20) });
+                .Pipe(100, new XYZ(0, 0, 10), new XYZ(20, 0, 10), MMToFeet(100))
+                .Pipe(101, new XYZ(0, 1.0, 11.2), new XYZ(20, 1.0, 11.2), MMToFeet(50))
+                .Pipe(102, new XYZ(0, 1.7, 12.1), new XYZ(20, 1.7, 12.1), MMToFeet(65))
+                .Pipe(103, new XYZ(0, 3.1, 12.9), new XYZ(20, 3.1, 12.9), MMToFeet(80))
+                .Add(new JObject { ["id"] = 110, ["class"] = "PipeInsulation", ["host"] = 102, ["type"] = 5, ["thickness"] = MMToFeet(20) });
             var runner = m.Start();
             var doc = runner.Document;
             Func<int, Line> line = id => (Line)((LocationCurve)doc.GetElement(new ElementId(id)).Location).Curve;
@@ -129,16 +129,16 @@ namespace PELROLIN.Tests
                     Assert.Equal(100, centres * 304.8 - (od[i - 1] + od[i]) / 2 - ins[i - 1] - ins[i], 6);
                 }
             }
-            Assert.Equal(MM(25), doc.GetElement(new ElementId(103)).get_Parameter(BuiltInParameter.RBS_REFERENCE_INSULATION_THICKNESS).AsDouble(), 9);
+            Assert.Equal(MMToFeet(25), doc.GetElement(new ElementId(103)).get_Parameter(BuiltInParameter.RBS_REFERENCE_INSULATION_THICKNESS).AsDouble(), 9);
         }
         /// <summary>Two 400x200 ducts along X, the upper one ending 5 ft before the lower one starts and 1 m higher.</summary>
         [Fact]
         public void DuctOffsetJoinsTwoDuctsAtFortyFiveDegrees()
         {
-            double z1 = 10 + MM(1000);
+            double z1 = 10 + MMToFeet(1000);
             var runner = TestModel.Basic().DuctTypes(6, 7)
-                .Duct(200, new XYZ(0, 0, z1), new XYZ(10, 0, z1), MM(400), MM(200), 6, 7)
-                .Duct(201, new XYZ(15, 0, 10), new XYZ(25, 0, 10), MM(400), MM(200), 6, 7)
+                .Duct(200, new XYZ(0, 0, z1), new XYZ(10, 0, z1), MMToFeet(400), MMToFeet(200), 6, 7)
+                .Duct(201, new XYZ(15, 0, 10), new XYZ(25, 0, 10), MMToFeet(400), MMToFeet(200), 6, 7)
                 .Start();
             var doc = runner.Document;
             runner.QueuePick(new[] { new ElementId(200) }, new XYZ(9, 0, z1));
@@ -155,9 +155,9 @@ namespace PELROLIN.Tests
             Assert.Equal(new[] { 201, 200 }, cons.Select(c => c.AllRefs.Cast<Connector>().Single().Owner.Id.IntegerValue));
             Assert.True(cons[0].Origin.IsAlmostEqualTo(new XYZ(15, 0, 10), 1e-9), "lower end stays: " + cons[0].Origin);
             var rise = cons[1].Origin - cons[0].Origin;
-            Assert.Equal(MM(1000), rise.Z, 9);
+            Assert.Equal(MMToFeet(1000), rise.Z, 9);
             Assert.Equal(-rise.Z, rise.X, 9);                                               // 45 degrees
-            Assert.Equal(MM(400), cons[1].Width, 9);
+            Assert.Equal(MMToFeet(400), cons[1].Width, 9);
             Assert.True(((LocationCurve)doc.GetElement(new ElementId(200)).Location).Curve.GetEndPoint(1).IsAlmostEqualTo(cons[1].Origin, 1e-9));
 
             var esc = runner.Run("덕트 옵셋");                                           // Esc at the first pick

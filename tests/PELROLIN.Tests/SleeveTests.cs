@@ -9,12 +9,12 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using RevitHost;
 using Xunit;
+using static WELBENO.Utils.Unit;
 
 namespace PELROLIN.Tests
 {
     public class SleeveTests : LicensedTest
     {
-        private static double MM(double mm) => mm / 304.8;
         private static JArray P(double x, double y, double z) => new JArray(x, y, z);
         private static JArray Line(JArray a, JArray b) => new JArray(a, b);
 
@@ -34,7 +34,7 @@ namespace PELROLIN.Tests
         private static string LinkModel() => new TestModel()
             .Add(new JObject { ["id"] = 1, ["class"] = "Level", ["name"] = "L1", ["elevation"] = 0.0 })
             .Add(new JObject { ["id"] = 2, ["class"] = "ViewPlan", ["name"] = "1F plan", ["level"] = 1 })
-            .Add(new JObject { ["id"] = 3, ["class"] = "WallType", ["name"] = "Generic 200", ["width"] = MM(200) })
+            .Add(new JObject { ["id"] = 3, ["class"] = "WallType", ["name"] = "Generic 200", ["width"] = MMToFeet(200) })
             .Add(new JObject { ["id"] = 4, ["class"] = "Wall", ["type"] = 3, ["level"] = 1, ["height"] = 20.0, ["curve"] = Line(P(10, -10, 0), P(10, 30, 0)) })
             .Add(new JObject { ["id"] = 5, ["class"] = "FloorType", ["name"] = "Slab" })
             .Add(new JObject { ["id"] = 6, ["class"] = "Floor", ["type"] = 5, ["level"] = 1, ["outline"] = new JArray(P(0, 0, 10), P(8, 0, 10), P(8, 8, 10), P(0, 8, 10)) })
@@ -49,13 +49,13 @@ namespace PELROLIN.Tests
                 .Add(new JObject { ["id"] = 3, ["class"] = "PipeType", ["name"] = "Standard", ["segment"] = 6 })
                 .Add(new JObject { ["id"] = 4, ["class"] = "PipingSystemType", ["name"] = "Hydronic Supply" })
                 .Add(new JObject { ["id"] = 5, ["class"] = "Level", ["name"] = "2F", ["elevation"] = 10.0 })
-                .Add(new JObject { ["id"] = 6, ["class"] = "PipeSegment", ["name"] = "Steel", ["sizes"] = new JArray(new[] { 50, 100, 150, 200, 250 }.Select(s => new JArray(MM(s)))) })
+                .Add(new JObject { ["id"] = 6, ["class"] = "PipeSegment", ["name"] = "Steel", ["sizes"] = new JArray(new[] { 50, 100, 150, 200, 250 }.Select(s => new JArray(MMToFeet(s)))) })
                 .DuctTypes(7, 8)
                 .Add(new JObject { ["id"] = 10, ["class"] = "DuctInsulationType", ["name"] = "Duct Ins" })
                 .Add(new JObject { ["id"] = 11, ["class"] = "RevitLinkType", ["name"] = "Arch" })
                 .Add(new JObject { ["id"] = 12, ["class"] = "RevitLinkInstance", ["type"] = 11, ["model"] = LinkModel() })
-                .Pipe(101, new XYZ(0, 0, 5), new XYZ(20, 0, 5), MM(100))
-                .Pipe(102, new XYZ(5, 5, 2), new XYZ(5, 5, 15), MM(100))
+                .Pipe(101, new XYZ(0, 0, 5), new XYZ(20, 0, 5), MMToFeet(100))
+                .Pipe(102, new XYZ(5, 5, 2), new XYZ(5, 5, 15), MMToFeet(100))
                 .Duct(103, new XYZ(0, 10, 5), new XYZ(20, 10, 5), 1.0, 0.5, 7, 8);
             if (pipeInsulationType) m.Add(new JObject { ["id"] = 9, ["class"] = "PipeInsulationType", ["name"] = "Glass Fiber" });
             return m;
@@ -104,19 +104,19 @@ namespace PELROLIN.Tests
             var sleeves = doc.AllElements.OfType<FamilyInstance>().ToList();
             Assert.Equal(3, sleeves.Count);
             FamilyInstance At(XYZ p) => sleeves.Single(s => s.GetTransform().Origin.IsAlmostEqualTo(p, 1e-6));
-            var wallPipe = At(new XYZ(10 - MM(100), 0, 5));
+            var wallPipe = At(new XYZ(10 - MMToFeet(100), 0, 5));
             var slabPipe = At(new XYZ(5, 5, 10));
-            var wallDuct = At(new XYZ(10 - MM(100), 10, 5));
+            var wallDuct = At(new XYZ(10 - MMToFeet(100), 10, 5));
 
             // forced insulation first: 25 mm from settings.kins on both pipes, and the pipe sleeves grow by it (100 + 2·25 + 2·25 → 200)
             foreach (var id in new[] { 101, 102 })
-                Assert.Equal(MM(25), doc.AllElements.OfType<PipeInsulation>().Single(i => i.HostElementId.IntegerValue == id).Thickness, 9);
-            foreach (var (s, type, level, thick) in new[] { (wallPipe, "Wall", "1F", MM(200)), (slabPipe, "Floor", "2F", 0.5) })
+                Assert.Equal(MMToFeet(25), doc.AllElements.OfType<PipeInsulation>().Single(i => i.HostElementId.IntegerValue == id).Thickness, 9);
+            foreach (var (s, type, level, thick) in new[] { (wallPipe, "Wall", "1F", MMToFeet(200)), (slabPipe, "Floor", "2F", 0.5) })
             {
                 Assert.Equal("PELROLIN - Pipe Sleeve", s.Symbol.FamilyName);
-                Assert.Equal(MM(100), D(s, "Diameter"), 9);
-                Assert.Equal(MM(25), D(s, "InsulationThickness"), 9);
-                Assert.Equal(MM(100), D(s, "Radius"), 9);
+                Assert.Equal(MMToFeet(100), D(s, "Diameter"), 9);
+                Assert.Equal(MMToFeet(25), D(s, "InsulationThickness"), 9);
+                Assert.Equal(MMToFeet(100), D(s, "Radius"), 9);
                 Assert.Equal(thick, D(s, "Thickness"), 9);
                 Assert.Equal(thick, D(s, "Slv_Slv_Length"), 9);
                 Assert.Equal(type, S(s, "Slv_Slv_Type"));
@@ -127,7 +127,7 @@ namespace PELROLIN.Tests
             Assert.Equal("PELROLIN - Rectangular Duct Sleeve", wallDuct.Symbol.FamilyName);
             Assert.Equal(1.0, D(wallDuct, "Width"), 9);
             Assert.Equal(0.5, D(wallDuct, "Height"), 9);
-            Assert.Equal(MM(200), D(wallDuct, "Thickness"), 9);
+            Assert.Equal(MMToFeet(200), D(wallDuct, "Thickness"), 9);
             Assert.Equal("Wall", S(wallDuct, "Slv_Slv_Type"));
             Assert.Equal("1F", S(wallDuct, "Slv_Slv_Level"));
         }
