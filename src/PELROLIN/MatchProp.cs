@@ -65,7 +65,7 @@ namespace PELROLIN
                     //첫번째, 파라미터를 복사할 엘리멘트 선택
                     Reference reference = uidoc.Selection.PickObject(ObjectType.Element, "파라미터를 복사할 기준 패밀리 선택: ");
                     // The first pick cancelled by Esc throws and returns Cancelled; the form shown
-                    // here lets the user pick which parameters to copy.
+                    // here lets the user pick which parameters to copy, and its Cancel ends the command.
                     if (reference == null) return Result.Succeeded;
 
                     e = doc.GetElement(reference.ElementId);
@@ -74,7 +74,7 @@ namespace PELROLIN
                     if( e != null)
                     {
                         FormSelectParameter1 fsp1 = new FormSelectParameter1(e);
-                        fsp1.ShowDialog();
+                        if (fsp1.ShowDialog() != DialogResult.OK) return Result.Cancelled;
                     }
                 }
                 catch (Autodesk.Revit.Exceptions.OperationCanceledException)

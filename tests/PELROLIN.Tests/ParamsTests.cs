@@ -49,7 +49,7 @@ namespace PELROLIN.Tests
         };
 
         [Fact]
-        public void CopyThenPasteWritesCommentsAndMarkOntoTwoPipes()
+        public void CopyThenPasteWritesCommentsAndMarkOntoTwoPipesAndACancelledMatchChangesNothing()
         {
             var doc = Open(TestModel.Basic()
                 .Pipe(101, new XYZ(0, 0, 10), new XYZ(10, 0, 10), 0.1, parameters: new JObject { ["Comments"] = "온수 공급", ["Mark"] = "P-7" })
@@ -57,6 +57,12 @@ namespace PELROLIN.Tests
 
             runner.QueuePick(101);
             Assert.Equal(Result.Succeeded, DialogDriver.Answer(() => runner.Run("파라미터 복사"), Choose("Identity Data/Comments", "Identity Data/Mark")).Result);
+            // 속성 일치 from 102, 취소 in its dialog: nothing of the copy above reaches 103
+            runner.QueuePick(102);
+            runner.QueuePick(103);
+            var match = DialogDriver.Answer(() => runner.Run("속성 일치"), form => DialogDriver.Click(form, "btnCancel"));
+            Assert.Equal(Result.Cancelled, match.Result);
+            Assert.Empty(match.Changed);
             runner.QueuePick(102);
             runner.QueuePick(103);
             var paste = runner.Run("파라미터 붙여넣기");
@@ -165,11 +171,18 @@ namespace PELROLIN.Tests
         }
 
         [Fact]
-        public void InsulationThicknessZeroDeletesIt()
+        public void InsulationKeepLeavesItAndInsulatesOnlyBareRunsThenThicknessZeroDeletesIt()
         {
             var doc = OpenInsulationModel(true,
                 new JObject { ["id"] = 301, ["class"] = "PipeInsulation", ["host"] = 101, ["type"] = 9, ["thickness"] = Mm(25) },
-                new JObject { ["id"] = 302, ["class"] = "DuctInsulation", ["host"] = 201, ["type"] = 10, ["thickness"] = Mm(25) });
+                new JObject { ["id"] = 302, ["class"] = "DuctInsulation", ["host"] = 201, ["type"] = 10, ["thickness"] = Mm(25) },
+                new JObject { ["id"] = 202, ["class"] = "Duct", ["type"] = 7, ["system"] = 8, ["level"] = 1, ["width"] = Mm(600), ["height"] = Mm(300), ["curve"] = new JArray(P(0, 9, 10), P(10, 9, 10)) });
+
+            // 기존 보온재 유지: 101 and 201 keep their 25 mm, only the bare duct 202 is insulated
+            runner.QueuePick(101, 201, 202);
+            var keep = DialogDriver.Answer(() => runner.Run("보온재"), form => { DialogDriver.Find<CheckBox>(form, "chkKeep").Checked = true; Thickness("20", "50")(form); });
+            Assert.Equal(Result.Succeeded, keep.Result);
+            Assert.Equal(new[] { 25.0, 25, 50 }, new[] { 101, 201, 202 }.Select(id => InsulationMm(doc, id)));
 
             runner.QueuePick(101, 201);
             var run = DialogDriver.Answer(() => runner.Run("보온재"), Thickness("0", "0"));

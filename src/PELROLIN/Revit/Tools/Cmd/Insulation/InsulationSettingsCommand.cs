@@ -368,10 +368,10 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
                 if (!bApplyPipe) return;
                 ICollection<ElementId> insIds = InsulationLiningBase.GetInsulationIds(doc, el.Id);
                 Pipe p = el as Pipe;
-                // Straight pipes always have their existing insulation retyped or removed.
-                // bKeepInsulation is checked only for fittings and accessories.
                 if (insIds.Count > 0)
                 {
+                    // When keep is set, a pipe that already has insulation is left untouched.
+                    if (bKeepInsulation) return;
                     foreach (ElementId eid in insIds)
                     {
                         Element elInsul = doc.GetElement(eid);
@@ -434,6 +434,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
 
                 if (insIds.Count > 0)
                 {
+                    if (bKeepInsulation) return;
                     foreach (ElementId eid in insIds)
                     {
                         Element elInsul = doc.GetElement(eid);
