@@ -384,14 +384,14 @@ namespace PELROLIN
                         sHeight = minPipe.LevelOffset;
                     if (minPipe != null)
                     {
-                        // The host offset is set to an absolute elevation: the lowest pipe's
-                        // centre elevation less its outer radius and insulation thickness. The
+                        // The host offset is measured from the level: the lowest pipe's
+                        // offset less its outer radius and insulation thickness. The
                         // shoe stack is taken off this value again after the shoes are sized.
-                        SBoltLevel.Set(minPipe.LevelOffset - dMaxDia / 2 - dMaxElev + minPipe.ReferenceLevel.Elevation);
+                        SBoltLevel.Set(minPipe.LevelOffset - dMaxDia / 2 - dMaxElev);
                     }
                     else
                     {
-                        SBoltLevel.Set(maxPipe.LevelOffset - maxPipe.Diameter / 2 - nPipeInsulThick + maxPipe.ReferenceLevel.Elevation);
+                        SBoltLevel.Set(maxPipe.LevelOffset - maxPipe.Diameter / 2 - nPipeInsulThick);
                     }
                 }
 
@@ -575,25 +575,21 @@ namespace PELROLIN
                             if (OutDiameter != null)
                             {
                                 Parameter pOut = pi.pipe.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
-                                // The outer diameter takes the reference pipe's insulation, not
-                                // this pipe's, while Diameter above uses this pipe's own
-                                // insulation.
-                                if (minPipe != null)
-                                    OutDiameter.Set(pOut.AsDouble() + (dMaxElev * 2));
-                                else
-                                    OutDiameter.Set(pOut.AsDouble() + (nPipeInsulThick * 2));
+                                // The outer diameter takes this pipe's own insulation, as Diameter
+                                // above does.
+                                OutDiameter.Set(pOut.AsDouble() + (dInsul * 2));
                             }
                         }
 
                         double dValue = 0.0;
                         // The key is the insulated outer size converted to millimetres, so
                         // insulation moves a pipe into a larger rod band. A 100 mm pipe with 25 mm
-                        // insulation gives 150 and a 16 mm rod. Keys between 50 and 65, below 15,
-                        // or exactly zero fall to the 8 mm default in the final else.
+                        // insulation gives 150 and a 16 mm rod. Keys below 15, or exactly zero,
+                        // fall to the 8 mm default in the final else.
                         double dKey = Unit.FeetToMM(pi.pipe.Diameter + (dInsul * 2));
                         if (dKey >= 15 && dKey <= 50)
                             dValue = Unit.MMToFeet(10);
-                        else if (dKey >= 65 && dKey <= 90)
+                        else if (dKey > 50 && dKey <= 90)
                             dValue = Unit.MMToFeet(12);
                         else if (dKey > 90 && dKey <= 175)
                             dValue = Unit.MMToFeet(16);

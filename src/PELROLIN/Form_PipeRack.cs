@@ -258,8 +258,8 @@ namespace PELROLIN
 
         private void buttonPlacement_Click(object sender, EventArgs e)
         {
-            // The install base is stored only on this click. Closing with Enter through KeyDown
-            // sets OK without running it, so the previous stored value stays.
+            // The install base is stored on this click. Closing with Enter through KeyDown runs
+            // it too.
             if (radioButtonInstallTypeStructure.Checked) Reg.setReg("PipeRackInstallBase", EnumPipeRackInstallBase.Structure.ToString());
             else Reg.setReg("PipeRackInstallBase", EnumPipeRackInstallBase.Level.ToString());
         }
@@ -273,6 +273,7 @@ namespace PELROLIN
             }
             else if (e.KeyCode == Keys.Enter)
             {
+                buttonPlacement_Click(buttonPlacement, EventArgs.Empty);
                 this.DialogResult = DialogResult.OK;
             }
         }

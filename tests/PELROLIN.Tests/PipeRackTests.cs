@@ -1,10 +1,13 @@
 // 가대, 버팀대, 묶음: the rack, brace and valve commands run from the ribbon on pipes made here.
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Plumbing;
 using Autodesk.Revit.UI;
+using Newtonsoft.Json.Linq;
 using RevitHost;
+using WELBENO.Utils;
 using Xunit;
 
 namespace PELROLIN.Tests
@@ -15,8 +18,8 @@ namespace PELROLIN.Tests
             => doc.AllElements.OfType<FamilyInstance>().Where(f => f.Symbol.Family.Name == family).ToArray();
         private static double Param(Element e, string name) => e.LookupParameter(name).AsDouble();
 
-        /// <summary>Picks the pipes, answers the dialog (level base, given type, 100 mm margin), then clicks pipe 101 at x = 5.</summary>
-        private static RunResult Rack(Runner runner, string typeRadio)
+        /// <summary>Picks the pipes, answers the dialog (level base, given type, 100 mm margin; 배치 or Enter), then clicks pipe 101 at x = 5.</summary>
+        private static RunResult Rack(Runner runner, string typeRadio, bool enter = false)
         {
             runner.QueuePick(101, 102);
             runner.QueuePick(new[] { new ElementId(101) }, new XYZ(5, 0, 3));
@@ -25,7 +28,8 @@ namespace PELROLIN.Tests
                 DialogDriver.Find<RadioButton>(form, "radioButtonInstallTypeLevel").Checked = true;
                 DialogDriver.Find<RadioButton>(form, typeRadio).Checked = true;
                 DialogDriver.Find<TextBox>(form, "txt_RackMarginDist").Text = "100";
-                DialogDriver.Click(form, "buttonPlacement");
+                if (enter) typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { new KeyEventArgs(Keys.Enter) });
+                else DialogDriver.Click(form, "buttonPlacement");
             });
         }
 
@@ -68,6 +72,31 @@ namespace PELROLIN.Tests
             var esc = model.Start().Run("가대");
             Assert.Empty(esc.Added);
             Assert.Empty(esc.Changed);
+        }
+
+        [Fact]
+        public void RackOnAnUpperLevelClosedWithEnterMeetsTheLowestPipeAndEachUBoltTakesItsOwnPipe()
+        {
+            // on 2F (12 ft), 3 ft over it: a bare 50 mm pipe and a 40 mm pipe with 10 mm insulation; a floor on 1F
+            var runner = TestModel.Basic()
+                .Add(new JObject { ["id"] = 5, ["class"] = "Level", ["name"] = "2F", ["elevation"] = 12.0 })
+                .Add(new JObject { ["id"] = 6, ["class"] = "Floor", ["level"] = 1, ["outline"] = new JArray(new JArray(-5, -5, 0), new JArray(20, -5, 0), new JArray(20, 5, 0), new JArray(-5, 5, 0)) })
+                .Add(new JObject { ["id"] = 7, ["class"] = "PipeInsulationType", ["name"] = "보온" })
+                .Add(new JObject { ["id"] = 8, ["class"] = "PipeInsulation", ["host"] = 102, ["type"] = 7, ["thickness"] = 10 / 304.8 })
+                .Pipe(101, new XYZ(0, 0, 15), new XYZ(10, 0, 15), diameter: 0.164, level: 5)
+                .Pipe(102, new XYZ(0, 1, 15), new XYZ(10, 1, 15), diameter: 40 / 304.8, level: 5).Start();
+            Reg.setReg("PipeRackInstallBase", EnumPipeRackInstallBase.Structure.ToString()); // an earlier run's base
+            Assert.Equal(Result.Succeeded, Rack(runner, "rad_Ubolt", enter: true).Result);
+
+            // the rack top meets the larger insulated pipe's underside; offset and legs measured from 2F
+            var rack = Instances(runner.Document, "Chanel_Support_lower").Single();
+            var top = 3 - 20 / 304.8 - 10 / 304.8;
+            Assert.Equal(12 + top, ((LocationPoint)rack.Location).Point.Z, 6);
+            Assert.Equal(top, Param(rack, "Support_Height1"), 6);
+            var bolts = Instances(runner.Document, "U_bolt").OrderBy(b => ((LocationPoint)b.Location).Point.Y).ToArray();
+            Assert.Equal(0.164, Param(bolts[0], "OutDiameter"), 6);
+            Assert.Equal(60 / 304.8, Param(bolts[1], "OutDiameter"), 6);
+            Assert.Equal(12 / 304.8, Param(bolts[1], "Bolt_Diameter"), 6);
         }
 
         [Fact]
