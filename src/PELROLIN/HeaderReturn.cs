@@ -282,7 +282,7 @@ namespace PELROLIN
 
                     Parameter pr = fi1.get_Parameter(BuiltInParameter.INSTANCE_ELEVATION_PARAM);
                     double feetsize = Unit.FeetToMM(pr.AsDouble());
-                    pr.Set(0);
+                    pr.Set(0.0);
 
                     uidoc.Document.Regenerate();
                     fConnect = Enumerable.First(fi1.MEPModel.ConnectorManager.Connectors.Cast<Connector>());

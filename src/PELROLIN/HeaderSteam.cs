@@ -371,8 +371,8 @@ namespace PELROLIN
                     if (!famSymbol.IsActive)
                         famSymbol.Activate();
 
-                    // Z is forced to 0 so the family is placed on the level. The elevation is then
-                    // reset explicitly after the height parameter is applied.
+                    // Z is forced to 0. The elevation from the level is set to 0 after the height
+                    // parameter is applied, so the family sits on the level.
                     p1 = new XYZ(p1.X, p1.Y, 0);
 
                     newID = uidoc.Document.Create.NewFamilyInstance(p1, famSymbol, StructuralType.NonStructural);
@@ -391,7 +391,7 @@ namespace PELROLIN
 
                     Parameter rP1 = newID.get_Parameter(BuiltInParameter.INSTANCE_ELEVATION_PARAM);
                     double ddddddd = Unit.FeetToMM(rP1.AsDouble());
-                    rP1.Set(0);
+                    rP1.Set(0.0);
 
                     uidoc.Document.Regenerate();
 

@@ -141,8 +141,8 @@ namespace PELROLIN
                             borlst[i + 1] = form.dlst[i];
                         }
                     }
-                    // The picked point gives the header's plan position only. Its Z is replaced by
-                    // 0 before the header is placed.
+                    // The picked point gives the header's plan position only. The header is placed
+                    // on the active plan's level.
                     p1 = m_revit.Application.ActiveUIDocument.Selection.PickPoint(snaps, "삽입점");
                     // The order matters. HDR_MDRAW sets hd2, the total header length, and HDR_HHH
                     // needs it to space the support feet. LoadFamily then writes all these values
@@ -348,7 +348,7 @@ namespace PELROLIN
                     if (!familySymbol.IsActive)
                         familySymbol.Activate();
                     // Only the plan position is kept. The height is driven by "foot1dist" and the
-                    // elevation parameter, which is reset to 0 below.
+                    // elevation from the level, which is set to 0 below.
                     this.p1 = new XYZ(p1.X, p1.Y, 0.0);
                     element = this.uidoc.Document.Create.NewFamilyInstance(p1, familySymbol, StructuralType.NonStructural);
                     this.uidoc.Document.Regenerate();
@@ -359,7 +359,7 @@ namespace PELROLIN
                     this.uidoc.Document.Regenerate();
                     Parameter parameter5 = ((Element)element).get_Parameter(BuiltInParameter.INSTANCE_ELEVATION_PARAM);
                     double num = Unit.FeetToMM(parameter5.AsDouble());
-                    parameter5.Set(0);
+                    parameter5.Set(0.0);
                     this.uidoc.Document.Regenerate();
                     //ISSUE 785817 : WP69 관 Type 에서 Valve 위치 다름.
                     StartConn = element.MEPModel.ConnectorManager.Connectors.Cast<Connector>().First();
