@@ -62,7 +62,7 @@ namespace Autodesk.Revit.DB
             {
                 if (Shape != ConnectorProfileType.Round) throw new Autodesk.Revit.Exceptions.InvalidOperationException("The connector is not round.");
                 if (Owner is MEPCurve c) c.SetSize(value * 2, null, null);
-                else Owner.Change(_radius, value, v => _radius = v);
+                else { RadiusParameter()?.Set(value); Owner.Change(_radius, value, v => _radius = v); }
             }
         }
         public double Width

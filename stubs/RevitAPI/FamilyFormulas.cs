@@ -1,4 +1,4 @@
-// Plain stand-in for the Revit API (Revit is a CAD host program that cannot run here): family connectors driven by the instance's parameters, brought up to date by Document.Regenerate.
+// Plain stand-in for the Revit API (Revit is a CAD host program that cannot run here): family connectors driven by the instance's parameters, brought up to date by Document.Regenerate; a connector's radius set on an instance sets the parameter it follows.
 using System;
 using System.Globalization;
 using System.IO;
@@ -15,6 +15,20 @@ namespace Autodesk.Revit.DB
         /// each a number or a formula over parameter names (+ - * / parentheses, sin cos tan sqrt abs), e.g. "Height/tan(Angle)".
         /// </summary>
         internal JObject Formulas;
+    }
+
+    public partial class Connector
+    {
+        /// <summary>On a family instance: the instance parameter that alone is this connector's "radius" formula, if any.
+        /// Setting Radius sets it too, so the other connectors it sizes follow on Regenerate.</summary>
+        internal Parameter RadiusParameter()
+        {
+            var fi = Owner as FamilyInstance;
+            var defs = fi?.Symbol?.Family?.ConnectorDefinitions;
+            int i = fi?.MEPModel?.ConnectorManager._connectors.IndexOf(this) ?? -1;
+            var f = i >= 0 && i < (defs?.Count ?? 0) ? defs[i].Formulas?["radius"] : null;
+            return f?.Type == JTokenType.String ? fi.LookupParameter((string)f) : null;
+        }
     }
 
     public partial class Document
