@@ -169,7 +169,7 @@ namespace Autodesk.Revit.DB
         {
             var log = _commandLog; _commandLog = null;
             if (_openTransaction != null) _openTransaction.RollBack();
-            if (rollBack && log != null) for (int i = log.Count - 1; i >= 0; i--) log[i]();
+            if (rollBack && log != null) using (Loading()) for (int i = log.Count - 1; i >= 0; i--) log[i]();
         }
         /// <summary>The transaction left open, if any (the stand-in's own accessor).</summary>
         public Transaction OpenTransaction => _openTransaction;
@@ -227,9 +227,9 @@ namespace Autodesk.Revit.DB
         public TransactionStatus RollBack()
         {
             if (Status != TransactionStatus.Started) throw new Autodesk.Revit.Exceptions.InvalidOperationException("The transaction has not been started.");
-            // undo steps may not record again: detach first
+            // undo steps may not record again: detach first; they run unchecked (a parameter's setter checks)
             Document._openTransaction = null;
-            for (int i = _undo.Count - 1; i >= 0; i--) _undo[i]();
+            using (Document.Loading()) for (int i = _undo.Count - 1; i >= 0; i--) _undo[i]();
             _undo.Clear();
             Document._openTransaction = null;
             Status = TransactionStatus.RolledBack;

@@ -9,7 +9,8 @@ namespace PELROLIN.Tests
     /// <summary>
     /// A modal dialog blocks the command until it closes. Start a WinForms timer first; when it
     /// finds the dialog open it hands it to <c>answer</c>, which fills controls and clicks OK
-    /// (or sets DialogResult). If no dialog shows, the timer gives up after the timeout.
+    /// (or sets DialogResult). If no dialog shows, the timer gives up after the timeout. A dialog already
+    /// answered (closing) is left alone, so nested calls can answer dialogs that follow one another.
     /// </summary>
     public static class DialogDriver
     {
@@ -20,7 +21,7 @@ namespace PELROLIN.Tests
             var timer = new Timer { Interval = 100 };
             timer.Tick += (s, e) =>
             {
-                var form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Modal);
+                var form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Modal && f.DialogResult == DialogResult.None);
                 if (form == null)
                 {
                     if ((DateTime.UtcNow - started).TotalMilliseconds > timeoutMs) timer.Stop();

@@ -111,6 +111,26 @@ namespace PELROLIN.Tests
             Assert.Equal(Mm(400), doc.GetElement(new ElementId(203)).LookupParameter("덕트 높이").AsDouble(), 9);
         }
 
+        [Fact]
+        public void MatchPropertiesFromAPipeStopsAtADuctAndLeavesThePipeTargetAsItWas()
+        {
+            var doc = Open(TestModel.Basic().DuctTypes(7, 8)
+                .Pipe(101, new XYZ(0, 0, 10), new XYZ(10, 0, 10), Mm(100)).Pipe(102, new XYZ(0, 5, 10), new XYZ(10, 5, 10), Mm(50))
+                .Duct(201, new XYZ(0, 9, 10), new XYZ(10, 9, 10), Mm(300), Mm(200), 7, 8));
+            string text = null;
+            // the parameter dialog, then the message box on reaching the duct (either timer may take either)
+            Action<Form> answer = form => { if (DialogDriver.Message(form) != null) ReadMessage(t => text = t)(form); else Choose("Mechanical/Diameter")(form); };
+
+            runner.QueuePick(101);
+            runner.QueuePick(102, 201);
+            var run = DialogDriver.Answer(() => DialogDriver.Answer(() => runner.Run("속성 일치"), answer), answer);
+
+            Assert.Equal(Result.Succeeded, run.Result);
+            Assert.Contains("파이프 특성을 덕트에 매치할 수 없습니다.", text);
+            Assert.Equal("50 mm", Par(doc, 102, "Diameter"));
+            Assert.Empty(run.Changed);
+        }
+
         // ---- insulation ------------------------------------------------------------------
 
         private static string SettingsFile => Path.Combine(WELBENO.Utils.Util.GetPELROLINLibraryFolder("Libraries\\Insulation"), "settings.kins");
