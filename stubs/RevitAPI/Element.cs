@@ -67,18 +67,22 @@ namespace Autodesk.Revit.DB
 
         // ---- parameters --------------------------------------------------------------------
 
-        public ParameterSet Parameters => new ParameterSet(_parameters);
-        public IList<Parameter> GetOrderedParameters() => _parameters.Where(p => !p.IsHiddenBuiltIn).ToList();
+        /// <summary>The parameters the element has as it is now (a duct has the size parameters of its shape only).</summary>
+        private IEnumerable<Parameter> Present => _parameters.Where(Has);
+        internal virtual bool Has(Parameter p) => true;
+
+        public ParameterSet Parameters => new ParameterSet(Present);
+        public IList<Parameter> GetOrderedParameters() => Present.Where(p => !p.IsHiddenBuiltIn).ToList();
         public Parameter get_Parameter(BuiltInParameter parameterId)
-            => _parameters.FirstOrDefault(p => p.Definition is InternalDefinition d && d.BuiltInParameter == parameterId && parameterId != BuiltInParameter.INVALID);
+            => Present.FirstOrDefault(p => p.Definition is InternalDefinition d && d.BuiltInParameter == parameterId && parameterId != BuiltInParameter.INVALID);
         public Parameter get_Parameter(Definition definition)
         {
             if (definition == null) throw new Autodesk.Revit.Exceptions.ArgumentNullException("definition");
-            return _parameters.FirstOrDefault(p => ReferenceEquals(p.Definition, definition))
-                ?? _parameters.FirstOrDefault(p => p.Definition.Name == definition.Name && p.Definition.Equals(definition));
+            return Present.FirstOrDefault(p => ReferenceEquals(p.Definition, definition))
+                ?? Present.FirstOrDefault(p => p.Definition.Name == definition.Name && p.Definition.Equals(definition));
         }
-        public Parameter LookupParameter(string name) => _parameters.FirstOrDefault(p => p.Definition.Name == name);
-        public IList<Parameter> GetParameters(string name) => _parameters.Where(p => p.Definition.Name == name).ToList();
+        public Parameter LookupParameter(string name) => Present.FirstOrDefault(p => p.Definition.Name == name);
+        public IList<Parameter> GetParameters(string name) => Present.Where(p => p.Definition.Name == name).ToList();
 
         /// <summary>Adds a stored parameter (the stand-in's way to give an element its parameters).</summary>
         public Parameter AddParameter(string name, StorageType storageType, object value = null,

@@ -93,7 +93,9 @@ namespace Autodesk.Revit.DB
     {
         public RevitLinkType() { }
         internal bool Loaded { get; set; } = true;
-        public static bool IsLoaded(Document document, ElementId typeId) => (document.GetElement(typeId) as RevitLinkType)?.Loaded ?? false;
+        /// <summary>Loaded unless so marked or its model file was not found (no instance of it has a document).</summary>
+        public static bool IsLoaded(Document document, ElementId typeId) => (document.GetElement(typeId) as RevitLinkType)?.Loaded == true
+            && document.AllElements.OfType<RevitLinkInstance>().Any(i => i.GetTypeId() == typeId && i.LinkDocument != null);
     }
 
     /// <summary>A linked model placed in this one.</summary>

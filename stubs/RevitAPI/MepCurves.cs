@@ -362,12 +362,17 @@ namespace Autodesk.Revit.DB.Mechanical
     {
         public Duct()
         {
-            AddLive(BuiltInParameter.RBS_CURVE_DIAMETER_PARAM, "Diameter", StorageType.Double, () => RawDiameter, v => SetSize((double)v, null, null), BuiltInParameterGroup.PG_GEOMETRY, SpecTypeId.DuctSize);
-            AddLive(BuiltInParameter.RBS_CURVE_WIDTH_PARAM, "Width", StorageType.Double, () => RawWidth, v => SetSize(null, (double)v, null), BuiltInParameterGroup.PG_GEOMETRY, SpecTypeId.DuctSize);
-            AddLive(BuiltInParameter.RBS_CURVE_HEIGHT_PARAM, "Height", StorageType.Double, () => RawHeight, v => SetSize(null, null, (double)v), BuiltInParameterGroup.PG_GEOMETRY, SpecTypeId.DuctSize);
+            _round = AddLive(BuiltInParameter.RBS_CURVE_DIAMETER_PARAM, "Diameter", StorageType.Double, () => RawDiameter, v => SetSize((double)v, null, null), BuiltInParameterGroup.PG_GEOMETRY, SpecTypeId.DuctSize);
+            _sides = new[] {
+                AddLive(BuiltInParameter.RBS_CURVE_WIDTH_PARAM, "Width", StorageType.Double, () => RawWidth, v => SetSize(null, (double)v, null), BuiltInParameterGroup.PG_GEOMETRY, SpecTypeId.DuctSize),
+                AddLive(BuiltInParameter.RBS_CURVE_HEIGHT_PARAM, "Height", StorageType.Double, () => RawHeight, v => SetSize(null, null, (double)v), BuiltInParameterGroup.PG_GEOMETRY, SpecTypeId.DuctSize) };
             AddBuiltIn(BuiltInParameter.RBS_DUCT_SLOPE, "Slope", StorageType.Double, 0.0, BuiltInParameterGroup.PG_MECHANICAL);
             AddLive(BuiltInParameter.RBS_DUCT_SYSTEM_TYPE_PARAM, "System Type", StorageType.ElementId, () => SystemTypeId, v => SystemTypeId = (ElementId)v, BuiltInParameterGroup.PG_MECHANICAL);
         }
+        private readonly Parameter _round;
+        private readonly Parameter[] _sides;
+        /// <summary>A round duct has a diameter and no width/height; a rectangular or oval one the other way round.</summary>
+        internal override bool Has(Parameter p) => p == _round ? Shape == ConnectorProfileType.Round : _sides?.Contains(p) != true || Shape != ConnectorProfileType.Round;
         internal override Domain CurveDomain => Domain.DomainHvac;
         protected override BuiltInCategory DefaultCategory => BuiltInCategory.OST_DuctCurves;
         internal override ConnectorProfileType Shape => (DuctType?.Shape ?? ConnectorProfileType.Round);

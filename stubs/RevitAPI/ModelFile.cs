@@ -29,18 +29,18 @@ namespace RevitStandIn
 
         public static Document Load(string path, Autodesk.Revit.ApplicationServices.Application app = null)
         {
-            var doc = Parse(File.ReadAllText(path), app);
-            doc.PathName = Path.GetFullPath(path);
+            var doc = Parse(File.ReadAllText(path), app, Path.GetFullPath(path));
             if (doc.Title == "Project1") doc.Title = Path.GetFileNameWithoutExtension(path);
             return doc;
         }
 
-        public static Document Parse(string json, Autodesk.Revit.ApplicationServices.Application app = null)
+        /// <summary>Reads a model; <paramref name="path"/> (the model file's, if any) is what relative link paths resolve against.</summary>
+        public static Document Parse(string json, Autodesk.Revit.ApplicationServices.Application app = null, string path = "")
         {
             var root = JObject.Parse(json);
             app = app ?? new Autodesk.Revit.ApplicationServices.Application();
             if (root["versionNumber"] != null) app.VersionNumber = (string)root["versionNumber"];
-            var doc = new Document(app);
+            var doc = new Document(app) { PathName = path };
             if (root["names"] is JObject names) doc.SetDisplayNames(names);
             if (root["title"] != null) doc.Title = (string)root["title"];
             var elements = (root["elements"] as JArray ?? new JArray()).Cast<JObject>().ToList();

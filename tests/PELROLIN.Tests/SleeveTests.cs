@@ -40,7 +40,7 @@ namespace PELROLIN.Tests
             .Add(new JObject { ["id"] = 6, ["class"] = "Floor", ["type"] = 5, ["level"] = 1, ["outline"] = new JArray(P(0, 0, 10), P(8, 0, 10), P(8, 8, 10), P(0, 8, 10)) })
             .WriteTempFile();
 
-        /// <summary>Levels 1F (0) and 2F (10), pipe type 3 on segment 6; pipes 101 (through the wall) and 102 (up through the slab), rectangular duct 103 (through the wall), insulation types unless left out.</summary>
+        /// <summary>Levels 1F (0) and 2F (10), pipe type 3 on segment 6; pipes 101 (through the wall) and 102 (up through the slab), rectangular duct 103 (through the wall), insulation types unless left out; the link named by a path relative to this model's file.</summary>
         private static TestModel HostModel(bool pipeInsulationType = true)
         {
             var m = new TestModel()
@@ -53,7 +53,7 @@ namespace PELROLIN.Tests
                 .DuctTypes(7, 8)
                 .Add(new JObject { ["id"] = 10, ["class"] = "DuctInsulationType", ["name"] = "Duct Ins" })
                 .Add(new JObject { ["id"] = 11, ["class"] = "RevitLinkType", ["name"] = "Arch" })
-                .Add(new JObject { ["id"] = 12, ["class"] = "RevitLinkInstance", ["type"] = 11, ["model"] = LinkModel() })
+                .Add(new JObject { ["id"] = 12, ["class"] = "RevitLinkInstance", ["type"] = 11, ["model"] = Path.GetFileName(LinkModel()) })
                 .Pipe(101, new XYZ(0, 0, 5), new XYZ(20, 0, 5), MMToFeet(100))
                 .Pipe(102, new XYZ(5, 5, 2), new XYZ(5, 5, 15), MMToFeet(100))
                 .Duct(103, new XYZ(0, 10, 5), new XYZ(20, 10, 5), 1.0, 0.5, 7, 8);
