@@ -40,7 +40,8 @@ namespace PELROLIN.Tests
             .Add(new JObject { ["id"] = 6, ["class"] = "Floor", ["type"] = 5, ["level"] = 1, ["outline"] = new JArray(P(0, 0, 10), P(8, 0, 10), P(8, 8, 10), P(0, 8, 10)) })
             .WriteTempFile();
 
-        /// <summary>Levels 1F (0) and 2F (10), pipe type 3 on segment 6; pipes 101 (through the wall) and 102 (up through the slab), rectangular duct 103 (through the wall), insulation types unless left out; the link named by a path relative to this model's file.</summary>
+        /// <summary>Levels 1F (0) and 2F (10), pipe types 3 on segment 6 and 13 "SGP" (50A, outer 60.5 mm); pipes 101, 104 (125 mm), 105 (SGP 50A) through the wall and 102 up through the slab,
+        /// rectangular duct 103 through the wall, insulation types unless left out; the link, named by a path relative to this model's file, moved 2 ft in x (wall at x = 12).</summary>
         private static TestModel HostModel(bool pipeInsulationType = true)
         {
             var m = new TestModel()
@@ -49,26 +50,31 @@ namespace PELROLIN.Tests
                 .Add(new JObject { ["id"] = 3, ["class"] = "PipeType", ["name"] = "Standard", ["segment"] = 6 })
                 .Add(new JObject { ["id"] = 4, ["class"] = "PipingSystemType", ["name"] = "Hydronic Supply" })
                 .Add(new JObject { ["id"] = 5, ["class"] = "Level", ["name"] = "2F", ["elevation"] = 10.0 })
-                .Add(new JObject { ["id"] = 6, ["class"] = "PipeSegment", ["name"] = "Steel", ["sizes"] = new JArray(new[] { 50, 100, 150, 200, 250 }.Select(s => new JArray(MMToFeet(s)))) })
+                .Add(new JObject { ["id"] = 6, ["class"] = "PipeSegment", ["name"] = "Steel", ["sizes"] = new JArray(new[] { 50, 100, 150, 200, 250, 300 }.Select(s => new JArray(MMToFeet(s)))) })
                 .DuctTypes(7, 8)
                 .Add(new JObject { ["id"] = 10, ["class"] = "DuctInsulationType", ["name"] = "Duct Ins" })
                 .Add(new JObject { ["id"] = 11, ["class"] = "RevitLinkType", ["name"] = "Arch" })
-                .Add(new JObject { ["id"] = 12, ["class"] = "RevitLinkInstance", ["type"] = 11, ["model"] = Path.GetFileName(LinkModel()) })
+                .Add(new JObject { ["id"] = 12, ["class"] = "RevitLinkInstance", ["type"] = 11, ["model"] = Path.GetFileName(LinkModel()), ["origin"] = P(2, 0, 0) })
+                .Add(new JObject { ["id"] = 13, ["class"] = "PipeType", ["name"] = "SGP", ["segment"] = 14, ["wallThickness"] = MMToFeet(5.25) })
+                .Add(new JObject { ["id"] = 14, ["class"] = "PipeSegment", ["name"] = "SGP", ["sizes"] = new JArray { new JArray(MMToFeet(50), MMToFeet(50), MMToFeet(60.5)) } })
                 .Pipe(101, new XYZ(0, 0, 5), new XYZ(20, 0, 5), MMToFeet(100))
                 .Pipe(102, new XYZ(5, 5, 2), new XYZ(5, 5, 15), MMToFeet(100))
-                .Duct(103, new XYZ(0, 10, 5), new XYZ(20, 10, 5), 1.0, 0.5, 7, 8);
+                .Duct(103, new XYZ(0, 10, 5), new XYZ(20, 10, 5), 1.0, 0.5, 7, 8)
+                .Pipe(104, new XYZ(0, 3, 5), new XYZ(20, 3, 5), MMToFeet(125))
+                .Pipe(105, new XYZ(0, 6, 5), new XYZ(20, 6, 5), MMToFeet(50), type: 13);
             if (pipeInsulationType) m.Add(new JObject { ["id"] = 9, ["class"] = "PipeInsulationType", ["name"] = "Glass Fiber" });
             return m;
         }
 
-        /// <summary>settings.kins: one JSON string holding the table; category "기본" gives pipes 25 mm of Glass Fiber.</summary>
+        /// <summary>settings.kins: one JSON string holding the table; category "기본" gives pipes Glass Fiber by outer diameter: Standard 100 → 25 mm, 125 → 40 mm, SGP 60 → 20 mm.</summary>
         private void WriteSettings()
         {
             var table = new JObject
             {
                 ["기본"] = new JObject
                 {
-                    ["pipe"] = new JArray(new JObject { ["strType"] = "Standard", ["strLaggingType"] = "Glass Fiber", ["dblLaggingThickness"] = 25.0, ["BoreList"] = new JArray(new JObject { ["nDiameter"] = 100, ["dblThickness"] = 25.0 }) }),
+                    ["pipe"] = new JArray(new JObject { ["strType"] = "Standard", ["strLaggingType"] = "Glass Fiber", ["dblLaggingThickness"] = 25.0, ["BoreList"] = new JArray(new JObject { ["nDiameter"] = 100, ["dblThickness"] = 25.0 }, new JObject { ["nDiameter"] = 125, ["dblThickness"] = 40.0 }) },
+                        new JObject { ["strType"] = "SGP", ["strLaggingType"] = "Glass Fiber", ["dblLaggingThickness"] = 25.0, ["BoreList"] = new JArray(new JObject { ["nDiameter"] = 60, ["dblThickness"] = 20.0 }) }),
                     ["duct"] = new JArray(new JObject { ["strType"] = "Rect", ["strLaggingType"] = "Duct Ins", ["dblLaggingThickness"] = 25.0, ["BoreList"] = new JArray() }),
                 },
             };
@@ -76,11 +82,11 @@ namespace PELROLIN.Tests
             File.WriteAllText(_settings, JsonConvert.SerializeObject(table.ToString(Formatting.None)));
         }
 
-        /// <summary>Runs 슬리브 on 101, 102, 103 with forced insulation on pipes (gaps 25 mm / 50 mm).</summary>
+        /// <summary>Runs 슬리브 on 101–105 with forced insulation on pipes (gaps 25 mm / 50 mm).</summary>
         private RunResult PlaceSleeves(Runner runner)
         {
             WriteSettings();
-            runner.QueuePick(101, 102, 103);
+            runner.QueuePick(101, 102, 103, 104, 105);
             return DialogDriver.Answer(() => runner.Run("슬리브"), form =>
             {
                 DialogDriver.Find<CheckBox>(form, "chkInsulation").Checked = true;
@@ -102,15 +108,23 @@ namespace PELROLIN.Tests
 
             Assert.Equal(Result.Succeeded, run.Result);
             var sleeves = doc.AllElements.OfType<FamilyInstance>().ToList();
-            Assert.Equal(3, sleeves.Count);
+            Assert.Equal(5, sleeves.Count);
             FamilyInstance At(XYZ p) => sleeves.Single(s => s.GetTransform().Origin.IsAlmostEqualTo(p, 1e-6));
-            var wallPipe = At(new XYZ(10 - MMToFeet(100), 0, 5));
+            var wallPipe = At(new XYZ(12 - MMToFeet(100), 0, 5));
             var slabPipe = At(new XYZ(5, 5, 10));
-            var wallDuct = At(new XYZ(10 - MMToFeet(100), 10, 5));
+            var wallDuct = At(new XYZ(12 - MMToFeet(100), 10, 5));
 
-            // forced insulation first: 25 mm from settings.kins on both pipes, and the pipe sleeves grow by it (100 + 2·25 + 2·25 → 200)
-            foreach (var id in new[] { 101, 102 })
-                Assert.Equal(MMToFeet(25), doc.AllElements.OfType<PipeInsulation>().Single(i => i.HostElementId.IntegerValue == id).Thickness, 9);
+            // forced insulation first: each pipe its row's thickness from settings.kins, and the pipe sleeves grow by it (100 + 2·25 + 2·25 → 200)
+            foreach (var (id, mm) in new[] { (101, 25), (102, 25), (104, 40), (105, 20) })
+                Assert.Equal(MMToFeet(mm), doc.AllElements.OfType<PipeInsulation>().Single(i => i.HostElementId.IntegerValue == id).Thickness, 9);
+            // 125 + 2·40 + 2·25 → 300; SGP 50A: 50 + 2·20 + 2·25 = 140, above its sizes → 140 + 50
+            foreach (var (y, outer, ins, size) in new[] { (3.0, 125.0, 40.0, 300.0), (6.0, 60.5, 20.0, 190.0) })
+            {
+                var s = At(new XYZ(12 - MMToFeet(100), y, 5));
+                Assert.Equal(MMToFeet(outer), D(s, "Diameter"), 9);
+                Assert.Equal(MMToFeet(ins), D(s, "InsulationThickness"), 9);
+                Assert.Equal(MMToFeet(size / 2), D(s, "Radius"), 9);
+            }
             foreach (var (s, type, level, thick) in new[] { (wallPipe, "Wall", "1F", MMToFeet(200)), (slabPipe, "Floor", "2F", 0.5) })
             {
                 Assert.Equal("PELROLIN - Pipe Sleeve", s.Symbol.FamilyName);

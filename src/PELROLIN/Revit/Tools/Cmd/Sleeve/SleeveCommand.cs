@@ -370,7 +370,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                     {
                         // Segment sizes are cast to int, so a fractional size in mm is truncated,
                         // for example 15.9 becomes 15. SetInsulation later matches bore entries by
-                        // exact diameter.
+                        // the outer diameter cut the same way.
                         pipeType.BoreList.Add(new PipeDiameterOfThickness((int)size, 25));
                     }
 
@@ -535,7 +535,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                                         continue;
                                     }
 
-                                    Line c_pipe = Line.CreateBound(start_pnt, end_pnt);
+                                    Line c_pipe = (Line)Line.CreateBound(start_pnt, end_pnt).CreateTransformed(linkInstance.GetTransform().Inverse);
                                     XYZ direction = (end_pnt - start_pnt).Normalize();
 
                                     PlanarFace face = null;
@@ -590,7 +590,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                                             // point.
                                             IntersectionResult pt = intersectionResults.get_Item(0);
                                             if (pt.XYZPoint != null)
-                                                intersectionPoint = pt.XYZPoint;
+                                                intersectionPoint = linkInstance.GetTransform().OfPoint(pt.XYZPoint);
                                         }
                                     }
 
@@ -671,7 +671,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                                     }
 
                                     List<XYZ> pxyz = new List<XYZ>();
-                                    Line c_duct = Line.CreateBound(start_pnt, end_pnt);
+                                    Line c_duct = (Line)Line.CreateBound(start_pnt, end_pnt).CreateTransformed(linkInstance.GetTransform().Inverse);
                                     XYZ direction = (end_pnt - start_pnt).Normalize();
                                     PlanarFace face = null;
                                     GetLinkedWallReferenceFace(linkInstance, wall, c_duct, out linkFaceRef, out face, out dblThickness);
@@ -707,7 +707,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                                         {
                                             IntersectionResult pt = intersectionResults.get_Item(0);
                                             if (pt.XYZPoint != null)
-                                                intersectionPoint = pt.XYZPoint;
+                                                intersectionPoint = linkInstance.GetTransform().OfPoint(pt.XYZPoint);
                                         }
                                     }
 
@@ -790,7 +790,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
 
                                     List<IntersectionResult> lstIR = new List<IntersectionResult>();
                                     List<XYZ> pxyz = new List<XYZ>();
-                                    Line c_duct = Line.CreateBound(start_pnt, end_pnt);
+                                    Line c_duct = (Line)Line.CreateBound(start_pnt, end_pnt).CreateTransformed(linkInstance.GetTransform().Inverse);
                                     XYZ direction = (end_pnt - start_pnt).Normalize();
 
                                     PlanarFace face = null;
@@ -831,7 +831,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                                         {
                                             IntersectionResult pt = intersectionResults.get_Item(0);
                                             if (pt.XYZPoint != null)
-                                                intersectionPoint = pt.XYZPoint;
+                                                intersectionPoint = linkInstance.GetTransform().OfPoint(pt.XYZPoint);
                                         }
                                     }
 
@@ -892,7 +892,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                                     }
 
                                     List<XYZ> pxyz = new List<XYZ>();
-                                    Line c_duct = Line.CreateBound(start_pnt, end_pnt);
+                                    Line c_duct = (Line)Line.CreateBound(start_pnt, end_pnt).CreateTransformed(linkInstance.GetTransform().Inverse);
                                     XYZ direction = (end_pnt - start_pnt).Normalize();
 
                                     PlanarFace face = null;
@@ -932,7 +932,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                                         {
                                             IntersectionResult pt = intersectionResults.get_Item(0);
                                             if (pt.XYZPoint != null)
-                                                intersectionPoint = pt.XYZPoint;
+                                                intersectionPoint = linkInstance.GetTransform().OfPoint(pt.XYZPoint);
                                         }
                                     }
 
@@ -1043,7 +1043,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                                 if (!bApplyPipe)
                                     insulThickness = 0;
 
-                                Line c_pipe = Line.CreateBound(start_pnt, end_pnt);
+                                Line c_pipe = (Line)Line.CreateBound(start_pnt, end_pnt).CreateTransformed(linkInstance.GetTransform().Inverse);
 
                                 XYZ intersectionPoint = null;
 
@@ -1056,7 +1056,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                                     {
                                         IntersectionResult pt = intersectionResults.get_Item(0);
                                         if (pt.XYZPoint != null)
-                                            intersectionPoint = pt.XYZPoint;
+                                            intersectionPoint = linkInstance.GetTransform().OfPoint(pt.XYZPoint);
                                     }
                                 }
 
@@ -1149,7 +1149,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                                         insulThickness = 0;
 
                                     List<XYZ> pxyz = new List<XYZ>();
-                                    Line c_duct = Line.CreateBound(start_pnt, end_pnt);
+                                    Line c_duct = (Line)Line.CreateBound(start_pnt, end_pnt).CreateTransformed(linkInstance.GetTransform().Inverse);
                                     XYZ direction = (end_pnt - start_pnt).Normalize();
 
                                     XYZ intersectionPoint = null;
@@ -1163,7 +1163,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                                         {
                                             IntersectionResult pt = intersectionResults.get_Item(0);
                                             if (pt.XYZPoint != null)
-                                                intersectionPoint = pt.XYZPoint;
+                                                intersectionPoint = linkInstance.GetTransform().OfPoint(pt.XYZPoint);
                                         }
                                     }
 
@@ -1261,7 +1261,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
 
                                     List<IntersectionResult> lstIR = new List<IntersectionResult>();
                                     List<XYZ> pxyz = new List<XYZ>();
-                                    Line c_duct = Line.CreateBound(start_pnt, end_pnt);
+                                    Line c_duct = (Line)Line.CreateBound(start_pnt, end_pnt).CreateTransformed(linkInstance.GetTransform().Inverse);
                                     XYZ direction = (end_pnt - start_pnt).Normalize();
 
                                     XYZ intersectionPoint = null;
@@ -1276,7 +1276,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                                         {
                                             IntersectionResult pt = intersectionResults.get_Item(0);
                                             if (pt.XYZPoint != null)
-                                                intersectionPoint = pt.XYZPoint;
+                                                intersectionPoint = linkInstance.GetTransform().OfPoint(pt.XYZPoint);
                                         }
                                     }
 
@@ -1348,7 +1348,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                                         insulThickness = 0;
 
                                     List<XYZ> pxyz = new List<XYZ>();
-                                    Line c_duct = Line.CreateBound(start_pnt, end_pnt);
+                                    Line c_duct = (Line)Line.CreateBound(start_pnt, end_pnt).CreateTransformed(linkInstance.GetTransform().Inverse);
                                     XYZ direction = (end_pnt - start_pnt).Normalize();
 
                                     XYZ intersectionPoint = null;
@@ -1363,7 +1363,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                                         {
                                             IntersectionResult pt = intersectionResults.get_Item(0);
                                             if (pt.XYZPoint != null)
-                                                intersectionPoint = pt.XYZPoint;
+                                                intersectionPoint = linkInstance.GetTransform().OfPoint(pt.XYZPoint);
                                         }
                                     }
 
@@ -1462,9 +1462,8 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
             XYZ intersectionPointOne = null;
             XYZ intersectionPointTwo = null;
 
-            // The wall's geometry is in the linked document's coordinates while the run's start
-            // point is in the host's, so nearest and farthest are judged across those two frames
-            // unless the link transform is identity.
+            // The run's line comes in the linked document's coordinates, as the wall's geometry is,
+            // so nearest and farthest are judged in one frame.
             if (wall.Orientation == null)
                 return;
 
@@ -1805,7 +1804,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
         /// Applies the forced insulation from the registry-selected settings category. Existing
         /// insulation is retyped and resized only when not kept, or deleted when the forced
         /// thickness is zero; missing insulation is created when the thickness is positive. Pipe
-        /// thickness comes from the bore entry matching the nominal diameter in mm; duct thickness
+        /// thickness comes from the bore entry matching the outer diameter in whole mm; duct thickness
         /// comes from the row.
         /// </summary>
         public void SetInsulation(Element el)
@@ -1839,13 +1838,12 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                             {
                                 if (!bKeepInsulation)//기존 보온재를 유지하지 않는 경우
                                 {
-                                    Parameter dia1Param = pipe.get_Parameter(BuiltInParameter.RBS_PIPE_DIAMETER_PARAM);
+                                    Parameter dia1Param = pipe.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
                                     double dia=WELBENO.Utils.Unit.FeetToMM(dia1Param.AsDouble());
 
-                                    // The bore list matches on the exact diameter in mm; a nominal
-                                    // size that is not a whole number of mm never matches, so that
-                                    // pipe is left unchanged.
-                                    PipeDiameterOfThickness pdot = PipeData.Find(ForcedOpeningInsulationType, true, pipe.PipeType.Name).BoreList.Find(i => i.nDiameter == dia);
+                                    // The bore list matches on the outer diameter in mm cut to whole
+                                    // mm, as the stored sizes are; an unlisted size is left unchanged.
+                                    PipeDiameterOfThickness pdot = PipeData.Find(ForcedOpeningInsulationType, true, pipe.PipeType.Name).BoreList.Find(i => i.nDiameter == (int)dia);
                                     if(pdot!=null)
                                     {
                                         if (pdot.dblThickness > 0)//강제용 보온두께가 0이상일때
@@ -1867,10 +1865,10 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                 {
                     if (GetPipeInsulationType(PipeData.Find(ForcedOpeningInsulationType, true, pipe.PipeType.Name).strLaggingType).Id != null)
                     {
-                            Parameter dia1Param = pipe.get_Parameter(BuiltInParameter.RBS_PIPE_DIAMETER_PARAM);
+                            Parameter dia1Param = pipe.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
                             double dia = WELBENO.Utils.Unit.FeetToMM(dia1Param.AsDouble());
 
-                            PipeDiameterOfThickness pdot = PipeData.Find(ForcedOpeningInsulationType, true, pipe.PipeType.Name).BoreList.Find(i => i.nDiameter == dia);
+                            PipeDiameterOfThickness pdot = PipeData.Find(ForcedOpeningInsulationType, true, pipe.PipeType.Name).BoreList.Find(i => i.nDiameter == (int)dia);
                             if (pdot != null)
                             {
                                 if (pdot.dblThickness > 0)//강제용 보온두께가 0이상일때
@@ -2066,10 +2064,10 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                                 {
                                     if (!bKeepInsulation)//기존 보온재를 유지하지 않는 경우
                                     {
-                                        Parameter dia1Param = pipe.get_Parameter(BuiltInParameter.RBS_PIPE_DIAMETER_PARAM);
+                                        Parameter dia1Param = pipe.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
                                         double dia = WELBENO.Utils.Unit.FeetToMM(dia1Param.AsDouble());
 
-                                        PipeDiameterOfThickness pdot = PipeData.Find(ForcedOpeningInsulationType, true, pipe.PipeType.Name).BoreList.Find(i => i.nDiameter == dia);
+                                        PipeDiameterOfThickness pdot = PipeData.Find(ForcedOpeningInsulationType, true, pipe.PipeType.Name).BoreList.Find(i => i.nDiameter == (int)dia);
                                         if (pdot != null)
                                         {
                                             if (pdot.dblThickness > 0)//강제용 보온두께가 0이상일때
@@ -2091,10 +2089,10 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                     {
                         if (GetPipeInsulationType(PipeData.Find(ForcedOpeningInsulationType, true, pipe.PipeType.Name).strLaggingType).Id != null)
                         {
-                                Parameter dia1Param = pipe.get_Parameter(BuiltInParameter.RBS_PIPE_DIAMETER_PARAM);
+                                Parameter dia1Param = pipe.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
                                 double dia = WELBENO.Utils.Unit.FeetToMM(dia1Param.AsDouble());
 
-                                PipeDiameterOfThickness pdot = PipeData.Find(ForcedOpeningInsulationType, true, pipe.PipeType.Name).BoreList.Find(i => i.nDiameter == dia);
+                                PipeDiameterOfThickness pdot = PipeData.Find(ForcedOpeningInsulationType, true, pipe.PipeType.Name).BoreList.Find(i => i.nDiameter == (int)dia);
                                 if (pdot != null)
                                 {
                                     if (pdot.dblThickness > 0)//강제용 보온두께가 0이상일때
@@ -2131,10 +2129,10 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                                 {
                                     if (!bKeepInsulation)//기존 보온재를 유지하지 않는 경우
                                     {
-                                        Parameter dia1Param = pipe.get_Parameter(BuiltInParameter.RBS_PIPE_DIAMETER_PARAM);
+                                        Parameter dia1Param = pipe.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
                                         double dia=WELBENO.Utils.Unit.FeetToMM(dia1Param.AsDouble());
 
-                                        PipeDiameterOfThickness pdot = PipeData.Find(ForcedOpeningInsulationType, true, pipe.PipeType.Name).BoreList.Find(i => i.nDiameter == dia);
+                                        PipeDiameterOfThickness pdot = PipeData.Find(ForcedOpeningInsulationType, true, pipe.PipeType.Name).BoreList.Find(i => i.nDiameter == (int)dia);
                                         if (pdot != null)
                                         {
                                             if (pdot.dblThickness > 0)//강제용 보온두께가 0이상일때
@@ -2156,10 +2154,10 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                     {
                         if (GetPipeInsulationType(PipeData.Find(ForcedOpeningInsulationType, true, pipe.PipeType.Name).strLaggingType).Id != null)
                         {
-                                Parameter dia1Param = pipe.get_Parameter(BuiltInParameter.RBS_PIPE_DIAMETER_PARAM);
+                                Parameter dia1Param = pipe.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
                                 double dia = WELBENO.Utils.Unit.FeetToMM(dia1Param.AsDouble());
 
-                                PipeDiameterOfThickness pdot = PipeData.Find(ForcedOpeningInsulationType, true, pipe.PipeType.Name).BoreList.Find(i => i.nDiameter == dia);
+                                PipeDiameterOfThickness pdot = PipeData.Find(ForcedOpeningInsulationType, true, pipe.PipeType.Name).BoreList.Find(i => i.nDiameter == (int)dia);
                                 if (pdot != null)
                                 {
                                     if (pdot.dblThickness > 0)//강제용 보온두께가 0이상일때
