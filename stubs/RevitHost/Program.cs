@@ -9,10 +9,11 @@ namespace RevitHost
     public static class Program
     {
         private const string Usage =
-            "usage: RevitHost.exe --model M.json [--save OUT.json] [--pick ID[,ID...][@x,y,z]] [--point x,y,z] [--activate VIEW] [--run BUTTON] ...\n" +
+            "usage: RevitHost.exe --model M.json [--save OUT.json] [--pick ID[,ID...][@x,y,z]] [--point x,y,z] [--select ID[,ID...]] [--activate VIEW] [--run BUTTON] ...\n" +
             "  Starts the add-ins listed in the .addin files beside this program, prints the ribbon, opens the model,\n" +
             "  then takes the steps in order: --pick/--point queue an answer for the next pick prompt, --run runs a\n" +
-            "  ribbon button (by name) or a command class (by full name), --activate switches the active view.\n" +
+            "  ribbon button (by name) or a command class (by full name), --activate switches the active view,\n" +
+            "  --select sets the elements selected in the model before the next command.\n" +
             "  --save writes the model at the end. Lengths are in feet.";
 
         [STAThread]
@@ -30,7 +31,7 @@ namespace RevitHost
                 {
                     case "--model": model = v; break;
                     case "--save": save = v; break;
-                    case "--pick": case "--point": case "--run": case "--activate": steps.Add((a, v)); break;
+                    case "--pick": case "--point": case "--run": case "--activate": case "--select": steps.Add((a, v)); break;
                     default: Console.Error.WriteLine("unknown option " + a + "\n" + Usage); return 2;
                 }
             }
@@ -51,6 +52,7 @@ namespace RevitHost
                         break;
                     case "--point": runner.QueuePoint(ParsePoint(val)); break;
                     case "--activate": runner.Activate(val); break;
+                    case "--select": runner.UIDocument.Selection.SetElementIds(val.Split(',').Select(s => new ElementId(int.Parse(s.Trim(), CultureInfo.InvariantCulture))).ToList()); break;
                     case "--run":
                         var r = runner.Run(val);
                         if (r.Result == Autodesk.Revit.UI.Result.Failed) failed = true;
