@@ -71,6 +71,10 @@ namespace Autodesk.Revit.DB
     public partial class ViewPlan : View
     {
         public ViewPlan() { ViewType = ViewType.FloorPlan; }
+
+        /// <summary>A plan of a level does not show what stands on another level.</summary>
+        internal override bool Shows(Element e)
+            => base.Shows(e) && (GenLevelId == ElementId.InvalidElementId || e.LevelId == ElementId.InvalidElementId || e.LevelId == GenLevelId);
     }
 
     public partial class ViewSchedule : View
