@@ -182,7 +182,7 @@ namespace Microsoft.Office.Interop.Excel
         {
             switch (value)
             {
-                case null: cell.Value = Blank.Value; break;
+                case null: case "": cell.Value = Blank.Value; break; // Excel keeps no empty text: the cell is empty
                 case string s: cell.Value = s; break;
                 case bool b: cell.Value = b; break;
                 case DateTime d: cell.Value = d; break;
