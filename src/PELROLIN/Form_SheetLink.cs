@@ -23,6 +23,8 @@ namespace PELROLIN
     public partial class Form_SheetLink : System.Windows.Forms.Form
     {
         public Document m_doc;
+        // 선택 객체: the elements selected in Revit when the command started.
+        public ICollection<ElementId> m_SelElemIds = new List<ElementId>();
         private List<ListViewItem> m_LstViewItemLst = new List<ListViewItem>();
         private List<string> m_ChkLstBoxItemLst = new List<string>();
         private List<string> m_chkTextLst = new List<string>();
@@ -618,10 +620,9 @@ namespace PELROLIN
         {
             if (listView_SL_SelParameter.SelectedItems.Count > 0)
             {
-                // Moving downward in ascending index order can push one selected item into the
-                // next selected item's slot. The last index is skipped so the insert cannot go
-                // past the end.
-                for (int i = 0; i < listView_SL_SelParameter.SelectedItems.Count; i++)
+                // Items move from the last selected upward, so none is pushed into the next
+                // selected item's slot. The last index is skipped so the insert cannot go past the end.
+                for (int i = listView_SL_SelParameter.SelectedItems.Count - 1; i >= 0; i--)
                 {
                     ListViewItem selectedItm = listView_SL_SelParameter.SelectedItems[i];
                     int selectedItemIdx = selectedItm.Index;
@@ -941,11 +942,8 @@ namespace PELROLIN
                             #endregion
 
                             #region 요소ID 및 매개변수 값 삽입
-                            FilteredElementCollector collector = new FilteredElementCollector(m_doc).WhereElementIsNotElementType();
-                            // Casting the category id to BuiltInCategory only works for built-in
-                            // categories, and elements are gathered from the whole document even
-                            // when the category list came from the current view.
-                            IList<Element> elemLst = collector.OfCategory((BuiltInCategory)modelCat.m_ParamElement.Category.Id.IntegerValue).ToList<Element>();
+                            // Elements are gathered from the scope the radios chose: 전체, 현재 뷰 or 선택 객체.
+                            IList<Element> elemLst = GetScopeElemLst(rad_SL_CurView.Checked ? 1 : Rad_SL_SelElem.Checked ? 2 : 0, modelCat.m_ParamElement.Category.Id).ToList<Element>();
                             for (int m = 0; m < elemLst.Count; m++)
                             {
                                 // Column j advances once per matching parameter below, in the same
@@ -1092,9 +1090,9 @@ namespace PELROLIN
 
         #region Category 분류하기
         /// <summary>
-        /// ViewMode 0 looks at the whole document, and 1 looks only at elements visible in the
-        /// active view. A category is kept only if at least one non-type element of it exists
-        /// there.
+        /// ViewMode 0 looks at the whole document, 1 only at elements visible in the active view,
+        /// and 2 only at the elements selected when the command started. A category is kept only if
+        /// at least one non-type element of it exists there.
         /// </summary>
         private void GetCategoryLst(int ViewMode, ref List<Category> Modelcatlst, ref List<Category> Annocatlst, ref List<Element> SchduleLst)
         {
@@ -1147,12 +1145,12 @@ namespace PELROLIN
                 SchduleLst = new FilteredElementCollector(m_doc).WhereElementIsNotElementType().OfCategory(BuiltInCategory.OST_Schedules).ToList();
 
             }
-            else if (ViewMode == 1)
+            else
             {
                 foreach (Category category in m_doc.Settings.Categories)
                 {
                     bool CEded = false;
-                    foreach (Element item in new FilteredElementCollector(m_doc, m_doc.ActiveView.Id).WhereElementIsNotElementType().OfCategoryId(category.Id))
+                    foreach (Element item in GetScopeElemLst(ViewMode, category.Id))
                     {
                         CEded = true;
                         break;
@@ -1185,13 +1183,22 @@ namespace PELROLIN
                     }
                 }
 
-                SchduleLst = new FilteredElementCollector(m_doc, m_doc.ActiveView.Id).WhereElementIsNotElementType().OfCategory(BuiltInCategory.OST_Schedules).ToList();
+                SchduleLst = GetScopeElemLst(ViewMode, new ElementId(BuiltInCategory.OST_Schedules)).ToList();
             }
 
             // Names are compared with the current culture, so the order follows the user's locale.
             Annocatlst.Sort((Category a, Category b) => a.Name.CompareTo(b.Name));
             Modelcatlst.Sort((Category a, Category b) => a.Name.CompareTo(b.Name));
             SchduleLst.Sort((Element a, Element b) => a.Name.CompareTo(b.Name));
+        }
+        #endregion
+
+        #region 범위(전체 / 현재 뷰 / 선택 객체)의 카테고리 요소
+        /// <summary>The non-type elements of a category in the scope; ViewMode as in GetCategoryLst.</summary>
+        private IEnumerable<Element> GetScopeElemLst(int ViewMode, ElementId categoryId)
+        {
+            FilteredElementCollector collector = ViewMode == 1 ? new FilteredElementCollector(m_doc, m_doc.ActiveView.Id) : new FilteredElementCollector(m_doc);
+            return collector.WhereElementIsNotElementType().OfCategoryId(categoryId).Where(e => ViewMode != 2 || m_SelElemIds.Contains(e.Id));
         }
         #endregion
 
@@ -1346,7 +1353,8 @@ namespace PELROLIN
         #region 현재 뷰 라디오버튼 체크박스의 유무에따라 실행되는 이벤트
         private void rad_SL_CurView_CheckedChanged(object sender, EventArgs e)
         {
-            GetCategoryLst(1, ref m_Modelcatlst, ref m_Annocatlst, ref m_SchduleLst);
+            // 선택 객체 (Rad_SL_SelElem) lists the categories of the selected elements the same way.
+            GetCategoryLst(sender == Rad_SL_SelElem ? 2 : 1, ref m_Modelcatlst, ref m_Annocatlst, ref m_SchduleLst);
 
             m_Modelcatlst = m_Modelcatlst.Distinct().ToList();
             m_Annocatlst = m_Annocatlst.Distinct().ToList();
@@ -1365,7 +1373,7 @@ namespace PELROLIN
         #region 선택 요소 라디오버튼 체크박스의 유무에따라 실행되는 이벤트
         private void Rad_SL_SelElem_CheckedChanged(object sender, EventArgs e)
         {
-
+            rad_SL_CurView_CheckedChanged(sender, e);
         }
         
         #endregion

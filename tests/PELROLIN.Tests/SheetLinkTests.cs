@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using ClosedXML.Excel;
+using Newtonsoft.Json.Linq;
 using RevitHost;
 using Xunit;
 
@@ -13,18 +14,20 @@ namespace PELROLIN.Tests
 {
     public class SheetLinkTests : LicensedTest
     {
-        /// <summary>Two pipes (10 ft, 20 ft; 50 mm) and a duct, started the host's way.</summary>
+        /// <summary>Two pipes on 1F (10 ft, 20 ft; 50 mm, 10 ft up), one on 2F and a duct, started the host's way.</summary>
         private static Runner Start() => TestModel.Basic()
             .Pipe(101, new XYZ(0, 0, 10), new XYZ(10, 0, 10), 50 / 304.8)
             .Pipe(102, new XYZ(0, 5, 10), new XYZ(20, 5, 10), 50 / 304.8)
+            .Add(new JObject { ["id"] = 7, ["class"] = "Level", ["name"] = "2F", ["elevation"] = 20.0 })
+            .Pipe(103, new XYZ(0, 0, 30), new XYZ(5, 0, 30), 50 / 304.8, level: 7)
             .DuctTypes()
             .Duct(201, new XYZ(0, 10, 10), new XYZ(10, 10, 10), 1.0, 0.5)
             .Start();
 
-        /// <summary>전체, check the category, then move the named parameters to the chosen list.</summary>
-        private static void Choose(Form form, string category, params string[] parameters)
+        /// <summary>The scope radio, check the category, then move the named parameters to the chosen list.</summary>
+        private static void Choose(Form form, string radio, string category, params string[] parameters)
         {
-            DialogDriver.Find<RadioButton>(form, "rad_SL_Total").Checked = true;
+            DialogDriver.Find<RadioButton>(form, radio).Checked = true;
             var cats = DialogDriver.Find<CheckedListBox>(form, "chkLst_SL_Category");
             int idx = cats.Items.IndexOf(category);
             cats.SetItemChecked(idx, true);
@@ -38,39 +41,60 @@ namespace PELROLIN.Tests
         private static void Export(Form form, Action<Form> answer)
             => DialogDriver.Answer(() => { DialogDriver.Click(form, "btn_SL_Export"); return 0; }, answer);
 
-        [Fact]
-        public void ExportWritesOneSheetPerCategoryWithARowPerElementInMillimetres()
+        /// <summary>Runs the job: Choose the Pipes parameters in that scope, then <paramref name="arrange"/>, then 저장 to a new file, whose path it returns.</summary>
+        private static string Save(Runner runner, string radio, Action<Form> arrange, params string[] parameters)
         {
-            var runner = Start();
-            string path = Path.Combine(Path.GetTempPath(), "sheetlink-" + Guid.NewGuid().ToString("N"), "Pipes.xlsx");
-            Directory.CreateDirectory(Path.GetDirectoryName(path));
-
+            string path = Path.Combine(Path.GetTempPath(), "sheetlink-" + Guid.NewGuid().ToString("N") + ".xlsx");
             var run = DialogDriver.Answer(() => runner.Run("카테고리별 물량산출"), form =>
             {
-                Choose(form, "Pipes", "Diameter", "Length");
-                Export(form, save =>
-                {
-                    save.Controls.OfType<ComboBox>().First(c => c.Text.EndsWith(".xlsx")).Text = path;
-                    save.Controls.OfType<Button>().First(b => b.Text == "Save").PerformClick();
-                });
+                Choose(form, radio, "Pipes", parameters);
+                arrange?.Invoke(form);
+                Export(form, save => ColorSortTests.AnswerFile(save, path));
                 form.DialogResult = DialogResult.Cancel;
             });
-
             Assert.Equal(Result.Succeeded, run.Result);
+            return path;
+        }
+
+        /// <summary>The element ids of a saved workbook's rows, in order.</summary>
+        private static int[] Ids(string path)
+        {
+            using (var wb = new XLWorkbook(path))
+                return wb.Worksheet("Pipes").RowsUsed().Skip(1).Select(r => int.Parse(r.Cell(1).GetString())).OrderBy(i => i).ToArray();
+        }
+
+        [Fact]
+        public void ExportWritesOneSheetPerCategoryWithARowPerElementOfTheScopeInMillimetres()
+        {
+            var runner = Start();
+            runner.UIDocument.Selection.SetElementIds(new[] { new ElementId(101), new ElementId(103) });
+            string[] listed = null;
+            string selected = Save(runner, "Rad_SL_SelElem", form => listed = DialogDriver.Find<CheckedListBox>(form, "chkLst_SL_Category").Items.Cast<string>().ToArray(), "Length");
+            Assert.Equal(new[] { "Pipes" }, listed);
+            Assert.Equal(new[] { 101, 103 }, Ids(selected));
+            Assert.Equal(new[] { 101, 102 }, Ids(Save(runner, "rad_SL_CurView", null, "Length")));
+
+            // 전체; Comments and Diameter moved down together keep their order
+            string path = Save(runner, "rad_SL_Total", form =>
+            {
+                foreach (ListViewItem item in DialogDriver.Find<ListView>(form, "listView_SL_SelParameter").Items)
+                    item.Selected = item.Text != "Length";
+                DialogDriver.Click(form, "btn_SL_Down");
+            }, "Comments", "Diameter", "Length");
             using (var wb = new XLWorkbook(path))
             {
                 var ws = Assert.Single(wb.Worksheets);
                 Assert.Equal("Pipes", ws.Name);
                 Assert.Equal("Element ID\nCustom Parameter", ws.Cell(1, 1).GetString());
-                Assert.Equal("Diameter\nDouble\nInstance", ws.Cell(1, 2).GetString());
-                Assert.Equal("Length\nDouble\nInstance", ws.Cell(1, 3).GetString());
-                Assert.Equal(3, ws.LastRowUsed().RowNumber());
-                var rows = Enumerable.Range(2, 2).Select(r => (id: double.Parse(ws.Cell(r, 1).Value.ToString()), d: ws.Cell(r, 2).GetDouble(), l: ws.Cell(r, 3).GetDouble()))
+                Assert.Equal("Length\nDouble\nInstance", ws.Cell(1, 2).GetString());
+                Assert.Equal("Comments\nString\nInstance", ws.Cell(1, 3).GetString());
+                Assert.Equal("Diameter\nDouble\nInstance", ws.Cell(1, 4).GetString());
+                Assert.Equal(4, ws.LastRowUsed().RowNumber());
+                var rows = Enumerable.Range(2, 3).Select(r => (id: double.Parse(ws.Cell(r, 1).Value.ToString()), l: ws.Cell(r, 2).GetDouble(), d: ws.Cell(r, 4).GetDouble()))
                     .OrderBy(x => x.id).ToList();
-                Assert.Equal(101, rows[0].id);
+                Assert.Equal(new[] { 101.0, 102, 103 }, rows.Select(x => x.id));
                 Assert.Equal(50, rows[0].d, 6);
                 Assert.Equal(3048, rows[0].l, 6);
-                Assert.Equal(102, rows[1].id);
                 Assert.Equal(6096, rows[1].l, 6);
             }
         }
@@ -82,7 +106,7 @@ namespace PELROLIN.Tests
             string shown = null;
             DialogDriver.Answer(() => runner.Run("카테고리별 물량산출"), form =>
             {
-                Choose(form, "Pipes");
+                Choose(form, "rad_SL_Total", "Pipes");
                 Export(form, box =>
                 {
                     shown = DialogDriver.Message(box) ?? box.Text;
