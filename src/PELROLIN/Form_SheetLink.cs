@@ -747,7 +747,7 @@ namespace PELROLIN
                 {
                     Excel.Application xla = new Excel.ApplicationClass();
                     Excel.Workbook wb = null;
-                    List<string> paramLst = new List<string>();
+                    List<object[,]> sheetLst = new List<object[,]>();
 
                     try
                     {
@@ -757,43 +757,72 @@ namespace PELROLIN
                         if (wb.Worksheets != null && wb.Worksheets.Count > 0)
                         {
                             // Sheet의 기본위치가 왼쪽에서 오른쪽으로 배치 되어 있을다는 가정하에 진행되는 프로세스
-                            Excel.Worksheet ws = (Excel.Worksheet)wb.Worksheets.get_Item(1);
                             int sheetCnt = wb.Worksheets.Count;
-                            Excel.Range used = ws.UsedRange;
-                            // get_Value on a multi-cell range returns a 1-based object[,] array. A
-                            // single-cell UsedRange returns a scalar instead, and the cast throws
-                            // into the catch.
-                            object[,] objArr = (object[,])used.get_Value(Type.Missing);
+                            for (int s = 1; s <= sheetCnt; s++)
+                            {
+                                Excel.Worksheet ws = (Excel.Worksheet)wb.Worksheets.get_Item(s);
+                                Excel.Range used = ws.UsedRange;
+                                // get_Value on a multi-cell range returns a 1-based object[,] array. A
+                                // single-cell UsedRange returns a scalar instead, and the cast throws
+                                // into the catch.
+                                sheetLst.Add((object[,])used.get_Value(Type.Missing));
+                            }
 
-                            // The workbook is closed before the array is read, which works because
-                            // objArr already holds copied values.
+                            // The workbook is closed before the arrays are read, which works because
+                            // they already hold copied values.
                             if (wb != null)
                             {
                                 wb.Close(Type.Missing, Type.Missing, Type.Missing);
                                 xla.Quit();
+                                wb = null;
                             }
 
-                            int colCnt = objArr.GetLength(1);
-
-                            // The loop starts at 1 but stops before GetLength(0), so the last used
-                            // row is never read. Only column 1 is read, and empty cells are
-                            // skipped.
-                            for (int i = 1; i < objArr.GetLength(0); i++)
-                            {                                 
-                                if (objArr[i, 1] != null)                                
-                                    paramLst.Add(objArr[i, 1].ToString());                                
-
-                                
+                            // Each sheet as 저장 writes it: row 1 holds the headers (name, storage type,
+                            // Type/Instance, one per line), column 1 the element id. Every row below is
+                            // read, the last included; read-only parameters, ElementId values and empty
+                            // cells are left alone, Double values come in mm.
+                            int setCnt = 0;
+                            using (Transaction trans = new Transaction(m_doc, "엑셀 불러오기"))
+                            {
+                                trans.Start();
+                                foreach (object[,] objArr in sheetLst)
+                                {
+                                    int colCnt = objArr.GetLength(1);
+                                    for (int i = 2; i <= objArr.GetLength(0); i++)
+                                    {
+                                        Element elem = m_doc.GetElement(new ElementId(Convert.ToInt32(objArr[i, 1])));
+                                        for (int j = 2; j <= colCnt; j++)
+                                        {
+                                            string[] header = objArr[1, j].ToString().Split('\n');
+                                            Element target = header[2] == "Type" ? m_doc.GetElement(elem.GetTypeId()) : elem;
+                                            Parameter param = target?.GetParameters(header[0]).FirstOrDefault();
+                                            if (objArr[i, j] == null || param == null || param.IsReadOnly)
+                                                continue;
+                                            if (param.StorageType == StorageType.Double)
+                                                param.Set(WELBENO.Utils.Unit.MMToFeet(Convert.ToDouble(objArr[i, j])));
+                                            else if (param.StorageType == StorageType.Integer)
+                                                param.Set(Convert.ToInt32(objArr[i, j]));
+                                            else if (param.StorageType == StorageType.String)
+                                                param.Set(objArr[i, j].ToString());
+                                            else
+                                                continue;
+                                            setCnt++;
+                                        }
+                                    }
+                                }
+                                trans.Commit();
                             }
+                            MessageBox.Show(string.Format("{0}개의 값을 적용했습니다.", setCnt));
                         }
                     }
-                    catch
+                    catch (Exception msg)
                     {
                         if (wb != null)
                         {
                             wb.Close(Type.Missing, Type.Missing, Type.Missing);
                             xla.Quit();
                         }
+                        MessageBox.Show(msg.Message);
                     }
                 }
             }

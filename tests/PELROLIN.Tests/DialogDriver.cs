@@ -13,21 +13,25 @@ namespace PELROLIN.Tests
     /// </summary>
     public static class DialogDriver
     {
-        public static T Answer<T>(Func<T> openingAction, Action<Form> answer, int timeoutMs = 15000)
+        /// <param name="then">answers the next dialog, which opens after the first one closes (a message after a file dialog)</param>
+        public static T Answer<T>(Func<T> openingAction, Action<Form> answer, int timeoutMs = 15000, Action<Form> then = null)
         {
             Exception failure = null;
             var started = DateTime.UtcNow;
             var timer = new Timer { Interval = 100 };
+            Form answered = null;
             timer.Tick += (s, e) =>
             {
-                var form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Modal);
+                var form = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Modal && f != answered);
                 if (form == null)
                 {
                     if ((DateTime.UtcNow - started).TotalMilliseconds > timeoutMs) timer.Stop();
                     return;
                 }
-                timer.Stop();
-                try { answer(form); }
+                if (then == null) timer.Stop();
+                var current = answer;
+                (answered, answer, then) = (form, then, null);
+                try { current(form); }
                 catch (Exception ex) { failure = ex; }
                 // a dialog the answer left open is closed, so the test never hangs
                 if (form.Visible && failure != null) form.DialogResult = DialogResult.Cancel;

@@ -100,6 +100,42 @@ namespace PELROLIN.Tests
         }
 
         [Fact]
+        public void OpenSetsTheEditedValuesOfASavedWorkbookBackIntoTheModel()
+        {
+            var runner = Start();
+            string path = Save(runner, "rad_SL_Total", null, "Comments", "Length", "Offset");
+            using (var wb = new XLWorkbook(path))
+            {
+                var ws = wb.Worksheet("Pipes");
+                IXLRow Row(int id) => ws.RowsUsed().First(r => r.Cell(1).GetString() == id.ToString());
+                Assert.Equal("Comments\nString\nInstance|Length\nDouble\nInstance|Offset\nDouble\nInstance", string.Join("|", ws.Row(1).Cells(2, 4).Select(c => c.GetString())));
+                Row(101).Cell(2).Value = "edited";
+                Row(101).Cell(3).Value = 1000; // Length: read-only
+                Row(103).Cell(4).Value = 2500; // Offset, mm
+                wb.Save();
+            }
+
+            string shown = null;
+            var run = DialogDriver.Answer(() => runner.Run("카테고리별 물량산출"), form =>
+            {
+                DialogDriver.Answer(() => { DialogDriver.Click(form, "btn_SL_Import"); return 0; }, d => ColorSortTests.AnswerFile(d, path), then: box =>
+                {
+                    shown = DialogDriver.Message(box);
+                    box.DialogResult = DialogResult.OK;
+                });
+                form.DialogResult = DialogResult.Cancel;
+            });
+
+            Assert.Equal(Result.Succeeded, run.Result);
+            Assert.Equal("4개의 값을 적용했습니다.", shown);
+            Parameter P(int id, string name) => runner.Document.GetElement(new ElementId(id)).LookupParameter(name);
+            Assert.Equal(new[] { "edited", "", "" }, new[] { 101, 102, 103 }.Select(id => P(id, "Comments").AsString()));
+            foreach (var (id, offset) in new[] { (101, 10.0), (102, 10.0), (103, 2500 / 304.8) })
+                Assert.Equal(offset, P(id, "Offset").AsDouble(), 9);
+            Assert.Equal(10, P(101, "Length").AsDouble(), 9);
+        }
+
+        [Fact]
         public void SavingWithNoParameterChosenGivesTheCodesMessage()
         {
             var runner = Start();
