@@ -58,8 +58,8 @@ namespace Copy_Zoom
 
         public IList<XYZ> newZoomCornerList = new List<XYZ>();
         /// <summary>
-        /// Static so the open-view list captured while leaving survives until the activated handler
-        /// reads it.
+        /// The open views captured while leaving; the view activated is looked up among the views
+        /// open at activation, as it may have just been opened.
         /// </summary>
         private static IList<UIView> NewActiveViewList = new List<UIView>();
         private static View NewcurrentView = null;
@@ -81,7 +81,7 @@ namespace Copy_Zoom
                 if (newZoomCornerList[0] != PELROLIN.Copy_Zoom_State.zoomCornerList[0])
                 {
                     //active event handler
-                    NewPasteViewState(args.CurrentActiveView, NewActiveViewList, newZoomCornerList);
+                    NewPasteViewState(args.CurrentActiveView, PELROLIN.Copy_Zoom_State.uidoc.GetOpenUIViews(), newZoomCornerList);
 
                 }
                 else if (newZoomCornerList[0] == PELROLIN.Copy_Zoom_State.zoomCornerList[0])
