@@ -35,6 +35,21 @@ namespace PELROLIN.Tests
             ((Button)Field("openSaveButton")).PerformClick();
         }
 
+        /// <summary>A click on the row's colour cell opens the colour picker; <paramref name="answer"/> answers it.</summary>
+        private static void Pick(Form form, string gridName, int row, Action<Form> answer)
+        {
+            var grid = DialogDriver.Find<DataGridView>(form, gridName);
+            grid.CurrentCell = grid.Rows[row].Cells[0];
+            DialogDriver.Answer(() =>
+            {
+                typeof(DataGridView).GetMethod("OnCellMouseUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid,
+                    new object[] { new DataGridViewCellMouseEventArgs(0, row, 1, 1, new MouseEventArgs(MouseButtons.Left, 1, 1, 1, 0)) });
+                return 0;
+            }, answer);
+        }
+
+        private static void Cancel(Form dialog) => dialog.DialogResult = DialogResult.Cancel;
+
         [Fact]
         public void ByValueEachDiameterGetsItsOwnColourAndImportRestoresTheRules()
         {
@@ -43,8 +58,12 @@ namespace PELROLIN.Tests
             var run = DialogDriver.Answer(() => first.Run("색상 지정"), form =>
             {
                 PickPipesDiameter(form);
-                DialogDriver.Click(form, "btn_Random");
-                DialogDriver.Answer(() => { DialogDriver.Click(form, "btn_Export"); return 0; }, d => AnswerFile(d, file));
+                foreach (var f in new[] { file + "1", file }) // a second export holds only the current rules
+                {
+                    DialogDriver.Click(form, "btn_Random");
+                    DialogDriver.Answer(() => { DialogDriver.Click(form, "btn_Export"); return 0; }, d => AnswerFile(d, f));
+                }
+                Pick(form, "dgv_SelectColorByValue", 0, Cancel); // keeps 25's colour
                 DialogDriver.Click(form, "btn_Confirm");
             });
             Assert.Equal(Result.Succeeded, run.Result);
@@ -58,13 +77,14 @@ namespace PELROLIN.Tests
             {
                 PickPipesDiameter(form);
                 DialogDriver.Answer(() => { DialogDriver.Click(form, "btn_Import"); return 0; }, d => AnswerFile(d, file));
+                Assert.Equal(3, DialogDriver.Find<DataGridView>(form, "dgv_SelectColorByValue").Rows.Count);
                 DialogDriver.Click(form, "btn_Confirm");
             });
             Assert.Equal(colours, new[] { 101, 102, 103 }.Select(id => Colour(second, id)).ToList());
         }
 
         [Fact]
-        public void ByRangeColoursEachPipeByItsRangeAndCancelChangesNothing()
+        public void ByRangeColoursEachPipeByItsRangeAndEveryDismissalChangesNothing()
         {
             var runner = FilterTests.Start();
             void Ranges(Form form)
@@ -77,26 +97,24 @@ namespace PELROLIN.Tests
                 rows.Add(new SelectColorByRange { Down = 0, Up = 60 });
                 rows.Add(new SelectColorByRange { Down = 60, Up = 200 });
                 foreach (var (row, colour) in new[] { (0, System.Drawing.Color.Red), (1, System.Drawing.Color.Blue) })
-                {
-                    grid.CurrentCell = grid.Rows[row].Cells[0];
-                    DialogDriver.Answer(() =>
-                    {
-                        typeof(DataGridView).GetMethod("OnCellMouseUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(grid,
-                            new object[] { new DataGridViewCellMouseEventArgs(0, row, 1, 1, new MouseEventArgs(MouseButtons.Left, 1, 1, 1, 0)) });
-                        return 0;
-                    }, d =>
+                    Pick(form, "dgv_SelectColorByRange", row, d =>
                     {
                         ((ColorDialog)d.GetType().GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(d)).Color = colour;
                         d.DialogResult = DialogResult.OK;
                     });
-                }
             }
 
-            var cancelled = DialogDriver.Answer(() => runner.Run("색상 지정"), form => { Ranges(form); DialogDriver.Click(form, "btn_Close"); });
-            Assert.Equal(Result.Cancelled, cancelled.Result);
-            Assert.Empty(cancelled.Changed);
+            // 취소, the window's close box and Esc, after colours were given
+            foreach (var dismiss in new Action<Form>[] { f => DialogDriver.Click(f, "btn_Close"), f => f.Close(),
+                f => typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(f, new object[] { new KeyEventArgs(Keys.Escape) }) })
+            {
+                var cancelled = DialogDriver.Answer(() => runner.Run("색상 지정"), form => { PickPipesDiameter(form); DialogDriver.Click(form, "btn_Random"); dismiss(form); });
+                Assert.Equal(Result.Cancelled, cancelled.Result);
+                Assert.Empty(cancelled.Changed);
+            }
 
-            var run = DialogDriver.Answer(() => runner.Run("색상 지정"), form => { Ranges(form); DialogDriver.Click(form, "btn_Confirm"); });
+            // a cancelled colour picker keeps the row's red
+            var run = DialogDriver.Answer(() => runner.Run("색상 지정"), form => { Ranges(form); Pick(form, "dgv_SelectColorByRange", 0, Cancel); DialogDriver.Click(form, "btn_Confirm"); });
             Assert.Equal(Result.Succeeded, run.Result);
             Assert.Equal(new[] { "255,0,0", "0,0,255", "0,0,255" }, new[] { 101, 102, 103 }.Select(id => Colour(runner, id)));
         }

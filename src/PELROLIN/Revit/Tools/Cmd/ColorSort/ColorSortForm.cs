@@ -43,10 +43,9 @@ namespace PELROLIN.Revit.Tools.Cmd.ColorSort
         /// </summary>
         public bool ValueOrRange = true;
         /// <summary>
-        /// True after confirm and false after the close button. Other ways of closing leave it
-        /// unchanged.
+        /// True only after confirm (the button or Enter); any other way of closing leaves it false.
         /// </summary>
-        public bool ConfirmOrCancle = true;
+        public bool ConfirmOrCancle = false;
 
         public string selCat = null;
         public string selParam = null;
@@ -398,9 +397,8 @@ namespace PELROLIN.Revit.Tools.Cmd.ColorSort
             if (dgv_SelectColorByValue.CurrentCell != null) {
                 ShowValue si = this.dgv_SelectColorByValue.CurrentRow.DataBoundItem as ShowValue;
 
-                // SelColor returns White when the dialog is cancelled, so cancelling paints the
-                // value white instead of keeping its colour.
-                si.SelCol = this.SelColor();
+                // Cancelling the dialog keeps the value's colour.
+                si.SelCol = this.SelColor(si.SelCol);
 
                 this.ShowValueBindingSource.ResetBindings(true);
 
@@ -452,7 +450,7 @@ namespace PELROLIN.Revit.Tools.Cmd.ColorSort
                 SelectColorByRange scr = this.dgv_SelectColorByRange.CurrentRow.DataBoundItem as SelectColorByRange;
                 if (scr != null)
                 {
-                    scr.SelCol = this.SelColor();
+                    scr.SelCol = this.SelColor(scr.SelCol);
 
                     this.selectColorByRangeBindingSource.ResetBindings(true);
 
@@ -595,9 +593,9 @@ namespace PELROLIN.Revit.Tools.Cmd.ColorSort
             return returnColor;
         }
 
-        private Color SelColor()
+        private Color SelColor(Color current)
         {
-            // Cancelling returns White, not the previous colour.
+            // Cancelling returns the current colour.
             ColorDialog cd = new ColorDialog();
             if(cd.ShowDialog() == DialogResult.OK)
             {
@@ -605,7 +603,7 @@ namespace PELROLIN.Revit.Tools.Cmd.ColorSort
             }
             else
             {
-                return System.Drawing.Color.White;
+                return current;
             }
         }
 
@@ -953,11 +951,10 @@ namespace PELROLIN.Revit.Tools.Cmd.ColorSort
             CategoryInfo category = this.dgv_Category.CurrentRow.DataBoundItem as CategoryInfo;
             ParameterInfo parameter = this.dgv_Parameter.CurrentRow.DataBoundItem as ParameterInfo;
 
-            // Value entries are appended without clearing, so each save adds another copy of the
-            // current rows to m_table_Value. Range entries are cleared first, so only the current
-            // rows are written.
+            // Each kind of entry is cleared first, so only the current rows are written.
             if (ValueOrRange)
             {
+                this.tbldt.m_table_Value.Clear();
                 foreach (var s in svList)
                 {
                     DataStorage ds = new DataStorage();
@@ -1013,14 +1010,15 @@ namespace PELROLIN.Revit.Tools.Cmd.ColorSort
 
         private void ColorSortForm_KeyDown(object sender, KeyEventArgs e)
         {
-            // Setting DialogResult closes a form shown with ShowDialog. Keys do not change
-            // ConfirmOrCancle.
+            // Setting DialogResult closes a form shown with ShowDialog. Enter confirms; Escape
+            // leaves ConfirmOrCancle false.
             if (e.KeyCode == Keys.Escape)
             {
                 this.DialogResult = DialogResult.Cancel;
             }
             else if (e.KeyCode == Keys.Return)
             {
+                this.ConfirmOrCancle = true;
                 this.DialogResult = DialogResult.OK;
             }
         }
