@@ -119,8 +119,11 @@ namespace PELROLIN
                 {
                     // 선택한 카테고리명과 해당 element의 카테고리명이 같은것만 실시
                     Parameter param = element.LookupParameter(parameter);
-                    // Lengths are compared in whole millimetres, the unit the form offers values in.
-                    double pv = param != null && param.StorageType == StorageType.Double ? Math.Round(Unit.FeetToMM(param.AsDouble())) : param?.AsDouble() ?? 0;
+                    // Lengths are compared in whole millimetres, integers and element ids by their integer value, as the form offers values.
+                    double pv = param == null ? 0
+                        : param.StorageType == StorageType.Double ? Math.Round(Unit.FeetToMM(param.AsDouble()))
+                        : param.StorageType == StorageType.Integer ? param.AsInteger()
+                        : param.StorageType == StorageType.ElementId ? param.AsElementId().IntegerValue : param.AsDouble();
                     switch (comparison)
                     {
                         case 0:

@@ -14,11 +14,14 @@ namespace PELROLIN.Tests
 {
     public class FilterTests : LicensedTest
     {
-        /// <summary>Pipes 101-103 of 25, 65 and 100 mm and a 300 x 200 mm duct 201, all in the active plan.</summary>
+        private static JObject Count(int n) => new JObject { ["Count"] = new JObject { ["storage"] = "Integer", ["value"] = n } };
+
+        /// <summary>Pipes 101-103 of 25, 65 and 100 mm (systems 4, 4, 7; integer Count 2, 1, 2) and a 300 x 200 mm duct 201, all in the active plan.</summary>
         public static Runner Start() => TestModel.Basic()
-            .Pipe(101, new XYZ(0, 0, 10), new XYZ(20, 0, 10), 25 / 304.8)
-            .Pipe(102, new XYZ(0, 5, 10), new XYZ(20, 5, 10), 65 / 304.8)
-            .Pipe(103, new XYZ(0, 9, 10), new XYZ(20, 9, 10), 100 / 304.8)
+            .Add(new JObject { ["id"] = 7, ["class"] = "PipingSystemType", ["name"] = "Hydronic Return" })
+            .Pipe(101, new XYZ(0, 0, 10), new XYZ(20, 0, 10), 25 / 304.8, parameters: Count(2))
+            .Pipe(102, new XYZ(0, 5, 10), new XYZ(20, 5, 10), 65 / 304.8, parameters: Count(1))
+            .Pipe(103, new XYZ(0, 9, 10), new XYZ(20, 9, 10), 100 / 304.8, system: 7, parameters: Count(2))
             .DuctTypes()
             .Duct(201, new XYZ(0, 20, 10), new XYZ(20, 20, 10), 300 / 304.8, 200 / 304.8)
             .Start();
@@ -46,18 +49,21 @@ namespace PELROLIN.Tests
 
         private static int[] Selected(Runner runner) => runner.UIDocument.Selection.GetElementIds().Select(i => i.IntegerValue).OrderBy(i => i).ToArray();
 
-        [Fact]
-        public void DiameterAtLeast65SelectsTheTwoLargerPipes()
+        [Theory]
+        [InlineData("Diameter", 3, "65", new[] { 102, 103 })]
+        [InlineData("System Type", 0, "4", new[] { 101, 102 })] // element id
+        [InlineData("Count", 0, "2", new[] { 101, 103 })] // integer
+        public void PipeRuleSelectsTheMatchingPipes(string parameter, int comparison, string value, int[] expected)
         {
             var runner = Start();
             var run = DialogDriver.Answer(() => runner.Run("필터"), form =>
             {
                 FirstPick(form);
-                Rule(form, DialogDriver.Find<Panel>(form, "panel1"), "Pipes", "Diameter", 3, "65");
+                Rule(form, DialogDriver.Find<Panel>(form, "panel1"), "Pipes", parameter, comparison, value);
                 DialogDriver.Click(form, "btn_Confirm");
             });
             Assert.Equal(Result.Succeeded, run.Result);
-            Assert.Equal(new[] { 102, 103 }, Selected(runner));
+            Assert.Equal(expected, Selected(runner));
         }
 
         [Fact]
