@@ -27,7 +27,7 @@ namespace PELROLIN.Tests
         }
 
         /// <summary>Mono's file dialog: types the file name and clicks Open/Save.</summary>
-        private static void AnswerFile(Form dialog, string path)
+        internal static void AnswerFile(Form dialog, string path)
         {
             var owner = dialog.GetType().GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog);
             object Field(string name) => typeof(FileDialog).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);

@@ -67,26 +67,6 @@ namespace PELROLIN.Tests
         }
 
         [Fact]
-        public void OrSetAddsItsRulesToTheRootRule()
-        {
-            var runner = Start();
-            var run = DialogDriver.Answer(() => runner.Run("필터"), form =>
-            {
-                FirstPick(form);
-                DialogDriver.Find<ComboBox>(DialogDriver.Find<Panel>(form, "panel1"), "cb_Logic").SelectedIndex = 1;
-                Rule(form, DialogDriver.Find<Panel>(form, "panel1"), "Pipes", "Diameter", 3, "65");
-                DialogDriver.Click(DialogDriver.Find<Panel>(form, "panel1"), "btn_AddSet");
-                var set = DialogDriver.Find<Control>(form, "tablePanel1").Controls.OfType<UserControlSet>().Last();
-                set.cb_Logic.SelectedIndex = 1;
-                Rule(form, set, "Ducts", "Width", 0, "300");
-                Rule(form, set, "Pipes", "Diameter", 5, "25");
-                DialogDriver.Click(form, "btn_Confirm");
-            });
-            Assert.Equal(Result.Succeeded, run.Result);
-            Assert.Equal(new[] { 101, 102, 103, 201 }, Selected(runner));
-        }
-
-        [Fact]
         public void RuleWithoutANumberShowsTheMessageAndFiltersNothing()
         {
             var runner = Start();
@@ -109,26 +89,47 @@ namespace PELROLIN.Tests
         }
 
         [Fact]
-        public void ExportWritesTheRulesToTheFtrFile()
+        public void OrSetAddsItsRulesToTheRootRuleAndImportInANewRunRestoresThem()
         {
             var runner = Start();
             var file = Path.Combine(Path.GetTempPath(), runner.Document.Title + "_settings.ftr");
             File.Delete(file);
-            DialogDriver.Answer(() => runner.Run("필터"), form =>
+            var run = DialogDriver.Answer(() => runner.Run("필터"), form =>
             {
+                // Width = 300 or (Diameter < 65 or System Type = 7)
                 FirstPick(form);
-                Rule(form, DialogDriver.Find<Panel>(form, "panel1"), "Pipes", "Diameter", 3, "65");
+                DialogDriver.Find<ComboBox>(DialogDriver.Find<Panel>(form, "panel1"), "cb_Logic").SelectedIndex = 1;
+                Rule(form, DialogDriver.Find<Panel>(form, "panel1"), "Ducts", "Width", 0, "300");
+                DialogDriver.Click(DialogDriver.Find<Panel>(form, "panel1"), "btn_AddSet");
+                var set = DialogDriver.Find<Control>(form, "tablePanel1").Controls.OfType<UserControlSet>().Last();
+                set.cb_Logic.SelectedIndex = 1;
+                Rule(form, set, "Pipes", "Diameter", 4, "65");
+                Rule(form, set, "Pipes", "System Type", 0, "7");
                 DialogDriver.Answer(() => { DialogDriver.Click(form, "btn_Export"); return 0; }, save =>
                 {
                     var name = All(save).OfType<ComboBox>().First(c => c.Text.EndsWith(".ftr"));
                     name.Text = Path.Combine(Path.GetTempPath(), name.Text);
                     All(save).OfType<Button>().First(b => b.Text.Contains("Save")).PerformClick();
                 });
-                DialogDriver.Click(form, "btn_Close");
+                DialogDriver.Click(form, "btn_Confirm");
             });
+            Assert.Equal(Result.Succeeded, run.Result);
+            Assert.Equal(new[] { 101, 103, 201 }, Selected(runner));
             var json = JToken.Parse(JToken.Parse(File.ReadAllText(file)).ToString());
             var rule = json["child"][0]["data"];
-            Assert.Equal(new[] { "Pipes", "Diameter", "65", "3" }, new[] { (string)rule["category"], (string)rule["parameter"], (string)rule["value"], (string)rule["comparison"] });
+            Assert.Equal(new[] { "Ducts", "Width", "300", "0" }, new[] { (string)rule["category"], (string)rule["parameter"], (string)rule["value"], (string)rule["comparison"] });
+
+            var second = Start();
+            run = DialogDriver.Answer(() => second.Run("필터"), form =>
+            {
+                DialogDriver.Answer(() => { DialogDriver.Click(form, "btn_Import"); return 0; }, open => ColorSortTests.AnswerFile(open, file));
+                // the rows shown: root logic, then each rule's value and comparison and each set's logic
+                var shown = DialogDriver.Find<Control>(form, "tablePanel1").Controls.Cast<Control>().SelectMany(r => All(r).OfType<ComboBox>().Select(c => c.Text));
+                Assert.Equal(new[] { "또는(일부 규칙을 만족해야 함)", "300", "같음", "또는(일부 규칙을 만족해야 함)", "65", "보다 작음", "7", "같음" }, shown);
+                DialogDriver.Click(form, "btn_Confirm");
+            });
+            Assert.Equal(Result.Succeeded, run.Result);
+            Assert.Equal(new[] { 101, 103, 201 }, Selected(second));
         }
     }
 }

@@ -760,7 +760,64 @@ namespace PELROLIN.Revit.Tools.Cmd.Filter
         }
         private void btn_Import_Click(object sender, EventArgs e)
         {   
-            
+            OpenFileDialog ofd = new OpenFileDialog();
+            ofd.Filter = "ftr|*.ftr";
+            // The dialog opens in the library folder the export writes to.
+            ofd.InitialDirectory = System.IO.Path.GetFullPath(WELBENO.Utils.Util.GetPELROLINLibraryFolder(@"Libraries\Filter"));
+            if (ofd.ShowDialog() != DialogResult.OK) return;
+
+            // The export writes the tree as a JSON string, so it is deserialized twice.
+            Frame root = null;
+            try { root = JsonConvert.DeserializeObject<Frame>(JsonConvert.DeserializeObject<string>(System.IO.File.ReadAllText(ofd.FileName))); }
+            catch (Exception) { }
+            if (root == null)
+            {
+                MessageBox.Show("필터 파일을 읽을 수 없습니다.", "오류");
+                return;
+            }
+
+            // The file's rows replace the rows shown.
+            foreach (Frame f in filterData.child.ToList())
+            {
+                if (f.ctrl is UserControlSet) removerow(f.ctrl as UserControlSet);
+                else removeRulerow(f.ctrl as UserControlValue);
+            }
+            cb_Logic.SelectedIndex = root.data.logical;
+            ImportRows(root, tablePanel1.Rows.First().Tag as UserControlSet);
+        }
+
+        /// <summary>
+        /// Rebuilds the sets and rules read under a node as 세트 추가 and 규칙 추가 build them; each
+        /// rule's category and parameter are then clicked in the grids, which list its values.
+        /// </summary>
+        private void ImportRows(Frame node, UserControlSet set)
+        {
+            foreach (Frame item in node.child)
+            {
+                // Only rules carry a category.
+                if (item.data.category == null) AddSetItem(set); else AddRuleItem(set);
+                Frame added = filterData.findNode(set.uuidString).child.Last();
+                if (added.ctrl is UserControlSet)
+                {
+                    (added.ctrl as UserControlSet).cb_Logic.SelectedIndex = item.data.logical;
+                    ImportRows(item, added.ctrl as UserControlSet);
+                    continue;
+                }
+                ClickRow(grd_Category, item.data.category, grd_Category_CellClick);
+                ClickRow(grd_Parameter, item.data.parameter, grd_Parameter_CellClick);
+                (added.ctrl as UserControlValue).cb_Comparison.SelectedIndex = item.data.comparison;
+                (added.ctrl as UserControlValue).cb_Values.SelectedItem = item.data.value;
+                // The rule filters as read, also where this view lists other values.
+                added.data = item.data;
+            }
+        }
+
+        private void ClickRow(DataGridView grid, string name, DataGridViewCellEventHandler click)
+        {
+            DataGridViewRow row = grid.Rows.Cast<DataGridViewRow>().FirstOrDefault(r => r.Cells[0].Value?.ToString() == name);
+            if (row == null) return;
+            grid.CurrentCell = row.Cells[0];
+            click(grid, new DataGridViewCellEventArgs(0, row.Index));
         }
 
         

@@ -9,7 +9,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Filter
         public string uuidString; //객체에 인식하고있음
         public FilterForm filter;
 
-        private ComboBox cb_Comparison;
+        public ComboBox cb_Comparison;
         private Button btn_DelValue;
 
         public ComboBox cb_Values;
