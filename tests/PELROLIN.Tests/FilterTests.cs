@@ -14,11 +14,14 @@ namespace PELROLIN.Tests
 {
     public class FilterTests : LicensedTest
     {
-        /// <summary>Pipes 101-103 of 25, 65 and 100 mm and a 300 x 200 mm duct 201, all in the active plan.</summary>
+        private static JObject Count(int n) => new JObject { ["Count"] = new JObject { ["storage"] = "Integer", ["value"] = n } };
+
+        /// <summary>Pipes 101-103 of 25, 65 and 100 mm (systems 4, 4, 7; integer Count 2, 1, 2) and a 300 x 200 mm duct 201, all in the active plan.</summary>
         public static Runner Start() => TestModel.Basic()
-            .Pipe(101, new XYZ(0, 0, 10), new XYZ(20, 0, 10), 25 / 304.8)
-            .Pipe(102, new XYZ(0, 5, 10), new XYZ(20, 5, 10), 65 / 304.8)
-            .Pipe(103, new XYZ(0, 9, 10), new XYZ(20, 9, 10), 100 / 304.8)
+            .Add(new JObject { ["id"] = 7, ["class"] = "PipingSystemType", ["name"] = "Hydronic Return" })
+            .Pipe(101, new XYZ(0, 0, 10), new XYZ(20, 0, 10), 25 / 304.8, parameters: Count(2))
+            .Pipe(102, new XYZ(0, 5, 10), new XYZ(20, 5, 10), 65 / 304.8, parameters: Count(1))
+            .Pipe(103, new XYZ(0, 9, 10), new XYZ(20, 9, 10), 100 / 304.8, system: 7, parameters: Count(2))
             .DuctTypes()
             .Duct(201, new XYZ(0, 20, 10), new XYZ(20, 20, 10), 300 / 304.8, 200 / 304.8)
             .Start();
@@ -46,38 +49,21 @@ namespace PELROLIN.Tests
 
         private static int[] Selected(Runner runner) => runner.UIDocument.Selection.GetElementIds().Select(i => i.IntegerValue).OrderBy(i => i).ToArray();
 
-        [Fact]
-        public void DiameterAtLeast65SelectsTheTwoLargerPipes()
+        [Theory]
+        [InlineData("Diameter", 3, "65", new[] { 102, 103 })]
+        [InlineData("System Type", 0, "4", new[] { 101, 102 })] // element id
+        [InlineData("Count", 0, "2", new[] { 101, 103 })] // integer
+        public void PipeRuleSelectsTheMatchingPipes(string parameter, int comparison, string value, int[] expected)
         {
             var runner = Start();
             var run = DialogDriver.Answer(() => runner.Run("필터"), form =>
             {
                 FirstPick(form);
-                Rule(form, DialogDriver.Find<Panel>(form, "panel1"), "Pipes", "Diameter", 3, "65");
+                Rule(form, DialogDriver.Find<Panel>(form, "panel1"), "Pipes", parameter, comparison, value);
                 DialogDriver.Click(form, "btn_Confirm");
             });
             Assert.Equal(Result.Succeeded, run.Result);
-            Assert.Equal(new[] { 102, 103 }, Selected(runner));
-        }
-
-        [Fact]
-        public void OrSetAddsItsRulesToTheRootRule()
-        {
-            var runner = Start();
-            var run = DialogDriver.Answer(() => runner.Run("필터"), form =>
-            {
-                FirstPick(form);
-                DialogDriver.Find<ComboBox>(DialogDriver.Find<Panel>(form, "panel1"), "cb_Logic").SelectedIndex = 1;
-                Rule(form, DialogDriver.Find<Panel>(form, "panel1"), "Pipes", "Diameter", 3, "65");
-                DialogDriver.Click(DialogDriver.Find<Panel>(form, "panel1"), "btn_AddSet");
-                var set = DialogDriver.Find<Control>(form, "tablePanel1").Controls.OfType<UserControlSet>().Last();
-                set.cb_Logic.SelectedIndex = 1;
-                Rule(form, set, "Ducts", "Width", 0, "300");
-                Rule(form, set, "Pipes", "Diameter", 5, "25");
-                DialogDriver.Click(form, "btn_Confirm");
-            });
-            Assert.Equal(Result.Succeeded, run.Result);
-            Assert.Equal(new[] { 101, 102, 103, 201 }, Selected(runner));
+            Assert.Equal(expected, Selected(runner));
         }
 
         [Fact]
@@ -103,26 +89,47 @@ namespace PELROLIN.Tests
         }
 
         [Fact]
-        public void ExportWritesTheRulesToTheFtrFile()
+        public void OrSetAddsItsRulesToTheRootRuleAndImportInANewRunRestoresThem()
         {
             var runner = Start();
             var file = Path.Combine(Path.GetTempPath(), runner.Document.Title + "_settings.ftr");
             File.Delete(file);
-            DialogDriver.Answer(() => runner.Run("필터"), form =>
+            var run = DialogDriver.Answer(() => runner.Run("필터"), form =>
             {
+                // Width = 300 or (Diameter < 65 or System Type = 7)
                 FirstPick(form);
-                Rule(form, DialogDriver.Find<Panel>(form, "panel1"), "Pipes", "Diameter", 3, "65");
+                DialogDriver.Find<ComboBox>(DialogDriver.Find<Panel>(form, "panel1"), "cb_Logic").SelectedIndex = 1;
+                Rule(form, DialogDriver.Find<Panel>(form, "panel1"), "Ducts", "Width", 0, "300");
+                DialogDriver.Click(DialogDriver.Find<Panel>(form, "panel1"), "btn_AddSet");
+                var set = DialogDriver.Find<Control>(form, "tablePanel1").Controls.OfType<UserControlSet>().Last();
+                set.cb_Logic.SelectedIndex = 1;
+                Rule(form, set, "Pipes", "Diameter", 4, "65");
+                Rule(form, set, "Pipes", "System Type", 0, "7");
                 DialogDriver.Answer(() => { DialogDriver.Click(form, "btn_Export"); return 0; }, save =>
                 {
                     var name = All(save).OfType<ComboBox>().First(c => c.Text.EndsWith(".ftr"));
                     name.Text = Path.Combine(Path.GetTempPath(), name.Text);
                     All(save).OfType<Button>().First(b => b.Text.Contains("Save")).PerformClick();
                 });
-                DialogDriver.Click(form, "btn_Close");
+                DialogDriver.Click(form, "btn_Confirm");
             });
+            Assert.Equal(Result.Succeeded, run.Result);
+            Assert.Equal(new[] { 101, 103, 201 }, Selected(runner));
             var json = JToken.Parse(JToken.Parse(File.ReadAllText(file)).ToString());
             var rule = json["child"][0]["data"];
-            Assert.Equal(new[] { "Pipes", "Diameter", "65", "3" }, new[] { (string)rule["category"], (string)rule["parameter"], (string)rule["value"], (string)rule["comparison"] });
+            Assert.Equal(new[] { "Ducts", "Width", "300", "0" }, new[] { (string)rule["category"], (string)rule["parameter"], (string)rule["value"], (string)rule["comparison"] });
+
+            var second = Start();
+            run = DialogDriver.Answer(() => second.Run("필터"), form =>
+            {
+                DialogDriver.Answer(() => { DialogDriver.Click(form, "btn_Import"); return 0; }, open => ColorSortTests.AnswerFile(open, file));
+                // the rows shown: root logic, then each rule's value and comparison and each set's logic
+                var shown = DialogDriver.Find<Control>(form, "tablePanel1").Controls.Cast<Control>().SelectMany(r => All(r).OfType<ComboBox>().Select(c => c.Text));
+                Assert.Equal(new[] { "또는(일부 규칙을 만족해야 함)", "300", "같음", "또는(일부 규칙을 만족해야 함)", "65", "보다 작음", "7", "같음" }, shown);
+                DialogDriver.Click(form, "btn_Confirm");
+            });
+            Assert.Equal(Result.Succeeded, run.Result);
+            Assert.Equal(new[] { 101, 103, 201 }, Selected(second));
         }
     }
 }
