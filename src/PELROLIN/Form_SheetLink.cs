@@ -780,8 +780,9 @@ namespace PELROLIN
                             // Each sheet as 저장 writes it: row 1 holds the headers (name, storage type,
                             // Type/Instance, one per line), column 1 the element id. Every row below is
                             // read, the last included; read-only parameters, ElementId values and empty
-                            // cells are left alone, Double values come in mm.
-                            int setCnt = 0;
+                            // cells are left alone, Double values come in mm. Only a cell that differs from
+                            // the model's value before 열기 is set, so a type's unedited rows don't undo an edit.
+                            List<KeyValuePair<Parameter, object>> changes = new List<KeyValuePair<Parameter, object>>();
                             using (Transaction trans = new Transaction(m_doc, "엑셀 불러오기"))
                             {
                                 trans.Start();
@@ -798,21 +799,30 @@ namespace PELROLIN
                                             Parameter param = target?.GetParameters(header[0]).FirstOrDefault();
                                             if (objArr[i, j] == null || param == null || param.IsReadOnly)
                                                 continue;
+                                            object value;
                                             if (param.StorageType == StorageType.Double)
-                                                param.Set(WELBENO.Utils.Unit.MMToFeet(Convert.ToDouble(objArr[i, j])));
+                                                value = WELBENO.Utils.Unit.MMToFeet(Convert.ToDouble(objArr[i, j]));
                                             else if (param.StorageType == StorageType.Integer)
-                                                param.Set(Convert.ToInt32(objArr[i, j]));
+                                                value = Convert.ToInt32(objArr[i, j]);
                                             else if (param.StorageType == StorageType.String)
-                                                param.Set(objArr[i, j].ToString());
+                                                value = objArr[i, j].ToString();
                                             else
                                                 continue;
-                                            setCnt++;
+                                            if (value is double d ? Math.Abs(d - param.AsDouble()) < 1e-6 : value is int n ? n == param.AsInteger() : (string)value == (param.AsString() ?? ""))
+                                                continue;
+                                            changes.Add(new KeyValuePair<Parameter, object>(param, value));
                                         }
                                     }
                                 }
+                                foreach (KeyValuePair<Parameter, object> change in changes)
+                                {
+                                    if (change.Value is double d) change.Key.Set(d);
+                                    else if (change.Value is int n) change.Key.Set(n);
+                                    else change.Key.Set((string)change.Value);
+                                }
                                 trans.Commit();
                             }
-                            MessageBox.Show(string.Format("{0}개의 값을 적용했습니다.", setCnt));
+                            MessageBox.Show(string.Format("{0}개의 값을 적용했습니다.", changes.Count));
                         }
                     }
                     catch (Exception msg)

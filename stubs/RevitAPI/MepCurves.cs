@@ -317,6 +317,7 @@ namespace Autodesk.Revit.DB.Plumbing
     public partial class PipeType : MEPCurveType
     {
         public PipeType() { }
+        protected override BuiltInCategory DefaultCategory => BuiltInCategory.OST_PipeCurves;
         /// <summary>Wall thickness the stand-in uses for the outside diameter (feet).</summary>
         public double WallThickness { get; set; }
         public ElementId SegmentId { get; set; } = ElementId.InvalidElementId;
@@ -383,7 +384,11 @@ namespace Autodesk.Revit.DB.Mechanical
         }
     }
 
-    public partial class DuctType : MEPCurveType { public DuctType() { } }
+    public partial class DuctType : MEPCurveType
+    {
+        public DuctType() { }
+        protected override BuiltInCategory DefaultCategory => BuiltInCategory.OST_DuctCurves;
+    }
     public partial class MechanicalSystemType : MEPSystemType
     {
         public MechanicalSystemType() { }

@@ -14,12 +14,13 @@ namespace PELROLIN.Tests
 {
     public class SheetLinkTests : LicensedTest
     {
-        /// <summary>Two pipes on 1F (10 ft, 20 ft; 50 mm, 10 ft up), one on 2F and a duct, started the host's way.</summary>
+        /// <summary>Two pipes on 1F (10 ft, 20 ft; 50 mm, 10 ft up), one on 2F, all of type 8 ("steel pipe"), and a duct, started the host's way.</summary>
         private static Runner Start() => TestModel.Basic()
-            .Pipe(101, new XYZ(0, 0, 10), new XYZ(10, 0, 10), 50 / 304.8)
-            .Pipe(102, new XYZ(0, 5, 10), new XYZ(20, 5, 10), 50 / 304.8)
+            .Add(new JObject { ["id"] = 8, ["class"] = "PipeType", ["name"] = "Steel", ["parameters"] = new JObject { ["Type Comments"] = "steel pipe" } })
+            .Pipe(101, new XYZ(0, 0, 10), new XYZ(10, 0, 10), 50 / 304.8, type: 8)
+            .Pipe(102, new XYZ(0, 5, 10), new XYZ(20, 5, 10), 50 / 304.8, type: 8)
             .Add(new JObject { ["id"] = 7, ["class"] = "Level", ["name"] = "2F", ["elevation"] = 20.0 })
-            .Pipe(103, new XYZ(0, 0, 30), new XYZ(5, 0, 30), 50 / 304.8, level: 7)
+            .Pipe(103, new XYZ(0, 0, 30), new XYZ(5, 0, 30), 50 / 304.8, type: 8, level: 7)
             .DuctTypes()
             .Duct(201, new XYZ(0, 10, 10), new XYZ(10, 10, 10), 1.0, 0.5)
             .Start();
@@ -38,8 +39,8 @@ namespace PELROLIN.Tests
         }
 
         /// <summary>Clicks 저장 and answers the dialog it opens.</summary>
-        private static void Export(Form form, Action<Form> answer)
-            => DialogDriver.Answer(() => { DialogDriver.Click(form, "btn_SL_Export"); return 0; }, answer);
+        private static void Export(Form form, Action<Form> answer, Action<Form> then = null)
+            => DialogDriver.Answer(() => { DialogDriver.Click(form, "btn_SL_Export"); return 0; }, answer, then: then);
 
         /// <summary>Runs the job: Choose the Pipes parameters in that scope, then <paramref name="arrange"/>, then 저장 to a new file, whose path it returns.</summary>
         private static string Save(Runner runner, string radio, Action<Form> arrange, params string[] parameters)
@@ -49,7 +50,7 @@ namespace PELROLIN.Tests
             {
                 Choose(form, radio, "Pipes", parameters);
                 arrange?.Invoke(form);
-                Export(form, save => ColorSortTests.AnswerFile(save, path));
+                Export(form, save => ColorSortTests.AnswerFile(save, path), box => throw new Exception("저장 failed: " + DialogDriver.Message(box)));
                 form.DialogResult = DialogResult.Cancel;
             });
             Assert.Equal(Result.Succeeded, run.Result);
@@ -103,15 +104,24 @@ namespace PELROLIN.Tests
         public void OpenSetsTheEditedValuesOfASavedWorkbookBackIntoTheModel()
         {
             var runner = Start();
-            string path = Save(runner, "rad_SL_Total", null, "Comments", "Length", "Offset");
+            // a sheet of Type parameters only: a row per pipe with its type's value
+            using (var wb = new XLWorkbook(Save(runner, "rad_SL_Total", null, "Type Comments")))
+            {
+                var ws = wb.Worksheet("Pipes");
+                Assert.Equal("Type Comments\nString\nType", ws.Cell(1, 2).GetString());
+                Assert.Equal(new[] { "steel pipe", "steel pipe", "steel pipe" }, ws.RowsUsed().Skip(1).Select(r => r.Cell(2).GetString()));
+            }
+
+            string path = Save(runner, "rad_SL_Total", null, "Comments", "Length", "Offset", "Type Comments");
             using (var wb = new XLWorkbook(path))
             {
                 var ws = wb.Worksheet("Pipes");
                 IXLRow Row(int id) => ws.RowsUsed().First(r => r.Cell(1).GetString() == id.ToString());
-                Assert.Equal("Comments\nString\nInstance|Length\nDouble\nInstance|Offset\nDouble\nInstance", string.Join("|", ws.Row(1).Cells(2, 4).Select(c => c.GetString())));
+                Assert.Equal("Comments\nString\nInstance|Length\nDouble\nInstance|Offset\nDouble\nInstance|Type Comments\nString\nType", string.Join("|", ws.Row(1).Cells(2, 5).Select(c => c.GetString())));
                 Row(101).Cell(2).Value = "edited";
                 Row(101).Cell(3).Value = 1000; // Length: read-only
                 Row(103).Cell(4).Value = 2500; // Offset, mm
+                Row(101).Cell(5).Value = "copper"; // the type's other rows still say "steel pipe"
                 wb.Save();
             }
 
@@ -127,7 +137,8 @@ namespace PELROLIN.Tests
             });
 
             Assert.Equal(Result.Succeeded, run.Result);
-            Assert.Equal("4개의 값을 적용했습니다.", shown);
+            Assert.Equal("3개의 값을 적용했습니다.", shown); // only the changed cells, not the unchanged ones written back
+            Assert.Equal("copper", runner.Document.GetElement(new ElementId(8)).LookupParameter("Type Comments").AsString());
             Parameter P(int id, string name) => runner.Document.GetElement(new ElementId(id)).LookupParameter(name);
             Assert.Equal(new[] { "edited", "", "" }, new[] { 101, 102, 103 }.Select(id => P(id, "Comments").AsString()));
             foreach (var (id, offset) in new[] { (101, 10.0), (102, 10.0), (103, 2500 / 304.8) })
