@@ -782,7 +782,7 @@ namespace PELROLIN
                             // read, the last included; read-only parameters, ElementId values and empty
                             // cells are left alone, Double values come in mm. Only a cell that differs from
                             // the model's value before 열기 is set, so a type's unedited rows don't undo an edit.
-                            List<KeyValuePair<Parameter, object>> changes = new List<KeyValuePair<Parameter, object>>();
+                            List<Action> changes = new List<Action>();
                             using (Transaction trans = new Transaction(m_doc, "엑셀 불러오기"))
                             {
                                 trans.Start();
@@ -799,27 +799,25 @@ namespace PELROLIN
                                             Parameter param = target?.GetParameters(header[0]).FirstOrDefault();
                                             if (objArr[i, j] == null || param == null || param.IsReadOnly)
                                                 continue;
-                                            object value;
                                             if (param.StorageType == StorageType.Double)
-                                                value = WELBENO.Utils.Unit.MMToFeet(Convert.ToDouble(objArr[i, j]));
+                                            {
+                                                double value = WELBENO.Utils.Unit.MMToFeet(Convert.ToDouble(objArr[i, j]));
+                                                if (Math.Abs(value - param.AsDouble()) >= 1e-6) changes.Add(() => param.Set(value));
+                                            }
                                             else if (param.StorageType == StorageType.Integer)
-                                                value = Convert.ToInt32(objArr[i, j]);
+                                            {
+                                                int value = Convert.ToInt32(objArr[i, j]);
+                                                if (value != param.AsInteger()) changes.Add(() => param.Set(value));
+                                            }
                                             else if (param.StorageType == StorageType.String)
-                                                value = objArr[i, j].ToString();
-                                            else
-                                                continue;
-                                            if (value is double d ? Math.Abs(d - param.AsDouble()) < 1e-6 : value is int n ? n == param.AsInteger() : (string)value == (param.AsString() ?? ""))
-                                                continue;
-                                            changes.Add(new KeyValuePair<Parameter, object>(param, value));
+                                            {
+                                                string value = objArr[i, j].ToString();
+                                                if (value != (param.AsString() ?? "")) changes.Add(() => param.Set(value));
+                                            }
                                         }
                                     }
                                 }
-                                foreach (KeyValuePair<Parameter, object> change in changes)
-                                {
-                                    if (change.Value is double d) change.Key.Set(d);
-                                    else if (change.Value is int n) change.Key.Set(n);
-                                    else change.Key.Set((string)change.Value);
-                                }
+                                changes.ForEach(set => set());
                                 trans.Commit();
                             }
                             MessageBox.Show(string.Format("{0}개의 값을 적용했습니다.", changes.Count));
