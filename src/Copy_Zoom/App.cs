@@ -76,6 +76,9 @@ namespace Copy_Zoom
 
             if (_buttonText == "On")
             {
+                if (newZoomCornerList.Count == 0 || PELROLIN.Copy_Zoom_State.zoomCornerList.Count == 0)
+                    return;
+
                 // If the captured first corner differs from PELROLIN.Copy_Zoom_State's, the fresh
                 // capture is applied; otherwise that class's stored state is pasted.
                 if (newZoomCornerList[0] != PELROLIN.Copy_Zoom_State.zoomCornerList[0])
