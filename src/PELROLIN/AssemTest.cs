@@ -236,6 +236,7 @@ namespace PELROLIN
             }
             catch (Exception ex)
             {
+                throw;
 
 
             }
@@ -279,6 +280,8 @@ namespace PELROLIN
                 }
 
             }
+            if (famSymbol != null && !famSymbol.IsActive)
+                famSymbol.Activate();
             return famSymbol;
         }
 
