@@ -1215,7 +1215,7 @@ namespace PELROLIN
                         double tDst2 = WELBENO.Utils.Unit.FeetToMM(m_Pt2.DistanceTo(m_Pot));
                         double tDst3 = Math.Floor(tDst2 - tDst1);
 
-                        if (tDst3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(WELBENO.Utils.Unit.FeetToMM(tDst3 - cdst * 2)) < 0.01)
+                        if (tDst3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(tDst3 - WELBENO.Utils.Unit.FeetToMM(cdst * 2)) < 0.01)
                             MyFlg = false;
                         m_P1 = m_P2;
 
@@ -1248,7 +1248,7 @@ namespace PELROLIN
                         double tDst2 = WELBENO.Utils.Unit.FeetToMM(m_Pte.DistanceTo(m_P1));
                         double tDst3 = Math.Floor(tDst2 - tDst1);
 
-                        if (tDst3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(WELBENO.Utils.Unit.FeetToMM(tDst3 - cdst * 2)) < 0.01)
+                        if (tDst3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(tDst3 - WELBENO.Utils.Unit.FeetToMM(cdst * 2)) < 0.01)
                             MyFlg = false;
                         m_Pt1 = m_P4;
                     }
@@ -1280,7 +1280,7 @@ namespace PELROLIN
                         double tDst2 = WELBENO.Utils.Unit.FeetToMM(m_Pte.DistanceTo(m_Pt1));
                         double tDst3 = Math.Floor(tDst2 - tDst1);
 
-                        if (tDst3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(WELBENO.Utils.Unit.FeetToMM(tDst3 - cdst * 2)) < 0.01)
+                        if (tDst3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(tDst3 - WELBENO.Utils.Unit.FeetToMM(cdst * 2)) < 0.01)
                             MyFlg = false;
                         m_P8 = m_P6;
                     }
@@ -1312,7 +1312,7 @@ namespace PELROLIN
                         double tDst2 = WELBENO.Utils.Unit.FeetToMM(m_Pte.DistanceTo(m_P8));
                         double tDst3 = Math.Floor(tDst2 - tDst1);
 
-                        if (tDst3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(WELBENO.Utils.Unit.FeetToMM(tDst3 - cdst * 2)) < 0.01)
+                        if (tDst3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(tDst3 - WELBENO.Utils.Unit.FeetToMM(cdst * 2)) < 0.01)
                             MyFlg = false;
                         m_Pot = m_P0;
                     }
@@ -1352,7 +1352,7 @@ namespace PELROLIN
                         double tDst2 = WELBENO.Utils.Unit.FeetToMM(m_Pte.DistanceTo(m_B7));
                         double tDst3 = Math.Floor(tDst2 - tDst1);
 
-                        if (tDst3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(WELBENO.Utils.Unit.FeetToMM(tDst3 - cdst * 2)) < 0.01)
+                        if (tDst3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(tDst3 - WELBENO.Utils.Unit.FeetToMM(cdst * 2)) < 0.01)
                             MyFlg = false;
                         m_B1 = m_B2;
                     }
@@ -1384,7 +1384,7 @@ namespace PELROLIN
                         double tDst2 = WELBENO.Utils.Unit.FeetToMM(m_Pte.DistanceTo(m_B1));
                         double tDst3 = Math.Floor(tDst2 - tDst1);
 
-                        if (tDst3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(WELBENO.Utils.Unit.FeetToMM(tDst3 - cdst * 2)) < 0.01)
+                        if (tDst3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(tDst3 - WELBENO.Utils.Unit.FeetToMM(cdst * 2)) < 0.01)
                             MyFlg = false;
                         m_B3 = m_B4;
                     }
@@ -1416,7 +1416,7 @@ namespace PELROLIN
                         double tDst2 = WELBENO.Utils.Unit.FeetToMM(m_Pte.DistanceTo(m_B3));
                         double tDst3 = Math.Floor(tDst2 - tDst1);
 
-                        if (tDst3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(WELBENO.Utils.Unit.FeetToMM(tDst3 - cdst * 2)) < 0.01)
+                        if (tDst3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(tDst3 - WELBENO.Utils.Unit.FeetToMM(cdst * 2)) < 0.01)
                             MyFlg = false;
                         m_B5 = m_B6;
                     }
@@ -1448,7 +1448,7 @@ namespace PELROLIN
                         double tDst2 = WELBENO.Utils.Unit.FeetToMM(m_Pte.DistanceTo(m_B5));
                         double tDst3 = Math.Floor(tDst2 - tDst1);
 
-                        if (tDst3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(WELBENO.Utils.Unit.FeetToMM(tDst3 - cdst * 2)) < 0.01)
+                        if (tDst3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(tDst3 - WELBENO.Utils.Unit.FeetToMM(cdst * 2)) < 0.01)
                             MyFlg = false;
                         m_B7 = m_B8;
                     }
