@@ -90,11 +90,10 @@ namespace PELROLIN
                     ConnectorSet connectors1a = duct1a.ConnectorManager.Connectors;
                     ConnectorSet connectors1b = duct1b.ConnectorManager.Connectors;
 
-                    // The pick points stay in pick order while the ducts have been re-sorted by
-                    // height. So the upper duct's connector is searched with the first pick point
-                    // even when the first pick was the lower duct.
-                    Connector TempDuc1 = GetConnectorClosestTo(connectors1a, pickedPoint1);
-                    Connector TempDuc2 = GetConnectorClosestTo(connectors1b, pickedPoint2);
+                    // The ducts have been re-sorted by height, so each duct's connector is
+                    // searched with the pick point that belongs to that duct.
+                    Connector TempDuc1 = GetConnectorClosestTo(connectors1a, ReferenceEquals(duct1a, duct1) ? pickedPoint1 : pickedPoint2);
+                    Connector TempDuc2 = GetConnectorClosestTo(connectors1b, ReferenceEquals(duct1a, duct1) ? pickedPoint2 : pickedPoint1);
 
                     List<Connector> conSelected = new List<Connector> { TempDuc1, TempDuc2 };
 
@@ -259,8 +258,13 @@ namespace PELROLIN
                     };
                 }
             }
-            catch (Exception)
+            catch (Autodesk.Revit.Exceptions.OperationCanceledException)
             {
+            }
+            catch (Exception ex)
+            {
+                message = ex.Message;
+                return Result.Failed;
             }
 
             return Result.Succeeded;
