@@ -216,9 +216,10 @@ namespace PELROLIN
             {
                 return;
             }
-            if (txt_RackMarginDist.Text != "-")
+            double dist;
+            if (txt_RackMarginDist.Text != "-" && double.TryParse(txt_RackMarginDist.Text, out dist))
             {
-                m_MarginDist = Convert.ToDouble(txt_RackMarginDist.Text);
+                m_MarginDist = dist;
                 Reg.setReg("Rack_MarginDist", txt_RackMarginDist.Text.ToString());
             }
                        
