@@ -191,7 +191,7 @@ namespace PELROLIN
                         for (int i = 1; i < tempArray.Length; i++)
                         {
                             value.val = tempArray[i].ToString();
-                            val = System.Convert.ToDouble(value.val);
+                            val = value.val == string.Empty ? 0 : System.Convert.ToDouble(value.val);
                             if (value.val != string.Empty && val > 0)
                             {
                                 value.he = arrHe[i].ToString();
@@ -470,11 +470,11 @@ namespace PELROLIN
         private void txt_headhgt_TextChanged(object sender, EventArgs e)
         {
             // An empty box or a lone "-" is a partial entry that double.Parse would reject, so it
-            // is skipped. Every other change is stored right away.
+            // is skipped. Every other change that parses is stored right away.
             if (this.txt_headhgt.Text == "") return;
-            if (this.txt_headhgt.Text != "-")
+            double temp;
+            if (this.txt_headhgt.Text != "-" && double.TryParse(this.txt_headhgt.Text, out temp))
             {
-                double temp = double.Parse(this.txt_headhgt.Text);
                 m_HeadHgt = temp;
                 Reg.setReg("steam_headHgt", this.txt_headhgt.Text);
             }
@@ -482,9 +482,9 @@ namespace PELROLIN
         private void txt_valveHgt_TextChanged(object sender, EventArgs e)
         {
             if (this.txt_valveHgt.Text == "") return;
-            if (this.txt_valveHgt.Text != "-")
+            double temp;
+            if (this.txt_valveHgt.Text != "-" && double.TryParse(this.txt_valveHgt.Text, out temp))
             {
-                double temp = double.Parse(this.txt_valveHgt.Text);
                 m_ValHgt = temp;
                 Reg.setReg("steam_valveHgt", this.txt_valveHgt.Text);
             }
