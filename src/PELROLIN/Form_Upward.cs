@@ -107,7 +107,9 @@ namespace PELROLIN
             if (txt_branchHgt.Text == "")
                 return;
 
-            m_BranchHgt = Convert.ToDouble(txt_branchHgt.Text);
+            double val;
+            if (double.TryParse(txt_branchHgt.Text, out val))
+                m_BranchHgt = val;
         }
 
         private void txt_D_TextChanged(object sender, EventArgs e)
@@ -116,7 +118,10 @@ namespace PELROLIN
                 return;
 
             // Saved on every change, so the next session starts from the last value typed.
-            CapDist = Convert.ToDouble(txt_D.Text);
+            double val;
+            if (!double.TryParse(txt_D.Text, out val))
+                return;
+            CapDist = val;
             //레지스트리에 저장
             WELBENO.Utils.Reg.setReg("Up_D", CapDist.ToString());
         }
@@ -125,7 +130,10 @@ namespace PELROLIN
             if(txt_Tolerance.Text == "")
                 return;
 
-            SpkrTol = Convert.ToDouble(txt_Tolerance.Text);
+            double val;
+            if (!double.TryParse(txt_Tolerance.Text, out val))
+                return;
+            SpkrTol = val;
             //레지스트리에 저장
             WELBENO.Utils.Reg.setReg("Up_Tol", Convert.ToString(SpkrTol));
         }
@@ -135,7 +143,10 @@ namespace PELROLIN
             if (txt_Up_TeeReducerLen.Text == "")
                 return;
 
-            TeeReducerDist = Convert.ToDouble(txt_Up_TeeReducerLen.Text);
+            double val;
+            if (!double.TryParse(txt_Up_TeeReducerLen.Text, out val))
+                return;
+            TeeReducerDist = val;
             //레지스트리에 저장
             WELBENO.Utils.Reg.setReg("Up_ReducerDist", Convert.ToString(TeeReducerDist));
         }
@@ -174,6 +185,7 @@ namespace PELROLIN
             else if (e.KeyCode == Keys.Enter)
             {
                 DialogResult = DialogResult.OK;
+                button1_Click(this, EventArgs.Empty);
             }
         }
 
