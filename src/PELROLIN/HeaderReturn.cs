@@ -256,6 +256,12 @@ namespace PELROLIN
                 placed = uidoc.Document.LoadFamilySymbol(root3, famName3, out symbol);
                 trans.Commit();
             }
+            if (!placed)
+            {
+                symbol = new FilteredElementCollector(doc).OfClass(typeof(FamilySymbol)).Cast<FamilySymbol>()
+                    .FirstOrDefault(s => s.Name == famName3 && s.Family.Name == Path.GetFileNameWithoutExtension(root3));
+                placed = symbol != null;
+            }
 
             Definition definition = null;
 
@@ -600,10 +606,10 @@ namespace PELROLIN
                             placed = parameter1.Set(Unit.MMToFeet(borlst[num41]));
                         }
                     }
-                    // Parameters from part_(length-1) to part_40 are zeroed, which clears the
+                    // Parameters from part_(length) to part_40 are zeroed, which clears the
                     // unused section and any sections left over from the family's defaults. The
                     // family is expected to define at least 40 parts.
-                    for (int num44 = hd_loc_dst.Length - 1; num44 <= 40; num44++)
+                    for (int num44 = hd_loc_dst.Length; num44 <= 40; num44++)
 
                     {
                         string Partname;
