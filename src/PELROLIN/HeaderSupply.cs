@@ -337,6 +337,12 @@ namespace PELROLIN
                 isError = this.uidoc.Document.LoadFamilySymbol(fileName, familyName, out familySymbol);
                 trans.Commit();
             }
+            if (!isError)
+            {
+                familySymbol = new FilteredElementCollector(this.doc).OfClass(typeof(FamilySymbol)).Cast<FamilySymbol>()
+                    .FirstOrDefault(s => s.Name == familyName && s.Family.Name == Path.GetFileNameWithoutExtension(fileName));
+                isError = familySymbol != null;
+            }
             if (isError)
             {
                 Level level2 = this.uidoc.Document.ActiveView.GenLevel;
@@ -667,7 +673,7 @@ namespace PELROLIN
                     // Segment parameters beyond the used ones, up to part_40, are zeroed and
                     // hidden. This is so a smaller header shows none of the family's spare
                     // segments.
-                    for (int i = hd_loc_dst.Length - 1; i <= 40; i++)
+                    for (int i = hd_loc_dst.Length; i <= 40; i++)
                     {
                         string str2 = string.Format("part_{0}", i);
                         definition = GetDefinition(element, str2);
@@ -847,7 +853,7 @@ namespace PELROLIN
             else
             {
                 // Reached when the header family file could not be loaded for the running Revit
-                // version.
+                // version and its symbol is not already in the project.
                 throw new Exception("Couldn't load ");
             }
            
