@@ -178,11 +178,17 @@ namespace PELROLIN
                 // this, because each pipe is measured against the one before it.
                 mpiList.Sort((x, y) => x.DistanceFromCri.CompareTo(y.DistanceFromCri));
 
+                dirMpi = new MovePipeInfo();
+                dirMpi.PipeToMove = dirPipe;
+                dirMpi.OuterDia = pipeDtest;
+                dirMpi.InsultionThick = dirPipeInsul;
+                dirMpi.UserInsultionThick = dirPipeInsul;
+
                 foreach (MovePipeInfo mpi in mpiList)
                 {
                     // The reference pipe can also be among the picked pipes. It becomes dirMpi, so
                     // it is never moved and never sits in a side list. If it was not picked,
-                    // dirMpi keeps whatever value it held before, since it is static.
+                    // dirMpi keeps the values built from the reference pipe above.
                     if (dirPipe.Id.Equals(mpi.PipeToMove.Id))
                     {
                         dirMpi = mpi;
@@ -599,8 +605,8 @@ namespace PELROLIN
 
             List<Connector> OtherConnectors = Util.GetElementConnectors(pipe2);
 
-            // Only the first connector of pipe2 is projected. The result is measured from one end
-            // of the perpendicular line, not from the midpoint.
+            // Only the first connector of pipe2 is projected. The result is measured from the
+            // reference midpoint.
             IntersectionResult intPt1 = line.Project(OtherConnectors.First().Origin);
             XYZ intPt1XYZ = intPt1.XYZPoint;
 
@@ -612,7 +618,7 @@ namespace PELROLIN
             double pipetest2V = Unit.FeetToMM(Otherpipetest2.AsDouble());
 
 
-            double dist1 = Unit.FeetToMM(intPt1XYZ.DistanceTo(midPt1));
+            double dist1 = Unit.FeetToMM(intPt1XYZ.DistanceTo(midPt));
 
 
 
@@ -653,7 +659,7 @@ namespace PELROLIN
             {
                 overGs.SetSurfaceForegroundPatternId(fillPatternId);
                 overGs.SetCutForegroundPatternId(fillPatternId);
-                overGs.SetProjectionLinePatternId(fillPatternId);
+                overGs.SetProjectionLinePatternId(LinePatternElement.GetSolidPatternId());
             }
             // The override affects only the active view, not the element in other views.
             doc.ActiveView.SetElementOverrides(e.Id, overGs);

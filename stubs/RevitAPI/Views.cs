@@ -159,6 +159,12 @@ namespace Autodesk.Revit.DB
         internal void SetSolid(bool solid) => _pattern.IsSolidFill = solid;
     }
 
+    /// <summary>A line pattern. The solid pattern is built in, not an element of the model, so it has one fixed id that no element takes.</summary>
+    public class LinePatternElement : Element
+    {
+        public static ElementId GetSolidPatternId() => new ElementId(-2);
+    }
+
     public partial class FillPattern
     {
         public bool IsSolidFill { get; internal set; }
