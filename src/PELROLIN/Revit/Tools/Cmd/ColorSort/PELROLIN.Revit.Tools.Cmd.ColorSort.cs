@@ -394,7 +394,7 @@ namespace PELROLIN.Revit.Tools.Cmd.ColorSort
                 {
                     foreach (object paramvalue in paramvalues)
                     {
-                        lv_ColorDesignation.Items.Add(paramvalue.ToString());
+                        lv_ColorDesignation.Items.Add(Convert.ToString(paramvalue));
                     }
                 }
             }
@@ -512,6 +512,8 @@ namespace PELROLIN.Revit.Tools.Cmd.ColorSort
         private object GetParameterValue(Autodesk.Revit.DB.Parameter parameter)
         {
             object currentValue = null;
+            if (parameter == null)
+                return currentValue;
             // Storage types without a case, such as None, leave the value null.
             switch (parameter.StorageType)
             {
@@ -628,6 +630,9 @@ namespace PELROLIN.Revit.Tools.Cmd.ColorSort
             ParameterColor pc = new ParameterColor();
             List<ParamValueAndColor> paramValueAndColorList = new List<ParamValueAndColor>();
             List<FromTo> ftl = new List<FromTo>();
+
+            if (lb_Parameters.SelectedItem == null)
+                return;
 
             pc.ParamBySelElem = ElementBySelCatList(PELROLIN.ColorSort.doc);
             pc.ParameterName = lb_Parameters.SelectedItem.ToString();
