@@ -40,8 +40,9 @@ namespace PELROLIN.Revit.Tools.Utils
             XYZ normal;
 
             // The plane normal is chosen so the line lies in the plane. A line with equal X lies
-            // in a plane normal to X. A line with equal Y lies in a plane normal to Y. Any other
-            // line gets a Z normal, which holds the line only when both ends share the same Z.
+            // in a plane normal to X. A line with equal Y lies in a plane normal to Y. A line with
+            // equal Z lies in a plane normal to Z. Any other line gets a normal perpendicular to
+            // both its direction and Z.
             if (p.X == q.X)
             {
                 normal = XYZ.BasisX;
@@ -50,9 +51,13 @@ namespace PELROLIN.Revit.Tools.Utils
             {
                 normal = XYZ.BasisY;
             }
-            else
+            else if (p.Z == q.Z)
             {
                 normal = XYZ.BasisZ;
+            }
+            else
+            {
+                normal = (q - p).CrossProduct(XYZ.BasisZ).Normalize();
             }
 
             Plane plane = Plane.CreateByNormalAndOrigin(normal, p);
