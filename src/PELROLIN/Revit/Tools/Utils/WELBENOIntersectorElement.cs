@@ -196,8 +196,8 @@ namespace PELROLIN.Revit.Tools.Utils
                 Height = _conduit.Diameter;
             }
             // For a line-based family the size is measured from geometry: width is twice the
-            // distance from the line midpoint to the largest face whose normal is parallel to Z.
-            // Height is twice the distance to the largest face with any other normal.
+            // distance from the line midpoint to the largest face whose normal is not parallel to Z.
+            // Height is twice the distance to the largest face whose normal is parallel to Z.
             if (ElementType == typeof(FamilyInstance))
             {
                 var _familyInstance = _Element as FamilyInstance;
@@ -233,7 +233,7 @@ namespace PELROLIN.Revit.Tools.Utils
                             if (null != planar_i)
                             {
                                 // Face Normal whether parallel Vertical Direction with Z
-                                if (Util.IsParallel(planar_i.FaceNormal, XYZ.BasisZ))
+                                if (!Util.IsParallel(planar_i.FaceNormal, XYZ.BasisZ))
                                     verticalFaceList.Add(planar_i);
                                 else
                                     horizontalFaceList.Add(planar_i);
