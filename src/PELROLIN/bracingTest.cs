@@ -87,9 +87,14 @@ namespace PELROLIN
                     trans.Commit();
                 }
             }
-            catch
+            catch (Autodesk.Revit.Exceptions.OperationCanceledException)
             {
-
+                return Result.Cancelled;
+            }
+            catch (Exception ex)
+            {
+                message = ex.Message;
+                return Result.Failed;
             }
             return Result.Succeeded;
         }
