@@ -60,6 +60,7 @@ namespace WELBENO.UtilsGe
 
             Instance = End - Start;
             Length = Instance.GetLength();
+            BoundLine = Autodesk.Revit.DB.Line.CreateBound(Start, End);
         }
 
         /// <summary>
