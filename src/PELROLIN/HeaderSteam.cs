@@ -355,6 +355,12 @@ namespace PELROLIN
                 bo = uidoc.Document.LoadFamilySymbol(fileFull, desc, out famSymbol);
                 trans.Commit();
             }
+            if (!bo)
+            {
+                famSymbol = new FilteredElementCollector(doc).OfClass(typeof(FamilySymbol)).Cast<FamilySymbol>()
+                    .FirstOrDefault(s => s.Name == desc && s.Family.Name == Path.GetFileNameWithoutExtension(fileFull));
+                bo = famSymbol != null;
+            }
 
             definition = null;
 
@@ -728,7 +734,7 @@ namespace PELROLIN
 
                     // Parts beyond the used count, up to 40, are zeroed and hidden below. The
                     // family is expected to define part_ and PartVisible_ parameters up to 40.
-                    for (int i = hd_loc_dst.Length - 1; i <= 40; i++)
+                    for (int i = hd_loc_dst.Length; i <= 40; i++)
                     {
                         String re = string.Format("part_{0}", i);
                         definition = GetDefinition(newID, re);
