@@ -277,7 +277,7 @@ namespace PELROLIN
                         for (int i = 1; i < toks.Length; i++)
                         {
                             Hvalue.val = toks[i].ToString();
-                            val = Convert.ToDouble(Hvalue.val);
+                            val = Hvalue.val == string.Empty ? 0 : Convert.ToDouble(Hvalue.val);
                             if (Hvalue.val == string.Empty)
                                 continue;
                             if (val <= 0)
