@@ -17,15 +17,19 @@ namespace PELROLIN.Tests
     {
         private Document doc;
         private string plan = "1F plan";
+        private Runner runner;
 
         /// <summary>Runs a header button on <see cref="plan"/> (1F at 0, 2F at 12 ft): branch bores on a header bore, header 800 / valve 1300 mm; closes with OK, Enter or Cancel.</summary>
         private RunResult Run(string button, string close, string headDia, params string[] bores)
         {
-            var model = TestModel.Basic().Add(new JObject { ["id"] = 5, ["class"] = "Level", ["name"] = "2F", ["elevation"] = 12.0 })
-                .Add(new JObject { ["id"] = 6, ["class"] = "ViewPlan", ["name"] = "2F plan", ["level"] = 5 });
-            model.ActiveView = plan;
-            var runner = model.Start();
-            doc = runner.Document;
+            if (runner == null)
+            {
+                var model = TestModel.Basic().Add(new JObject { ["id"] = 5, ["class"] = "Level", ["name"] = "2F", ["elevation"] = 12.0 })
+                    .Add(new JObject { ["id"] = 6, ["class"] = "ViewPlan", ["name"] = "2F plan", ["level"] = 5 });
+                model.ActiveView = plan;
+                runner = model.Start();
+                doc = runner.Document;
+            }
             runner.QueuePoint(10, 5, 0);
             return DialogDriver.Answer(() => runner.Run(button), form =>
             {
@@ -41,7 +45,7 @@ namespace PELROLIN.Tests
                     typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { new KeyEventArgs(Keys.Return) });
                 else
                     DialogDriver.Click(form, close);
-            });
+            }, then: box => throw new Exception("the command failed: " + DialogDriver.Message(box)));
         }
 
         private static double FeetToMM(double feet) => feet * 304.8;
@@ -92,6 +96,7 @@ namespace PELROLIN.Tests
             Assert.Equal(200, Mm(header, "HeaderDia"), 3);
             Assert.Equal(new double[] { 32, 32, 50, 65, 100, 32 }, Enumerable.Range(1, 6).Select(i => Math.Round(Mm(header, "part" + i + "_dia"), 3)));
             BranchesAt(new double[] { 550, 820, 1120 }, 50, 65, 100);   // HEAD.csv: 150 + 150 + 250 (32-50) + 270 (50-65) + 300 (65-100)
+            Assert.Equal(Mm(header, "Totaldistance"), Enumerable.Range(1, 40).Sum(i => Mm(header, "part_" + i)), 3);   // the parts, the 250 mm tail too, make the whole length
             Assert.Equal(1, Pipes(50));                    // no valve on a 50 branch: one piece
             Assert.Equal(2, Pipes(65));                    // split around its valve
             Assert.Equal(2, Pipes(100));
@@ -101,6 +106,15 @@ namespace PELROLIN.Tests
             Assert.Equal(2, gauges.Count);
             Assert.All(gauges, g => Assert.True(g.MEPModel.ConnectorManager.Connectors.Cast<Connector>().Single().IsConnected));
             Assert.Equal(200, Mm(Instances("KS_Pressure Gauge")[0], "Pressure Gaug_Length"), 3);
+        }
+
+        /// <summary>A second header in the same project uses the header family that the first one loaded.</summary>
+        [Theory, InlineData("공급헤더"), InlineData("스팀헤더"), InlineData("환수헤더")]
+        public void ASecondHeaderUsesTheFamilyTheFirstLoaded(string button)
+        {
+            Assert.Equal(Result.Succeeded, Run(button, "button5", "200", "65").Result);
+            Assert.Equal(Result.Succeeded, Run(button, "button5", "200", "65").Result);
+            Assert.Equal(2, Instances("new Steam Header").Count);
         }
 
         [Fact]
@@ -123,6 +137,7 @@ namespace PELROLIN.Tests
             var header = Instances("new Steam Header").Single();
             Assert.Equal(new double[] { 65, 100, 125, 32 }, Enumerable.Range(1, 4).Select(i => Math.Round(Mm(header, "part" + i + "_dia"), 3)));
             BranchesAt(new double[] { 250, 600, 980 }, 65, 100, 125);   // STEAM.csv: 250 + 350 (65-100) + 380 (100-125)
+            Assert.Equal(Mm(header, "Totaldistance"), Enumerable.Range(1, 40).Sum(i => Mm(header, "part_" + i)), 3);   // the parts, the 250 mm tail too, make the whole length
             Assert.Equal(1, header.LookupParameter("PartVisible_trap").AsInteger());
             Assert.Equal(2, Pipes(65));
             Assert.Equal(2, Pipes(100));
@@ -141,6 +156,7 @@ namespace PELROLIN.Tests
             var header = Instances("new Steam Header").Single();
             Assert.Equal(new double[] { 32, 50, 65, 80, 32 }, Enumerable.Range(1, 5).Select(i => Math.Round(Mm(header, "part" + i + "_dia"), 3)));
             BranchesAt(new double[] { 400, 670, 950 }, 50, 65, 80);     // HEAD.csv: 150 + 250 (32-50) + 270 (50-65) + 280 (65-80)
+            Assert.Equal(Mm(header, "Totaldistance"), Enumerable.Range(1, 40).Sum(i => Mm(header, "part_" + i)), 3);   // the parts, the 250 mm tail too, make the whole length
             Assert.Equal(1, Pipes(50));
             Assert.Equal(2, Pipes(65));
             Assert.Equal(2, Pipes(80));
