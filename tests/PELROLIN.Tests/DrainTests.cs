@@ -111,7 +111,7 @@ namespace PELROLIN.Tests
             double[] od = { 100, 50, 65, 80 }, ins = { 0, 0, 20, 25 };
             foreach (var vertical in new[] { false, true })
             {
-                runner.QueuePick(100, 101, 102, 103);
+                runner.QueuePick(vertical ? new[] { 100, 101, 102, 103 } : new[] { 101, 102, 103 });   // the reference among the pipes to move, or not
                 runner.QueuePick(100);
                 var run = DialogDriver.Answer(() => runner.Run("배관 간격"), f =>
                 {
