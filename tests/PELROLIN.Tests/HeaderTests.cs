@@ -35,6 +35,7 @@ namespace PELROLIN.Tests
             {
                 DialogDriver.Find<ComboBox>(form, "cmb_headdia").SelectedItem = headDia;
                 DialogDriver.Find<TextBox>(form, "txt_headhgt").Text = "800";
+                DialogDriver.Find<TextBox>(form, "txt_valveHgt").Text = ".";   // the digits of "1." deleted: an entry not yet a number
                 DialogDriver.Find<TextBox>(form, "txt_valveHgt").Text = "1300";
                 foreach (var b in bores)
                 {

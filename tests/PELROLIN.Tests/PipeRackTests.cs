@@ -27,6 +27,7 @@ namespace PELROLIN.Tests
             {
                 DialogDriver.Find<RadioButton>(form, "radioButtonInstallTypeLevel").Checked = true;
                 DialogDriver.Find<RadioButton>(form, typeRadio).Checked = true;
+                DialogDriver.Find<TextBox>(form, "txt_RackMarginDist").Text = ".";   // the digits of "1." deleted: an entry not yet a number
                 DialogDriver.Find<TextBox>(form, "txt_RackMarginDist").Text = "100";
                 if (enter) typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { new KeyEventArgs(Keys.Enter) });
                 else DialogDriver.Click(form, "buttonPlacement");
