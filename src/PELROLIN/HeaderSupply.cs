@@ -314,7 +314,7 @@ namespace PELROLIN
             //ISSUE 834298 : Boiler 110A Control 밸브가 범위 밖에 모델링됨.
             FamilySymbol BFfamilySymbol = null;
 
-            bool isError = false;
+            bool succeeded = false;
             //------------Header Loading------------
 
             string str1 = WELBENO.Utils.Util.GetPELROLINLibraryFolder("Libraries\\Header");;
@@ -332,18 +332,18 @@ namespace PELROLIN
             using (Transaction trans = new Transaction(this.doc))
             {
                 trans.Start("FamilyLoad");
-                // LoadFamilySymbol returns true on success, so despite its name, isError is true
-                // when the header symbol was loaded.
-                isError = this.uidoc.Document.LoadFamilySymbol(fileName, familyName, out familySymbol);
+                // LoadFamilySymbol returns true on success, so succeeded is true when the header
+                // symbol was loaded.
+                succeeded = this.uidoc.Document.LoadFamilySymbol(fileName, familyName, out familySymbol);
                 trans.Commit();
             }
-            if (!isError)
+            if (!succeeded)
             {
                 familySymbol = new FilteredElementCollector(this.doc).OfClass(typeof(FamilySymbol)).Cast<FamilySymbol>()
                     .FirstOrDefault(s => s.Name == familyName && s.Family.Name == Path.GetFileNameWithoutExtension(fileName));
-                isError = familySymbol != null;
+                succeeded = familySymbol != null;
             }
-            if (isError)
+            if (succeeded)
             {
                 Level level2 = this.uidoc.Document.ActiveView.GenLevel;
                 FamilyInstance element = (FamilyInstance)null;
@@ -361,7 +361,7 @@ namespace PELROLIN
 
                     definition = GetDefinition(element, "foot1dist");
                     param = element.get_Parameter(definition);
-                    isError = param.Set(Unit.MMToFeet(m_headHight));
+                    succeeded = param.Set(Unit.MMToFeet(m_headHight));
                     this.uidoc.Document.Regenerate();
                     Parameter parameter5 = ((Element)element).get_Parameter(BuiltInParameter.INSTANCE_ELEVATION_PARAM);
                     double num = Unit.FeetToMM(parameter5.AsDouble());
@@ -372,23 +372,23 @@ namespace PELROLIN
 
                     definition = GetDefinition(element, "FSize");
                     param = element.get_Parameter(definition);
-                    isError = param.Set(Unit.MMToFeet(flangelen));
+                    succeeded = param.Set(Unit.MMToFeet(flangelen));
 
                     definition = GetDefinition(element, "Fdia");
                     param = element.get_Parameter(definition);
-                    isError = param.Set(Unit.MMToFeet(flangedia));
+                    succeeded = param.Set(Unit.MMToFeet(flangedia));
 
                     definition = GetDefinition(element, "footerdia");
                     param = element.get_Parameter(definition);
-                    isError = param.Set(Unit.MMToFeet(footdia));
+                    succeeded = param.Set(Unit.MMToFeet(footdia));
 
                     definition = GetDefinition(element, "HeaderDia");
                     param = element.get_Parameter(definition);
-                    isError = param.Set(Unit.MMToFeet(hd1));
+                    succeeded = param.Set(Unit.MMToFeet(hd1));
 
                     definition = GetDefinition(element, "Totaldistance");
                     param = element.get_Parameter(definition);
-                    isError = param.Set(Unit.MMToFeet(hd2));
+                    succeeded = param.Set(Unit.MMToFeet(hd2));
 
                     // Writes footer_1..footer_(totalfooter + 1) from gd_List[0..totalfooter]. The
                     // spacing parameters are written twice; the second pass repeats the first.
@@ -397,7 +397,7 @@ namespace PELROLIN
                         string str2 = string.Format("footer_{0}", (i + 1));
                         definition = GetDefinition(element, str2);
                         param = element.get_Parameter(definition);
-                        isError = param.Set(Unit.MMToFeet(gd_List[i]));
+                        succeeded = param.Set(Unit.MMToFeet(gd_List[i]));
                     }
                     // Feet 3 to 5 exist in the family for the 4- and 5-span layouts. Foot i stays
                     // in use only while i - 1 <= totalfooter. With totalfooter = 1 all three are
@@ -420,7 +420,7 @@ namespace PELROLIN
                         string str2 = string.Format("footer_{0}", (i + 1));
                         definition = GetDefinition(element, str2);
                         param = element.get_Parameter(definition);
-                        isError = param.Set(Unit.MMToFeet(gd_List[i]));
+                        succeeded = param.Set(Unit.MMToFeet(gd_List[i]));
                     }
                     if (totalfooter >= 1)
                     {
@@ -430,9 +430,9 @@ namespace PELROLIN
                             definition = GetDefinition(element, str2);
                             param = element.get_Parameter(definition);
                             if (i - 1 > totalfooter)
-                                isError = param.Set(0);
+                                succeeded = param.Set(0);
                             else
-                                isError = param.Set(1);
+                                succeeded = param.Set(1);
                         }
                     }
                     // part_1..part_N get the segment lengths from HDR_MDRAW, including the final
@@ -442,7 +442,7 @@ namespace PELROLIN
                         string str2 = string.Format("part_{0}", (i + 1));
                         definition = GetDefinition(element, str2);
                         param = element.get_Parameter(definition);
-                        isError = param.Set(Unit.MMToFeet(hd_loc_dst[i]));
+                        succeeded = param.Set(Unit.MMToFeet(hd_loc_dst[i]));
                     }
                     FilteredElementCollector collector;
                     Autodesk.Revit.DB.Plumbing.PipeType TypeId;
@@ -660,7 +660,7 @@ namespace PELROLIN
                             string str2 = string.Format("part{0}_dia", (i + arrcntNo));
                             definition = GetDefinition(element, str2);
                             param = element.get_Parameter(definition);
-                            isError = param.Set(Unit.MMToFeet(borlst[i]));
+                            succeeded = param.Set(Unit.MMToFeet(borlst[i]));
                         }
                     }
                     if (ai_type == (int)ModelMode.ModelMode_Header_S)
@@ -668,7 +668,7 @@ namespace PELROLIN
                         string str2 = string.Format("part1_dia");
                         definition = GetDefinition(element, str2);
                         param = element.get_Parameter(definition);
-                        isError = param.Set(Unit.MMToFeet(32));
+                        succeeded = param.Set(Unit.MMToFeet(32));
                     }
                     // Segment parameters beyond the used ones, up to part_40, are zeroed and
                     // hidden. This is so a smaller header shows none of the family's spare
@@ -678,7 +678,7 @@ namespace PELROLIN
                         string str2 = string.Format("part_{0}", i);
                         definition = GetDefinition(element, str2);
                         param = element.get_Parameter(definition);
-                        isError = param.Set(Unit.MMToFeet(0));
+                        succeeded = param.Set(Unit.MMToFeet(0));
                     }
                     for (int i = 1; i <= 40; i++)
                     {
@@ -686,9 +686,9 @@ namespace PELROLIN
                         definition = GetDefinition(element, str2);
                         param = element.get_Parameter(definition);
                         if (i < hd_loc_dst.Length - 1)
-                            isError = param.Set(1);
+                            succeeded = param.Set(1);
                         else
-                            isError = param.Set(0);
+                            succeeded = param.Set(0);
                     }
                     // The trap part is always hidden for this header.
                     string valuePerModel = "PartVisible_trap";
@@ -769,7 +769,7 @@ namespace PELROLIN
                         definition = GetDefinition(valvefi1.Symbol, "Nominal Radius");
                         param = valvefi1.Symbol.get_Parameter(definition);
                         if (param != null)
-                            isError = param.Set(lsc_conn[0].Radius);
+                            succeeded = param.Set(lsc_conn[0].Radius);
                         // Kept so the second transaction can set the gauge length after this one
                         // commits.
                         PGfamily = valvefi1;  //Pressure Guage Lenght 변경 하기 위함
@@ -828,7 +828,7 @@ namespace PELROLIN
 
                         definition = GetDefinition(valvefi1.Symbol, "Nominal Radius");
                         param = valvefi1.Symbol.get_Parameter(definition);
-                        isError = param.Set(lsc_conn[1].Radius);
+                        succeeded = param.Set(lsc_conn[1].Radius);
                         #endregion
                         lsc_conn[1].ConnectTo(FConn);
                     }
@@ -846,7 +846,7 @@ namespace PELROLIN
                     definition = GetDefinition(PGfamily, "Pressure Gaug_Length");
                     param = PGfamily.get_Parameter(definition);
                     if (param != null)
-                        isError = param.Set(Unit.MMToFeet(200));
+                        succeeded = param.Set(Unit.MMToFeet(200));
                     trans2.Commit();
                 }
             }
