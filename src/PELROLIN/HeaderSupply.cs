@@ -125,14 +125,14 @@ namespace PELROLIN
                     m_ArrValue = form.m_ArrValue;
                     m_ArrHdValue = form.m_ArrHdValue;
                     m_ArrDia = form.m_ArrDia;
-                    //ISSUE 850195 : Form에서 설정한 System 타입명 반영 되도록.
+                    // Form에서 설정한 System 타입명 반영 되도록.
                     SysTypeNameLst = form.SelectedSysTypeNameLst;
                     ListBoxCnt2 = form.listboxcnt;
                     hd1 = form.mainHeaderDia;
                     ListBoxCnt = form.listboxcnt;
                     m_headHight = form.m_HeadHgt;
                     ObjectSnapTypes snaps = ObjectSnapTypes.Endpoints | ObjectSnapTypes.Midpoints | ObjectSnapTypes.Nearest | ObjectSnapTypes.WorkPlaneGrid | ObjectSnapTypes.Intersections | ObjectSnapTypes.Centers | ObjectSnapTypes.Tangents | ObjectSnapTypes.Quadrants | ObjectSnapTypes.Points;
-                    //ISSUE 818818 : Header 다중 Bore 에서 첫 bore 직경을 참조하여 footer 직경을 산정 하도록 변경.
+                    // Header 다중 Bore 에서 첫 bore 직경을 참조하여 footer 직경을 산정 하도록 변경.
                     if (ListBoxCnt > 0)
                     {
                         borlst = new double[ListBoxCnt + 2];
@@ -311,7 +311,7 @@ namespace PELROLIN
             else if (this.lang == LanguageType.Korean)
                 GE_valvelist = this.getFamily("기계 장비");
 
-            //ISSUE 834298 : Boiler 110A Control 밸브가 범위 밖에 모델링됨.
+            // Boiler 110A Control 밸브가 범위 밖에 모델링됨.
             FamilySymbol BFfamilySymbol = null;
 
             bool succeeded = false;
@@ -321,7 +321,7 @@ namespace PELROLIN
             // The level is taken from the active plan view so the header lands on the sheet the
             // user is working in. The code needs the active view to be a plan.
             ViewPlan viewPlan = this.doc.ActiveView as ViewPlan;
-            //ISSUE 814419 : A도면이 아닌 B도면에 있을 때, 심볼이 A도면에 생성.
+            // A도면이 아닌 B도면에 있을 때, 심볼이 A도면에 생성.
             Level level = viewPlan.GenLevel;
 
             string fileName = str1 + "\\family\\" + VersionNumber + "\\new Steam Header.rfa";
@@ -367,7 +367,7 @@ namespace PELROLIN
                     double num = Unit.FeetToMM(parameter5.AsDouble());
                     parameter5.Set(0.0);
                     this.uidoc.Document.Regenerate();
-                    //ISSUE 785817 : WP69 관 Type 에서 Valve 위치 다름.
+                    // WP69 관 Type 에서 Valve 위치 다름.
                     StartConn = element.MEPModel.ConnectorManager.Connectors.Cast<Connector>().First();
 
                     definition = GetDefinition(element, "FSize");
@@ -551,7 +551,6 @@ namespace PELROLIN
                                 double aLen = Unit.MMToFeet( m_ControlValHgt) - (lsc_conn[i].Origin.Z - genZ);
                                 XYZ p2 = new XYZ(lsc_conn[i].Origin.X, lsc_conn[i].Origin.Y, lsc_conn[i].Origin.Z + (aLen * 2));
                                 Pipe newPipe = null;
-                                //ISSUE 850195
                                 pSysType = SysTypeNameLst[borCntnum];
                                 newPipe = Pipe.Create(doc, pSysType.Id, TypeId.Id, level.Id, lsc_conn[i].Origin, p2);
                                 List<Connector> lsc_pipeCons = newPipe.GetElementConnectors();
@@ -987,7 +986,7 @@ namespace PELROLIN
         /// </summary>
         public void ChangePipeSize(Pipe pipe, double bore)
         {
-            //ISSUE 813151 : SYS 3-1_SUP. Headers 관 Bore 가 maker에 따라 차이남.
+            // SYS 3-1_SUP. Headers 관 Bore 가 maker에 따라 차이남.
             var param = pipe.get_Parameter(BuiltInParameter.RBS_PIPE_DIAMETER_PARAM);
             param.Set(Unit.MMToFeet(bore));
         }
