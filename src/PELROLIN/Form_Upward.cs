@@ -89,7 +89,7 @@ namespace PELROLIN
                 txt_Tolerance.Text = strTmp;
             }
             
-            //2024.01.23 Issue#18579 플로어(배관) 레듀셔 박스 추가
+            //2024.01.23 플로어(배관) 레듀셔 박스 추가
             if (WELBENO.Utils.Reg.getReg("Up_ReducerDist") == "")
             {
                 WELBENO.Utils.Reg.setReg("Up_ReducerDist", Convert.ToString(m_ReducerDist));
@@ -137,7 +137,7 @@ namespace PELROLIN
             //레지스트리에 저장
             WELBENO.Utils.Reg.setReg("Up_Tol", Convert.ToString(SpkrTol));
         }
-        //2024.01.23 Issue#18579 플로어(배관) 레듀셔 박스 추가
+        //2024.01.23 플로어(배관) 레듀셔 박스 추가
         private void txt_Up_TeeReducerLen_TextChanged(object sender, EventArgs e)
         {
             if (txt_Up_TeeReducerLen.Text == "")
@@ -220,7 +220,7 @@ namespace PELROLIN
                 if (string.IsNullOrEmpty(txt_Tolerance.Text) || txt_Tolerance.Text.Contains('.'))
                     e.Handled = true;
         }
-        //2024.01.23 Issue#18579 플로어(배관) 레듀셔 박스 추가
+        //2024.01.23 플로어(배관) 레듀셔 박스 추가
         private void txt_Up_TeeReducerLen_KeyPress(object sender, KeyPressEventArgs e)
         {
             int chr = e.KeyChar;
