@@ -239,7 +239,7 @@ namespace PELROLIN
 
 
             FamilySymbol L_Symbol = null;
-            bool placed = false;
+            bool succeeded = false;
             string libPath = Util.GetPELROLINLibraryFolder(@"Libraries\Header");
             //Active View 가져오기
             ViewPlan plan = doc.ActiveView as ViewPlan;
@@ -253,19 +253,19 @@ namespace PELROLIN
             using (Transaction trans = new Transaction(doc))
             {
                 trans.Start("FamilyLoad");
-                placed = uidoc.Document.LoadFamilySymbol(root3, famName3, out symbol);
+                succeeded = uidoc.Document.LoadFamilySymbol(root3, famName3, out symbol);
                 trans.Commit();
             }
-            if (!placed)
+            if (!succeeded)
             {
                 symbol = new FilteredElementCollector(doc).OfClass(typeof(FamilySymbol)).Cast<FamilySymbol>()
                     .FirstOrDefault(s => s.Name == famName3 && s.Family.Name == Path.GetFileNameWithoutExtension(root3));
-                placed = symbol != null;
+                succeeded = symbol != null;
             }
 
             Definition definition = null;
 
-            if (placed)
+            if (succeeded)
             {
                 Level level = uidoc.Document.ActiveView.GenLevel;
                 FamilyInstance fi1 = null;
@@ -283,7 +283,7 @@ namespace PELROLIN
                     uidoc.Document.Regenerate();
                     definition = GetDefinition(fi1, "foot1dist");
                     parameter1 = fi1.get_Parameter(definition);
-                    placed = parameter1.Set(Unit.MMToFeet(m_headHight));
+                    succeeded = parameter1.Set(Unit.MMToFeet(m_headHight));
                     uidoc.Document.Regenerate();
 
                     Parameter pr = fi1.get_Parameter(BuiltInParameter.INSTANCE_ELEVATION_PARAM);
@@ -295,23 +295,23 @@ namespace PELROLIN
                     //플랜지
                     definition = GetDefinition(fi1, "FSize");
                     parameter1 = fi1.get_Parameter(definition);
-                    placed = parameter1.Set(Unit.MMToFeet(flangelen));
+                    succeeded = parameter1.Set(Unit.MMToFeet(flangelen));
 
                     definition = GetDefinition(fi1, "Fdia");
                     parameter1 = fi1.get_Parameter(definition);
-                    placed = parameter1.Set(Unit.MMToFeet(flangedia));
+                    succeeded = parameter1.Set(Unit.MMToFeet(flangedia));
 
                     definition = GetDefinition(fi1, "footerdia");
                     parameter1 = fi1.get_Parameter(definition);
-                    placed = parameter1.Set(Unit.MMToFeet(footdia));
+                    succeeded = parameter1.Set(Unit.MMToFeet(footdia));
 
                     definition = GetDefinition(fi1, "HeaderDia");
                     parameter1 = fi1.get_Parameter(definition);
-                    placed = parameter1.Set(Unit.MMToFeet(hd1));
+                    succeeded = parameter1.Set(Unit.MMToFeet(hd1));
 
                     definition = GetDefinition(fi1, "Totaldistance");
                     parameter1 = fi1.get_Parameter(definition);
-                    placed = parameter1.Set(Unit.MMToFeet(hd2));
+                    succeeded = parameter1.Set(Unit.MMToFeet(hd2));
 
                     //footer setting
                     for (int num45 = 0; num45 <= totalfooter; num45++)
@@ -320,7 +320,7 @@ namespace PELROLIN
                         footname = string.Format("footer_{0}", num45 + 1);
                         definition = GetDefinition(fi1, footname);
                         parameter1 = fi1.get_Parameter(definition);
-                        placed = parameter1.Set(Unit.MMToFeet(gd_List[num45]));
+                        succeeded = parameter1.Set(Unit.MMToFeet(gd_List[num45]));
                     }
                     if (totalfooter >= 1)
                     {
@@ -347,7 +347,7 @@ namespace PELROLIN
                         footname = String.Format("footer_{0}", num45 + 1);
                         definition = GetDefinition(fi1, footname);
                         parameter1 = fi1.get_Parameter(definition);
-                        placed = parameter1.Set(Unit.MMToFeet(gd_List[num45]));
+                        succeeded = parameter1.Set(Unit.MMToFeet(gd_List[num45]));
 
                     }
                     if (totalfooter >= 1)
@@ -359,9 +359,9 @@ namespace PELROLIN
                             definition = GetDefinition(fi1, footname);
                             parameter1 = fi1.get_Parameter(definition);
                             if ((num46 - 1) <= totalfooter)
-                                placed = parameter1.Set(1);
+                                succeeded = parameter1.Set(1);
                             else
-                                placed = parameter1.Set(0);
+                                succeeded = parameter1.Set(0);
                         }
                     }
 
@@ -373,7 +373,7 @@ namespace PELROLIN
                         Partname = string.Format("part_{0}", num42 + 1);
                         definition = GetDefinition(fi1, Partname);
                         parameter1 = fi1.get_Parameter(definition);
-                        placed = parameter1.Set(Unit.MMToFeet(hd_loc_dst[num42]));
+                        succeeded = parameter1.Set(Unit.MMToFeet(hd_loc_dst[num42]));
                     }
                     FilteredElementCollector pipeCol = new FilteredElementCollector(uidoc.Document);
                     pipeCol.OfClass(typeof(Autodesk.Revit.DB.Plumbing.PipeType));
@@ -603,7 +603,7 @@ namespace PELROLIN
                             Partname = string.Format("part{0}_dia", num41 + Cntnum3);
                             definition = GetDefinition(fi1, Partname);
                             parameter1 = fi1.get_Parameter(definition);
-                            placed = parameter1.Set(Unit.MMToFeet(borlst[num41]));
+                            succeeded = parameter1.Set(Unit.MMToFeet(borlst[num41]));
                         }
                     }
                     // Parameters from part_(length) to part_40 are zeroed, which clears the
@@ -616,7 +616,7 @@ namespace PELROLIN
                         Partname = string.Format("part_{0}", num44);
                         definition = GetDefinition(fi1, Partname);
                         parameter1 = fi1.get_Parameter(definition);
-                        placed = parameter1.Set(Unit.MMToFeet(0));
+                        succeeded = parameter1.Set(Unit.MMToFeet(0));
                     }
                     for (int num46 = 1; num46 <= 40; num46++)
                     {
@@ -627,9 +627,9 @@ namespace PELROLIN
                         // Only the first hd_loc_dst.Length - 2 sections are made visible, which
                         // matches the number of sections that were filled.
                         if (num46 < hd_loc_dst.Length - 1)
-                            placed = parameter1.Set(1);
+                            succeeded = parameter1.Set(1);
                         else
-                            placed = parameter1.Set(0);
+                            succeeded = parameter1.Set(0);
                     }
                     definition = GetDefinition(fi1, "PartVisible_trap");
                     parameter1 = fi1.get_Parameter(definition);
@@ -712,7 +712,7 @@ namespace PELROLIN
                         parameter3 = fi.Symbol.get_Parameter(definition);
                         if (parameter3 != null)
                         {
-                            placed = parameter3.Set(connectorsLst[0].Radius);
+                            succeeded = parameter3.Set(connectorsLst[0].Radius);
                         }
 
                         /// ====== 압력계 ==== ///
@@ -732,7 +732,7 @@ namespace PELROLIN
                     parameter1 = PGfamily.get_Parameter(definition);
                     if (parameter1 != null)
                     {
-                        placed = parameter1.Set(Unit.MMToFeet(200));
+                        succeeded = parameter1.Set(Unit.MMToFeet(200));
                     }
                     trans.Commit();
                 }
@@ -942,10 +942,10 @@ namespace PELROLIN
 
             string root = namesummarize + famroot;
             string famName = famname;
-            bool placed = uidoc.Document.LoadFamily(root, out pipingFamily);
+            bool loaded = uidoc.Document.LoadFamily(root, out pipingFamily);
 
             //Cut, Tee, Slope와 같이 파이프 Fitting등을 배치하기 위해서 필수적인 라이브러리 입니다.
-            if (placed)
+            if (loaded)
             {
                 ISet<ElementId> symbol2 = pipingFamily.GetFamilySymbolIds();
                 List<String> nlist = new List<String>();
@@ -970,10 +970,10 @@ namespace PELROLIN
             Family pipingFamily = null;
 
             string root = FamilyPath;
-            bool placed = uidoc.Document.LoadFamily(root, out pipingFamily);
+            bool loaded = uidoc.Document.LoadFamily(root, out pipingFamily);
 
             //Cut, Tee, Slope와 같이 파이프 Fitting등을 배치하기 위해서 필수적인 라이브러리 입니다.
-            if (placed)
+            if (loaded)
             {
                 ISet<ElementId> symbol2 = pipingFamily.GetFamilySymbolIds();
                 List<String> nlist = new List<String>();
