@@ -334,7 +334,7 @@ namespace PELROLIN
 
             FamilySymbol valvesymbol = null;
 
-            bool bo = false;
+            bool succeeded = false;
 
             string main_root = Util.GetPELROLINLibraryFolder(@"Libraries\Header");
 
@@ -352,20 +352,20 @@ namespace PELROLIN
             using (Transaction trans = new Transaction(doc))
             {
                 trans.Start("FamilyLoad");
-                bo = uidoc.Document.LoadFamilySymbol(fileFull, desc, out famSymbol);
+                succeeded = uidoc.Document.LoadFamilySymbol(fileFull, desc, out famSymbol);
                 trans.Commit();
             }
-            if (!bo)
+            if (!succeeded)
             {
                 famSymbol = new FilteredElementCollector(doc).OfClass(typeof(FamilySymbol)).Cast<FamilySymbol>()
                     .FirstOrDefault(s => s.Name == desc && s.Family.Name == Path.GetFileNameWithoutExtension(fileFull));
-                bo = famSymbol != null;
+                succeeded = famSymbol != null;
             }
 
             definition = null;
 
 
-            if (bo)
+            if (succeeded)
             {
                 Level lev = uidoc.Document.ActiveView.GenLevel;
                 FamilyInstance newID = null;
@@ -389,7 +389,7 @@ namespace PELROLIN
                     p = newID.get_Parameter(definition);
                     // The Revit parameters take internal feet, while every dialog and table value
                     // is in mm.
-                    bo = p.Set(Unit.MMToFeet(m_headHight));
+                    succeeded = p.Set(Unit.MMToFeet(m_headHight));
 
                     uidoc.Document.Regenerate();
 
@@ -406,23 +406,23 @@ namespace PELROLIN
 
                     definition = GetDefinition(newID, "FSize");
                     p = newID.get_Parameter(definition);
-                    bo = p.Set(Unit.MMToFeet(flangelen));
+                    succeeded = p.Set(Unit.MMToFeet(flangelen));
 
                     definition = GetDefinition(newID, "Fdia");
                     p = newID.get_Parameter(definition);
-                    bo = p.Set(Unit.MMToFeet(flangedia));
+                    succeeded = p.Set(Unit.MMToFeet(flangedia));
 
                     definition = GetDefinition(newID, "footerdia");
                     p = newID.get_Parameter(definition);
-                    bo = p.Set(Unit.MMToFeet(footdia));
+                    succeeded = p.Set(Unit.MMToFeet(footdia));
 
                     definition = GetDefinition(newID, "HeaderDia");
                     p = newID.get_Parameter(definition);
-                    bo = p.Set(Unit.MMToFeet(hd1));
+                    succeeded = p.Set(Unit.MMToFeet(hd1));
 
                     definition = GetDefinition(newID, "Totaldistance");
                     p = newID.get_Parameter(definition);
-                    bo = p.Set(Unit.MMToFeet(hd2));
+                    succeeded = p.Set(Unit.MMToFeet(hd2));
 
                     // footer_1 up to footer_(totalfooter+1) get the spacings computed by HDR_2D to
                     // HDR_5D.
@@ -431,7 +431,7 @@ namespace PELROLIN
                         String re = string.Format("footer_{0}", i + 1);
                         definition = GetDefinition(newID, re);
                         p = newID.get_Parameter(definition);
-                        bo = p.Set(Unit.MMToFeet(gd_List[i]));
+                        succeeded = p.Set(Unit.MMToFeet(gd_List[i]));
                     }
 
                     if (totalfooter >= 1)
@@ -456,7 +456,7 @@ namespace PELROLIN
                         String re = string.Format("footer_{0}", i + 1);
                         definition = GetDefinition(newID, re);
                         p = newID.get_Parameter(definition);
-                        bo = p.Set(Unit.MMToFeet(gd_List[i]));
+                        succeeded = p.Set(Unit.MMToFeet(gd_List[i]));
                     }
 
                     if (totalfooter >= 1)
@@ -468,9 +468,9 @@ namespace PELROLIN
                             p = newID.get_Parameter(definition);
 
                             if (i - 1 > totalfooter)
-                                bo = p.Set(0);
+                                succeeded = p.Set(0);
                             else
-                                bo = p.Set(1);
+                                succeeded = p.Set(1);
                         }
                     }
 
@@ -481,7 +481,7 @@ namespace PELROLIN
                         definition = GetDefinition(newID, re);
                         p = newID.get_Parameter(definition);
 
-                        bo = p.Set(Unit.MMToFeet(hd_loc_dst[i]));
+                        succeeded = p.Set(Unit.MMToFeet(hd_loc_dst[i]));
                     }
                     #endregion
 
@@ -728,7 +728,7 @@ namespace PELROLIN
                             String re = string.Format("part{0}_dia", i + co);
                             definition = GetDefinition(newID, re);
                             p = newID.get_Parameter(definition);
-                            bo = p.Set(Unit.MMToFeet(borlst[i]));
+                            succeeded = p.Set(Unit.MMToFeet(borlst[i]));
                         }
                     }
 
@@ -739,7 +739,7 @@ namespace PELROLIN
                         String re = string.Format("part_{0}", i);
                         definition = GetDefinition(newID, re);
                         p = newID.get_Parameter(definition);
-                        bo = p.Set(Unit.MMToFeet(0));
+                        succeeded = p.Set(Unit.MMToFeet(0));
                     }
 
                     for (int i = 1; i <= 40; i++)
@@ -750,9 +750,9 @@ namespace PELROLIN
 
                         // Only the first hd_loc_dst.Length - 2 parts are shown.
                         if (i < hd_loc_dst.Length - 1)
-                            bo = p.Set(1);
+                            succeeded = p.Set(1);
                         else
-                            bo = p.Set(0);
+                            succeeded = p.Set(0);
                     }
 
                     definition = GetDefinition(newID, "PartVisible_trap");
@@ -1073,9 +1073,9 @@ namespace PELROLIN
             Family family = null;
             ElementType elementtype = null;
 
-            bool bo = uidoc.Document.LoadFamily(fileFull, out family);
+            bool loaded = uidoc.Document.LoadFamily(fileFull, out family);
 
-            if (bo)
+            if (loaded)
             {
                 ISet<ElementId> symIds = family.GetFamilySymbolIds();
                 List<string> symNames = new List<string>();
@@ -1100,8 +1100,8 @@ namespace PELROLIN
             string fileFull = FamilyPath;
             string desc = Path.GetFileNameWithoutExtension(FamilyPath);
             Family family = null;
-            bool bo = uidoc.Document.LoadFamily(fileFull, out family);
-            if (bo)
+            bool loaded = uidoc.Document.LoadFamily(fileFull, out family);
+            if (loaded)
             {
                 ISet<ElementId> symIds = family.GetFamilySymbolIds();
                 List<string> symNames = new List<string>();
