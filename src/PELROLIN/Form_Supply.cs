@@ -224,10 +224,10 @@ namespace PELROLIN
                 System.IO.StreamReader sr;
                 bool Ret = false;
                 string strPathName = Util.GetPELROLINLibraryFolder("Libraries\\Header\\") + filename;
-                FileInfo Fileexists = new FileInfo(strPathName);
-                bool Existdir = Fileexists.Exists;
+                FileInfo fileInfo = new FileInfo(strPathName);
+                bool fileExists = fileInfo.Exists;
 
-                if (false == Existdir)
+                if (false == fileExists)
                 {
                     string Msg = string.Format("파일{0}을 찾을 수 없습니다.", strPathName);
                     MessageBox.Show(Msg);
@@ -320,10 +320,10 @@ namespace PELROLIN
                 System.IO.StreamReader sr;
                 bool Ret = false;
                 string strPathName = Util.GetPELROLINLibraryFolder("Libraries\\Header\\") + lpszCSV;
-                FileInfo Fileexists = new FileInfo(strPathName);
-                bool Existdir = Fileexists.Exists;
+                FileInfo fileInfo = new FileInfo(strPathName);
+                bool fileExists = fileInfo.Exists;
 
-                if (false == Existdir)
+                if (false == fileExists)
                 {
                     string Msg = string.Format("파일{0}을 찾을 수 없습니다.", strPathName);
                     MessageBox.Show(Msg);
@@ -461,10 +461,10 @@ namespace PELROLIN
             }
             else
             {
-                var headerHeight = WELBENO.Utils.Reg.getReg("supply_valveHgt");
+                var valveHeight = WELBENO.Utils.Reg.getReg("supply_valveHgt");
                 // As with the header height, m_ValHgt is only updated through the TextChanged
                 // handler.
-                txt_valveHgt.Text = headerHeight;
+                txt_valveHgt.Text = valveHeight;
             }
             #endregion
 
