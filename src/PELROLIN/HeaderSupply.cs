@@ -178,24 +178,24 @@ namespace PELROLIN
             // The array has ListBoxCnt2 + 5 slots, but only ListBoxCnt2 + 4 are filled, so the
             // last slot stays 0. LoadFamily relies on Length - 1 as the count of real segments.
             hd_loc_dst = new double[ListBoxCnt2 + 5];
-            int num = 0;
-            int num2 = 0;
+            int i = 0;
+            int next = 0;
             int index = 0;
             XYZ xyz = inp;
             hd_loc_dst[index] = 150.0;
             index++;
             hd_loc_dst[index] = 150.0;
             index++;
-            num = 0;
-            while (num < ListBoxCnt2 + 1)
+            i = 0;
+            while (i < ListBoxCnt2 + 1)
             {
-                num2++;
-                // num2 always runs one ahead of num, so each call pairs a bore with the next one
+                next++;
+                // next always runs one ahead of i, so each call pairs a bore with the next one
                 // in the list.
-                double num3 = this.SL(borlst[num], borlst[num2]);
+                double num3 = this.SL(borlst[i], borlst[next]);
                 hd_loc_dst[index] = num3;
                 index++;
-                num++;
+                i++;
             }
             hd_loc_dst[index] = 250.0;
             index++;
@@ -206,9 +206,9 @@ namespace PELROLIN
             double num4 = flst[6] * 0.5;
             flangedia = num4;
             hd2 = 0.0;
-            for (num = 0; num < index; num++)
+            for (i = 0; i < index; i++)
             {
-                hd2 += hd_loc_dst[num];
+                hd2 += hd_loc_dst[i];
             }
         }
 
