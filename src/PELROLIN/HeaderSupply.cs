@@ -192,8 +192,7 @@ namespace PELROLIN
                 next++;
                 // next always runs one ahead of i, so each call pairs a bore with the next one
                 // in the list.
-                double num3 = this.SL(borlst[i], borlst[next]);
-                hd_loc_dst[index] = num3;
+                hd_loc_dst[index] = this.SL(borlst[i], borlst[next]);
                 index++;
                 i++;
             }
@@ -203,8 +202,7 @@ namespace PELROLIN
             // matches, flst keeps its earlier values, which start at zero.
             this.FL(hd1);
             // flst[6] is the flange outer diameter, so half of it is the radius written to "Fdia".
-            double num4 = flst[6] * 0.5;
-            flangedia = num4;
+            flangedia = flst[6] * 0.5;
             hd2 = 0.0;
             for (i = 0; i < index; i++)
             {
