@@ -954,7 +954,7 @@ namespace PELROLIN
                 // Only the first type in the loaded family is used. If the family is already
                 // present in the document, LoadFamily returns false and this gives null, so
                 // callers fall back to looking the type up by family name.
-                L_Symbol = (FamilySymbol)(object)doc.GetElement(symbol2.ElementAt(0));
+                L_Symbol = (FamilySymbol)doc.GetElement(symbol2.ElementAt(0));
             }
 
             return L_Symbol;
@@ -979,7 +979,7 @@ namespace PELROLIN
                 List<String> nlist = new List<String>();
                 if (symbol2.Count() == 0)
                     return null;
-                L_Symbol = (FamilySymbol)(object)doc.GetElement(symbol2.ElementAt(0));
+                L_Symbol = (FamilySymbol)doc.GetElement(symbol2.ElementAt(0));
             }
 
             return L_Symbol;

@@ -556,7 +556,7 @@ namespace PELROLIN
                                 {
                                     // Only the pipe end that coincides with the header connector,
                                     // within 0.01 mm, is joined to it.
-                                    if (aCon.Origin.IsAlmostEqualTo(lsc_conn[i].Origin, Unit.MMToFeet((double)0.01)))
+                                    if (aCon.Origin.IsAlmostEqualTo(lsc_conn[i].Origin, Unit.MMToFeet(0.01)))
                                         aCon.ConnectTo(lsc_conn[i]);
                                 }
 
