@@ -133,8 +133,7 @@ namespace PELROLIN
 
                 string fullpath = System.IO.Path.Combine(Util.GetPELROLINLibraryFolder(@"Libraries\Header\"), filename);
                 FileInfo fi = new FileInfo(fullpath);
-                bool b = fi.Exists;
-                if (!b)
+                if (!fi.Exists)
                 {
                     string msg = string.Format("파일{0}을 찾을 수 없습니다.", fullpath);
                     MessageBox.Show(msg);
@@ -226,8 +225,7 @@ namespace PELROLIN
 
                 string fullpath = System.IO.Path.Combine(Util.GetPELROLINLibraryFolder(@"Libraries\Header\"), lpszCSV);
                 FileInfo fi = new FileInfo(fullpath);
-                bool b = fi.Exists;
-                if (!b)
+                if (!fi.Exists)
                 {
                     string msg = string.Format("파일{0}을 찾을 수 없습니다.", fullpath);
                     MessageBox.Show(msg);
