@@ -74,8 +74,7 @@ namespace PELROLIN
             }
             else
             {
-                string strTmp = WELBENO.Utils.Reg.getReg("Up_D");
-                txt_D.Text = strTmp;
+                txt_D.Text = WELBENO.Utils.Reg.getReg("Up_D");
             }
             
             if (WELBENO.Utils.Reg.getReg("Up_Tol") == "")
@@ -85,8 +84,7 @@ namespace PELROLIN
             }
             else
             {
-                string strTmp = WELBENO.Utils.Reg.getReg("Up_Tol");
-                txt_Tolerance.Text = strTmp;
+                txt_Tolerance.Text = WELBENO.Utils.Reg.getReg("Up_Tol");
             }
             
             //2024.01.23 플로어(배관) 레듀셔 박스 추가
@@ -97,8 +95,7 @@ namespace PELROLIN
             }
             else
             {
-                string strTmp = WELBENO.Utils.Reg.getReg("Up_ReducerDist");
-                txt_Up_TeeReducerLen.Text = strTmp;
+                txt_Up_TeeReducerLen.Text = WELBENO.Utils.Reg.getReg("Up_ReducerDist");
             }
         }
         private void txt_branchHgt_TextChanged(object sender, EventArgs e)
