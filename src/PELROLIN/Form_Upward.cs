@@ -74,8 +74,7 @@ namespace PELROLIN
             }
             else
             {
-                string strTmp = WELBENO.Utils.Reg.getReg("Up_D");
-                txt_D.Text = strTmp;
+                txt_D.Text = WELBENO.Utils.Reg.getReg("Up_D");
             }
             
             if (WELBENO.Utils.Reg.getReg("Up_Tol") == "")
@@ -85,11 +84,10 @@ namespace PELROLIN
             }
             else
             {
-                string strTmp = WELBENO.Utils.Reg.getReg("Up_Tol");
-                txt_Tolerance.Text = strTmp;
+                txt_Tolerance.Text = WELBENO.Utils.Reg.getReg("Up_Tol");
             }
             
-            //2024.01.23 Issue#18579 플로어(배관) 레듀셔 박스 추가
+            //2024.01.23 플로어(배관) 레듀셔 박스 추가
             if (WELBENO.Utils.Reg.getReg("Up_ReducerDist") == "")
             {
                 WELBENO.Utils.Reg.setReg("Up_ReducerDist", Convert.ToString(m_ReducerDist));
@@ -97,8 +95,7 @@ namespace PELROLIN
             }
             else
             {
-                string strTmp = WELBENO.Utils.Reg.getReg("Up_ReducerDist");
-                txt_Up_TeeReducerLen.Text = strTmp;
+                txt_Up_TeeReducerLen.Text = WELBENO.Utils.Reg.getReg("Up_ReducerDist");
             }
         }
         private void txt_branchHgt_TextChanged(object sender, EventArgs e)
@@ -137,7 +134,7 @@ namespace PELROLIN
             //레지스트리에 저장
             WELBENO.Utils.Reg.setReg("Up_Tol", Convert.ToString(SpkrTol));
         }
-        //2024.01.23 Issue#18579 플로어(배관) 레듀셔 박스 추가
+        //2024.01.23 플로어(배관) 레듀셔 박스 추가
         private void txt_Up_TeeReducerLen_TextChanged(object sender, EventArgs e)
         {
             if (txt_Up_TeeReducerLen.Text == "")
@@ -220,7 +217,7 @@ namespace PELROLIN
                 if (string.IsNullOrEmpty(txt_Tolerance.Text) || txt_Tolerance.Text.Contains('.'))
                     e.Handled = true;
         }
-        //2024.01.23 Issue#18579 플로어(배관) 레듀셔 박스 추가
+        //2024.01.23 플로어(배관) 레듀셔 박스 추가
         private void txt_Up_TeeReducerLen_KeyPress(object sender, KeyPressEventArgs e)
         {
             int chr = e.KeyChar;

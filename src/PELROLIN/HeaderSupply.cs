@@ -125,14 +125,14 @@ namespace PELROLIN
                     m_ArrValue = form.m_ArrValue;
                     m_ArrHdValue = form.m_ArrHdValue;
                     m_ArrDia = form.m_ArrDia;
-                    //ISSUE 850195 : Form에서 설정한 System 타입명 반영 되도록.
+                    // Form에서 설정한 System 타입명 반영 되도록.
                     SysTypeNameLst = form.SelectedSysTypeNameLst;
                     ListBoxCnt2 = form.listboxcnt;
                     hd1 = form.mainHeaderDia;
                     ListBoxCnt = form.listboxcnt;
                     m_headHight = form.m_HeadHgt;
                     ObjectSnapTypes snaps = ObjectSnapTypes.Endpoints | ObjectSnapTypes.Midpoints | ObjectSnapTypes.Nearest | ObjectSnapTypes.WorkPlaneGrid | ObjectSnapTypes.Intersections | ObjectSnapTypes.Centers | ObjectSnapTypes.Tangents | ObjectSnapTypes.Quadrants | ObjectSnapTypes.Points;
-                    //ISSUE 818818 : Header 다중 Bore 에서 첫 bore 직경을 참조하여 footer 직경을 산정 하도록 변경.
+                    // Header 다중 Bore 에서 첫 bore 직경을 참조하여 footer 직경을 산정 하도록 변경.
                     if (ListBoxCnt > 0)
                     {
                         borlst = new double[ListBoxCnt + 2];
@@ -178,24 +178,23 @@ namespace PELROLIN
             // The array has ListBoxCnt2 + 5 slots, but only ListBoxCnt2 + 4 are filled, so the
             // last slot stays 0. LoadFamily relies on Length - 1 as the count of real segments.
             hd_loc_dst = new double[ListBoxCnt2 + 5];
-            int num = 0;
-            int num2 = 0;
+            int i = 0;
+            int next = 0;
             int index = 0;
             XYZ xyz = inp;
             hd_loc_dst[index] = 150.0;
             index++;
             hd_loc_dst[index] = 150.0;
             index++;
-            num = 0;
-            while (num < ListBoxCnt2 + 1)
+            i = 0;
+            while (i < ListBoxCnt2 + 1)
             {
-                num2++;
-                // num2 always runs one ahead of num, so each call pairs a bore with the next one
+                next++;
+                // next always runs one ahead of i, so each call pairs a bore with the next one
                 // in the list.
-                double num3 = this.SL(borlst[num], borlst[num2]);
-                hd_loc_dst[index] = num3;
+                hd_loc_dst[index] = this.SL(borlst[i], borlst[next]);
                 index++;
-                num++;
+                i++;
             }
             hd_loc_dst[index] = 250.0;
             index++;
@@ -203,12 +202,11 @@ namespace PELROLIN
             // matches, flst keeps its earlier values, which start at zero.
             this.FL(hd1);
             // flst[6] is the flange outer diameter, so half of it is the radius written to "Fdia".
-            double num4 = flst[6] * 0.5;
-            flangedia = num4;
+            flangedia = flst[6] * 0.5;
             hd2 = 0.0;
-            for (num = 0; num < index; num++)
+            for (i = 0; i < index; i++)
             {
-                hd2 += hd_loc_dst[num];
+                hd2 += hd_loc_dst[i];
             }
         }
 
@@ -311,17 +309,17 @@ namespace PELROLIN
             else if (this.lang == LanguageType.Korean)
                 GE_valvelist = this.getFamily("기계 장비");
 
-            //ISSUE 834298 : Boiler 110A Control 밸브가 범위 밖에 모델링됨.
+            // Boiler 110A Control 밸브가 범위 밖에 모델링됨.
             FamilySymbol BFfamilySymbol = null;
 
-            bool isError = false;
+            bool succeeded = false;
             //------------Header Loading------------
 
             string str1 = WELBENO.Utils.Util.GetPELROLINLibraryFolder("Libraries\\Header");;
             // The level is taken from the active plan view so the header lands on the sheet the
             // user is working in. The code needs the active view to be a plan.
             ViewPlan viewPlan = this.doc.ActiveView as ViewPlan;
-            //ISSUE 814419 : A도면이 아닌 B도면에 있을 때, 심볼이 A도면에 생성.
+            // A도면이 아닌 B도면에 있을 때, 심볼이 A도면에 생성.
             Level level = viewPlan.GenLevel;
 
             string fileName = str1 + "\\family\\" + VersionNumber + "\\new Steam Header.rfa";
@@ -332,18 +330,18 @@ namespace PELROLIN
             using (Transaction trans = new Transaction(this.doc))
             {
                 trans.Start("FamilyLoad");
-                // LoadFamilySymbol returns true on success, so despite its name, isError is true
-                // when the header symbol was loaded.
-                isError = this.uidoc.Document.LoadFamilySymbol(fileName, familyName, out familySymbol);
+                // LoadFamilySymbol returns true on success, so succeeded is true when the header
+                // symbol was loaded.
+                succeeded = this.uidoc.Document.LoadFamilySymbol(fileName, familyName, out familySymbol);
                 trans.Commit();
             }
-            if (!isError)
+            if (!succeeded)
             {
                 familySymbol = new FilteredElementCollector(this.doc).OfClass(typeof(FamilySymbol)).Cast<FamilySymbol>()
                     .FirstOrDefault(s => s.Name == familyName && s.Family.Name == Path.GetFileNameWithoutExtension(fileName));
-                isError = familySymbol != null;
+                succeeded = familySymbol != null;
             }
-            if (isError)
+            if (succeeded)
             {
                 Level level2 = this.uidoc.Document.ActiveView.GenLevel;
                 FamilyInstance element = (FamilyInstance)null;
@@ -361,34 +359,34 @@ namespace PELROLIN
 
                     definition = GetDefinition(element, "foot1dist");
                     param = element.get_Parameter(definition);
-                    isError = param.Set(Unit.MMToFeet(m_headHight));
+                    succeeded = param.Set(Unit.MMToFeet(m_headHight));
                     this.uidoc.Document.Regenerate();
                     Parameter parameter5 = ((Element)element).get_Parameter(BuiltInParameter.INSTANCE_ELEVATION_PARAM);
                     double num = Unit.FeetToMM(parameter5.AsDouble());
                     parameter5.Set(0.0);
                     this.uidoc.Document.Regenerate();
-                    //ISSUE 785817 : WP69 관 Type 에서 Valve 위치 다름.
+                    // WP69 관 Type 에서 Valve 위치 다름.
                     StartConn = element.MEPModel.ConnectorManager.Connectors.Cast<Connector>().First();
 
                     definition = GetDefinition(element, "FSize");
                     param = element.get_Parameter(definition);
-                    isError = param.Set(Unit.MMToFeet(flangelen));
+                    succeeded = param.Set(Unit.MMToFeet(flangelen));
 
                     definition = GetDefinition(element, "Fdia");
                     param = element.get_Parameter(definition);
-                    isError = param.Set(Unit.MMToFeet(flangedia));
+                    succeeded = param.Set(Unit.MMToFeet(flangedia));
 
                     definition = GetDefinition(element, "footerdia");
                     param = element.get_Parameter(definition);
-                    isError = param.Set(Unit.MMToFeet(footdia));
+                    succeeded = param.Set(Unit.MMToFeet(footdia));
 
                     definition = GetDefinition(element, "HeaderDia");
                     param = element.get_Parameter(definition);
-                    isError = param.Set(Unit.MMToFeet(hd1));
+                    succeeded = param.Set(Unit.MMToFeet(hd1));
 
                     definition = GetDefinition(element, "Totaldistance");
                     param = element.get_Parameter(definition);
-                    isError = param.Set(Unit.MMToFeet(hd2));
+                    succeeded = param.Set(Unit.MMToFeet(hd2));
 
                     // Writes footer_1..footer_(totalfooter + 1) from gd_List[0..totalfooter]. The
                     // spacing parameters are written twice; the second pass repeats the first.
@@ -397,7 +395,7 @@ namespace PELROLIN
                         string str2 = string.Format("footer_{0}", (i + 1));
                         definition = GetDefinition(element, str2);
                         param = element.get_Parameter(definition);
-                        isError = param.Set(Unit.MMToFeet(gd_List[i]));
+                        succeeded = param.Set(Unit.MMToFeet(gd_List[i]));
                     }
                     // Feet 3 to 5 exist in the family for the 4- and 5-span layouts. Foot i stays
                     // in use only while i - 1 <= totalfooter. With totalfooter = 1 all three are
@@ -420,7 +418,7 @@ namespace PELROLIN
                         string str2 = string.Format("footer_{0}", (i + 1));
                         definition = GetDefinition(element, str2);
                         param = element.get_Parameter(definition);
-                        isError = param.Set(Unit.MMToFeet(gd_List[i]));
+                        succeeded = param.Set(Unit.MMToFeet(gd_List[i]));
                     }
                     if (totalfooter >= 1)
                     {
@@ -430,9 +428,9 @@ namespace PELROLIN
                             definition = GetDefinition(element, str2);
                             param = element.get_Parameter(definition);
                             if (i - 1 > totalfooter)
-                                isError = param.Set(0);
+                                succeeded = param.Set(0);
                             else
-                                isError = param.Set(1);
+                                succeeded = param.Set(1);
                         }
                     }
                     // part_1..part_N get the segment lengths from HDR_MDRAW, including the final
@@ -442,7 +440,7 @@ namespace PELROLIN
                         string str2 = string.Format("part_{0}", (i + 1));
                         definition = GetDefinition(element, str2);
                         param = element.get_Parameter(definition);
-                        isError = param.Set(Unit.MMToFeet(hd_loc_dst[i]));
+                        succeeded = param.Set(Unit.MMToFeet(hd_loc_dst[i]));
                     }
                     FilteredElementCollector collector;
                     Autodesk.Revit.DB.Plumbing.PipeType TypeId;
@@ -551,7 +549,6 @@ namespace PELROLIN
                                 double aLen = Unit.MMToFeet( m_ControlValHgt) - (lsc_conn[i].Origin.Z - genZ);
                                 XYZ p2 = new XYZ(lsc_conn[i].Origin.X, lsc_conn[i].Origin.Y, lsc_conn[i].Origin.Z + (aLen * 2));
                                 Pipe newPipe = null;
-                                //ISSUE 850195
                                 pSysType = SysTypeNameLst[borCntnum];
                                 newPipe = Pipe.Create(doc, pSysType.Id, TypeId.Id, level.Id, lsc_conn[i].Origin, p2);
                                 List<Connector> lsc_pipeCons = newPipe.GetElementConnectors();
@@ -559,7 +556,7 @@ namespace PELROLIN
                                 {
                                     // Only the pipe end that coincides with the header connector,
                                     // within 0.01 mm, is joined to it.
-                                    if (aCon.Origin.IsAlmostEqualTo(lsc_conn[i].Origin, Unit.MMToFeet((double)0.01)))
+                                    if (aCon.Origin.IsAlmostEqualTo(lsc_conn[i].Origin, Unit.MMToFeet(0.01)))
                                         aCon.ConnectTo(lsc_conn[i]);
                                 }
 
@@ -660,7 +657,7 @@ namespace PELROLIN
                             string str2 = string.Format("part{0}_dia", (i + arrcntNo));
                             definition = GetDefinition(element, str2);
                             param = element.get_Parameter(definition);
-                            isError = param.Set(Unit.MMToFeet(borlst[i]));
+                            succeeded = param.Set(Unit.MMToFeet(borlst[i]));
                         }
                     }
                     if (ai_type == (int)ModelMode.ModelMode_Header_S)
@@ -668,7 +665,7 @@ namespace PELROLIN
                         string str2 = string.Format("part1_dia");
                         definition = GetDefinition(element, str2);
                         param = element.get_Parameter(definition);
-                        isError = param.Set(Unit.MMToFeet(32));
+                        succeeded = param.Set(Unit.MMToFeet(32));
                     }
                     // Segment parameters beyond the used ones, up to part_40, are zeroed and
                     // hidden. This is so a smaller header shows none of the family's spare
@@ -678,7 +675,7 @@ namespace PELROLIN
                         string str2 = string.Format("part_{0}", i);
                         definition = GetDefinition(element, str2);
                         param = element.get_Parameter(definition);
-                        isError = param.Set(Unit.MMToFeet(0));
+                        succeeded = param.Set(Unit.MMToFeet(0));
                     }
                     for (int i = 1; i <= 40; i++)
                     {
@@ -686,9 +683,9 @@ namespace PELROLIN
                         definition = GetDefinition(element, str2);
                         param = element.get_Parameter(definition);
                         if (i < hd_loc_dst.Length - 1)
-                            isError = param.Set(1);
+                            succeeded = param.Set(1);
                         else
-                            isError = param.Set(0);
+                            succeeded = param.Set(0);
                     }
                     // The trap part is always hidden for this header.
                     string valuePerModel = "PartVisible_trap";
@@ -769,7 +766,7 @@ namespace PELROLIN
                         definition = GetDefinition(valvefi1.Symbol, "Nominal Radius");
                         param = valvefi1.Symbol.get_Parameter(definition);
                         if (param != null)
-                            isError = param.Set(lsc_conn[0].Radius);
+                            succeeded = param.Set(lsc_conn[0].Radius);
                         // Kept so the second transaction can set the gauge length after this one
                         // commits.
                         PGfamily = valvefi1;  //Pressure Guage Lenght 변경 하기 위함
@@ -828,7 +825,7 @@ namespace PELROLIN
 
                         definition = GetDefinition(valvefi1.Symbol, "Nominal Radius");
                         param = valvefi1.Symbol.get_Parameter(definition);
-                        isError = param.Set(lsc_conn[1].Radius);
+                        succeeded = param.Set(lsc_conn[1].Radius);
                         #endregion
                         lsc_conn[1].ConnectTo(FConn);
                     }
@@ -846,7 +843,7 @@ namespace PELROLIN
                     definition = GetDefinition(PGfamily, "Pressure Gaug_Length");
                     param = PGfamily.get_Parameter(definition);
                     if (param != null)
-                        isError = param.Set(Unit.MMToFeet(200));
+                        succeeded = param.Set(Unit.MMToFeet(200));
                     trans2.Commit();
                 }
             }
@@ -987,7 +984,7 @@ namespace PELROLIN
         /// </summary>
         public void ChangePipeSize(Pipe pipe, double bore)
         {
-            //ISSUE 813151 : SYS 3-1_SUP. Headers 관 Bore 가 maker에 따라 차이남.
+            // SYS 3-1_SUP. Headers 관 Bore 가 maker에 따라 차이남.
             var param = pipe.get_Parameter(BuiltInParameter.RBS_PIPE_DIAMETER_PARAM);
             param.Set(Unit.MMToFeet(bore));
         }
