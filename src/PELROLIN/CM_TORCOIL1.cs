@@ -53,7 +53,7 @@ namespace PELROLIN
         /// </summary>
         public bool DrawTorCoil1(UIApplication uiapp, double coildst, double walldst, double walldst2, double totaldst, double outdst, double offset, double coilDia, PipeType CoilType, PipingSystemType CoilSysType)
         {
-            double dst_a = 0;
+            double zoneTotal = 0;
             uidoc = uiapp.ActiveUIDocument;            
             Autodesk.Revit.ApplicationServices.Application app = uiapp.Application;
             doc = uidoc.Document;
@@ -181,9 +181,9 @@ namespace PELROLIN
             }
 
             wyn = form.ZoneCount;
-            // dst_a keeps the original zone count, because wyn is counted down while zones are
+            // zoneTotal keeps the original zone count, because wyn is counted down while zones are
             // drawn.
-            dst_a = wyn;
+            zoneTotal = wyn;
 
             if (wyn == 1)
             {
@@ -375,7 +375,7 @@ namespace PELROLIN
 
                 double ctcnt;
                 ctcnt = Math.Floor(Pt1.DistanceTo(pt2) / cdst);
-                if (dst_a == 2)
+                if (zoneTotal == 2)
                 {
                     
                     tvec3 = (Pt1 - Pt2).Normalize();
@@ -456,7 +456,7 @@ namespace PELROLIN
                         if (ctcnt % 2 == 1)
                             ctcnt--;
 
-                        if (dst_a > 3 && wyn == 2)
+                        if (zoneTotal > 3 && wyn == 2)
                         {
                             tvec1 = (trm1 - trm2).Normalize();
                             Pt1 = pt2 + tvec1 * (cdst * (ctcnt + 1));
@@ -933,25 +933,25 @@ namespace PELROLIN
             }
 
 
-            var dst11 = retList.Last();
-            var dst12 = retList[retList.Count() - 2];
-            var dst13 = retList[retList.Count() - 3];
-            var dst21 = retList1.Last();
-            var dst22 = retList1[retList1.Count() - 2];
-            var dst23 = retList1[retList1.Count() - 3];
-            var dst1 = dst11.DistanceTo(dst12);
-            var dst2 = dst12.DistanceTo(dst13);
-            dst11 = retList.Last();
-            dst12 = retList[retList.Count() - 2];
-            dst13 = retList[retList.Count() - 3];
-            dst21 = retList1.Last();
-            dst22 = retList1[retList1.Count() - 2];
-            dst23 = retList1[retList1.Count() - 3];
+            var outerLast = retList.Last();
+            var outerPrev = retList[retList.Count() - 2];
+            var outerPrev2 = retList[retList.Count() - 3];
+            var innerLast = retList1.Last();
+            var innerPrev = retList1[retList1.Count() - 2];
+            var innerPrev2 = retList1[retList1.Count() - 3];
+            var dst1 = outerLast.DistanceTo(outerPrev);
+            var dst2 = outerPrev.DistanceTo(outerPrev2);
+            outerLast = retList.Last();
+            outerPrev = retList[retList.Count() - 2];
+            outerPrev2 = retList[retList.Count() - 3];
+            innerLast = retList1.Last();
+            innerPrev = retList1[retList1.Count() - 2];
+            innerPrev2 = retList1[retList1.Count() - 3];
             // The last corner of each spiral is moved to (leg length + cdst) / 2 from the previous
             // corner, and the two spirals are joined there. Example: a 3000 leg with cdst 200
             // gives 1600. The ends then sit one pitch apart around the centre.
-            var pt1 = WELBENO.Utils.Util.Polar(dst12, dst12, dst11, (dst11.DistanceTo(dst12) + cdst) / 2);
-            var pt2 = WELBENO.Utils.Util.Polar(dst22, dst22, dst21, (dst21.DistanceTo(dst22) + cdst) / 2);
+            var pt1 = WELBENO.Utils.Util.Polar(outerPrev, outerPrev, outerLast, (outerLast.DistanceTo(outerPrev) + cdst) / 2);
+            var pt2 = WELBENO.Utils.Util.Polar(innerPrev, innerPrev, innerLast, (innerLast.DistanceTo(innerPrev) + cdst) / 2);
             retList.RemoveAt(retList.Count() - 1);
             retList.Add(pt1);
             retList1.RemoveAt(retList1.Count() - 1);
@@ -1428,9 +1428,9 @@ namespace PELROLIN
         /// </summary>
         public double FeetToMM(XYZ spt, XYZ ept)
         {
-            double feet = 0;
-            feet = Math.Round(WELBENO.Utils.Unit.FeetToMM(spt.DistanceTo(ept)), 4);
-            return feet;
+            double mm = 0;
+            mm = Math.Round(WELBENO.Utils.Unit.FeetToMM(spt.DistanceTo(ept)), 4);
+            return mm;
         }
 
         /// <summary>
