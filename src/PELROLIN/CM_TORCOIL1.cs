@@ -39,9 +39,9 @@ namespace PELROLIN
         /// count.
         /// </summary>
         double welNum = 0;
-        bool exFlg = true;
-        bool ExFlg1 = true;
-        bool ExFlg2 = true;
+        bool useOutAirZone = true;
+        bool pickingFirstSide = true;
+        bool pickingSecondSide = true;
 
         Document doc;
         UIDocument uidoc;
@@ -190,7 +190,7 @@ namespace PELROLIN
                 // Single zone: the first picked outline side gets half pitch. Picking a
                 // non-outline element shows an error and the side is picked again. Esc on the
                 // first pick skips the outer-air question and draws with uniform spacing.
-                while (ExFlg1)
+                while (pickingFirstSide)
                 {
                     Reference pickedRef = null;
 
@@ -203,7 +203,7 @@ namespace PELROLIN
 
                     if (pickedRef == null)
                     {
-                        exFlg = false;
+                        useOutAirZone = false;
                         break;
                     }
 
@@ -212,25 +212,25 @@ namespace PELROLIN
                     {
                         pch12 = cdst*0.5;
                         FLG12 = true;
-                        ExFlg1 = false;
+                        pickingFirstSide = false;
                     }
                     else if (eml1.Id == emList[1].Id)
                     {
                         pch23 = cdst*0.5;
                         FLG23 = true;
-                        ExFlg1 = false;
+                        pickingFirstSide = false;
                     }
                     else if (eml1.Id == emList[2].Id)
                     {
                         pch34 = cdst*0.5;
                         FLG34 = true;
-                        ExFlg1 = false;
+                        pickingFirstSide = false;
                     }
                     else if (eml1.Id == emList[3].Id)
                     {
                         pch41 = cdst*0.5;
                         FLG41 = true;
-                        ExFlg1 = false;
+                        pickingFirstSide = false;
                     }
                     else
                     {
@@ -239,7 +239,7 @@ namespace PELROLIN
 
                     // A second side must also be chosen. Esc here deletes the outline and returns
                     // true without drawing a coil.
-                    while (ExFlg2)
+                    while (pickingSecondSide)
                     {
                         Reference pickedRef1 = null;
                         
@@ -261,25 +261,25 @@ namespace PELROLIN
                             {
                                 pch12 = cdst*0.5;
                                 FLG12 = true;
-                                ExFlg2 = false;
+                                pickingSecondSide = false;
                             }
                             else if (eml2.Id == emList[1].Id)
                             {
                                 pch23 = cdst*0.5;
                                 FLG23 = true;
-                                ExFlg2 = false;
+                                pickingSecondSide = false;
                             }
                             else if (eml2.Id == emList[2].Id)
                             {
                                 pch34 = cdst*0.5;
                                 FLG34 = true;
-                                ExFlg2 = false;
+                                pickingSecondSide = false;
                             }
                             else if (eml2.Id == emList[3].Id)
                             {
                                 pch41 = cdst*0.5;
                                 FLG41 = true;
-                                ExFlg2 = false;
+                                pickingSecondSide = false;
                             }
                             else
                             {
@@ -291,7 +291,7 @@ namespace PELROLIN
 
                 WELBENO.Utils.Util.DeleteElement(doc, emList);
 
-                if (exFlg == true)
+                if (useOutAirZone == true)
                 {
                     FormCoilOutAir coilOut = new FormCoilOutAir();
                     coilOut.OutAirCoilCnt = 2;
@@ -300,7 +300,7 @@ namespace PELROLIN
                     // the count, rounded down, and is used as the number of tight laps. Example: 5
                     // gives 2.
                     if (coilOut.OutAirCoilCnt / 2 == 0)
-                        exFlg = false;
+                        useOutAirZone = false;
                     welNum = coilOut.OutAirCoilCnt;
                 }
                 if (welNum != 0)

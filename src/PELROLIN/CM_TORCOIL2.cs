@@ -51,9 +51,9 @@ namespace PELROLIN
         /// dialog sets it, and it is halved before use.
         /// </summary>
         private double welNum = 0;
-        private bool exFlg = true;
-        private bool ExFlg1 = true;
-        private bool ExFlg2 = true;
+        private bool useOutAirZone = true;
+        private bool pickingFirstSide = true;
+        private bool pickingSecondSide = true;
         private XYZ trm1 = null;
         private XYZ trm2 = null;
         private XYZ trm3 = null;
@@ -237,7 +237,7 @@ namespace PELROLIN
             {
                 // The first pick repeats until one of the four guide lines is hit. ESC or a failed
                 // pick leaves the loop without tightening any side.
-                while (ExFlg1)
+                while (pickingFirstSide)
                 {
                     Reference pickElementRef = null;
                     try
@@ -252,7 +252,7 @@ namespace PELROLIN
                     }
                     if (pickElementRef == null)
                     {
-                        exFlg = false;
+                        useOutAirZone = false;
                         break;
                     }
 
@@ -263,25 +263,25 @@ namespace PELROLIN
                     {
                         pch12 = cdst * 0.5;
                         FLG12 = true;
-                        ExFlg1 = false;
+                        pickingFirstSide = false;
                     }
                     else if (pElement.Id == ModelCurveList[1].Id)
                     {
                         pch23 = cdst * 0.5;
                         FLG23 = true;
-                        ExFlg1 = false;
+                        pickingFirstSide = false;
                     }
                     else if (pElement.Id == ModelCurveList[2].Id)
                     {
                         pch34 = cdst * 0.5;
                         FLG34 = true;
-                        ExFlg1 = false;
+                        pickingFirstSide = false;
                     }
                     else if (pElement.Id == ModelCurveList[3].Id)
                     {
                         pch41 = cdst * 0.5;
                         FLG41 = true;
-                        ExFlg1 = false;
+                        pickingFirstSide = false;
                     }
                     else
                     {
@@ -289,7 +289,7 @@ namespace PELROLIN
                     }
                     // A second exterior side is asked for. ESC here deletes the guide lines and
                     // returns true without building pipes.
-                    while (ExFlg2)
+                    while (pickingSecondSide)
                     {
                         Reference pickElementRef2 = null;
                         try
@@ -311,25 +311,25 @@ namespace PELROLIN
                         {
                             pch12 = cdst * 0.5;
                             FLG12 = true;
-                            ExFlg2 = false;
+                            pickingSecondSide = false;
                         }
                         else if (pElement2.Id == ModelCurveList[1].Id)
                         {
                             pch23 = cdst * 0.5;
                             FLG23 = true;
-                            ExFlg2 = false;
+                            pickingSecondSide = false;
                         }
                         else if (pElement2.Id == ModelCurveList[2].Id)
                         {
                             pch34 = cdst * 0.5;
                             FLG34 = true;
-                            ExFlg2 = false;
+                            pickingSecondSide = false;
                         }
                         else if (pElement2.Id == ModelCurveList[3].Id)
                         {
                             pch41 = cdst * 0.5;
                             FLG41 = true;
-                            ExFlg2 = false;
+                            pickingSecondSide = false;
                         }
                         else
                         {
@@ -341,7 +341,7 @@ namespace PELROLIN
                 // only needed for picking.
                 WELBENO.Utils.Util.DeleteElement(doc, ModelCurveList);
 
-                if (exFlg)
+                if (useOutAirZone)
                 {
                     FormCoilOutAir frm = new FormCoilOutAir();
                     frm.OutAirCoilCnt = 2;
@@ -350,7 +350,7 @@ namespace PELROLIN
                     // the next step.
                     if (frm.OutAirCoilCnt / 2 == 0)
                     {
-                        exFlg = false;
+                        useOutAirZone = false;
                     }
                     welNum = frm.OutAirCoilCnt;//외기부분 쪼갬수 (1개당 2개의 코일이 생성된다)
                 }
