@@ -542,7 +542,7 @@ namespace PELROLIN
                 return null;
             }
             double vcr, dd12, dd23, dd34, dd41;
-            double dummy1;
+            double shortSide;
             double eCnt1, numRem_d;
             double stPt_d, edPt_d, stPt_d1, edPt_d1, stPt_t, edPt_t, stPt_t1, edPt_t1;
             vcr = 0;
@@ -581,20 +581,20 @@ namespace PELROLIN
             m_vct = (rm33 - rm44).Normalize();
             b_vct = (rm44 - rm11).Normalize();
 
-            // dummy1 is the shorter side. The lap count is governed by how many pitch pairs fit
+            // shortSide is the shorter side. The lap count is governed by how many pitch pairs fit
             // across it.
             if (dd12 > dd23)
-                dummy1 = dd23;
+                shortSide = dd23;
             else
-                dummy1 = dd12;
+                shortSide = dd12;
 
 
             // All four walls flagged: reserve welNum tight laps on both sides of the short span,
-            // then add 4 corners per tight lap. Example: dummy1 2800, cdst 200, welNum 2 gives vcr
+            // then add 4 corners per tight lap. Example: shortSide 2800, cdst 200, welNum 2 gives vcr
             // = 2800 - 300*2 = 2200.
             if (FLG12 == true && FLG34 == true && FLG23 == true && FLG41 == true)
             {
-                vcr = dummy1 - (cdst * 0.5 * (welNum * 2 - 1)) * 2;
+                vcr = shortSide - (cdst * 0.5 * (welNum * 2 - 1)) * 2;
                 eCnt1 = Math.Floor(WELBENO.Utils.Unit.FeetToMM(vcr) / WELBENO.Utils.Unit.FeetToMM(cdst));
                 numRem_d = vcr - eCnt1 * cdst;
                 // If the leftover is less than twice the wall distance, one pitch is given back to
@@ -609,7 +609,7 @@ namespace PELROLIN
             }
             else if (FLG12 == true || FLG23 == true || FLG34 == true || FLG41 == true)
             {
-                vcr = dummy1 - (cdst * 0.5 * (welNum * 2 - 1));
+                vcr = shortSide - (cdst * 0.5 * (welNum * 2 - 1));
                 eCnt1 = Math.Floor(vcr / cdst);
                 numRem_d = vcr - eCnt1 * cdst;
                 if (wdst > numRem_d * 0.5)
@@ -621,12 +621,12 @@ namespace PELROLIN
             }
             else
             {
-                eCnt1 = Math.Floor(dummy1 / cdst);
-                numRem_d = dummy1 - eCnt1 * cdst;
+                eCnt1 = Math.Floor(shortSide / cdst);
+                numRem_d = shortSide - eCnt1 * cdst;
                 if (wdst > numRem_d * 0.5)
                 {
                     eCnt1--;
-                    numRem_d = dummy1 - eCnt1 * cdst;
+                    numRem_d = shortSide - eCnt1 * cdst;
                 }
             }
 
@@ -1024,11 +1024,11 @@ namespace PELROLIN
             m_vct = (rm33 - rm44).Normalize();
             b_vct = (rm44 - rm11).Normalize();
 
-            double dummyD;
+            double shortSide;
             if (rm1 > rm2)
-                dummyD = rm2;
+                shortSide = rm2;
             else
-                dummyD = rm1;
+                shortSide = rm1;
             double eCnt;
             double numRem_d, numRem_t;
             double stPt_d, stPt_t, edPt_d, edPt_t;
