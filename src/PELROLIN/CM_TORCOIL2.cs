@@ -1808,13 +1808,13 @@ namespace PELROLIN
                 }
 
                 // line Delete
-                foreach (Autodesk.Revit.DB.Element elbow in elementlist)
+                foreach (Autodesk.Revit.DB.Element element in elementlist)
                 {
-                    if (elbow == null)
+                    if (element == null)
                         continue;
 
-                    ElementId Elbowid = elbow.Id;
-                    document.Delete(Elbowid);
+                    ElementId elementId = element.Id;
+                    document.Delete(elementId);
                 }
             }
             catch (Exception)
