@@ -1049,13 +1049,9 @@ namespace PELROLIN
         {
             tVec = tVec.Normalize();
             XYZ KPNT1 = t1 + tVec * tPach;
-            XYZ KPNT2;
-            XYZ kkPNT;
 
             XYZ KPNT0 = GetIntersectionPoint(tp1, tp2, KPNT1, t1);
-            kkPNT = KPNT0 + tVec * tPach;
-            KPNT2 = kkPNT;
-            return KPNT2;
+            return KPNT0 + tVec * tPach;
         }
 
         //<summary>
