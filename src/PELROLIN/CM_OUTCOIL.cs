@@ -615,11 +615,11 @@ namespace PELROLIN
                 APP.Reverse();
 
 
-                Autodesk.Revit.DB.View ActiveDoc = doc.ActiveView;
+                Autodesk.Revit.DB.View activeView = doc.ActiveView;
 
                 for (int i = 0; i < APP.Count() - 1; i++)
                 {
-                    ModelCurve MdCur = Util.NewModelLine(uiapp, ActiveDoc.SketchPlane.GetPlane(), APP[i], APP[i + 1]);
+                    ModelCurve MdCur = Util.NewModelLine(uiapp, activeView.SketchPlane.GetPlane(), APP[i], APP[i + 1]);
 
                     dstUnd = APP[i].DistanceTo(APP[i + 1]);
                     dst = dst + dstUnd;
@@ -659,11 +659,11 @@ namespace PELROLIN
                 }
 
                 //END
-                Autodesk.Revit.DB.View ActiveDoc = doc.ActiveView;
+                Autodesk.Revit.DB.View activeView = doc.ActiveView;
 
                 for (int i = 0; i < APP.Count() - 1; i++)
                 {
-                    ModelCurve MdCur = Util.NewModelLine(uiapp, ActiveDoc.SketchPlane.GetPlane(), APP[i], APP[i + 1]);
+                    ModelCurve MdCur = Util.NewModelLine(uiapp, activeView.SketchPlane.GetPlane(), APP[i], APP[i + 1]);
 
                     dstUnd = APP[i].DistanceTo(APP[i + 1]);
                     dst = dst + dstUnd;
@@ -679,7 +679,7 @@ namespace PELROLIN
                 {
                     for (int i = 0; i < APP.Count() - 1; i++)
                     {
-                        ModelCurve MdCur = Util.NewModelLine(uiapp, ActiveDoc.SketchPlane.GetPlane(), APP[i], APP[i + 1]);
+                        ModelCurve MdCur = Util.NewModelLine(uiapp, activeView.SketchPlane.GetPlane(), APP[i], APP[i + 1]);
 
                         dstUnd = APP[i].DistanceTo(APP[i + 1]);
                         dst = dst + dstUnd;
@@ -1198,11 +1198,11 @@ namespace PELROLIN
             {
                 t.Start("Start");
 
-                Autodesk.Revit.DB.View ActiveDoc = doc.ActiveView;
+                Autodesk.Revit.DB.View activeView = doc.ActiveView;
 
                 for (int i = 0; i < Elevation.Count() - 1; i++)
                 {
-                    ModelCurve MdCur = Util.NewModelLine(uiapp, ActiveDoc.SketchPlane.GetPlane(), Elevation.ElementAt(i), Elevation.ElementAt(i + 1));
+                    ModelCurve MdCur = Util.NewModelLine(uiapp, activeView.SketchPlane.GetPlane(), Elevation.ElementAt(i), Elevation.ElementAt(i + 1));
 
                     ReturnLst.Add(MdCur);
                 }
@@ -1236,11 +1236,11 @@ namespace PELROLIN
             {
                 t.Start("Start");
 
-                Autodesk.Revit.DB.View ActiveDoc = doc.ActiveView;
+                Autodesk.Revit.DB.View activeView = doc.ActiveView;
 
                 for (int i = 0; i < Elevation.Count() - 1; i++)
                 {
-                    ModelCurve MdCur = Util.NewModelLine(uiapp, ActiveDoc.SketchPlane.GetPlane(), Elevation.ElementAt(i), Elevation.ElementAt(i + 1));
+                    ModelCurve MdCur = Util.NewModelLine(uiapp, activeView.SketchPlane.GetPlane(), Elevation.ElementAt(i), Elevation.ElementAt(i + 1));
 
                     ReturnLst.Add(MdCur);
                 }
@@ -1254,7 +1254,7 @@ namespace PELROLIN
 
         public double EX1_VRT_PL_DRW(List<XYZ> APP, UIApplication uiapp, Document doc, List<Element> lst_elements)
         {
-            Autodesk.Revit.DB.View ActiveDoc = doc.ActiveView;
+            Autodesk.Revit.DB.View activeView = doc.ActiveView;
 
             double dst = 0.0, dstUnd = 0.0;
 
@@ -1264,7 +1264,7 @@ namespace PELROLIN
 
                 for (int i = 0; i < APP.Count() - 1; i++)
                 {
-                    Element MdCur = Util.NewModelLine(uiapp, ActiveDoc.SketchPlane.GetPlane(), APP[i], APP[i + 1]);
+                    Element MdCur = Util.NewModelLine(uiapp, activeView.SketchPlane.GetPlane(), APP[i], APP[i + 1]);
 
                     dstUnd = APP[i].DistanceTo(APP[i + 1]);
                     dst = dst + dstUnd;
