@@ -770,15 +770,15 @@ namespace PELROLIN
             Ptsset.Add(Pt41);
             Ptsset.Add(Pt1234);
 
-            bool BrLst = true;
-            bool BrLst1 = true;
+            bool wideEnough = true;
+            bool keepLooping = true;
 
             double cnt = 4;
 
-            // The loop leaves only from the step-1 branch after BrLst has been cleared, and BrLst
+            // The loop leaves only from the step-1 branch after wideEnough has been cleared, and wideEnough
             // is only cleared when a span goes below three pitches. If spans never shrink, the
             // loop does not end.
-            while (BrLst1)
+            while (keepLooping)
             {
 
                 if (cnt == 4)
@@ -791,8 +791,8 @@ namespace PELROLIN
                     nRes = GetIntersectionPoint(drm1, drm4, curPt, Util.Polar(curPt, drm3, drm4, (OrgPtch)));
 
                     dst12 = curPt.DistanceTo(nRes);
-                    if (!BrLst)
-                        BrLst1 = false;
+                    if (!wideEnough)
+                        keepLooping = false;
                 }
                 else if ((cnt % 4) == 2)
                 {
@@ -845,14 +845,14 @@ namespace PELROLIN
                 {
                     if ((dst_NEW < OrgPtch * 3))
                     {
-                        BrLst = false;
+                        wideEnough = false;
                     }
                 }
                 if ((dst_NEW == dst23) || (dst_NEW < OrgPtch * 3))
                 {
                     if ((dst_NEW < OrgPtch * 3))
                     {
-                        BrLst = false;
+                        wideEnough = false;
                     }
                 }
 
@@ -949,8 +949,8 @@ namespace PELROLIN
             Ptsset.Add(Pt1234);
 
 
-            bool BrLst = true;
-            bool BrLst1 = true;
+            bool wideEnough = true;
+            bool keepLooping = true;
 
             int cnt = 4;
 
@@ -961,7 +961,7 @@ namespace PELROLIN
             orgRm3 = Pt12;
             orgRm4 = GetIntersectionPoint(pp2, pp1, Pt12, Util.Polar(Pt12, drm1, drm2, cdst));
 
-            while (BrLst1)
+            while (keepLooping)
             {
                 //첫 윈도우가 Clip으로 발생되는 현상 수정
                 if (cnt == 4)
@@ -973,8 +973,8 @@ namespace PELROLIN
                     nRes = GetIntersectionPoint(drm1, drm4, curPt, Util.Polar(curPt, drm3, drm4, (OrgPtch)));
 
                     dst12 = curPt.DistanceTo(nRes);
-                    if (!BrLst)
-                        BrLst1 = false;
+                    if (!wideEnough)
+                        keepLooping = false;
                 }
                 else if ((cnt % 4) == 2)
                 {
@@ -1019,14 +1019,14 @@ namespace PELROLIN
                 {
                     if ((dst_NEW < OrgPtch * 3) || dsChk < 0.01)
                     {
-                        BrLst = false;
+                        wideEnough = false;
                     }
                 }
                 if ((dst_NEW == dst23) || (dst_NEW < OrgPtch * 3))
                 {
                     if ((dst_NEW < OrgPtch * 3) || dsChk < 0.01)
                     {
-                        BrLst = false;
+                        wideEnough = false;
                     }
                 }
 
@@ -1373,8 +1373,8 @@ namespace PELROLIN
 
                 #endregion
 
-                bool BrLst = true;
-                bool BrLst1 = true;
+                bool wideEnough = true;
+                bool keepLooping = true;
 
                 int cnt = 4;
 
@@ -1386,7 +1386,7 @@ namespace PELROLIN
                         ptch = OrgPtch;
                 }
 
-                while (BrLst1)
+                while (keepLooping)
                 {
 
                     if (cnt == 4)
@@ -1420,8 +1420,8 @@ namespace PELROLIN
 
                         // The stop flag is only acted on in the step-2 branch, so the spiral
                         // always finishes a full quarter turn before it leaves the loop.
-                        if (!BrLst)
-                            BrLst1 = false;
+                        if (!wideEnough)
+                            keepLooping = false;
                     }
                     else if ((cnt % 4) == 3)
                     {
@@ -1469,12 +1469,12 @@ namespace PELROLIN
                     if (Math.Abs(dsCch - Math.Floor(dsCch12)) < 0.0001 || (dsCch < Unit.FeetToMM(OrgPtch * 3)))
                     {
                         if (dsCch < Unit.FeetToMM((OrgPtch * 3)) || (Math.Abs(dsCch - Unit.FeetToMM(OrgPtch * 3))) < 0.01)
-                            BrLst = false;
+                            wideEnough = false;
                     }
                     else if (Math.Abs(dsCch - Math.Floor(dsCch23)) < 0.0001 || (dsCch < Unit.FeetToMM(OrgPtch * 3)))
                     {
                         if (dsCch < Unit.FeetToMM((OrgPtch * 3)) || (Math.Abs(dsCch - Unit.FeetToMM(OrgPtch * 3))) < 0.01)
-                            BrLst = false;
+                            wideEnough = false;
                     }
 
                     cnt = cnt + 1;
