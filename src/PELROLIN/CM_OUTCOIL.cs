@@ -111,15 +111,15 @@ namespace PELROLIN
             }
 
             List<Element> ElementList1 = new List<Element>();
-            Element Bar;
+            Element outlineLine;
             // Each outline edge is committed in its own transaction so the user can see it while
             // picking the next corner. ElementList1 collects the edges so every cancel path can
             // delete them.
             using (Transaction t = new Transaction(doc))
             {
                 t.Start("Start");
-                Bar = Util.NewModelLine(uiapp, view.SketchPlane.GetPlane(), rm1, rm2);
-                ElementList1.Add(Bar);
+                outlineLine = Util.NewModelLine(uiapp, view.SketchPlane.GetPlane(), rm1, rm2);
+                ElementList1.Add(outlineLine);
                 t.Commit();
             }
 
@@ -139,8 +139,8 @@ namespace PELROLIN
             {
                 t.Start("Start");
 
-                Bar = Util.NewModelLine(uiapp, view.SketchPlane.GetPlane(), rm2, rm3);
-                ElementList1.Add(Bar);
+                outlineLine = Util.NewModelLine(uiapp, view.SketchPlane.GetPlane(), rm2, rm3);
+                ElementList1.Add(outlineLine);
                 t.Commit();
             }
 
@@ -160,10 +160,10 @@ namespace PELROLIN
             {
                 t.Start("Start");
 
-                Bar = Util.NewModelLine(uiapp, view.SketchPlane.GetPlane(), rm3, rm4);
-                ElementList1.Add(Bar);
-                Bar = Util.NewModelLine(uiapp, view.SketchPlane.GetPlane(), rm4, rm1);
-                ElementList1.Add(Bar);
+                outlineLine = Util.NewModelLine(uiapp, view.SketchPlane.GetPlane(), rm3, rm4);
+                ElementList1.Add(outlineLine);
+                outlineLine = Util.NewModelLine(uiapp, view.SketchPlane.GetPlane(), rm4, rm1);
+                ElementList1.Add(outlineLine);
                 t.Commit();
             }
 
@@ -288,17 +288,17 @@ namespace PELROLIN
 
             Util.DeleteElement(doc, RstLst);
 
-            FormCoilZone ch = new FormCoilZone();
-            ch.CoilLength = dst_to;
-            ch.ZoneCount = 1;
+            FormCoilZone zoneForm = new FormCoilZone();
+            zoneForm.CoilLength = dst_to;
+            zoneForm.ZoneCount = 1;
 
-            if (ch.ShowDialog() != DialogResult.OK)
+            if (zoneForm.ShowDialog() != DialogResult.OK)
             {
                 Util.DeleteElement(doc, ElementList1);
 
                 return false;
             }
-            yn = ch.ZoneCount;
+            yn = zoneForm.ZoneCount;
             OrgYn = yn;
 
             if (yn == 0 || yn == 1)
