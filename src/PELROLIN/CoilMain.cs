@@ -133,7 +133,7 @@ namespace PELROLIN
 
                 foreach (MEPSize size in seg.GetSizes())
                 {
-                    double sum3 = 0;
+                    double consumptionSum = 0;
                     foreach (Pipe p in pipes)
                     {
                         Parameter para_1140277 = p.get_Parameter(pBop_1140277);
@@ -146,7 +146,7 @@ namespace PELROLIN
                             // diameter equals the stored nominal value in internal feet.
                             if (NominalSize == size.NominalDiameter)
                             {
-                                sum3= sum3 + p.get_Parameter(pBop_1001375).AsDouble();
+                                consumptionSum= consumptionSum + p.get_Parameter(pBop_1001375).AsDouble();
                             }
                         }
                     }
