@@ -111,15 +111,15 @@ namespace PELROLIN
             }
 
             List<Element> ElementList1 = new List<Element>();
-            Element Bar;
+            Element outlineLine;
             // Each outline edge is committed in its own transaction so the user can see it while
             // picking the next corner. ElementList1 collects the edges so every cancel path can
             // delete them.
             using (Transaction t = new Transaction(doc))
             {
                 t.Start("Start");
-                Bar = Util.NewModelLine(uiapp, view.SketchPlane.GetPlane(), rm1, rm2);
-                ElementList1.Add(Bar);
+                outlineLine = Util.NewModelLine(uiapp, view.SketchPlane.GetPlane(), rm1, rm2);
+                ElementList1.Add(outlineLine);
                 t.Commit();
             }
 
@@ -139,8 +139,8 @@ namespace PELROLIN
             {
                 t.Start("Start");
 
-                Bar = Util.NewModelLine(uiapp, view.SketchPlane.GetPlane(), rm2, rm3);
-                ElementList1.Add(Bar);
+                outlineLine = Util.NewModelLine(uiapp, view.SketchPlane.GetPlane(), rm2, rm3);
+                ElementList1.Add(outlineLine);
                 t.Commit();
             }
 
@@ -160,10 +160,10 @@ namespace PELROLIN
             {
                 t.Start("Start");
 
-                Bar = Util.NewModelLine(uiapp, view.SketchPlane.GetPlane(), rm3, rm4);
-                ElementList1.Add(Bar);
-                Bar = Util.NewModelLine(uiapp, view.SketchPlane.GetPlane(), rm4, rm1);
-                ElementList1.Add(Bar);
+                outlineLine = Util.NewModelLine(uiapp, view.SketchPlane.GetPlane(), rm3, rm4);
+                ElementList1.Add(outlineLine);
+                outlineLine = Util.NewModelLine(uiapp, view.SketchPlane.GetPlane(), rm4, rm1);
+                ElementList1.Add(outlineLine);
                 t.Commit();
             }
 
@@ -288,17 +288,17 @@ namespace PELROLIN
 
             Util.DeleteElement(doc, RstLst);
 
-            FormCoilZone ch = new FormCoilZone();
-            ch.CoilLength = dst_to;
-            ch.ZoneCount = 1;
+            FormCoilZone zoneForm = new FormCoilZone();
+            zoneForm.CoilLength = dst_to;
+            zoneForm.ZoneCount = 1;
 
-            if (ch.ShowDialog() != DialogResult.OK)
+            if (zoneForm.ShowDialog() != DialogResult.OK)
             {
                 Util.DeleteElement(doc, ElementList1);
 
                 return false;
             }
-            yn = ch.ZoneCount;
+            yn = zoneForm.ZoneCount;
             OrgYn = yn;
 
             if (yn == 0 || yn == 1)
@@ -615,11 +615,11 @@ namespace PELROLIN
                 APP.Reverse();
 
 
-                Autodesk.Revit.DB.View ActiveDoc = doc.ActiveView;
+                Autodesk.Revit.DB.View activeView = doc.ActiveView;
 
                 for (int i = 0; i < APP.Count() - 1; i++)
                 {
-                    ModelCurve MdCur = Util.NewModelLine(uiapp, ActiveDoc.SketchPlane.GetPlane(), APP[i], APP[i + 1]);
+                    ModelCurve MdCur = Util.NewModelLine(uiapp, activeView.SketchPlane.GetPlane(), APP[i], APP[i + 1]);
 
                     dstUnd = APP[i].DistanceTo(APP[i + 1]);
                     dst = dst + dstUnd;
@@ -659,11 +659,11 @@ namespace PELROLIN
                 }
 
                 //END
-                Autodesk.Revit.DB.View ActiveDoc = doc.ActiveView;
+                Autodesk.Revit.DB.View activeView = doc.ActiveView;
 
                 for (int i = 0; i < APP.Count() - 1; i++)
                 {
-                    ModelCurve MdCur = Util.NewModelLine(uiapp, ActiveDoc.SketchPlane.GetPlane(), APP[i], APP[i + 1]);
+                    ModelCurve MdCur = Util.NewModelLine(uiapp, activeView.SketchPlane.GetPlane(), APP[i], APP[i + 1]);
 
                     dstUnd = APP[i].DistanceTo(APP[i + 1]);
                     dst = dst + dstUnd;
@@ -679,7 +679,7 @@ namespace PELROLIN
                 {
                     for (int i = 0; i < APP.Count() - 1; i++)
                     {
-                        ModelCurve MdCur = Util.NewModelLine(uiapp, ActiveDoc.SketchPlane.GetPlane(), APP[i], APP[i + 1]);
+                        ModelCurve MdCur = Util.NewModelLine(uiapp, activeView.SketchPlane.GetPlane(), APP[i], APP[i + 1]);
 
                         dstUnd = APP[i].DistanceTo(APP[i + 1]);
                         dst = dst + dstUnd;
@@ -770,15 +770,15 @@ namespace PELROLIN
             Ptsset.Add(Pt41);
             Ptsset.Add(Pt1234);
 
-            bool BrLst = true;
-            bool BrLst1 = true;
+            bool wideEnough = true;
+            bool keepLooping = true;
 
             double cnt = 4;
 
-            // The loop leaves only from the step-1 branch after BrLst has been cleared, and BrLst
+            // The loop leaves only from the step-1 branch after wideEnough has been cleared, and wideEnough
             // is only cleared when a span goes below three pitches. If spans never shrink, the
             // loop does not end.
-            while (BrLst1)
+            while (keepLooping)
             {
 
                 if (cnt == 4)
@@ -791,8 +791,8 @@ namespace PELROLIN
                     nRes = GetIntersectionPoint(drm1, drm4, curPt, Util.Polar(curPt, drm3, drm4, (OrgPtch)));
 
                     dst12 = curPt.DistanceTo(nRes);
-                    if (!BrLst)
-                        BrLst1 = false;
+                    if (!wideEnough)
+                        keepLooping = false;
                 }
                 else if ((cnt % 4) == 2)
                 {
@@ -845,14 +845,14 @@ namespace PELROLIN
                 {
                     if ((dst_NEW < OrgPtch * 3))
                     {
-                        BrLst = false;
+                        wideEnough = false;
                     }
                 }
                 if ((dst_NEW == dst23) || (dst_NEW < OrgPtch * 3))
                 {
                     if ((dst_NEW < OrgPtch * 3))
                     {
-                        BrLst = false;
+                        wideEnough = false;
                     }
                 }
 
@@ -949,8 +949,8 @@ namespace PELROLIN
             Ptsset.Add(Pt1234);
 
 
-            bool BrLst = true;
-            bool BrLst1 = true;
+            bool wideEnough = true;
+            bool keepLooping = true;
 
             int cnt = 4;
 
@@ -961,7 +961,7 @@ namespace PELROLIN
             orgRm3 = Pt12;
             orgRm4 = GetIntersectionPoint(pp2, pp1, Pt12, Util.Polar(Pt12, drm1, drm2, cdst));
 
-            while (BrLst1)
+            while (keepLooping)
             {
                 //첫 윈도우가 Clip으로 발생되는 현상 수정
                 if (cnt == 4)
@@ -973,8 +973,8 @@ namespace PELROLIN
                     nRes = GetIntersectionPoint(drm1, drm4, curPt, Util.Polar(curPt, drm3, drm4, (OrgPtch)));
 
                     dst12 = curPt.DistanceTo(nRes);
-                    if (!BrLst)
-                        BrLst1 = false;
+                    if (!wideEnough)
+                        keepLooping = false;
                 }
                 else if ((cnt % 4) == 2)
                 {
@@ -1019,14 +1019,14 @@ namespace PELROLIN
                 {
                     if ((dst_NEW < OrgPtch * 3) || dsChk < 0.01)
                     {
-                        BrLst = false;
+                        wideEnough = false;
                     }
                 }
                 if ((dst_NEW == dst23) || (dst_NEW < OrgPtch * 3))
                 {
                     if ((dst_NEW < OrgPtch * 3) || dsChk < 0.01)
                     {
-                        BrLst = false;
+                        wideEnough = false;
                     }
                 }
 
@@ -1198,11 +1198,11 @@ namespace PELROLIN
             {
                 t.Start("Start");
 
-                Autodesk.Revit.DB.View ActiveDoc = doc.ActiveView;
+                Autodesk.Revit.DB.View activeView = doc.ActiveView;
 
                 for (int i = 0; i < Elevation.Count() - 1; i++)
                 {
-                    ModelCurve MdCur = Util.NewModelLine(uiapp, ActiveDoc.SketchPlane.GetPlane(), Elevation.ElementAt(i), Elevation.ElementAt(i + 1));
+                    ModelCurve MdCur = Util.NewModelLine(uiapp, activeView.SketchPlane.GetPlane(), Elevation.ElementAt(i), Elevation.ElementAt(i + 1));
 
                     ReturnLst.Add(MdCur);
                 }
@@ -1236,11 +1236,11 @@ namespace PELROLIN
             {
                 t.Start("Start");
 
-                Autodesk.Revit.DB.View ActiveDoc = doc.ActiveView;
+                Autodesk.Revit.DB.View activeView = doc.ActiveView;
 
                 for (int i = 0; i < Elevation.Count() - 1; i++)
                 {
-                    ModelCurve MdCur = Util.NewModelLine(uiapp, ActiveDoc.SketchPlane.GetPlane(), Elevation.ElementAt(i), Elevation.ElementAt(i + 1));
+                    ModelCurve MdCur = Util.NewModelLine(uiapp, activeView.SketchPlane.GetPlane(), Elevation.ElementAt(i), Elevation.ElementAt(i + 1));
 
                     ReturnLst.Add(MdCur);
                 }
@@ -1254,7 +1254,7 @@ namespace PELROLIN
 
         public double EX1_VRT_PL_DRW(List<XYZ> APP, UIApplication uiapp, Document doc, List<Element> lst_elements)
         {
-            Autodesk.Revit.DB.View ActiveDoc = doc.ActiveView;
+            Autodesk.Revit.DB.View activeView = doc.ActiveView;
 
             double dst = 0.0, dstUnd = 0.0;
 
@@ -1264,7 +1264,7 @@ namespace PELROLIN
 
                 for (int i = 0; i < APP.Count() - 1; i++)
                 {
-                    Element MdCur = Util.NewModelLine(uiapp, ActiveDoc.SketchPlane.GetPlane(), APP[i], APP[i + 1]);
+                    Element MdCur = Util.NewModelLine(uiapp, activeView.SketchPlane.GetPlane(), APP[i], APP[i + 1]);
 
                     dstUnd = APP[i].DistanceTo(APP[i + 1]);
                     dst = dst + dstUnd;
@@ -1373,8 +1373,8 @@ namespace PELROLIN
 
                 #endregion
 
-                bool BrLst = true;
-                bool BrLst1 = true;
+                bool wideEnough = true;
+                bool keepLooping = true;
 
                 int cnt = 4;
 
@@ -1386,7 +1386,7 @@ namespace PELROLIN
                         ptch = OrgPtch;
                 }
 
-                while (BrLst1)
+                while (keepLooping)
                 {
 
                     if (cnt == 4)
@@ -1420,8 +1420,8 @@ namespace PELROLIN
 
                         // The stop flag is only acted on in the step-2 branch, so the spiral
                         // always finishes a full quarter turn before it leaves the loop.
-                        if (!BrLst)
-                            BrLst1 = false;
+                        if (!wideEnough)
+                            keepLooping = false;
                     }
                     else if ((cnt % 4) == 3)
                     {
@@ -1469,12 +1469,12 @@ namespace PELROLIN
                     if (Math.Abs(dsCch - Math.Floor(dsCch12)) < 0.0001 || (dsCch < Unit.FeetToMM(OrgPtch * 3)))
                     {
                         if (dsCch < Unit.FeetToMM((OrgPtch * 3)) || (Math.Abs(dsCch - Unit.FeetToMM(OrgPtch * 3))) < 0.01)
-                            BrLst = false;
+                            wideEnough = false;
                     }
                     else if (Math.Abs(dsCch - Math.Floor(dsCch23)) < 0.0001 || (dsCch < Unit.FeetToMM(OrgPtch * 3)))
                     {
                         if (dsCch < Unit.FeetToMM((OrgPtch * 3)) || (Math.Abs(dsCch - Unit.FeetToMM(OrgPtch * 3))) < 0.01)
-                            BrLst = false;
+                            wideEnough = false;
                     }
 
                     cnt = cnt + 1;

@@ -39,9 +39,9 @@ namespace PELROLIN
         /// count.
         /// </summary>
         double welNum = 0;
-        bool exFlg = true;
-        bool ExFlg1 = true;
-        bool ExFlg2 = true;
+        bool useOutAirZone = true;
+        bool pickingFirstSide = true;
+        bool pickingSecondSide = true;
 
         Document doc;
         UIDocument uidoc;
@@ -53,7 +53,7 @@ namespace PELROLIN
         /// </summary>
         public bool DrawTorCoil1(UIApplication uiapp, double coildst, double walldst, double walldst2, double totaldst, double outdst, double offset, double coilDia, PipeType CoilType, PipingSystemType CoilSysType)
         {
-            double dst_a = 0;
+            double zoneTotal = 0;
             uidoc = uiapp.ActiveUIDocument;            
             Autodesk.Revit.ApplicationServices.Application app = uiapp.Application;
             doc = uidoc.Document;
@@ -181,16 +181,16 @@ namespace PELROLIN
             }
 
             wyn = form.ZoneCount;
-            // dst_a keeps the original zone count, because wyn is counted down while zones are
+            // zoneTotal keeps the original zone count, because wyn is counted down while zones are
             // drawn.
-            dst_a = wyn;
+            zoneTotal = wyn;
 
             if (wyn == 1)
             {
                 // Single zone: the first picked outline side gets half pitch. Picking a
                 // non-outline element shows an error and the side is picked again. Esc on the
                 // first pick skips the outer-air question and draws with uniform spacing.
-                while (ExFlg1)
+                while (pickingFirstSide)
                 {
                     Reference pickedRef = null;
 
@@ -203,7 +203,7 @@ namespace PELROLIN
 
                     if (pickedRef == null)
                     {
-                        exFlg = false;
+                        useOutAirZone = false;
                         break;
                     }
 
@@ -212,25 +212,25 @@ namespace PELROLIN
                     {
                         pch12 = cdst*0.5;
                         FLG12 = true;
-                        ExFlg1 = false;
+                        pickingFirstSide = false;
                     }
                     else if (eml1.Id == emList[1].Id)
                     {
                         pch23 = cdst*0.5;
                         FLG23 = true;
-                        ExFlg1 = false;
+                        pickingFirstSide = false;
                     }
                     else if (eml1.Id == emList[2].Id)
                     {
                         pch34 = cdst*0.5;
                         FLG34 = true;
-                        ExFlg1 = false;
+                        pickingFirstSide = false;
                     }
                     else if (eml1.Id == emList[3].Id)
                     {
                         pch41 = cdst*0.5;
                         FLG41 = true;
-                        ExFlg1 = false;
+                        pickingFirstSide = false;
                     }
                     else
                     {
@@ -239,7 +239,7 @@ namespace PELROLIN
 
                     // A second side must also be chosen. Esc here deletes the outline and returns
                     // true without drawing a coil.
-                    while (ExFlg2)
+                    while (pickingSecondSide)
                     {
                         Reference pickedRef1 = null;
                         
@@ -261,25 +261,25 @@ namespace PELROLIN
                             {
                                 pch12 = cdst*0.5;
                                 FLG12 = true;
-                                ExFlg2 = false;
+                                pickingSecondSide = false;
                             }
                             else if (eml2.Id == emList[1].Id)
                             {
                                 pch23 = cdst*0.5;
                                 FLG23 = true;
-                                ExFlg2 = false;
+                                pickingSecondSide = false;
                             }
                             else if (eml2.Id == emList[2].Id)
                             {
                                 pch34 = cdst*0.5;
                                 FLG34 = true;
-                                ExFlg2 = false;
+                                pickingSecondSide = false;
                             }
                             else if (eml2.Id == emList[3].Id)
                             {
                                 pch41 = cdst*0.5;
                                 FLG41 = true;
-                                ExFlg2 = false;
+                                pickingSecondSide = false;
                             }
                             else
                             {
@@ -291,7 +291,7 @@ namespace PELROLIN
 
                 WELBENO.Utils.Util.DeleteElement(doc, emList);
 
-                if (exFlg == true)
+                if (useOutAirZone == true)
                 {
                     FormCoilOutAir coilOut = new FormCoilOutAir();
                     coilOut.OutAirCoilCnt = 2;
@@ -300,7 +300,7 @@ namespace PELROLIN
                     // the count, rounded down, and is used as the number of tight laps. Example: 5
                     // gives 2.
                     if (coilOut.OutAirCoilCnt / 2 == 0)
-                        exFlg = false;
+                        useOutAirZone = false;
                     welNum = coilOut.OutAirCoilCnt;
                 }
                 if (welNum != 0)
@@ -375,7 +375,7 @@ namespace PELROLIN
 
                 double ctcnt;
                 ctcnt = Math.Floor(Pt1.DistanceTo(pt2) / cdst);
-                if (dst_a == 2)
+                if (zoneTotal == 2)
                 {
                     
                     tvec3 = (Pt1 - Pt2).Normalize();
@@ -456,7 +456,7 @@ namespace PELROLIN
                         if (ctcnt % 2 == 1)
                             ctcnt--;
 
-                        if (dst_a > 3 && wyn == 2)
+                        if (zoneTotal > 3 && wyn == 2)
                         {
                             tvec1 = (trm1 - trm2).Normalize();
                             Pt1 = pt2 + tvec1 * (cdst * (ctcnt + 1));
@@ -542,7 +542,7 @@ namespace PELROLIN
                 return null;
             }
             double vcr, dd12, dd23, dd34, dd41;
-            double dummy1;
+            double shortSide;
             double eCnt1, numRem_d;
             double stPt_d, edPt_d, stPt_d1, edPt_d1, stPt_t, edPt_t, stPt_t1, edPt_t1;
             vcr = 0;
@@ -581,20 +581,20 @@ namespace PELROLIN
             m_vct = (rm33 - rm44).Normalize();
             b_vct = (rm44 - rm11).Normalize();
 
-            // dummy1 is the shorter side. The lap count is governed by how many pitch pairs fit
+            // shortSide is the shorter side. The lap count is governed by how many pitch pairs fit
             // across it.
             if (dd12 > dd23)
-                dummy1 = dd23;
+                shortSide = dd23;
             else
-                dummy1 = dd12;
+                shortSide = dd12;
 
 
             // All four walls flagged: reserve welNum tight laps on both sides of the short span,
-            // then add 4 corners per tight lap. Example: dummy1 2800, cdst 200, welNum 2 gives vcr
+            // then add 4 corners per tight lap. Example: shortSide 2800, cdst 200, welNum 2 gives vcr
             // = 2800 - 300*2 = 2200.
             if (FLG12 == true && FLG34 == true && FLG23 == true && FLG41 == true)
             {
-                vcr = dummy1 - (cdst * 0.5 * (welNum * 2 - 1)) * 2;
+                vcr = shortSide - (cdst * 0.5 * (welNum * 2 - 1)) * 2;
                 eCnt1 = Math.Floor(WELBENO.Utils.Unit.FeetToMM(vcr) / WELBENO.Utils.Unit.FeetToMM(cdst));
                 numRem_d = vcr - eCnt1 * cdst;
                 // If the leftover is less than twice the wall distance, one pitch is given back to
@@ -609,7 +609,7 @@ namespace PELROLIN
             }
             else if (FLG12 == true || FLG23 == true || FLG34 == true || FLG41 == true)
             {
-                vcr = dummy1 - (cdst * 0.5 * (welNum * 2 - 1));
+                vcr = shortSide - (cdst * 0.5 * (welNum * 2 - 1));
                 eCnt1 = Math.Floor(vcr / cdst);
                 numRem_d = vcr - eCnt1 * cdst;
                 if (wdst > numRem_d * 0.5)
@@ -621,12 +621,12 @@ namespace PELROLIN
             }
             else
             {
-                eCnt1 = Math.Floor(dummy1 / cdst);
-                numRem_d = dummy1 - eCnt1 * cdst;
+                eCnt1 = Math.Floor(shortSide / cdst);
+                numRem_d = shortSide - eCnt1 * cdst;
                 if (wdst > numRem_d * 0.5)
                 {
                     eCnt1--;
-                    numRem_d = dummy1 - eCnt1 * cdst;
+                    numRem_d = shortSide - eCnt1 * cdst;
                 }
             }
 
@@ -933,25 +933,25 @@ namespace PELROLIN
             }
 
 
-            var dst11 = retList.Last();
-            var dst12 = retList[retList.Count() - 2];
-            var dst13 = retList[retList.Count() - 3];
-            var dst21 = retList1.Last();
-            var dst22 = retList1[retList1.Count() - 2];
-            var dst23 = retList1[retList1.Count() - 3];
-            var dst1 = dst11.DistanceTo(dst12);
-            var dst2 = dst12.DistanceTo(dst13);
-            dst11 = retList.Last();
-            dst12 = retList[retList.Count() - 2];
-            dst13 = retList[retList.Count() - 3];
-            dst21 = retList1.Last();
-            dst22 = retList1[retList1.Count() - 2];
-            dst23 = retList1[retList1.Count() - 3];
+            var outerLast = retList.Last();
+            var outerPrev = retList[retList.Count() - 2];
+            var outerPrev2 = retList[retList.Count() - 3];
+            var innerLast = retList1.Last();
+            var innerPrev = retList1[retList1.Count() - 2];
+            var innerPrev2 = retList1[retList1.Count() - 3];
+            var dst1 = outerLast.DistanceTo(outerPrev);
+            var dst2 = outerPrev.DistanceTo(outerPrev2);
+            outerLast = retList.Last();
+            outerPrev = retList[retList.Count() - 2];
+            outerPrev2 = retList[retList.Count() - 3];
+            innerLast = retList1.Last();
+            innerPrev = retList1[retList1.Count() - 2];
+            innerPrev2 = retList1[retList1.Count() - 3];
             // The last corner of each spiral is moved to (leg length + cdst) / 2 from the previous
             // corner, and the two spirals are joined there. Example: a 3000 leg with cdst 200
             // gives 1600. The ends then sit one pitch apart around the centre.
-            var pt1 = WELBENO.Utils.Util.Polar(dst12, dst12, dst11, (dst11.DistanceTo(dst12) + cdst) / 2);
-            var pt2 = WELBENO.Utils.Util.Polar(dst22, dst22, dst21, (dst21.DistanceTo(dst22) + cdst) / 2);
+            var pt1 = WELBENO.Utils.Util.Polar(outerPrev, outerPrev, outerLast, (outerLast.DistanceTo(outerPrev) + cdst) / 2);
+            var pt2 = WELBENO.Utils.Util.Polar(innerPrev, innerPrev, innerLast, (innerLast.DistanceTo(innerPrev) + cdst) / 2);
             retList.RemoveAt(retList.Count() - 1);
             retList.Add(pt1);
             retList1.RemoveAt(retList1.Count() - 1);
@@ -1024,11 +1024,11 @@ namespace PELROLIN
             m_vct = (rm33 - rm44).Normalize();
             b_vct = (rm44 - rm11).Normalize();
 
-            double dummyD;
+            double shortSide;
             if (rm1 > rm2)
-                dummyD = rm2;
+                shortSide = rm2;
             else
-                dummyD = rm1;
+                shortSide = rm1;
             double eCnt;
             double numRem_d, numRem_t;
             double stPt_d, stPt_t, edPt_d, edPt_t;
@@ -1428,9 +1428,9 @@ namespace PELROLIN
         /// </summary>
         public double FeetToMM(XYZ spt, XYZ ept)
         {
-            double feet = 0;
-            feet = Math.Round(WELBENO.Utils.Unit.FeetToMM(spt.DistanceTo(ept)), 4);
-            return feet;
+            double mm = 0;
+            mm = Math.Round(WELBENO.Utils.Unit.FeetToMM(spt.DistanceTo(ept)), 4);
+            return mm;
         }
 
         /// <summary>
