@@ -148,23 +148,23 @@ namespace PELROLIN.Revit.Tools.Utils
         /// </summary>
         public Connector GetClosestConnector(XYZ pt) // Source Element
         {
-            ConnectorManager mepCurveConnMgr = null;
-            GetConnectorManager(_Element, ref mepCurveConnMgr);
+            ConnectorManager connMgr = null;
+            GetConnectorManager(_Element, ref connMgr);
 
-            if (mepCurveConnMgr == null) { return null; }
+            if (connMgr == null) { return null; }
 
             double minDist = Double.MaxValue;
-            Connector closetConnector = null;
+            Connector closestConnector = null;
             double dist = 0;
-            if (mepCurveConnMgr != null)
+            if (connMgr != null)
             {
-                foreach (Connector con_i in mepCurveConnMgr.Connectors)
+                foreach (Connector con_i in connMgr.Connectors)
                 {
                     dist = pt.DistanceTo(con_i.Origin);
-                    if (dist < minDist) { closetConnector = con_i; minDist = dist; }
+                    if (dist < minDist) { closestConnector = con_i; minDist = dist; }
                 }
             }
-            return closetConnector;
+            return closestConnector;
         }
         /// <summary>
         /// Sizes stay at their previous values, 0 for a new object, for any type not listed here.
@@ -201,8 +201,8 @@ namespace PELROLIN.Revit.Tools.Utils
             if (ElementType == typeof(FamilyInstance))
             {
                 var _familyInstance = _Element as FamilyInstance;
-                var Line = (_familyInstance.Location as LocationCurve).Curve as Autodesk.Revit.DB.Line;
-                XYZ midpoint = Util.Midpoint(Line.GetEndPoint(0), Line.GetEndPoint(1));
+                var instanceLine = (_familyInstance.Location as LocationCurve).Curve as Autodesk.Revit.DB.Line;
+                XYZ midpoint = Util.Midpoint(instanceLine.GetEndPoint(0), instanceLine.GetEndPoint(1));
                 // Create vertical face list as width
                 // Create horizontal face list as height
                 var verticalFaceList = new List<PlanarFace>();
@@ -299,12 +299,12 @@ namespace PELROLIN.Revit.Tools.Utils
                     if (cat.Id.IntegerValue.Equals((int)BuiltInCategory.OST_StructuralFraming))
                     {
                         var normDir = Line.Direction.Normalize();
-                        var wVec = XYZ.BasisZ;
-                        var hVec = normDir.CrossProduct(wVec);
-                        var pw = sPt + hVec * w;
-                        var mw = sPt - hVec * w;
-                        var ph = sPt + wVec * h;
-                        var mh = sPt - wVec * h;
+                        var heightDir = XYZ.BasisZ;
+                        var widthDir = normDir.CrossProduct(heightDir);
+                        var pw = sPt + widthDir * w;
+                        var mw = sPt - widthDir * w;
+                        var ph = sPt + heightDir * h;
+                        var mh = sPt - heightDir * h;
                         LineLeft = Line.CreateBound(mw, mw + normDir * Line.Length);
                         LineRight = Line.CreateBound(pw, pw + normDir * Line.Length);
                         LineTop = Line.CreateBound(ph, ph + normDir * Line.Length);
