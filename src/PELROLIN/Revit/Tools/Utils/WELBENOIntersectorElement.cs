@@ -73,32 +73,27 @@ namespace PELROLIN.Revit.Tools.Utils
             if (ElementType == typeof(Duct))
             {
                 Duct duct = _Element as Duct;
-                Line ductLine = (duct.Location as LocationCurve).Curve as Line;
-                return ductLine;
+                return (duct.Location as LocationCurve).Curve as Line;
             }
             if (ElementType == typeof(Pipe))
             {
                 Pipe pipe = _Element as Pipe;
-                Line pipeLine = (pipe.Location as LocationCurve).Curve as Line;
-                return pipeLine;
+                return (pipe.Location as LocationCurve).Curve as Line;
             }
             if (ElementType == typeof(Conduit))
             {
                 Conduit conduit = _Element as Conduit;
-                Line conduitLine = (conduit.Location as LocationCurve).Curve as Line;
-                return conduitLine;
+                return (conduit.Location as LocationCurve).Curve as Line;
             }
             if (ElementType == typeof(CableTray))
             {
                 CableTray cableTray = _Element as CableTray;
-                Line cableTrayLine = (cableTray.Location as LocationCurve).Curve as Line;
-                return cableTrayLine;
+                return (cableTray.Location as LocationCurve).Curve as Line;
             }
             if (ElementType == typeof(FamilyInstance))
             {
                 var fi = _Element as FamilyInstance;
-                var FamilyInstanceLine = (fi.Location as LocationCurve).Curve as Line;
-                return FamilyInstanceLine;
+                return (fi.Location as LocationCurve).Curve as Line;
             }
             return null;
         }
