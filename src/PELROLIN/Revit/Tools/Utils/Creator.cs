@@ -112,9 +112,9 @@ namespace PELROLIN.Revit.Tools.Utils
 
                 // The first allowed line style whose category id matches is applied; if none
                 // matches, the default style stays.
-                foreach (ElementId graphicsStyleIds in graphicStyleIds)
+                foreach (ElementId graphicsStyleId in graphicStyleIds)
                 {
-                    Element element = document.GetElement(graphicsStyleIds);
+                    Element element = document.GetElement(graphicsStyleId);
 
                     GraphicsStyle gStyle = element as GraphicsStyle;
 
