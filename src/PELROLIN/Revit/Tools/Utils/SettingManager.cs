@@ -8,7 +8,7 @@ namespace PELROLIN.Revit.Tools.Utils
     public class SettingManager
     {
 
-        private static string Init()
+        private static string DefaultSettingFilePath()
         {
             // The settings file sits next to the add-in assembly.
             return Path.Combine(Path.GetDirectoryName(typeof(SettingManager).Assembly.Location), "Setting.json");
@@ -18,7 +18,7 @@ namespace PELROLIN.Revit.Tools.Utils
         {
             if (configFileName == "")
             {
-                configFileName = Init();
+                configFileName = DefaultSettingFilePath();
             }
             if (!File.Exists(configFileName))
             {
