@@ -107,7 +107,6 @@ namespace PELROLIN.Revit.Tools.AvoidObstruction
                         Element eFrom = m_rvtDoc.GetElement(rFrom.ElementId);
                         if (eFrom != null)
                         {
-                            Document doc = m_rvtDoc;
                             // In link mode only references whose host element is a
                             // RevitLinkInstance are kept, and host-model picks are dropped.
                             // ElementId names the instance, and LinkedElementId names the element
@@ -210,8 +209,8 @@ namespace PELROLIN.Revit.Tools.AvoidObstruction
                 {
                     // The multi-select path has no duplicate check. A cancel here lands in the
                     // outer catch, which shows its message, and no resolve runs.
-                    IList<Reference> ElementListFrom1 = m_rvtUIDoc.Selection.PickObjects(ObjectType.Element, new AvoidObstructionSelectionFilter(filterTypesAvoid), Properties.Resources.SelectAvoidanceElement);
-                    foreach(var item in ElementListFrom1)
+                    IList<Reference> pickedReferences = m_rvtUIDoc.Selection.PickObjects(ObjectType.Element, new AvoidObstructionSelectionFilter(filterTypesAvoid), Properties.Resources.SelectAvoidanceElement);
+                    foreach(var item in pickedReferences)
                         ElementListFrom.Add(item);
 
                     if (ElementListFrom != null)
