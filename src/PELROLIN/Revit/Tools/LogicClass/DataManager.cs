@@ -309,7 +309,7 @@ namespace PELROLIN.Revit.Tools.LogicClass
         {
             // This instance is replaced by the deserialized one below; the new() constraint is
             // what allows creating it.
-            TClass obj = System.Activator.CreateInstance<TClass>();
+            TClass result = System.Activator.CreateInstance<TClass>();
             // Remove Type Tag
 
             xml = RemoveTypeTagFromXml(xml);
@@ -317,9 +317,9 @@ namespace PELROLIN.Revit.Tools.LogicClass
             XmlSerializer serializer = new XmlSerializer(typeof(TClass));
             using (TextReader tr = new StringReader(xml))
             {
-                obj = (TClass)serializer.Deserialize(tr);
+                result = (TClass)serializer.Deserialize(tr);
             }
-            return obj;
+            return result;
         }
 
         /// <summary>
