@@ -76,8 +76,8 @@ namespace PELROLIN
 
                         double tc = Util.PointZ0(s).DistanceTo(hit);
                         XYZ c = s + (e - s) * (tc / planLen);
-                        double g = Util.PointZ0(os).DistanceTo(hit) / Util.PointZ0(os).DistanceTo(Util.PointZ0(oe));
-                        double zObs = os.Z + (oe.Z - os.Z) * g;
+                        double obsFraction = Util.PointZ0(os).DistanceTo(hit) / Util.PointZ0(os).DistanceTo(Util.PointZ0(oe));
+                        double zObs = os.Z + (oe.Z - os.Z) * obsFraction;
                         double need = (obs.Height + av.Height) / 2 + clear;
                         if (Math.Abs(c.Z - zObs) >= need) continue; // already clear of it
                         XYZ dz = new XYZ(0, 0, (up ? zObs + need : zObs - need) - c.Z);
