@@ -227,8 +227,8 @@ namespace PELROLIN.Revit.Tools.Cmd.ColorSort
                     }
                 }
 
-                List<double> dc = new List<double> { };
-                List<string> dcs = new List<string> { };
+                List<double> numericValues = new List<double> { };
+                List<string> levelNames = new List<string> { };
 
                 foreach (var v in svList) {
 
@@ -244,24 +244,24 @@ namespace PELROLIN.Revit.Tools.Cmd.ColorSort
                         // and ids and integers are whole numbers, so their text parses as Int32.
                         // For example, a rounded 1200 has the text "1200".
                         double value = Convert.ToInt32(v.ValueToShow);
-                        dc.Add(value);
+                        numericValues.Add(value);
                     }
                     else if (this.selParam == "참조 레벨" || selParam == "Reference Level")
                     {
-                        dcs.Add(v.ValueToShow);
+                        levelNames.Add(v.ValueToShow);
                     }
                 }
 
                 // With a numeric sort, 900 comes before 1200. A text sort would put "1200" first.
-                dc.Sort((a, b) => a.CompareTo(b));
+                numericValues.Sort((a, b) => a.CompareTo(b));
 
                 svList.Clear();
 
                 // If any numeric values were found, only those are shown. Level names are shown
                 // only when no value was numeric, and they keep their collection order.
-                if (dc.Count() != 0)
+                if (numericValues.Count() != 0)
                 {
-                    foreach (var v in dc)
+                    foreach (var v in numericValues)
                     {
                         string value = v.ToString();
                         ShowValue sortValue = new ShowValue();
@@ -269,9 +269,9 @@ namespace PELROLIN.Revit.Tools.Cmd.ColorSort
                         svList.Add(sortValue);
                     }
                 }
-                else if (dcs.Count() != 0)
+                else if (levelNames.Count() != 0)
                 {
-                    foreach (var v in dcs)
+                    foreach (var v in levelNames)
                     {
                         ShowValue sortValue = new ShowValue();
                         sortValue.ValueToShow = v;
@@ -319,15 +319,15 @@ namespace PELROLIN.Revit.Tools.Cmd.ColorSort
                 {
                     if (this.dgv_SelectColorByRange.Rows[i].Cells[2].Value != null)
                     {
-                        var value1 = this.dgv_SelectColorByRange.Rows[i].Cells[2].Value.ToString();
+                        var upperBound = this.dgv_SelectColorByRange.Rows[i].Cells[2].Value.ToString();
                         // The next row's lower bound becomes this row's upper bound plus one. For
                         // example, an upper bound of 1000 gives the next row 1001. This applies
                         // only where the next row already has a lower bound.
-                        var ddV = Convert.ToDouble(value1) + 1;
+                        var nextLowerBound = Convert.ToDouble(upperBound) + 1;
 
                         if (this.dgv_SelectColorByRange.Rows[i + 1].Cells[1].Value != null)
                         {
-                            this.dgv_SelectColorByRange.Rows[i + 1].Cells[1].Value = ddV;
+                            this.dgv_SelectColorByRange.Rows[i + 1].Cells[1].Value = nextLowerBound;
                         }
                     }
                 }
@@ -340,7 +340,7 @@ namespace PELROLIN.Revit.Tools.Cmd.ColorSort
 
         public IList<Element> ElemListBySelCat(Document doc)
         {
-            IList<Element> elem = new List<Element>();
+            IList<Element> elems = new List<Element>();
 
             // There is no break, so the last category with a matching name wins. If nothing
             // matches, the list stays empty.
@@ -351,10 +351,10 @@ namespace PELROLIN.Revit.Tools.Cmd.ColorSort
                     ElementCategoryFilter categoryFilter = new ElementCategoryFilter(category.Id);
                     FilteredElementCollector collector = new FilteredElementCollector(doc);
 
-                    elem= collector.WherePasses(categoryFilter).WhereElementIsNotElementType().ToElements();
+                    elems= collector.WherePasses(categoryFilter).WhereElementIsNotElementType().ToElements();
                 }
             }
-            return elem;
+            return elems;
         }
 
         //파라메터값을 구해서 리턴
@@ -631,22 +631,22 @@ namespace PELROLIN.Revit.Tools.Cmd.ColorSort
             }
             else
             {
-                OpenFileDialog sfd = new OpenFileDialog();
+                OpenFileDialog ofd = new OpenFileDialog();
 
-                sfd.Filter = "kins|*.kins";
-                sfd.Title = "Save an kins File";
+                ofd.Filter = "kins|*.kins";
+                ofd.Title = "Save an kins File";
 
-                if (sfd.ShowDialog() == DialogResult.OK)
+                if (ofd.ShowDialog() == DialogResult.OK)
                 {
-                    if (sfd.FileName != "")
+                    if (ofd.FileName != "")
                     {
                         
                     }
                 }
                 // FileName stays empty when the dialog is cancelled, so nothing is loaded.
-                if (sfd.FileName != "")
+                if (ofd.FileName != "")
                 {
-                    this.open(sfd.FileName);
+                    this.open(ofd.FileName);
 
                     if (ValueOrRange)
                     {                                                                     
@@ -709,14 +709,14 @@ namespace PELROLIN.Revit.Tools.Cmd.ColorSort
                             break;
                         }
                         
-                        bool isAdd = true;
+                        bool noneAdded = true;
                         foreach (var t_Range in this.tbldt.m_table_Range)
                         {
                             SelectColorByRange scr = new SelectColorByRange();
 
                             // An entry with Down equal to Up stops the read and opens the range
                             // grid for editing, so later entries are ignored. If that entry comes
-                            // first, isAdd stays true and nothing is rebound.
+                            // first, noneAdded stays true and nothing is rebound.
                             if (t_Range.Down == t_Range.Up)
                             {
                                 this.dgv_SelectColorByRange.AllowUserToAddRows = true;
@@ -725,7 +725,7 @@ namespace PELROLIN.Revit.Tools.Cmd.ColorSort
                                 break;
                             }
 
-                            isAdd = false;
+                            noneAdded = false;
                             scr.Down = t_Range.Down;
                             scr.Up = t_Range.Up;
                             scr.SelCol = t_Range.SelCol;
@@ -734,7 +734,7 @@ namespace PELROLIN.Revit.Tools.Cmd.ColorSort
                             
                         }
 
-                        if (!isAdd)
+                        if (!noneAdded)
                         {
                             this.selectColorByRangeBindingSource.ResetBindings(true);
                             // The grid is bound straight to scrList here, replacing the binding
