@@ -859,8 +859,8 @@ namespace PELROLIN.Revit.Tools.Cmd.ColorSort
                             {
                                 SelectColorByRange scr = new SelectColorByRange();
 
-                                double d = (double)tabledt.Down;
-                                double u = (double)tabledt.Up;
+                                double d = tabledt.Down;
+                                double u = tabledt.Up;
                                 Color sc = tabledt.SelCol;
 
                                 scr.Down = d;
