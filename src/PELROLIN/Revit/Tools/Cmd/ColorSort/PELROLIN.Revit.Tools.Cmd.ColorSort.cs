@@ -441,11 +441,11 @@ namespace PELROLIN.Revit.Tools.Cmd.ColorSort
             if (lv_ColorDesignation.SelectedItems.Count != 0)
             {
                 // Only the first selected row is colored.
-                Color Rand_Col = SelColor();
-                lv_ColorDesignation.SelectedItems[0].BackColor = Rand_Col;
+                Color pickedCol = SelColor();
+                lv_ColorDesignation.SelectedItems[0].BackColor = pickedCol;
                 // Text turns black only above 130, so pure red (125) and mid gray (128) get white
                 // text.
-                lv_ColorDesignation.SelectedItems[0].ForeColor = (PerceivedBrightness(Rand_Col) > 130 ? Color.Black : Color.White);
+                lv_ColorDesignation.SelectedItems[0].ForeColor = (PerceivedBrightness(pickedCol) > 130 ? Color.Black : Color.White);
             }
         }
 
@@ -679,11 +679,11 @@ namespace PELROLIN.Revit.Tools.Cmd.ColorSort
 
                 dic.Clear();
 
-                Dictionary<string, List<ParamValueAndColor>> dic2 = new Dictionary<string, List<ParamValueAndColor>>();
-                dic2.Add(pc.ParameterName, paramValueAndColorList);
+                Dictionary<string, List<ParamValueAndColor>> colorRowsByParam = new Dictionary<string, List<ParamValueAndColor>>();
+                colorRowsByParam.Add(pc.ParameterName, paramValueAndColorList);
                 // The key is the list of element names of the selected category. The inner map
                 // links the parameter name to its value-and-color rows.
-                dic.Add(values, dic2);
+                dic.Add(values, colorRowsByParam);
             }
 
             else if (rb_Range.Checked)
