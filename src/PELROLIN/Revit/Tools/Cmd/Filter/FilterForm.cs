@@ -32,7 +32,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Filter
         public Frame filterData = new Frame("first");
         public List<Data> lst_Data = new List<Data>();
 
-        private Frame lastdt;
+        private Frame lastRuleFrame;
 
         string selCat = null;
         List<Bundle> lst_Bundle = new List<Bundle>();
@@ -113,9 +113,9 @@ namespace PELROLIN.Revit.Tools.Cmd.Filter
                 grd_ParameterData();
             }
 
-            if(lastdt != null)
+            if(lastRuleFrame != null)
             {   
-                lastdt.data.category = (grd_Category.CurrentRow.DataBoundItem as CategoryInfo).Name;
+                lastRuleFrame.data.category = (grd_Category.CurrentRow.DataBoundItem as CategoryInfo).Name;
             }
         }
 
@@ -214,7 +214,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Filter
         /// </summary>
         public Object GetParameterValue(Parameter parameter)
         {   
-            Object obj = null; 
+            Object parameterValue = null; 
             if (parameter != null)
             {
                 switch (parameter.StorageType)
@@ -222,27 +222,27 @@ namespace PELROLIN.Revit.Tools.Cmd.Filter
                     case StorageType.Double:
                         // Lengths are stored in feet and shown as whole millimetres, for example
                         // 3.2808 ft becomes 1000.
-                        obj = Math.Round(WELBENO.Utils.Unit.FeetToMM(parameter.AsDouble()));
+                        parameterValue = Math.Round(WELBENO.Utils.Unit.FeetToMM(parameter.AsDouble()));
                         break;
                     case StorageType.ElementId:
                         // The reference level is shown by its display text; other element ids are
                         // shown as their integer value.
                         if (parameter.Definition.Name == "참조 레벨" || parameter.Definition.Name == "Reference Level")
                         {
-                            obj = parameter.AsValueString();
+                            parameterValue = parameter.AsValueString();
                         }
                         else
-                            obj = parameter.AsElementId().IntegerValue;
+                            parameterValue = parameter.AsElementId().IntegerValue;
                         break;
                     case StorageType.String:
-                        obj = parameter.AsString();
+                        parameterValue = parameter.AsString();
                         break;
                     case StorageType.Integer:
-                        obj = parameter.AsInteger();
+                        parameterValue = parameter.AsInteger();
                         break;
                 }
             }
-            return obj;
+            return parameterValue;
         }
 
         public void SetValue()
@@ -287,8 +287,8 @@ namespace PELROLIN.Revit.Tools.Cmd.Filter
                     }
 
                 }
-                List<double> pList = new List<double>();
-                List<string> sList = new List<string>();
+                List<double> numericValues = new List<double>();
+                List<string> levelNames = new List<string>();
                 foreach (ShowValue svl in svList)
                 {
                     // Every parameter except the reference level is treated as numeric here, so
@@ -296,20 +296,20 @@ namespace PELROLIN.Revit.Tools.Cmd.Filter
                     if (selParam != "참조 레벨" && selParam != "Reference Level")
                     {
                         int a = Convert.ToInt32(svl.ValueToShow);
-                        pList.Add(a);
+                        numericValues.Add(a);
                     }
                     else if (selParam == "참조 레벨" || selParam == "Reference Level")
                     {
-                        sList.Add(svl.ValueToShow);
+                        levelNames.Add(svl.ValueToShow);
                     }
                 }
                 // Numbers are sorted numerically, so 300, 900, 1200 stay in that order instead of
                 // the text order "1200", "300", "900".
-                pList.Sort((a, b) => a.CompareTo(b));
+                numericValues.Sort((a, b) => a.CompareTo(b));
                 svList.Clear();
-                if (pList.Count() != 0)
+                if (numericValues.Count() != 0)
                 {
-                    foreach (double i in pList)
+                    foreach (double i in numericValues)
                     {
                         string i_str = i.ToString();
                         ShowValue sv = new ShowValue();
@@ -317,9 +317,9 @@ namespace PELROLIN.Revit.Tools.Cmd.Filter
                         svList.Add(sv);
                     }
                 }
-                else if (sList.Count() != 0)
+                else if (levelNames.Count() != 0)
                 {
-                    foreach (string i in sList)
+                    foreach (string i in levelNames)
                     {
                         ShowValue sv = new ShowValue();
                         sv.ValueToShow = i;
@@ -365,11 +365,11 @@ namespace PELROLIN.Revit.Tools.Cmd.Filter
             selParam = grd_Parameter.Rows[grd_Parameter.CurrentRow.Index].Cells[0].Value.ToString();
             SetValue();
 
-            if (lastdt != null)
+            if (lastRuleFrame != null)
             {
-                (lastdt.ctrl as UserControlValue).cb_Values.DataSource = null;
-                (lastdt.ctrl as UserControlValue).cb_Values.DataSource = svStrList;
-                lastdt.data.parameter = (grd_Parameter.CurrentRow.DataBoundItem as ParameterInfo).Name;
+                (lastRuleFrame.ctrl as UserControlValue).cb_Values.DataSource = null;
+                (lastRuleFrame.ctrl as UserControlValue).cb_Values.DataSource = svStrList;
+                lastRuleFrame.data.parameter = (grd_Parameter.CurrentRow.DataBoundItem as ParameterInfo).Name;
             }
             
         }
@@ -423,8 +423,8 @@ namespace PELROLIN.Revit.Tools.Cmd.Filter
             filterData.UpdateIdx(ref newRow);
 
             //Set All Idx Variable to correct index;
-            List<Frame> flist2 = new List<Frame>();
-            filterData.FlattenTreeRecursive(filterData, flist2);
+            List<Frame> allFrames = new List<Frame>();
+            filterData.FlattenTreeRecursive(filterData, allFrames);
 
 
             // Every remaining control is moved to the row index of its node, which keeps the panel
@@ -491,8 +491,8 @@ namespace PELROLIN.Revit.Tools.Cmd.Filter
             filterData.UpdateIdx(ref newRow);
              
             //Set All Idx Variable to correct index;
-            List<Frame> flist2 = new List<Frame>();
-            filterData.FlattenTreeRecursive(filterData, flist2);
+            List<Frame> allFrames = new List<Frame>();
+            filterData.FlattenTreeRecursive(filterData, allFrames);
 
 
             for (int i = 1; i < tablePanel1.Controls.Count; i++)
@@ -536,8 +536,8 @@ namespace PELROLIN.Revit.Tools.Cmd.Filter
                 {                    
                     double output;
                     // Rule values must parse as numbers to be usable as a filter condition.
-                    bool ret = double.TryParse(item.data.value, out output);
-                    if(ret == true)
+                    bool isNumber = double.TryParse(item.data.value, out output);
+                    if(isNumber == true)
 					{
                         sBundle.data.Add(item.data);
                     }
@@ -597,10 +597,10 @@ namespace PELROLIN.Revit.Tools.Cmd.Filter
 
             // A new set is not a rule row, so later parameter clicks no longer target the last
             // added rule.
-            lastdt = null;
+            lastRuleFrame = null;
             //Set All Idx Variable to correct index;
-            List<Frame> flist2 = new List<Frame>();
-            filterData.FlattenTreeRecursive(filterData, flist2);
+            List<Frame> allFrames = new List<Frame>();
+            filterData.FlattenTreeRecursive(filterData, allFrames);
 
            
             for(int i = 1; i < tablePanel1.Controls.Count; i++)
@@ -642,7 +642,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Filter
             filterData.findNode(add.uuidString).ctrl = add;
             if (add.cb_Values.SelectedItem != null) filterData.findNode(add.uuidString).data.value = add.cb_Values.SelectedItem.ToString();
             // The new rule becomes the target of later category and parameter clicks.
-            lastdt = filterData.findNode(add.uuidString);
+            lastRuleFrame = filterData.findNode(add.uuidString);
             if (grd_Parameter.CurrentRow != null)
             {
                 filterData.findNode(add.uuidString).data.category = (grd_Category.CurrentRow.DataBoundItem as CategoryInfo).Name;
@@ -655,8 +655,8 @@ namespace PELROLIN.Revit.Tools.Cmd.Filter
             //Set All Idx Variable to correct index;
             TablePanelRow row = new TablePanelRow(tablePanel1.Rows.First().Style, 50, true);
             tablePanel1.Rows.Add(row);           
-            List<Frame> flist2 = new List<Frame>();
-            filterData.FlattenTreeRecursive(filterData, flist2);
+            List<Frame> allFrames = new List<Frame>();
+            filterData.FlattenTreeRecursive(filterData, allFrames);
             
             for (int i = 1; i < tablePanel1.Controls.Count; i++)
             {
@@ -705,7 +705,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Filter
             filterData.findNode(add.uuidString).ctrl = add;
             filterData.findNode(add.uuidString).data.logical = add.cb_Logic.SelectedIndex;
 
-            lastdt = null;
+            lastRuleFrame = null;
             this.tablePanel1.SetCell(add, this.tablePanel1.Rows.Count - 1, 0);//최신
         }
 
@@ -731,7 +731,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Filter
             filterData.findNode("first").AddChild(new Frame(add.uuidString));
             filterData.findNode(add.uuidString).ctrl = add;
             // Later parameter clicks refill this rule's value list and record the parameter on it.
-            lastdt = filterData.findNode(add.uuidString);
+            lastRuleFrame = filterData.findNode(add.uuidString);
             if(add.cb_Values.SelectedItem != null) filterData.findNode(add.uuidString).data.value = add.cb_Values.SelectedItem.ToString();
             filterData.findNode(add.uuidString).data.category = (grd_Category.CurrentRow.DataBoundItem as CategoryInfo).Name;
             filterData.findNode(add.uuidString).data.parameter = (grd_Parameter.CurrentRow.DataBoundItem as ParameterInfo).Name;
@@ -860,10 +860,10 @@ namespace PELROLIN.Revit.Tools.Cmd.Filter
                 if (sfd.FileName != "")
                 {
 
-                    var Config_dic = WELBENO.Utils.Util.GetPELROLINLibraryFolder(@"Libraries\Filter");
-                    var Config_Path = System.IO.Path.Combine(Config_dic, "settings.ftr");
+                    var libFolder = WELBENO.Utils.Util.GetPELROLINLibraryFolder(@"Libraries\Filter");
+                    var Config_Path = System.IO.Path.Combine(libFolder, "settings.ftr");
 
-                    System.IO.DirectoryInfo di = new System.IO.DirectoryInfo(Config_dic);
+                    System.IO.DirectoryInfo di = new System.IO.DirectoryInfo(libFolder);
                     // The library folder is created when it does not exist yet.
                     if (!di.Exists)
                     {
