@@ -131,8 +131,8 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
             else
             {
                 // 이전 데이터 처리
-                List<DataStorage> a = new List<DataStorage>();
-                List<DataStorage> b = new List<DataStorage>();
+                List<DataStorage> stalePipeRows = new List<DataStorage>();
+                List<DataStorage> staleDuctRows = new List<DataStorage>();
                 // 삭제 대상 추가
                 foreach (KeyValuePair<string, Dictionary<string, List<DataStorage>>> table in PipeData.GetTable())
                 {
@@ -143,7 +143,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
                     {
                         if (pipeCollection.Find(x => x.Name == row.strType) == null)
                         {
-                            if (a.Find(x => x.strType == row.strType) == null) a.Add(row);
+                            if (stalePipeRows.Find(x => x.strType == row.strType) == null) stalePipeRows.Add(row);
                         }
                     }
                 }
@@ -153,14 +153,14 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
                     {
                         if (ductCollection.Find(x => x.Name == row.strType) == null)
                         {
-                            if (b.Find(x => x.strType == row.strType) == null) b.Add(row);
+                            if (staleDuctRows.Find(x => x.strType == row.strType) == null) staleDuctRows.Add(row);
                         }
                     }
                 }
 
                 // Stale type names are removed from every category, not only from the one they
                 // were found in.
-                foreach (DataStorage pipe in a)
+                foreach (DataStorage pipe in stalePipeRows)
                 {
                     foreach (KeyValuePair<string, Dictionary<string, List<DataStorage>>> site in PipeData.GetTable())
                     {
@@ -168,17 +168,17 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
                     }
                 }
                 // This does the same for duct rows, with false selecting the duct table.
-                foreach (DataStorage pipe in b)
+                foreach (DataStorage duct in staleDuctRows)
                 {
                     foreach (KeyValuePair<string, Dictionary<string, List<DataStorage>>> site in PipeData.GetTable())
                     {
-                        PipeData.Remove(site.Key, false, pipe.strType);
+                        PipeData.Remove(site.Key, false, duct.strType);
                     }
                 }
 
                 // 새로운 데이터 추가
-                List<DataStorage> al = new List<DataStorage>();
-                List<DataStorage> bl = new List<DataStorage>();
+                List<DataStorage> newPipeRows = new List<DataStorage>();
+                List<DataStorage> newDuctRows = new List<DataStorage>();
                 foreach (Autodesk.Revit.DB.Plumbing.PipeType pipe in pipeCollection)
                 {
                     // Only the first category is checked to decide which model types are new. This
@@ -187,20 +187,20 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
                     if (PipeData.m_table.First().Value["pipe"].Find(x => x.strType == pipe.Name) == null)
                     {
                         // New rows start with the default insulation, 25 mm and the new flag set.
-                        al.Add(new DataStorage(pipe.Name, strPipeInsul, 25.0, true));
+                        newPipeRows.Add(new DataStorage(pipe.Name, strPipeInsul, 25.0, true));
                     }
                 }
                 foreach (Autodesk.Revit.DB.Mechanical.DuctType duct in ductCollection)
                 {
                     if (PipeData.m_table.First().Value["duct"].Find(x => x.strType == duct.Name) == null)
                     {
-                        bl.Add(new DataStorage(duct.Name, strDuctInsul, 25.0, true));
+                        newDuctRows.Add(new DataStorage(duct.Name, strDuctInsul, 25.0, true));
                     }
                 }
 
                 // Each new pipe type is added to every category, and its segment sizes get the
                 // row's thickness.
-                foreach (DataStorage ds in al)
+                foreach (DataStorage ds in newPipeRows)
                 {
                     foreach (KeyValuePair<string, Dictionary<string, List<DataStorage>>> site in PipeData.GetTable())
                     {
@@ -212,7 +212,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
                         }
                     }
                 }
-                foreach (DataStorage ds in bl)
+                foreach (DataStorage ds in newDuctRows)
                 {
                     foreach (KeyValuePair<string, Dictionary<string, List<DataStorage>>> site in PipeData.GetTable())
                     {
@@ -324,9 +324,9 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
                 // toJson already returns text, and serializing it again stores it as a single JSON
                 // string. open reads it back as a JValue and unwraps it, so the two methods must
                 // change together.
-                String a = PipeData.toJson();
+                String json = PipeData.toJson();
                 JsonSerializer serializer = new JsonSerializer();
-                serializer.Serialize(file, a);
+                serializer.Serialize(file, json);
             }
         }
 
@@ -347,8 +347,8 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
                 {
                     // The cast only succeeds when the file's top-level token is a string, which is
                     // what save writes.
-                    JValue obj = (JValue)JToken.ReadFrom(reader);
-                    string str = obj.ToString();
+                    JValue jsonValue = (JValue)JToken.ReadFrom(reader);
+                    string str = jsonValue.ToString();
                     PipeData.LoadJson(str);
                 }
             }
@@ -380,22 +380,22 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
                         {
                             if (GetPipeInsulationType(PipeData.Find(strcategory, true, p.PipeType.Name).strLaggingType).Id != null)//장비가 설정되어 잇을 때
                             {
-                                Parameter p1 = p.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
+                                Parameter outerDiaParam = p.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
                                 // The outer diameter is converted from Revit feet to mm and cut to
                                 // whole mm, as the stored sizes are. A pipe whose size has no
                                 // equal entry is left as it is.
-                                double dia = Unit.FeetToMM(p1.AsDouble());
-                                PipeDiameterOfThickness pipe = PipeData.Find(strcategory, true, p.PipeType.Name).BoreList.Find(i => i.nDiameter == (int)dia);
-                                if (pipe != null)
+                                double dia = Unit.FeetToMM(outerDiaParam.AsDouble());
+                                PipeDiameterOfThickness bore = PipeData.Find(strcategory, true, p.PipeType.Name).BoreList.Find(i => i.nDiameter == (int)dia);
+                                if (bore != null)
                                 {
                                     // A thickness of 0 removes the existing insulation instead of
                                     // setting it.
-                                    if (pipe.dblThickness > 0)
+                                    if (bore.dblThickness > 0)
                                     {
                                         elInsul.ChangeTypeId(GetPipeInsulationType(PipeData.Find(strcategory, true, p.PipeType.Name).strLaggingType).Id);
                                         // Thickness is kept in mm in the settings and converted to
                                         // Revit's internal feet here.
-                                        pipeInsulation.Thickness = Unit.MMToFeet(pipe.dblThickness);
+                                        pipeInsulation.Thickness = Unit.MMToFeet(bore.dblThickness);
                                     }
                                     else
                                     {
@@ -412,14 +412,14 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
                     // thickness above 0. Zero or unlisted sizes create nothing.
                     if (GetPipeInsulationType(PipeData.Find(strcategory, true, p.PipeType.Name).strLaggingType).Id != null)
                     {
-                        Parameter p1 = p.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
-                        double dia = Unit.FeetToMM(p1.AsDouble());
-                        PipeDiameterOfThickness pipe = PipeData.Find(strcategory, true, p.PipeType.Name).BoreList.Find(i => i.nDiameter == (int)dia);
-                        if (pipe != null)
+                        Parameter outerDiaParam = p.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
+                        double dia = Unit.FeetToMM(outerDiaParam.AsDouble());
+                        PipeDiameterOfThickness bore = PipeData.Find(strcategory, true, p.PipeType.Name).BoreList.Find(i => i.nDiameter == (int)dia);
+                        if (bore != null)
                         {
-                            if (pipe.dblThickness > 0)
+                            if (bore.dblThickness > 0)
                             {
-                                PipeInsulation.Create(doc, el.Id, GetPipeInsulationType(PipeData.Find(strcategory, true, p.PipeType.Name).strLaggingType).Id, Unit.MMToFeet(pipe.dblThickness));
+                                PipeInsulation.Create(doc, el.Id, GetPipeInsulationType(PipeData.Find(strcategory, true, p.PipeType.Name).strLaggingType).Id, Unit.MMToFeet(bore.dblThickness));
                             }
                         }
                     }
@@ -461,13 +461,13 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
                 else
                 {
                     String strType = PipeData.Find(strcategory, false, d.DuctType.Name).strLaggingType;
-                    Element el2 = GetDuctInsulationType(strType);
-                    if (el2.Id != null)
+                    Element insulType = GetDuctInsulationType(strType);
+                    if (insulType.Id != null)
                     {
                         // New duct insulation is created only for a thickness above 0.
                         if (PipeData.Find(strcategory, false, d.DuctType.Name).dblLaggingThickness > 0)
                         {
-                            DuctInsulation.Create(doc, el.Id, el2.Id, Unit.MMToFeet(PipeData.Find(strcategory, false, d.DuctType.Name).dblLaggingThickness));
+                            DuctInsulation.Create(doc, el.Id, insulType.Id, Unit.MMToFeet(PipeData.Find(strcategory, false, d.DuctType.Name).dblLaggingThickness));
                         }
                     }
                 }
@@ -552,12 +552,12 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
                         // A bare duct fitting is insulated with the neighbouring duct's type and
                         // thickness.
                         String strType = PipeData.Find(strcategory, false, d.DuctType.Name).strLaggingType;
-                        Element el2 = GetDuctInsulationType(strType);
-                        if (el2.Id != null)
+                        Element insulType = GetDuctInsulationType(strType);
+                        if (insulType.Id != null)
                         {
                             if (PipeData.Find(strcategory, false, d.DuctType.Name).dblLaggingThickness > 0)
                             {
-                                DuctInsulation.Create(doc, el.Id, el2.Id, Unit.MMToFeet(PipeData.Find(strcategory, false, d.DuctType.Name).dblLaggingThickness));
+                                DuctInsulation.Create(doc, el.Id, insulType.Id, Unit.MMToFeet(PipeData.Find(strcategory, false, d.DuctType.Name).dblLaggingThickness));
                             }
                         }
                     }
@@ -585,15 +585,15 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
                                 {
                                     // The size lookup uses the neighbouring pipe's outer diameter,
                                     // not the fitting's own size.
-                                    Parameter p1 = p.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
-                                    double dia = Unit.FeetToMM(p1.AsDouble());
-                                    PipeDiameterOfThickness pipe = PipeData.Find(strcategory, true, p.PipeType.Name).BoreList.Find(i => i.nDiameter == (int)dia);
-                                    if (pipe != null)
+                                    Parameter outerDiaParam = p.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
+                                    double dia = Unit.FeetToMM(outerDiaParam.AsDouble());
+                                    PipeDiameterOfThickness bore = PipeData.Find(strcategory, true, p.PipeType.Name).BoreList.Find(i => i.nDiameter == (int)dia);
+                                    if (bore != null)
                                     {
-                                        if (pipe.dblThickness > 0)
+                                        if (bore.dblThickness > 0)
                                         {
                                             elInsul.ChangeTypeId(GetPipeInsulationType(PipeData.Find(strcategory, true, p.PipeType.Name).strLaggingType).Id);
-                                            pipeInsulation.Thickness = Unit.MMToFeet(pipe.dblThickness);
+                                            pipeInsulation.Thickness = Unit.MMToFeet(bore.dblThickness);
                                         }
                                         else
                                         {
@@ -610,17 +610,17 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
                         // A bare pipe fitting gets insulation only if the neighbouring pipe's size
                         // has a thickness above 0.
                         String strType = PipeData.Find(strcategory, true, p.PipeType.Name).strLaggingType;
-                        Element el2 = GetPipeInsulationType(strType);
-                        if (el2.Id != null)
+                        Element insulType = GetPipeInsulationType(strType);
+                        if (insulType.Id != null)
                         {
-                            Parameter p1 = p.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
-                            double dia = Unit.FeetToMM(p1.AsDouble());
-                            PipeDiameterOfThickness pipe = PipeData.Find(strcategory, true, p.PipeType.Name).BoreList.Find(i => i.nDiameter == (int)dia);
-                            if (pipe != null)
+                            Parameter outerDiaParam = p.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
+                            double dia = Unit.FeetToMM(outerDiaParam.AsDouble());
+                            PipeDiameterOfThickness bore = PipeData.Find(strcategory, true, p.PipeType.Name).BoreList.Find(i => i.nDiameter == (int)dia);
+                            if (bore != null)
                             {
-                                if (pipe.dblThickness > 0)
+                                if (bore.dblThickness > 0)
                                 {
-                                    PipeInsulation.Create(doc, el.Id, el2.Id, Unit.MMToFeet(pipe.dblThickness));
+                                    PipeInsulation.Create(doc, el.Id, insulType.Id, Unit.MMToFeet(bore.dblThickness));
                                 }
                             }
 
@@ -649,15 +649,15 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
                                 {
                                     // The diameter comes from the attached pipe, converted from
                                     // feet to mm and cut to whole mm, and must equal a stored size.
-                                    Parameter p1 = p.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
-                                    double dia = Unit.FeetToMM(p1.AsDouble());
-                                    PipeDiameterOfThickness pipe = PipeData.Find(strcategory, true, p.PipeType.Name).BoreList.Find(i => i.nDiameter == (int)dia);
-                                    if (pipe != null)
+                                    Parameter outerDiaParam = p.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
+                                    double dia = Unit.FeetToMM(outerDiaParam.AsDouble());
+                                    PipeDiameterOfThickness bore = PipeData.Find(strcategory, true, p.PipeType.Name).BoreList.Find(i => i.nDiameter == (int)dia);
+                                    if (bore != null)
                                     {
-                                        if (pipe.dblThickness > 0)
+                                        if (bore.dblThickness > 0)
                                         {
                                             elInsul.ChangeTypeId(GetPipeInsulationType(PipeData.Find(strcategory, true, p.PipeType.Name).strLaggingType).Id);
-                                            pipeInsulation.Thickness = Unit.MMToFeet(pipe.dblThickness);
+                                            pipeInsulation.Thickness = Unit.MMToFeet(bore.dblThickness);
                                         }
                                         else
                                         {
@@ -673,17 +673,17 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
                         // A bare accessory is insulated only when the neighbouring pipe's size has
                         // a thickness above 0.
                         String strType = PipeData.Find(strcategory, true, p.PipeType.Name).strLaggingType;
-                        Element el2 = GetPipeInsulationType(strType);
-                        if (el2.Id != null)
+                        Element insulType = GetPipeInsulationType(strType);
+                        if (insulType.Id != null)
                         {
-                            Parameter p1 = p.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
-                            double dia = Unit.FeetToMM(p1.AsDouble());
-                            PipeDiameterOfThickness pipe = PipeData.Find(strcategory, true, p.PipeType.Name).BoreList.Find(i => i.nDiameter == (int)dia);
-                            if (pipe != null)
+                            Parameter outerDiaParam = p.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
+                            double dia = Unit.FeetToMM(outerDiaParam.AsDouble());
+                            PipeDiameterOfThickness bore = PipeData.Find(strcategory, true, p.PipeType.Name).BoreList.Find(i => i.nDiameter == (int)dia);
+                            if (bore != null)
                             {
-                                if (pipe.dblThickness > 0)
+                                if (bore.dblThickness > 0)
                                 {
-                                    PipeInsulation.Create(doc, el.Id, el2.Id, Unit.MMToFeet(pipe.dblThickness));
+                                    PipeInsulation.Create(doc, el.Id, insulType.Id, Unit.MMToFeet(bore.dblThickness));
                                 }
                             }
                         }
@@ -727,12 +727,12 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
                         // A bare duct accessory is insulated with the neighbouring duct's settings
                         // when the thickness is above 0.
                         String strType = PipeData.Find(strcategory, false, d.DuctType.Name).strLaggingType;
-                        Element el2 = GetDuctInsulationType(strType);
-                        if (el2.Id != null)
+                        Element insulType = GetDuctInsulationType(strType);
+                        if (insulType.Id != null)
                         {
                             if (PipeData.Find(strcategory, false, d.DuctType.Name).dblLaggingThickness > 0)
                             {
-                                DuctInsulation.Create(doc, el.Id, el2.Id, Unit.MMToFeet(PipeData.Find(strcategory, false, d.DuctType.Name).dblLaggingThickness));
+                                DuctInsulation.Create(doc, el.Id, insulType.Id, Unit.MMToFeet(PipeData.Find(strcategory, false, d.DuctType.Name).dblLaggingThickness));
                             }
                         }
                     }
