@@ -1180,18 +1180,18 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                                     // The first connector's X axis sets the sleeve orientation, so
                                     // the rectangle lines up with the duct's width; BasisX is used
                                     // when there is no connector manager.
-                                    XYZ pickedPoint = XYZ.BasisX;
+                                    XYZ refDirection = XYZ.BasisX;
 
                                     if (cm != null)
                                     {
                                         foreach (Connector con in cm.Connectors)
                                         {
-                                            pickedPoint = con.CoordinateSystem.BasisX;
+                                            refDirection = con.CoordinateSystem.BasisX;
                                             break;
                                         }
                                     }
 
-                                    FamilyInstance openingDur = rectOpeningCreator.CreateOpening(linkFaceRef, intersectionPoint, pickedPoint);
+                                    FamilyInstance openingDur = rectOpeningCreator.CreateOpening(linkFaceRef, intersectionPoint, refDirection);
 
                                     if (openingDur != null)
                                     {
@@ -1373,13 +1373,13 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                                     }
 
                                     ConnectorManager cm = WELBENO.Utils.Util.GetConnectorManager(duct0);
-                                    XYZ pickedPoint = XYZ.BasisX;
+                                    XYZ refDirection = XYZ.BasisX;
 
                                     if (cm != null)
                                     {
                                         foreach (Connector con in cm.Connectors)
                                         {
-                                            pickedPoint = con.CoordinateSystem.BasisX;
+                                            refDirection = con.CoordinateSystem.BasisX;
                                             break;
                                         }
                                     }
@@ -1387,7 +1387,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                                     double dblAxisWidth = duct0.Width;
                                     double dblAxisHeight = duct0.Height;
 
-                                    FamilyInstance openingDur = ovalOpeningCreator.CreateOpening(linkFaceRef, intersectionPoint, pickedPoint);
+                                    FamilyInstance openingDur = ovalOpeningCreator.CreateOpening(linkFaceRef, intersectionPoint, refDirection);
 
                                     Parameter opWidthParam = openingDur.LookupParameter("Width");
                                     Parameter opHeightParam = openingDur.LookupParameter("Height");
@@ -1705,7 +1705,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
 
                     foreach (Floor fl in collectorF)
                     {
-                        Reference refWall = new Reference(fl).CreateLinkReference(inst);
+                        Reference refFloor = new Reference(fl).CreateLinkReference(inst);
                         m_floors.Add(fl);
                         if (!rliRefFace.Contains(fl.Id))
                         {
@@ -1737,8 +1737,8 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                 {
                     using (var reader = new Newtonsoft.Json.JsonTextReader(r))
                     {
-                        Newtonsoft.Json.Linq.JValue json_hasp = (Newtonsoft.Json.Linq.JValue)Newtonsoft.Json.Linq.JValue.ReadFrom(reader);
-                        string dbstring = json_hasp.ToString();
+                        Newtonsoft.Json.Linq.JValue jsonValue = (Newtonsoft.Json.Linq.JValue)Newtonsoft.Json.Linq.JValue.ReadFrom(reader);
+                        string dbstring = jsonValue.ToString();
 
                         PipeData.LoadJson(dbstring);
                     }
