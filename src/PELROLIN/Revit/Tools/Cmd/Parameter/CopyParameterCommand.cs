@@ -50,12 +50,12 @@ namespace PELROLIN.Revit.Tools.Cmd.Parameter
                 {
                     // Cancelling this pick throws OperationCanceledException, which the inner
                     // catch turns into Cancelled instead of Failed.
-                    var Selelement = uidoc.Selection.PickObject(ObjectType.Element, "파라미터를 복사할 기준 패밀리 선택.");
+                    var pickedRef = uidoc.Selection.PickObject(ObjectType.Element, "파라미터를 복사할 기준 패밀리 선택.");
 
-                    if (Selelement == null)
+                    if (pickedRef == null)
                         return Result.Failed;
 
-                    sourceElement = doc.GetElement(Selelement.ElementId);
+                    sourceElement = doc.GetElement(pickedRef.ElementId);
 
                     if (sourceElement != null)
                     {

@@ -63,11 +63,11 @@ namespace PELROLIN.Revit.Tools.Cmd.Parameter
                 }
                 var copiedParams = main.CopiedParameters;
 
-                string message2 = "매개변수 값을 붙여넣을 패밀리를 선택하십시오.";
+                string prompt = "매개변수 값을 붙여넣을 패밀리를 선택하십시오.";
                 Element destElement = null;
                 // The user keeps picking targets one by one. A cancelled pick or a view that can't
                 // be picked from returns null and ends the loop.
-                while ((destElement = SelectSingleElement(uidoc, message2)) != null)
+                while ((destElement = SelectSingleElement(uidoc, prompt)) != null)
                 {
                     if (destElement == null)
                         return Autodesk.Revit.UI.Result.Succeeded;
@@ -83,36 +83,36 @@ namespace PELROLIN.Revit.Tools.Cmd.Parameter
                     {
                         transaction.Start("update-parameter-value");
                         Hashtable dicParam = new Hashtable();
-                        var destParam = destElement.GetOrderedParameters().ToList();
+                        var destParams = destElement.GetOrderedParameters().ToList();
                         dicParam.Clear();
                         // Parameters are keyed by "group label/name", for example
                         // "Dimensions/Length". When two parameters share a key, only the first in
                         // GetOrderedParameters order is kept.
-                        foreach (var param1 in destParam)
+                        foreach (var destParam in destParams)
                         {
-                        var g1 = LabelUtils.GetLabelFor(param1.Definition.ParameterGroup);
-                        var s1 = $"{g1}/{param1.Definition.Name}";
-                            if (!dicParam.Contains(s1))
+                        var groupLabel = LabelUtils.GetLabelFor(destParam.Definition.ParameterGroup);
+                        var key = $"{groupLabel}/{destParam.Definition.Name}";
+                            if (!dicParam.Contains(key))
                             {
-                                dicParam.Add(s1, param1);
+                                dicParam.Add(key, destParam);
                             }
                         }
-                        foreach (var param2 in copiedParams)
+                        foreach (var copiedParam in copiedParams)
                         {
 
-                            var g2 = LabelUtils.GetLabelFor(param2.Definition.ParameterGroup);
-                            var s2 = $"{g2}/{param2.Definition.Name}";
+                            var copiedGroupLabel = LabelUtils.GetLabelFor(copiedParam.Definition.ParameterGroup);
+                            var copiedKey = $"{copiedGroupLabel}/{copiedParam.Definition.Name}";
                             // A Hashtable lookup returns null for a missing key, so copied
                             // parameters with no match on the target are skipped.
-                            object ps2 = dicParam[s2];
-                            if (ps2 != null)
+                            object found = dicParam[copiedKey];
+                            if (found != null)
                             {
-                                var m2 = ps2 as Parameter;
+                                var targetParam = found as Parameter;
                                 // Read-only target parameters are skipped, so calculated or locked
                                 // values don't stop the rest of the paste.
-                                if (!m2.IsReadOnly)
+                                if (!targetParam.IsReadOnly)
                                 {
-                                    Util.SetParameterValue(m2, Util.GetParameterValue(param2));
+                                    Util.SetParameterValue(targetParam, Util.GetParameterValue(copiedParam));
                                 }
                             }
                         }
