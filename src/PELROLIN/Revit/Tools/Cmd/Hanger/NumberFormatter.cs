@@ -38,28 +38,28 @@ namespace PELROLIN.Revit.Tools.Cmd.Hanger
             {
                 // The cast truncates toward zero, so the inch part keeps the sign of the value.
                 // For 2.5, this gives 2 feet and 6 inches, shown as "2' 6"".
-                int num = (int)dVal;
-                double dVal2 = (dVal - (double)num) * 12.0;
+                int feet = (int)dVal;
+                double inches = (dVal - (double)feet) * 12.0;
                 string text = "";
-                if (num != 0)
+                if (feet != 0)
                 {
-                    text = text + num.ToString() + "' ";
+                    text = text + feet.ToString() + "' ";
                 }
                 // An inch part within _eps of zero is dropped, so whole feet show without inches.
                 // A zero value still shows as "0"".
-                if (!fuzzyEqual(dVal2, 0.0))
+                if (!fuzzyEqual(inches, 0.0))
                 {
-                    text = text + dVal2.ToString("0.##") + "\"";
+                    text = text + inches.ToString("0.##") + "\"";
                 }
-                else if (num == 0)
+                else if (feet == 0)
                 {
                     text = "0\"";
                 }
                 return text;
             }
             // Metric output is always in millimetres. For 1 foot, this gives 304.8mm.
-            double num2 = (double)htNumbers["mm"];
-            return (dVal / num2).ToString("0.##") + "mm";
+            double feetPerMM = (double)htNumbers["mm"];
+            return (dVal / feetPerMM).ToString("0.##") + "mm";
         }
 
         public bool ParseValue(string str, ref double dVal)
@@ -76,41 +76,41 @@ namespace PELROLIN.Revit.Tools.Cmd.Hanger
                 {
                     return false;
                 }
-                double num = 1.0;
+                double feetPerUnit = 1.0;
                 if (FormatUnit == Unit.Metric)
                 {
-                    num = (double)htNumbers["mm"];
+                    feetPerUnit = (double)htNumbers["mm"];
                 }
                 // Tokens are read right to left, so the rightmost unit or default applies to every
                 // bare number before it until another unit appears. "5' 6" gives 5 feet plus 6
                 // inches; "1 2 mm" gives 3 mm.
                 for (int i = array.Length - 1; i >= 0; i--)
                 {
-                    string unit = null;
-                    var dou = GetValueAndUnit(array[i], out unit);
-                    if (!string.IsNullOrEmpty(dou))
+                    string numberText = null;
+                    var unitText = GetValueAndUnit(array[i], out numberText);
+                    if (!string.IsNullOrEmpty(unitText))
                     {
                         // An unknown suffix makes the whole entry fail rather than being skipped.
-                        if (!htNumbers.ContainsKey(dou))
+                        if (!htNumbers.ContainsKey(unitText))
                         {
                             return false;
                         }
-                        num = (double)htNumbers[dou];
+                        feetPerUnit = (double)htNumbers[unitText];
                     }
                     else if (FormatUnit == Unit.Imperial)
                     {
                         // In imperial mode a bare number in the first token counts as feet, and in
                         // any later token it counts as inches. So "5 6" is 5.5 feet.
-                        num = ((i <= 0) ? 1.0 : ((double)htNumbers["\""]));
+                        feetPerUnit = ((i <= 0) ? 1.0 : ((double)htNumbers["\""]));
                     }
-                    if (!string.IsNullOrEmpty(unit))
+                    if (!string.IsNullOrEmpty(numberText))
                     {
                         double result = 0.0;
-                        if (!double.TryParse(unit, out result))
+                        if (!double.TryParse(numberText, out result))
                         {
                             return false;
                         }
-                        dVal += result * num;
+                        dVal += result * feetPerUnit;
                     }
                 }
                 return true;
