@@ -7,7 +7,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Hanger
     public class NumberFormatter
     {
         private static Hashtable htNumbers;
-        public const double _eps = (double)1E-09;
+        public const double _eps = 1E-09;
         public NumberFormatter.Unit FormatUnit { get; set; }
         public NumberFormatter(NumberFormatter.Unit ut)
         {
@@ -39,7 +39,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Hanger
                 // The cast truncates toward zero, so the inch part keeps the sign of the value.
                 // For 2.5, this gives 2 feet and 6 inches, shown as "2' 6"".
                 int feet = (int)dVal;
-                double inches = (dVal - (double)feet) * 12.0;
+                double inches = (dVal - feet) * 12.0;
                 string text = "";
                 if (feet != 0)
                 {
@@ -149,8 +149,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Hanger
             int i;
             for (i = 0; i < array.Length && (((array[i] >= '0' && array[i] <= '9') || array[i] == '.') || array[i] == '-'); i++)
             {
-                string text2 = number;
-                number = text2 + array[i];
+                number = number + array[i];
             }
             for (; i < array.Length; i++)
             {
