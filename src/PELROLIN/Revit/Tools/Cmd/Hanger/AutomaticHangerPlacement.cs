@@ -41,16 +41,16 @@ namespace PELROLIN.Revit.Tools.Cmd.Hanger
                 {
                     continue;
                 }
-                KeyValuePair<ElementId, MEPCurve> ct = enumer.Current;
-                var clusters = new List<MEPCurve>();
-                MEPCurve mEPCurve = ct.Value;
-                clusters.Add(mEPCurve);
+                KeyValuePair<ElementId, MEPCurve> seed = enumer.Current;
+                var cluster = new List<MEPCurve>();
+                MEPCurve mEPCurve = seed.Value;
+                cluster.Add(mEPCurve);
                 Line line = HangerSchema.GetLine(mEPCurve);
                 if (line == null)
                 {
                     // A curve with no usable line cannot join or seed a run, so it is dropped
                     // here; if it were kept, the loop would pick it again forever.
-                    hashMepCurve.Remove(ct.Key);
+                    hashMepCurve.Remove(seed.Key);
                     continue;
                 }
 
@@ -67,11 +67,11 @@ namespace PELROLIN.Revit.Tools.Cmd.Hanger
                     {
                         if (i == 0)
                         {
-                            clusters.Insert(0, cur);
+                            cluster.Insert(0, cur);
                         }
                         else
                         {
-                            clusters.Add(cur);
+                            cluster.Add(cur);
                         }
                         hashMepCurve.Remove(cur.Id);
 
@@ -80,14 +80,14 @@ namespace PELROLIN.Revit.Tools.Cmd.Hanger
                 }
                 // The seed is removed only after both walks, so it stays a valid key while its
                 // neighbours are looked up.
-                hashMepCurve.Remove(ct.Key);
-                listMEPCurveClusters.Add(clusters);
+                hashMepCurve.Remove(seed.Key);
+                listMEPCurveClusters.Add(cluster);
             }
 
             Dictionary<MEPCurve, List<XYZ>> dictMEPCurveHangerLocation = new Dictionary<MEPCurve, List<XYZ>>();
-            foreach (var clusters in listMEPCurveClusters)
+            foreach (var cluster in listMEPCurveClusters)
             {
-                FindInstallationLocationForMEPCurve(InstallOption, clusters, ref dictMEPCurveHangerLocation);
+                FindInstallationLocationForMEPCurve(InstallOption, cluster, ref dictMEPCurveHangerLocation);
             }
 
             // One shared view is used for every hanger's elevation lookup; the anchor level is set
@@ -422,7 +422,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Hanger
         /// \brief Get all elements that are connected to a specific Connector 
         protected List<Element> FindConnectedElements(ConnectorManager cManager, XYZ refPoint, HashSet<ElementId> searchedIds)
         {
-            ElementId typeElemId = ElementId.InvalidElementId;
+            ElementId ownerId = ElementId.InvalidElementId;
             var elements = new List<Element>();
             foreach (Connector c in FindConnectedElements(cManager))
             {
@@ -431,14 +431,14 @@ namespace PELROLIN.Revit.Tools.Cmd.Hanger
                 if (refPoint != null && !c.Origin.IsAlmostEqualTo(refPoint)) continue;
 
                 // exclude ElementID which is equal to connectManager's owner Id
-                if (typeElemId == ElementId.InvalidElementId && c.Owner != null)
+                if (ownerId == ElementId.InvalidElementId && c.Owner != null)
                 {
-                    typeElemId = c.Owner.Id;
+                    ownerId = c.Owner.Id;
                 }
 
                 foreach (Connector connected in FindConnectedElements(c))
                 {
-                    if (connected.Owner != null && connected.Owner.Id != typeElemId && (searchedIds == null || !searchedIds.Contains(connected.Owner.Id)))
+                    if (connected.Owner != null && connected.Owner.Id != ownerId && (searchedIds == null || !searchedIds.Contains(connected.Owner.Id)))
                     {
                         elements.Add(connected.Owner);
                     }
