@@ -263,9 +263,8 @@ namespace PELROLIN.Revit.Tools.Cmd.ColorSort
                 {
                     foreach (var v in numericValues)
                     {
-                        string value = v.ToString();
                         ShowValue sortValue = new ShowValue();
-                        sortValue.ValueToShow = value;
+                        sortValue.ValueToShow = v.ToString();
                         svList.Add(sortValue);
                     }
                 }

@@ -158,8 +158,7 @@ namespace PELROLIN.Revit.Tools.Cmd.ColorSort
             {
                 if (param.IsReadOnly == false)
                 {
-                    string str = param.Definition.Name;
-                    lb_Parameters.Items.Add(str);
+                    lb_Parameters.Items.Add(param.Definition.Name);
                 }
             }
         }
@@ -477,8 +476,7 @@ namespace PELROLIN.Revit.Tools.Cmd.ColorSort
                 }
             }
 
-            Color randomColor = Color.FromArgb(r, g, b);
-            return randomColor;
+            return Color.FromArgb(r, g, b);
         }
 
         /// <summary>

@@ -311,9 +311,8 @@ namespace PELROLIN.Revit.Tools.Cmd.Filter
                 {
                     foreach (double i in numericValues)
                     {
-                        string i_str = i.ToString();
                         ShowValue sv = new ShowValue();
-                        sv.ValueToShow = i_str;
+                        sv.ValueToShow = i.ToString();
                         svList.Add(sv);
                     }
                 }

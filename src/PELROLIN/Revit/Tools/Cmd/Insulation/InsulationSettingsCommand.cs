@@ -348,8 +348,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
                     // The cast only succeeds when the file's top-level token is a string, which is
                     // what save writes.
                     JValue jsonValue = (JValue)JToken.ReadFrom(reader);
-                    string str = jsonValue.ToString();
-                    PipeData.LoadJson(str);
+                    PipeData.LoadJson(jsonValue.ToString());
                 }
             }
         }

@@ -1738,9 +1738,8 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                     using (var reader = new Newtonsoft.Json.JsonTextReader(r))
                     {
                         Newtonsoft.Json.Linq.JValue jsonValue = (Newtonsoft.Json.Linq.JValue)Newtonsoft.Json.Linq.JValue.ReadFrom(reader);
-                        string dbstring = jsonValue.ToString();
 
-                        PipeData.LoadJson(dbstring);
+                        PipeData.LoadJson(jsonValue.ToString());
                     }
                 }
             }
