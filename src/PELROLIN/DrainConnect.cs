@@ -58,21 +58,21 @@ namespace PELROLIN
                 //-----------------------------------------------------------------------
                 // Y CONECTOR를 찾음.
                 List<FamilySymbol> YFamSymLst = new List<FamilySymbol>();
-                // Gathers every loaded FamilySymbol so the dialog can offer the piping-accessory
-                // families as Y fitting choices.
+                // Gathers every loaded FamilySymbol so the dialog can offer the Wye families as Y
+                // fitting choices.
                 ICollection<Element> FamilySymbols = (new FilteredElementCollector(doc)).OfClass(typeof(FamilySymbol)).ToElements();
-                foreach (Element issue in FamilySymbols)
+                foreach (Element symbolElem in FamilySymbols)
                 {
-                    FamilySymbol Sym = issue as FamilySymbol;
+                    FamilySymbol Sym = symbolElem as FamilySymbol;
                     if (Sym == null) continue;
 
                     //---배관부속
-                    bool isPipingAccessory = Util.GetFamilyPartType(Sym, (PartType)24);
+                    bool isWye = Util.GetFamilyPartType(Sym, (PartType)24);
                     // Only symbols whose part type matches code 24 reach the dialog list. Any
                     // other family never shows as a Y choice.
-                    if (isPipingAccessory)
+                    if (isWye)
                     {
-                        YFamSymLst.Add(issue as FamilySymbol);
+                        YFamSymLst.Add(symbolElem as FamilySymbol);
                     }
                 }
 
