@@ -67,7 +67,7 @@ namespace PELROLIN
                     if (Sym == null) continue;
 
                     //---배관부속
-                    bool isWye = Util.GetFamilyPartType(Sym, (PartType)24);
+                    bool isWye = Util.GetFamilyPartType(Sym, PartType.Wye);
                     // Only symbols whose part type matches code 24 reach the dialog list. Any
                     // other family never shows as a Y choice.
                     if (isWye)
