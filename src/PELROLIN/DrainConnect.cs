@@ -72,7 +72,7 @@ namespace PELROLIN
                     // other family never shows as a Y choice.
                     if (isWye)
                     {
-                        YFamSymLst.Add(symbolElem as FamilySymbol);
+                        YFamSymLst.Add(Sym);
                     }
                 }
 
@@ -702,10 +702,10 @@ namespace PELROLIN
                         // Direction of the 45 degree leg, from start connector to end connector.
                         XYZ dirSp_VeuughYpipe = (lc2.Origin - lc1.Origin).Normalize();                                          //---Y패밀리 엘보 시작점 -> 끝점 벡터.
                         List<Connector> pcns = Util.GetBranchConnector(YFam, mainPipe);                                         //---각 T의 방향 엘보 컨넥터 점.
-                        XYZ dirSp_VeuughMainpipe = (((YFam as FamilyInstance).Location as LocationPoint).Point - pcns.First().Origin).Normalize();  //---T->Y 엘보 Main컨넥터 방향.                 
+                        XYZ dirSp_VeuughMainpipe = ((YFam.Location as LocationPoint).Point - pcns.First().Origin).Normalize();  //---T->Y 엘보 Main컨넥터 방향.                 
                         bool rightpt_line1 = Util.isRightPoint(pcns.First().Origin, mainPipeSp1, mainPipeEp1);                   //---방향성을 알수 있는 벡터.
                         bool rightpt_line2 = Util.isRightPoint(lc1.Origin, mainPipeSp1, mainPipeEp1);
-                        XYZ BasePoint1 = ((YFam as FamilyInstance).Location as LocationPoint).Point;
+                        XYZ BasePoint1 = (YFam.Location as LocationPoint).Point;
 
                         // If the Y branch connector and the leg start lie on opposite sides of the
                         // main line, the Y is mirrored across the plane that holds the main and
@@ -1120,7 +1120,7 @@ namespace PELROLIN
                         // Y커넥터 방향 벡터.
                         XYZ dirSp_VeuughYpipe = (lc2.Origin - lc1.Origin).Normalize();                        //---Y패밀리 엘보 시작점 -> 끝점 벡터.
                         List<Connector> con = Util.GetBranchConnector(YFam, mainPipe);                        //---각 T의 방향 엘보 컨넥터 점.
-                        XYZ BasePoint1 = ((YFam as FamilyInstance).Location as LocationPoint).Point;           //---Y 원점 시작. T 분기, dirSp_VeuughMainpipe 의 벡터 시작.
+                        XYZ BasePoint1 = (YFam.Location as LocationPoint).Point;           //---Y 원점 시작. T 분기, dirSp_VeuughMainpipe 의 벡터 시작.
                         // Result not used.
                         iret2 = pt_c.Project(lc1.Origin);
 
@@ -1149,7 +1149,7 @@ namespace PELROLIN
                             ElementTransformUtils.RotateElement(doc, YFam.Id, pt_c, Util.DTR(90));
                             doc.Regenerate();
                             XYZ BasePoint11 =
-               ((YFam as FamilyInstance).Location as LocationPoint).Point;           //---Y 원점 시작. T 분기, dirSp_VeuughMainpipe 의 벡터 시작.
+               (YFam.Location as LocationPoint).Point;           //---Y 원점 시작. T 분기, dirSp_VeuughMainpipe 의 벡터 시작.
                             XYZ dirSp_VeuughMainpipe = (BasePoint11 - con.First().Origin).Normalize();
 
                             if (dirSp_VeuughYpipe.IsAlmostEqualTo(dirSp_VeuughMainpipe))
