@@ -87,9 +87,9 @@ namespace PELROLIN
                     }
 
                     FilteredElementCollector collecter = new FilteredElementCollector(doc);
-                    ICollection<ElementId> Pipes = collecter.OfClass(typeof(Floor)).ToElementIds();
+                    ICollection<ElementId> floorIds = collecter.OfClass(typeof(Floor)).ToElementIds();
 
-                    foreach (ElementId eleId in Pipes)
+                    foreach (ElementId eleId in floorIds)
                     {
                         Floor flr = doc.GetElement(eleId) as Floor;
                         // Only the first floor hosted on the selected level gives the floor
@@ -321,17 +321,17 @@ namespace PELROLIN
                 nPipeDiameter = diameterParam.AsDouble();
 
             Pipe minPipe = this.getMinOffsetPipe(pipeLst);
-            double dMaxDia = 0;
-            double dMaxElev = 0;
+            double dMinPipeOuterDia = 0;
+            double dMinPipeInsul = 0;
             if (minPipe != null)
             {
-                // Despite its name, dMaxElev holds the insulation thickness of the lowest pipe,
-                // and dMaxDia holds that pipe's outer diameter. nPipeInsulThick stays zero
+                // dMinPipeInsul holds the insulation thickness of the lowest pipe, and
+                // dMinPipeOuterDia holds that pipe's outer diameter. nPipeInsulThick stays zero
                 // whenever minPipe is not null.
-                dMaxElev = Util.GetPipeInsulationThickness(doc, minPipe);
+                dMinPipeInsul = Util.GetPipeInsulationThickness(doc, minPipe);
                 Parameter diameterParam2 = minPipe.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
                 if (diameterParam2 != null)
-                    dMaxDia = diameterParam2.AsDouble();
+                    dMinPipeOuterDia = diameterParam2.AsDouble();
             }
             else
                 nPipeInsulThick = Util.GetPipeInsulationThickness(doc, maxPipe);
@@ -387,7 +387,7 @@ namespace PELROLIN
                         // The host offset is measured from the level: the lowest pipe's
                         // offset less its outer radius and insulation thickness. The
                         // shoe stack is taken off this value again after the shoes are sized.
-                        SBoltLevel.Set(minPipe.LevelOffset - dMaxDia / 2 - dMaxElev);
+                        SBoltLevel.Set(minPipe.LevelOffset - dMinPipeOuterDia / 2 - dMinPipeInsul);
                     }
                     else
                     {
@@ -412,7 +412,7 @@ namespace PELROLIN
                             // pipe's insulation. It is the pipe's offset minus its insulated
                             // radius, plus the difference between the pipe's level and the
                             // selected level, minus the floor's height above that level.
-                            height1_Pre_Suf.Set(sHeight - dMaxDia / 2 - dMaxElev + (minPipe.ReferenceLevel.Elevation - SelectLevel.Elevation) - flr_Height);
+                            height1_Pre_Suf.Set(sHeight - dMinPipeOuterDia / 2 - dMinPipeInsul + (minPipe.ReferenceLevel.Elevation - SelectLevel.Elevation) - flr_Height);
                         }
                         else
                         {
@@ -429,7 +429,7 @@ namespace PELROLIN
                     {
                         if (minPipe != null)
                         {
-                            height2_Pre_Suf.Set(sHeight - dMaxDia / 2 - dMaxElev + (minPipe.ReferenceLevel.Elevation - SelectLevel.Elevation) - flr_Height);
+                            height2_Pre_Suf.Set(sHeight - dMinPipeOuterDia / 2 - dMinPipeInsul + (minPipe.ReferenceLevel.Elevation - SelectLevel.Elevation) - flr_Height);
                         }
                         else
                         {
@@ -526,7 +526,7 @@ namespace PELROLIN
                                     // level offset. A 200 mm lowest pipe and a 100 mm higher pipe
                                     // 300 mm above it, both uninsulated, add 50 plus 300 to the
                                     // shoe's height.
-                                    suppHeight.Set(dPre + (dMaxDia / 2.0 + dMaxElev - ((dDia / 2.0) + dInsul))
+                                    suppHeight.Set(dPre + (dMinPipeOuterDia / 2.0 + dMinPipeInsul - ((dDia / 2.0) + dInsul))
                                     + (pi.pipe.LevelOffset - minPipe.LevelOffset));
                                 }
                                 else
@@ -553,7 +553,7 @@ namespace PELROLIN
                             // insulated radius, then by how far this pipe sits above the lowest
                             // pipe.
                             if (minPipe != null)
-                                offsetParam.Set(curHeight - dMaxDia / 2.0 - dMaxElev - (pi.pipe.LevelOffset - minPipe.LevelOffset));
+                                offsetParam.Set(curHeight - dMinPipeOuterDia / 2.0 - dMinPipeInsul - (pi.pipe.LevelOffset - minPipe.LevelOffset));
                             else
                                 offsetParam.Set(curHeight - nPipeDiameter / 2.0 - nPipeInsulThick);
                         }
@@ -620,7 +620,7 @@ namespace PELROLIN
                             if (sHeight != null)
                             {
                                 if (minPipe != null)
-                                    sHeight.Set((dMaxDia / 2.0) + dMaxElev + (pi.pipe.LevelOffset - minPipe.LevelOffset));
+                                    sHeight.Set((dMinPipeOuterDia / 2.0) + dMinPipeInsul + (pi.pipe.LevelOffset - minPipe.LevelOffset));
                                 else
                                     sHeight.Set(nPipeDiameter / 2.0 + nPipeInsulThick);
                             }
