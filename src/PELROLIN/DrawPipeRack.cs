@@ -97,8 +97,7 @@ namespace PELROLIN
                         if (flr.LevelId == SelectLevel.Id)
                         {
                             Parameter depth_Floor = flr.get_Parameter(BuiltInParameter.FLOOR_HEIGHTABOVELEVEL_PARAM);
-                            double h_value = depth_Floor.AsDouble();
-                            floorHeight = h_value;
+                            floorHeight = depth_Floor.AsDouble();
                             selLvl_Height = SelectLevel.Elevation;
                             break;
                         }
