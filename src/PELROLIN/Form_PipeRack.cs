@@ -308,10 +308,10 @@ namespace PELROLIN
             
             Parameter sysname = curView.LookupParameter("Associated Level");
 
-            FilteredElementCollector pipeCollector = new FilteredElementCollector(doc);                      
+            FilteredElementCollector levelCollector = new FilteredElementCollector(doc);                      
             // Collects every level in the document, and the combo lists them in this order.
-            ICollection<Element> pipesCollecters = pipeCollector.OfClass(typeof(Level)).ToElements();
-            foreach(Element e in pipesCollecters)
+            ICollection<Element> levelElems = levelCollector.OfClass(typeof(Level)).ToElements();
+            foreach(Element e in levelElems)
             {
                 Level level = e as Level;
                 levelList.Add(level);
