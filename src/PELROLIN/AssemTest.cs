@@ -75,9 +75,9 @@ namespace PELROLIN
                     FamilySymbol EquipB = null;
                     // All model changes are made in one transaction. An exception before Commit
                     // abandons the transaction, and its changes are rolled back.
-                    using (Transaction textTrans = new Transaction(doc))
+                    using (Transaction trans = new Transaction(doc))
                     {
-                        textTrans.Start("1");
+                        trans.Start("1");
 
                         // Only EquipA is placed. EquipB is loaded but not used below.
                         EquipA = getFamilySymbol(EquipFamily, Util.GetPELROLINLibraryFolder(@"Libraries\Header") + "\\family\\" + doc.Application.VersionNumber + @"\KS_Butterfly Valve -Lever.rfa");
@@ -87,7 +87,7 @@ namespace PELROLIN
 
 
                         Pipe cutPipe = CreatePipeFromFamily(MainElement as Pipe, insertFamily, Unit.MMToFeet(200));
-                        textTrans.Commit();
+                        trans.Commit();
                     }
 
 
@@ -321,8 +321,8 @@ namespace PELROLIN
 
             // LoadFamily returns false when the family is already in the project or the file
             // cannot be loaded. In that case null is returned and the caller searches by name.
-            bool iLoad = uidoc.Document.LoadFamily(path, out outFamily);
-            if (iLoad == true)
+            bool isLoaded = uidoc.Document.LoadFamily(path, out outFamily);
+            if (isLoaded == true)
             {
 
                 ISet<ElementId> symboIds = outFamily.GetFamilySymbolIds();
