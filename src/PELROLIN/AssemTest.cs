@@ -170,7 +170,7 @@ namespace PELROLIN
 
                 Util.GetStartEndConnector(InsertPipe, ref oneConnector, ref footConnector);
 
-                Line insertPipeLine = (((InsertPipe as Element).Location) as LocationCurve).Curve as Line;
+                Line insertPipeLine = (InsertPipe.Location as LocationCurve).Curve as Line;
                 // Project the pick point onto the pipe's centre line, because the clicked point
                 // can lie off the axis. This assumes the pipe's curve is a straight Line.
                 IntersectionResult ir = insertPipeLine.Project(PickPt);
