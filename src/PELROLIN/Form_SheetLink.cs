@@ -329,27 +329,27 @@ namespace PELROLIN
             StringFormat sf = new StringFormat();
             sf.LineAlignment = StringAlignment.Center;
             sf.Alignment = StringAlignment.Near;
-            var Item = listView_SL_Parameter.Items[e.ItemIndex];
+            var drawnItem = listView_SL_Parameter.Items[e.ItemIndex];
             foreach (var item in m_ParamLst)
             {
-                if (item.m_ParamName == Item.Text)
+                if (item.m_ParamName == drawnItem.Text)
                 {
                     if (item.IsReadOnly)
                     {
                         e.Graphics.FillRectangle(new SolidBrush(PastelRed), e.Item.Bounds);
-                        e.Graphics.DrawString(Item.Text, e.Item.Font, b, e.Bounds, sf);
+                        e.Graphics.DrawString(drawnItem.Text, e.Item.Font, b, e.Bounds, sf);
                         break;
                     }
                     else if (item.IsType)
                     {
                         e.Graphics.FillRectangle(new SolidBrush(PastelYellow), e.Item.Bounds);
-                        e.Graphics.DrawString(Item.Text, e.Item.Font, b, e.Bounds, sf);
+                        e.Graphics.DrawString(drawnItem.Text, e.Item.Font, b, e.Bounds, sf);
                         break;
                     }
                     else
                     {
                         e.Graphics.FillRectangle(new SolidBrush(PastelGreen), e.Item.Bounds);
-                        e.Graphics.DrawString(Item.Text, e.Item.Font, b, e.Bounds, sf);
+                        e.Graphics.DrawString(drawnItem.Text, e.Item.Font, b, e.Bounds, sf);
                         break;
                     }
                 }
@@ -823,14 +823,14 @@ namespace PELROLIN
                             MessageBox.Show(string.Format("{0}개의 값을 적용했습니다.", changes.Count));
                         }
                     }
-                    catch (Exception msg)
+                    catch (Exception ex)
                     {
                         if (wb != null)
                         {
                             wb.Close(Type.Missing, Type.Missing, Type.Missing);
                             xla.Quit();
                         }
-                        MessageBox.Show(msg.Message);
+                        MessageBox.Show(ex.Message);
                     }
                 }
             }
@@ -1096,9 +1096,9 @@ namespace PELROLIN
                         }
                         #endregion
                     }
-                    catch (Exception msg)
+                    catch (Exception ex)
                     {
-                        MessageBox.Show(msg.Message);
+                        MessageBox.Show(ex.Message);
                     }
                 }
             }
@@ -1141,16 +1141,16 @@ namespace PELROLIN
                 Autodesk.Revit.DB.Categories documentCategory = m_doc.Settings.Categories;
                 foreach (Category category in documentCategory)
                 {
-                    bool CEded = false;
+                    bool hasElements = false;
                     // The loop breaks on the first element; this only tests whether the category
                     // is non-empty, without collecting all its elements.
                     foreach (Element item in new FilteredElementCollector(m_doc).WhereElementIsNotElementType().OfCategoryId(category.Id))
                     {
-                        CEded = true;
+                        hasElements = true;
                         break;
                     }
 
-                    if (CEded)
+                    if (hasElements)
                     {
                         if (category.CategoryType == CategoryType.Annotation)
                             Annocatlst.Add(category);
@@ -1186,14 +1186,14 @@ namespace PELROLIN
             {
                 foreach (Category category in m_doc.Settings.Categories)
                 {
-                    bool CEded = false;
+                    bool hasElements = false;
                     foreach (Element item in GetScopeElemLst(ViewMode, category.Id))
                     {
-                        CEded = true;
+                        hasElements = true;
                         break;
                     }
 
-                    if (CEded)
+                    if (hasElements)
                     {
                         if (category.CategoryType == CategoryType.Annotation)
                             Annocatlst.Add(category);
@@ -1249,9 +1249,9 @@ namespace PELROLIN
                 {
                     if (catStr == model_Cat.Name)
                     {
-                        List<Element> categoriesLst = new FilteredElementCollector(m_doc).WhereElementIsNotElementType().OfCategoryId(model_Cat.Id).ToList();
+                        List<Element> categoryElemLst = new FilteredElementCollector(m_doc).WhereElementIsNotElementType().OfCategoryId(model_Cat.Id).ToList();
 
-                        foreach (var item in categoriesLst)
+                        foreach (var item in categoryElemLst)
                         {
                             ElementId typeElemid = item.GetTypeId();
                             
