@@ -119,8 +119,8 @@ namespace PELROLIN
                 copyPrams = GetCopyParameterList(selectElements);
 
                 //선택요소의 패밀리 및 Symbol type 구하기 및 값변경하기
-                List<Element> list;//덕트 파이프 변경후 다시 선택하게 하기 위함
-                list = new List<Element>();
+                List<Element> targetElements;//덕트 파이프 변경후 다시 선택하게 하기 위함
+                targetElements = new List<Element>();
                 foreach (Element item in selectElements)
                 {
                     #region 레벨과 트랜지션 일때
@@ -134,13 +134,13 @@ namespace PELROLIN
 
                     #endregion
 
-                    list.Add(item);
+                    targetElements.Add(item);
                 }
                 
                 using (Transaction transaction = new Transaction(doc))
                 {
                     transaction.Start("update-parameter-value");
-                    foreach (Element myElement in list)
+                    foreach (Element myElement in targetElements)
                     {
                         // 시공-241010 update-parameter-value에 대해 잘못 매치되는 값이 들어가지 않게.
                         // 그래서 graph model을 다시 설정해줌.
@@ -209,17 +209,17 @@ namespace PELROLIN
                         //선택한 속성 전체 list 돌면서 속성이랑 비교 후 같으면 set
                         foreach (Parameter cParam in param_group)
                         {
-                            string copyParam = LabelUtils.GetLabelFor(cParam.Definition.ParameterGroup);
+                            string copyGroup = LabelUtils.GetLabelFor(cParam.Definition.ParameterGroup);
                             string copyDefname = cParam.Definition.Name;
                             //선택한 속성에서 새롭게 만들어진 key
-                            string key = copyParam + "/" + copyDefname;
+                            string key = copyGroup + "/" + copyDefname;
                             object o = ht[key];
                             //선택한 속성이 file에 있는지 ex) 기본ID, 편집정보, 인스턴스 길이
                             if (o != null)
                             {
                                 Parameter rParam = o as Parameter;
                                 //읽기전용 속성과 그룹명에 ID가 있는 속성은 제외
-                                if (!rParam.IsReadOnly && !copyParam.Contains("ID"))
+                                if (!rParam.IsReadOnly && !copyGroup.Contains("ID"))
                                 {
                                     WELBENO.Utils.Util.SetParameterValue(rParam, WELBENO.Utils.Util.GetParameterValue(cParam));
                                 }
