@@ -393,7 +393,7 @@ namespace PELROLIN
                 if (connector.Owner is FamilyInstance)
                 {
                     FamilyInstance famInst = connector.Owner as FamilyInstance;
-                    Parameter eParameter_partType = (famInst.Symbol.Family as Family).get_Parameter(BuiltInParameter.FAMILY_CONTENT_PART_TYPE);
+                    Parameter eParameter_partType = famInst.Symbol.Family.get_Parameter(BuiltInParameter.FAMILY_CONTENT_PART_TYPE);
                     if ((int)partType == eParameter_partType.AsInteger()) return true;
                     else return false;
                 }
@@ -435,7 +435,7 @@ namespace PELROLIN
             {
                 foreach (Parameter item in pa)
                 {
-                    Parameter eParameter_partType = (famInst.Symbol.Family as Family).get_Parameter(BuiltInParameter.FAMILY_CONTENT_PART_TYPE);
+                    Parameter eParameter_partType = famInst.Symbol.Family.get_Parameter(BuiltInParameter.FAMILY_CONTENT_PART_TYPE);
                     PartType partType_code = (PartType)eParameter_partType.AsInteger();
                     switch (partType_code.ToString())
                     {
@@ -466,7 +466,7 @@ namespace PELROLIN
             //덕트 부속
             if (eTarget.Category.Name.ToString() == "덕트 부속")
             {
-                Parameter eParameter_partType = (famInst.Symbol.Family as Family).get_Parameter(BuiltInParameter.FAMILY_CONTENT_PART_TYPE);
+                Parameter eParameter_partType = famInst.Symbol.Family.get_Parameter(BuiltInParameter.FAMILY_CONTENT_PART_TYPE);
                 PartType partType_code = (PartType)eParameter_partType.AsInteger();
                 switch (partType_code.ToString())
                 {
