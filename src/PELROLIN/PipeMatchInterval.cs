@@ -98,7 +98,7 @@ namespace PELROLIN
 
                 List<Connector> connectors = Util.GetElementConnectors(dirPipe);
                 Parameter pipeD = dirPipe.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
-                double pipeDtest = Unit.FeetToMM(pipeD.AsDouble());
+                double dirPipeOuterDia = Unit.FeetToMM(pipeD.AsDouble());
                 Parameter pipeInsul = dirPipe.get_Parameter(BuiltInParameter.RBS_REFERENCE_INSULATION_THICKNESS);
                  dirPipeInsul = Unit.FeetToMM(pipeInsul.AsDouble());
 
@@ -180,7 +180,7 @@ namespace PELROLIN
 
                 dirMpi = new MovePipeInfo();
                 dirMpi.PipeToMove = dirPipe;
-                dirMpi.OuterDia = pipeDtest;
+                dirMpi.OuterDia = dirPipeOuterDia;
                 dirMpi.InsultionThick = dirPipeInsul;
                 dirMpi.UserInsultionThick = dirPipeInsul;
 
@@ -509,7 +509,7 @@ namespace PELROLIN
                     double insulOffset = 0;
                     // This is a vertical unit vector pointing toward the reference's height, so
                     // the move changes only elevation.
-                    XYZ rightDir = (new XYZ(0, 0, dirPipeMidPt.Z) - new XYZ(0, 0, item.InterPt.Z)).Normalize();
+                    XYZ towardRefDir = (new XYZ(0, 0, dirPipeMidPt.Z) - new XYZ(0, 0, item.InterPt.Z)).Normalize();
                     if (item.UserInsultionThick != item.InsultionThick)
                     {
                         if (item.UserInsultionThick > item.InsultionThick)
@@ -524,7 +524,7 @@ namespace PELROLIN
 
 
 
-                    XYZ movingPt = Util.Polar(item.InterPt, rightDir, Unit.MMToFeet(insulOffset));
+                    XYZ movingPt = Util.Polar(item.InterPt, towardRefDir, Unit.MMToFeet(insulOffset));
                     XYZ movingDist = movingPt - item.InterPt;
                     ElementTransformUtils.MoveElement(doc, item.PipeToMove.Id, movingDist);
 
@@ -535,7 +535,7 @@ namespace PELROLIN
                 foreach (MovePipeInfo item in DownMpiLst)
                 {
                     double insulOffset = 0;
-                    XYZ leftDir = (new XYZ(0, 0, dirPipeMidPt.Z) - new XYZ(0, 0, item.InterPt.Z)).Normalize();
+                    XYZ towardRefDir = (new XYZ(0, 0, dirPipeMidPt.Z) - new XYZ(0, 0, item.InterPt.Z)).Normalize();
 
                     if (item.UserInsultionThick != item.InsultionThick)
                     {
@@ -550,7 +550,7 @@ namespace PELROLIN
 
 
 
-                    XYZ movingPt = Util.Polar(item.InterPt, leftDir, Unit.MMToFeet(insulOffset));
+                    XYZ movingPt = Util.Polar(item.InterPt, towardRefDir, Unit.MMToFeet(insulOffset));
                     XYZ movingDist = movingPt - item.InterPt;
                     ElementTransformUtils.MoveElement(doc, item.PipeToMove.Id, movingDist);
 
@@ -611,11 +611,11 @@ namespace PELROLIN
             XYZ intPt1XYZ = intPt1.XYZPoint;
 
 
-            Parameter Otherpipetest = pipe2.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
-            double pipetestV = Unit.FeetToMM(Otherpipetest.AsDouble());
+            Parameter otherOuterDiaParam = pipe2.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
+            double otherOuterDia = Unit.FeetToMM(otherOuterDiaParam.AsDouble());
 
-            Parameter Otherpipetest2 = pipe2.get_Parameter(BuiltInParameter.RBS_REFERENCE_INSULATION_THICKNESS);
-            double pipetest2V = Unit.FeetToMM(Otherpipetest2.AsDouble());
+            Parameter otherInsulParam = pipe2.get_Parameter(BuiltInParameter.RBS_REFERENCE_INSULATION_THICKNESS);
+            double otherInsul = Unit.FeetToMM(otherInsulParam.AsDouble());
 
 
             double dist1 = Unit.FeetToMM(intPt1XYZ.DistanceTo(midPt));
@@ -623,7 +623,7 @@ namespace PELROLIN
 
 
 
-            double distanceBtwDirPipe = dist1 - (pipeDV / 2.0 + pipetestV / 2.0 + pipeInsulV + pipetest2V);
+            double distanceBtwDirPipe = dist1 - (pipeDV / 2.0 + otherOuterDia / 2.0 + pipeInsulV + otherInsul);
 
 
 
