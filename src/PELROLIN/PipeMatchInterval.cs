@@ -147,27 +147,22 @@ namespace PELROLIN
                   mpi.InterZ0Pt = interZ0Pt;
 
                   Parameter offset = pipe.get_Parameter(BuiltInParameter.RBS_OFFSET_PARAM);
-                  double offsetV = Unit.FeetToMM(offset.AsDouble());
-                  mpi.Offset = offsetV;
+                  mpi.Offset = Unit.FeetToMM(offset.AsDouble());
 
                   Parameter ND = pipe.get_Parameter(BuiltInParameter.RBS_PIPE_DIAMETER_PARAM);
-                  double NDV = Unit.FeetToMM(ND.AsDouble());
-                  mpi.NormalDiameter = NDV;
+                  mpi.NormalDiameter = Unit.FeetToMM(ND.AsDouble());
 
                   Parameter OD = pipe.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
-                  double ODV = Unit.FeetToMM(OD.AsDouble());
-                  mpi.OuterDia = ODV;
+                  mpi.OuterDia = Unit.FeetToMM(OD.AsDouble());
                   mpi.OuterDiaRound = Math.Round(mpi.OuterDia, 1);
 
                   Parameter ThickInsul = pipe.get_Parameter(BuiltInParameter.RBS_REFERENCE_INSULATION_THICKNESS);
-                  double ThickInsulV = Unit.FeetToMM(ThickInsul.AsDouble());
-                  mpi.InsultionThick = ThickInsulV;
+                  mpi.InsultionThick = Unit.FeetToMM(ThickInsul.AsDouble());
 
                   // The distance is converted to millimetres so it can be compared directly with
                   // the diameters, insulation thicknesses and interval, which are all in
                   // millimetres.
-                  double DistFromCri = Unit.FeetToMM(mpi.InterZ0Pt.DistanceTo(dirPipeMidPtZ0));
-                  mpi.DistanceFromCri = DistFromCri;
+                  mpi.DistanceFromCri = Unit.FeetToMM(mpi.InterZ0Pt.DistanceTo(dirPipeMidPtZ0));
 
                   mpiList.Add(mpi);
                 }
