@@ -388,7 +388,7 @@ namespace PELROLIN
             if (dlg.m_RadIdx == 0)
             {
 
-                double totalInsul = 0.0;
+                double prevShift = 0.0;
                 foreach (MovePipeInfo item in RightMpiLst)
                 {
                     double insulOffset = 0;
@@ -398,13 +398,13 @@ namespace PELROLIN
                     if (item.UserInsultionThick != item.InsultionThick)
                     {
                         if (item.UserInsultionThick > item.InsultionThick)
-                            insulOffset = item.Distance - dlg.offsetValue + totalInsul -(item.UserInsultionThick - item.InsultionThick) ;
+                            insulOffset = item.Distance - dlg.offsetValue + prevShift -(item.UserInsultionThick - item.InsultionThick) ;
                         else
-                            insulOffset = item.Distance - dlg.offsetValue + totalInsul + (item.InsultionThick - item.UserInsultionThick) ;
+                            insulOffset = item.Distance - dlg.offsetValue + prevShift + (item.InsultionThick - item.UserInsultionThick) ;
 
                     }
                     else
-                        insulOffset = item.Distance - dlg.offsetValue + totalInsul ;
+                        insulOffset = item.Distance - dlg.offsetValue + prevShift ;
 
                    
                     
@@ -416,12 +416,12 @@ namespace PELROLIN
                     // Only the last shift is carried forward, not a running sum. Because each
                     // item's shift already includes the one before it, the chain still
                     // accumulates.
-                    totalInsul = insulOffset;
+                    prevShift = insulOffset;
                 }
 
                 // Each side starts its own chain from zero, since moves on one side do not affect
                 // the other.
-                totalInsul = 0.0;
+                prevShift = 0.0;
                 foreach (MovePipeInfo item in LeftMpiLst)
                 {
                     double insulOffset = 0;
@@ -430,13 +430,13 @@ namespace PELROLIN
                     if (item.UserInsultionThick != item.InsultionThick)
                     {
                         if (item.UserInsultionThick > item.InsultionThick)
-                            insulOffset = item.Distance - dlg.offsetValue + totalInsul - (item.UserInsultionThick - item.InsultionThick);
+                            insulOffset = item.Distance - dlg.offsetValue + prevShift - (item.UserInsultionThick - item.InsultionThick);
                         else
-                            insulOffset = item.Distance - dlg.offsetValue + totalInsul + (item.InsultionThick - item.UserInsultionThick);
+                            insulOffset = item.Distance - dlg.offsetValue + prevShift + (item.InsultionThick - item.UserInsultionThick);
 
                     }
                     else
-                        insulOffset = item.Distance - dlg.offsetValue + totalInsul;
+                        insulOffset = item.Distance - dlg.offsetValue + prevShift;
 
 
 
@@ -444,7 +444,7 @@ namespace PELROLIN
                     XYZ movingDist = movingPt - item.InterZ0Pt;
                     ElementTransformUtils.MoveElement(doc, item.PipeToMove.Id, movingDist);
 
-                    totalInsul = insulOffset;
+                    prevShift = insulOffset;
                 }    
             }
         }
@@ -498,7 +498,7 @@ namespace PELROLIN
             if (dlg.m_RadIdx == 1)
             {
 
-                double totalInsul = 0.0;
+                double prevShift = 0.0;
                 foreach (MovePipeInfo item in UpMpiLst)
                 {
                     double insulOffset = 0;
@@ -508,13 +508,13 @@ namespace PELROLIN
                     if (item.UserInsultionThick != item.InsultionThick)
                     {
                         if (item.UserInsultionThick > item.InsultionThick)
-                            insulOffset = item.Distance - dlg.offsetValue + totalInsul - (item.UserInsultionThick - item.InsultionThick);
+                            insulOffset = item.Distance - dlg.offsetValue + prevShift - (item.UserInsultionThick - item.InsultionThick);
                         else
-                            insulOffset = item.Distance - dlg.offsetValue + totalInsul + (item.InsultionThick - item.UserInsultionThick);
+                            insulOffset = item.Distance - dlg.offsetValue + prevShift + (item.InsultionThick - item.UserInsultionThick);
 
                     }
                     else
-                        insulOffset = item.Distance - dlg.offsetValue + totalInsul;
+                        insulOffset = item.Distance - dlg.offsetValue + prevShift;
 
 
 
@@ -523,10 +523,10 @@ namespace PELROLIN
                     XYZ movingDist = movingPt - item.InterPt;
                     ElementTransformUtils.MoveElement(doc, item.PipeToMove.Id, movingDist);
 
-                    totalInsul = insulOffset;
+                    prevShift = insulOffset;
                 }
 
-                totalInsul = 0.0;
+                prevShift = 0.0;
                 foreach (MovePipeInfo item in DownMpiLst)
                 {
                     double insulOffset = 0;
@@ -535,13 +535,13 @@ namespace PELROLIN
                     if (item.UserInsultionThick != item.InsultionThick)
                     {
                         if (item.UserInsultionThick > item.InsultionThick)
-                            insulOffset = item.Distance - dlg.offsetValue + totalInsul - (item.UserInsultionThick - item.InsultionThick);
+                            insulOffset = item.Distance - dlg.offsetValue + prevShift - (item.UserInsultionThick - item.InsultionThick);
                         else
-                            insulOffset = item.Distance - dlg.offsetValue + totalInsul + (item.InsultionThick - item.UserInsultionThick);
+                            insulOffset = item.Distance - dlg.offsetValue + prevShift + (item.InsultionThick - item.UserInsultionThick);
 
                     }
                     else
-                        insulOffset = item.Distance - dlg.offsetValue + totalInsul;
+                        insulOffset = item.Distance - dlg.offsetValue + prevShift;
 
 
 
@@ -549,7 +549,7 @@ namespace PELROLIN
                     XYZ movingDist = movingPt - item.InterPt;
                     ElementTransformUtils.MoveElement(doc, item.PipeToMove.Id, movingDist);
 
-                    totalInsul = insulOffset;
+                    prevShift = insulOffset;
                 }
             }
         }
