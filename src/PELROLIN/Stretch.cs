@@ -97,15 +97,15 @@ namespace PELROLIN
                     }
                     else if (elem is CableTray)
                     {
-                        CableTray newflexduct = selectedelems.First() as CableTray;
-                        Util.GetStartEndPoint(newflexduct, ref pStart, ref pEnd);
+                        CableTray newCableTray = selectedelems.First() as CableTray;
+                        Util.GetStartEndPoint(newCableTray, ref pStart, ref pEnd);
                         break;
 
                     }
                     else if (elem is Conduit)
                     {
-                        Conduit newflexduct = selectedelems.First() as Conduit;
-                        Util.GetStartEndPoint(newflexduct, ref pStart, ref pEnd);
+                        Conduit newConduit = selectedelems.First() as Conduit;
+                        Util.GetStartEndPoint(newConduit, ref pStart, ref pEnd);
                         break;
 
                     }
@@ -136,11 +136,11 @@ namespace PELROLIN
                     tm1.Start("1");
                     foreach (var item in connectorList)
                     {
-                        Connector nearConnector = Util.GetOtherConnector(item);
+                        Connector otherConnector = Util.GetOtherConnector(item);
                         // The two targets lie 100 feet either side of the free end along the run's
                         // own axis, giving a 200-foot line to project onto.
-                        XYZ profectTarget = Util.Polar(item.Origin, (item.Origin - nearConnector.Origin).Normalize(), 100);
-                        XYZ profectTarget2 = Util.Polar(item.Origin, (nearConnector.Origin - item.Origin).Normalize(), 100);
+                        XYZ profectTarget = Util.Polar(item.Origin, (item.Origin - otherConnector.Origin).Normalize(), 100);
+                        XYZ profectTarget2 = Util.Polar(item.Origin, (otherConnector.Origin - item.Origin).Normalize(), 100);
                         Line l = Line.CreateBound(profectTarget, profectTarget2);
                         // Projecting onto the run's axis keeps the run straight and only changes
                         // its length. With the free end at (0,0,0), the other end at (10,0,0) and
@@ -174,12 +174,12 @@ namespace PELROLIN
             {
                 // The connector's Z is set to zero so the comparison uses its plan position; Dirpt
                 // keeps its own Z.
-                XYZ pt5 = new XYZ(item.Origin.X, item.Origin.Y, 0);
+                XYZ planPt = new XYZ(item.Origin.X, item.Origin.Y, 0);
                 // Because of <=, the later connector in the list wins a tie.
-                if (Dirpt.DistanceTo(pt5) <= minValue)
+                if (Dirpt.DistanceTo(planPt) <= minValue)
                 {
                     cn = item;
-                    minValue = Dirpt.DistanceTo(pt5);
+                    minValue = Dirpt.DistanceTo(planPt);
                 }
             }
             return cn;
