@@ -66,8 +66,7 @@ namespace PELROLIN
                 Curve locCurv = (hostPipe.Location as LocationCurve).Curve;
                 IntersectionResult iresult = locCurv.Project(pipRef.GlobalPoint);
 
-                XYZ disPt = iresult.XYZPoint;
-                XYZ p = disPt;
+                XYZ p = iresult.XYZPoint;
                 XYZ startPoint = null;
                 XYZ endPoint = null;
                 Util.GetStartEndPoint(hostPipe, ref startPoint, ref endPoint);
@@ -120,8 +119,7 @@ namespace PELROLIN
             // point p.
             iresult = locCurv.Project(PipeRef.GlobalPoint);
 
-            XYZ disPt = iresult.XYZPoint;
-            XYZ p = disPt;
+            XYZ p = iresult.XYZPoint;
             XYZ startPoint = null;
             XYZ endPoint = null;
             Util.GetStartEndPoint(pickPipe, ref startPoint, ref endPoint);
