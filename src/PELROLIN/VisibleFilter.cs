@@ -60,8 +60,7 @@ namespace PELROLIN
 
             // Collector scoped to the active view, so only elements visible in that view are
             // candidates for filtering.
-            var elementsInCurrentView = new FilteredElementCollector(doc, doc.ActiveView.Id);
-            IList<Element> elementsInView = elementsInCurrentView.WhereElementIsNotElementType().ToElements();
+            IList<Element> elementsInView = new FilteredElementCollector(doc, doc.ActiveView.Id).WhereElementIsNotElementType().ToElements();
             // 뷰에 있는 카테고리 목록 
             foreach (Element element in elementsInView)
             {
@@ -229,8 +228,7 @@ namespace PELROLIN
                         rhsList = l;
                         // Union uses the default Element equality, which can keep two wrappers of
                         // one element; the intersection path compares by ElementId.
-                        var rhs = rhsList.Union(lhsList).ToList();
-                        lhsList = rhs;
+                        lhsList = rhsList.Union(lhsList).ToList();
                     }
                 }
             }
