@@ -181,26 +181,26 @@ namespace PELROLIN
                             }
                         }
 
-                        Connector temCon5 = null;
+                        Connector upperCon = null;
 
                         // The higher connector of the closest pair becomes the insertion point for
                         // the fitting.
-                        if (temCon1.Origin.Z > temCon2.Origin.Z) temCon5 = temCon1;
-                        else temCon5 = temCon2;
+                        if (temCon1.Origin.Z > temCon2.Origin.Z) upperCon = temCon1;
+                        else upperCon = temCon2;
 
                         List<Connector> fiConList = new List<Connector>();
-                        XYZ locationPt_temCon5 = null;
+                        XYZ upperConDir = null;
 
                         // 일단 수직 덕트가 아닌 경우 부터
                         if (Util.IsEqual(between_con1a.Origin.Z, between_con1b.Origin.Z, Unit.MMToFeet(5)))
                         {
-                            Connector temConOther2 = Util.GetOtherConnector(temCon5);
+                            Connector temConOther2 = Util.GetOtherConnector(upperCon);
 
                             // The direction points outward from the duct end, so the fitting is
                             // placed facing away from the upper duct.
-                            locationPt_temCon5 = (temCon5.Origin - temConOther2.Origin).Normalize();
+                            upperConDir = (upperCon.Origin - temConOther2.Origin).Normalize();
 
-                            fi6 = doc.Create.NewFamilyInstance(temCon5.Origin, fs, locationPt_temCon5, temCon5.Owner, StructuralType.NonStructural);
+                            fi6 = doc.Create.NewFamilyInstance(upperCon.Origin, fs, upperConDir, upperCon.Owner, StructuralType.NonStructural);
                             
                             // Regenerate is needed so that the new instance's parameters and
                             // connectors exist before they are set.
@@ -376,16 +376,16 @@ namespace PELROLIN
         /// <param name="duct1Height"></param>
         /// <param name="duct1Width"></param>
         /// <param name="angleValue"></param>
-        /// <param name="pt1Mpt2"></param>
+        /// <param name="heightDiff"></param>
         /// 
-        public void SyncDuctParameters(FamilyInstance fi, double duct1Height, double duct1Width, double angleValue, double pt1Mpt2)
+        public void SyncDuctParameters(FamilyInstance fi, double duct1Height, double duct1Width, double angleValue, double heightDiff)
         {
             Parameter para1 = fi.LookupParameter("Height");             //고정 높이 차이
             Parameter para2 = fi.LookupParameter("Duct Height");        //덕트1 높이
             Parameter para3 = fi.LookupParameter("Duct Width");         //덕트1 넓이
             Parameter para4 = fi.LookupParameter("Angle");              //회전 각도
 
-            para1.Set(pt1Mpt2);
+            para1.Set(heightDiff);
             para2.Set(duct1Height);
             para3.Set(duct1Width);
             para4.Set(angleValue);
@@ -509,8 +509,8 @@ namespace PELROLIN
             MoveFamilyInstance(doc, fi, pt1Mdt2);
             doc.Regenerate();
             //덕트에 딱 붙일수있도록 셀렉한 부위로 이동하는 코드
-            double heightdiff4 = Math.Abs(fiConList[1].Origin.X - pt1.X);
-            XYZ pt1Mdt3 = new XYZ(pt1.X - heightdiff4, pt1.Y, pt1.Z);  // 수평방향 이동 
+            double xDiff = Math.Abs(fiConList[1].Origin.X - pt1.X);
+            XYZ pt1Mdt3 = new XYZ(pt1.X - xDiff, pt1.Y, pt1.Z);  // 수평방향 이동 
 
             MoveFamilyInstance(doc, fi, pt1Mdt3);
             doc.Regenerate();
