@@ -1140,7 +1140,7 @@ namespace PELROLIN
                         }
 
                         //--회전 값 계산.
-                        int cnt13 = 0;
+                        int turnCnt = 0;
                         // Turns the Y about the main axis in 90 degree steps until its branch
                         // lines up with the leg. This is at most four turns, and after the fourth
                         // it stops wherever it is.
@@ -1154,9 +1154,9 @@ namespace PELROLIN
 
                             if (dirSp_VeuughYpipe.IsAlmostEqualTo(dirSp_VeuughMainpipe))
                                 break;
-                            if (cnt13 >= 3)
+                            if (turnCnt >= 3)
                                 break;
-                            cnt13++;
+                            turnCnt++;
                         }
 
                         //------------------
