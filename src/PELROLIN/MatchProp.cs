@@ -232,8 +232,8 @@ namespace PELROLIN
                             {
                                 if (myElement is Pipe || myElement is Duct || myElement is FamilyInstance)
                                 {
-                                    List<Connector> connector = new List<Connector>();
-                                    connector = WELBENO.Utils.Util.GetElementConnectors(myElement);
+                                    List<Connector> connectors = new List<Connector>();
+                                    connectors = WELBENO.Utils.Util.GetElementConnectors(myElement);
 
                                     // Fitting sizes are pushed only when the copied parameter is
                                     // diameter, height or width; the size setters then run once
@@ -243,7 +243,7 @@ namespace PELROLIN
                                         if (myElement is FamilyInstance)
                                         {
                                             targetFamilyInst = myElement as FamilyInstance;
-                                            foreach (Connector item in connector)
+                                            foreach (Connector item in connectors)
                                             {
                                                 ChangePipeProperties(myElement, copyPrams, targetFamilyInst);
                                                 ChangeDuctProperties(myElement, copyPrams, targetFamilyInst);
