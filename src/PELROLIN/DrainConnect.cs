@@ -58,21 +58,21 @@ namespace PELROLIN
                 //-----------------------------------------------------------------------
                 // Y CONECTOR를 찾음.
                 List<FamilySymbol> YFamSymLst = new List<FamilySymbol>();
-                // Gathers every loaded FamilySymbol so the dialog can offer the piping-accessory
-                // families as Y fitting choices.
+                // Gathers every loaded FamilySymbol so the dialog can offer the Wye families as Y
+                // fitting choices.
                 ICollection<Element> FamilySymbols = (new FilteredElementCollector(doc)).OfClass(typeof(FamilySymbol)).ToElements();
-                foreach (Element issue in FamilySymbols)
+                foreach (Element symbolElem in FamilySymbols)
                 {
-                    FamilySymbol Sym = issue as FamilySymbol;
+                    FamilySymbol Sym = symbolElem as FamilySymbol;
                     if (Sym == null) continue;
 
                     //---배관부속
-                    bool isPipingAccessory = Util.GetFamilyPartType(Sym, (PartType)24);
+                    bool isWye = Util.GetFamilyPartType(Sym, PartType.Wye);
                     // Only symbols whose part type matches code 24 reach the dialog list. Any
                     // other family never shows as a Y choice.
-                    if (isPipingAccessory)
+                    if (isWye)
                     {
-                        YFamSymLst.Add(issue as FamilySymbol);
+                        YFamSymLst.Add(Sym);
                     }
                 }
 
@@ -702,10 +702,10 @@ namespace PELROLIN
                         // Direction of the 45 degree leg, from start connector to end connector.
                         XYZ dirSp_VeuughYpipe = (lc2.Origin - lc1.Origin).Normalize();                                          //---Y패밀리 엘보 시작점 -> 끝점 벡터.
                         List<Connector> pcns = Util.GetBranchConnector(YFam, mainPipe);                                         //---각 T의 방향 엘보 컨넥터 점.
-                        XYZ dirSp_VeuughMainpipe = (((YFam as FamilyInstance).Location as LocationPoint).Point - pcns.First().Origin).Normalize();  //---T->Y 엘보 Main컨넥터 방향.                 
+                        XYZ dirSp_VeuughMainpipe = ((YFam.Location as LocationPoint).Point - pcns.First().Origin).Normalize();  //---T->Y 엘보 Main컨넥터 방향.                 
                         bool rightpt_line1 = Util.isRightPoint(pcns.First().Origin, mainPipeSp1, mainPipeEp1);                   //---방향성을 알수 있는 벡터.
                         bool rightpt_line2 = Util.isRightPoint(lc1.Origin, mainPipeSp1, mainPipeEp1);
-                        XYZ BasePoint1 = ((YFam as FamilyInstance).Location as LocationPoint).Point;
+                        XYZ BasePoint1 = (YFam.Location as LocationPoint).Point;
 
                         // If the Y branch connector and the leg start lie on opposite sides of the
                         // main line, the Y is mirrored across the plane that holds the main and
@@ -1120,7 +1120,7 @@ namespace PELROLIN
                         // Y커넥터 방향 벡터.
                         XYZ dirSp_VeuughYpipe = (lc2.Origin - lc1.Origin).Normalize();                        //---Y패밀리 엘보 시작점 -> 끝점 벡터.
                         List<Connector> con = Util.GetBranchConnector(YFam, mainPipe);                        //---각 T의 방향 엘보 컨넥터 점.
-                        XYZ BasePoint1 = ((YFam as FamilyInstance).Location as LocationPoint).Point;           //---Y 원점 시작. T 분기, dirSp_VeuughMainpipe 의 벡터 시작.
+                        XYZ BasePoint1 = (YFam.Location as LocationPoint).Point;           //---Y 원점 시작. T 분기, dirSp_VeuughMainpipe 의 벡터 시작.
                         // Result not used.
                         iret2 = pt_c.Project(lc1.Origin);
 
@@ -1140,7 +1140,7 @@ namespace PELROLIN
                         }
 
                         //--회전 값 계산.
-                        int cnt13 = 0;
+                        int turnCnt = 0;
                         // Turns the Y about the main axis in 90 degree steps until its branch
                         // lines up with the leg. This is at most four turns, and after the fourth
                         // it stops wherever it is.
@@ -1149,14 +1149,14 @@ namespace PELROLIN
                             ElementTransformUtils.RotateElement(doc, YFam.Id, pt_c, Util.DTR(90));
                             doc.Regenerate();
                             XYZ BasePoint11 =
-               ((YFam as FamilyInstance).Location as LocationPoint).Point;           //---Y 원점 시작. T 분기, dirSp_VeuughMainpipe 의 벡터 시작.
+               (YFam.Location as LocationPoint).Point;           //---Y 원점 시작. T 분기, dirSp_VeuughMainpipe 의 벡터 시작.
                             XYZ dirSp_VeuughMainpipe = (BasePoint11 - con.First().Origin).Normalize();
 
                             if (dirSp_VeuughYpipe.IsAlmostEqualTo(dirSp_VeuughMainpipe))
                                 break;
-                            if (cnt13 >= 3)
+                            if (turnCnt >= 3)
                                 break;
-                            cnt13++;
+                            turnCnt++;
                         }
 
                         //------------------

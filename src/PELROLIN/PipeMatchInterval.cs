@@ -98,7 +98,7 @@ namespace PELROLIN
 
                 List<Connector> connectors = Util.GetElementConnectors(dirPipe);
                 Parameter pipeD = dirPipe.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
-                double pipeDtest = Unit.FeetToMM(pipeD.AsDouble());
+                double dirPipeOuterDia = Unit.FeetToMM(pipeD.AsDouble());
                 Parameter pipeInsul = dirPipe.get_Parameter(BuiltInParameter.RBS_REFERENCE_INSULATION_THICKNESS);
                  dirPipeInsul = Unit.FeetToMM(pipeInsul.AsDouble());
 
@@ -147,27 +147,22 @@ namespace PELROLIN
                   mpi.InterZ0Pt = interZ0Pt;
 
                   Parameter offset = pipe.get_Parameter(BuiltInParameter.RBS_OFFSET_PARAM);
-                  double offsetV = Unit.FeetToMM(offset.AsDouble());
-                  mpi.Offset = offsetV;
+                  mpi.Offset = Unit.FeetToMM(offset.AsDouble());
 
                   Parameter ND = pipe.get_Parameter(BuiltInParameter.RBS_PIPE_DIAMETER_PARAM);
-                  double NDV = Unit.FeetToMM(ND.AsDouble());
-                  mpi.NormalDiameter = NDV;
+                  mpi.NormalDiameter = Unit.FeetToMM(ND.AsDouble());
 
                   Parameter OD = pipe.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
-                  double ODV = Unit.FeetToMM(OD.AsDouble());
-                  mpi.OuterDia = ODV;
+                  mpi.OuterDia = Unit.FeetToMM(OD.AsDouble());
                   mpi.OuterDiaRound = Math.Round(mpi.OuterDia, 1);
 
                   Parameter ThickInsul = pipe.get_Parameter(BuiltInParameter.RBS_REFERENCE_INSULATION_THICKNESS);
-                  double ThickInsulV = Unit.FeetToMM(ThickInsul.AsDouble());
-                  mpi.InsultionThick = ThickInsulV;
+                  mpi.InsultionThick = Unit.FeetToMM(ThickInsul.AsDouble());
 
                   // The distance is converted to millimetres so it can be compared directly with
                   // the diameters, insulation thicknesses and interval, which are all in
                   // millimetres.
-                  double DistFromCri = Unit.FeetToMM(mpi.InterZ0Pt.DistanceTo(dirPipeMidPtZ0));
-                  mpi.DistanceFromCri = DistFromCri;
+                  mpi.DistanceFromCri = Unit.FeetToMM(mpi.InterZ0Pt.DistanceTo(dirPipeMidPtZ0));
 
                   mpiList.Add(mpi);
                 }
@@ -180,7 +175,7 @@ namespace PELROLIN
 
                 dirMpi = new MovePipeInfo();
                 dirMpi.PipeToMove = dirPipe;
-                dirMpi.OuterDia = pipeDtest;
+                dirMpi.OuterDia = dirPipeOuterDia;
                 dirMpi.InsultionThick = dirPipeInsul;
                 dirMpi.UserInsultionThick = dirPipeInsul;
 
@@ -393,7 +388,7 @@ namespace PELROLIN
             if (dlg.m_RadIdx == 0)
             {
 
-                double totalInsul = 0.0;
+                double prevShift = 0.0;
                 foreach (MovePipeInfo item in RightMpiLst)
                 {
                     double insulOffset = 0;
@@ -403,13 +398,13 @@ namespace PELROLIN
                     if (item.UserInsultionThick != item.InsultionThick)
                     {
                         if (item.UserInsultionThick > item.InsultionThick)
-                            insulOffset = item.Distance - dlg.offsetValue + totalInsul -(item.UserInsultionThick - item.InsultionThick) ;
+                            insulOffset = item.Distance - dlg.offsetValue + prevShift -(item.UserInsultionThick - item.InsultionThick) ;
                         else
-                            insulOffset = item.Distance - dlg.offsetValue + totalInsul + (item.InsultionThick - item.UserInsultionThick) ;
+                            insulOffset = item.Distance - dlg.offsetValue + prevShift + (item.InsultionThick - item.UserInsultionThick) ;
 
                     }
                     else
-                        insulOffset = item.Distance - dlg.offsetValue + totalInsul ;
+                        insulOffset = item.Distance - dlg.offsetValue + prevShift ;
 
                    
                     
@@ -421,12 +416,12 @@ namespace PELROLIN
                     // Only the last shift is carried forward, not a running sum. Because each
                     // item's shift already includes the one before it, the chain still
                     // accumulates.
-                    totalInsul = insulOffset;
+                    prevShift = insulOffset;
                 }
 
                 // Each side starts its own chain from zero, since moves on one side do not affect
                 // the other.
-                totalInsul = 0.0;
+                prevShift = 0.0;
                 foreach (MovePipeInfo item in LeftMpiLst)
                 {
                     double insulOffset = 0;
@@ -435,13 +430,13 @@ namespace PELROLIN
                     if (item.UserInsultionThick != item.InsultionThick)
                     {
                         if (item.UserInsultionThick > item.InsultionThick)
-                            insulOffset = item.Distance - dlg.offsetValue + totalInsul - (item.UserInsultionThick - item.InsultionThick);
+                            insulOffset = item.Distance - dlg.offsetValue + prevShift - (item.UserInsultionThick - item.InsultionThick);
                         else
-                            insulOffset = item.Distance - dlg.offsetValue + totalInsul + (item.InsultionThick - item.UserInsultionThick);
+                            insulOffset = item.Distance - dlg.offsetValue + prevShift + (item.InsultionThick - item.UserInsultionThick);
 
                     }
                     else
-                        insulOffset = item.Distance - dlg.offsetValue + totalInsul;
+                        insulOffset = item.Distance - dlg.offsetValue + prevShift;
 
 
 
@@ -449,7 +444,7 @@ namespace PELROLIN
                     XYZ movingDist = movingPt - item.InterZ0Pt;
                     ElementTransformUtils.MoveElement(doc, item.PipeToMove.Id, movingDist);
 
-                    totalInsul = insulOffset;
+                    prevShift = insulOffset;
                 }    
             }
         }
@@ -503,58 +498,58 @@ namespace PELROLIN
             if (dlg.m_RadIdx == 1)
             {
 
-                double totalInsul = 0.0;
+                double prevShift = 0.0;
                 foreach (MovePipeInfo item in UpMpiLst)
                 {
                     double insulOffset = 0;
                     // This is a vertical unit vector pointing toward the reference's height, so
                     // the move changes only elevation.
-                    XYZ rightDir = (new XYZ(0, 0, dirPipeMidPt.Z) - new XYZ(0, 0, item.InterPt.Z)).Normalize();
+                    XYZ towardRefDir = (new XYZ(0, 0, dirPipeMidPt.Z) - new XYZ(0, 0, item.InterPt.Z)).Normalize();
                     if (item.UserInsultionThick != item.InsultionThick)
                     {
                         if (item.UserInsultionThick > item.InsultionThick)
-                            insulOffset = item.Distance - dlg.offsetValue + totalInsul - (item.UserInsultionThick - item.InsultionThick);
+                            insulOffset = item.Distance - dlg.offsetValue + prevShift - (item.UserInsultionThick - item.InsultionThick);
                         else
-                            insulOffset = item.Distance - dlg.offsetValue + totalInsul + (item.InsultionThick - item.UserInsultionThick);
+                            insulOffset = item.Distance - dlg.offsetValue + prevShift + (item.InsultionThick - item.UserInsultionThick);
 
                     }
                     else
-                        insulOffset = item.Distance - dlg.offsetValue + totalInsul;
+                        insulOffset = item.Distance - dlg.offsetValue + prevShift;
 
 
 
 
-                    XYZ movingPt = Util.Polar(item.InterPt, rightDir, Unit.MMToFeet(insulOffset));
+                    XYZ movingPt = Util.Polar(item.InterPt, towardRefDir, Unit.MMToFeet(insulOffset));
                     XYZ movingDist = movingPt - item.InterPt;
                     ElementTransformUtils.MoveElement(doc, item.PipeToMove.Id, movingDist);
 
-                    totalInsul = insulOffset;
+                    prevShift = insulOffset;
                 }
 
-                totalInsul = 0.0;
+                prevShift = 0.0;
                 foreach (MovePipeInfo item in DownMpiLst)
                 {
                     double insulOffset = 0;
-                    XYZ leftDir = (new XYZ(0, 0, dirPipeMidPt.Z) - new XYZ(0, 0, item.InterPt.Z)).Normalize();
+                    XYZ towardRefDir = (new XYZ(0, 0, dirPipeMidPt.Z) - new XYZ(0, 0, item.InterPt.Z)).Normalize();
 
                     if (item.UserInsultionThick != item.InsultionThick)
                     {
                         if (item.UserInsultionThick > item.InsultionThick)
-                            insulOffset = item.Distance - dlg.offsetValue + totalInsul - (item.UserInsultionThick - item.InsultionThick);
+                            insulOffset = item.Distance - dlg.offsetValue + prevShift - (item.UserInsultionThick - item.InsultionThick);
                         else
-                            insulOffset = item.Distance - dlg.offsetValue + totalInsul + (item.InsultionThick - item.UserInsultionThick);
+                            insulOffset = item.Distance - dlg.offsetValue + prevShift + (item.InsultionThick - item.UserInsultionThick);
 
                     }
                     else
-                        insulOffset = item.Distance - dlg.offsetValue + totalInsul;
+                        insulOffset = item.Distance - dlg.offsetValue + prevShift;
 
 
 
-                    XYZ movingPt = Util.Polar(item.InterPt, leftDir, Unit.MMToFeet(insulOffset));
+                    XYZ movingPt = Util.Polar(item.InterPt, towardRefDir, Unit.MMToFeet(insulOffset));
                     XYZ movingDist = movingPt - item.InterPt;
                     ElementTransformUtils.MoveElement(doc, item.PipeToMove.Id, movingDist);
 
-                    totalInsul = insulOffset;
+                    prevShift = insulOffset;
                 }
             }
         }
@@ -611,11 +606,11 @@ namespace PELROLIN
             XYZ intPt1XYZ = intPt1.XYZPoint;
 
 
-            Parameter Otherpipetest = pipe2.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
-            double pipetestV = Unit.FeetToMM(Otherpipetest.AsDouble());
+            Parameter otherOuterDiaParam = pipe2.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
+            double otherOuterDia = Unit.FeetToMM(otherOuterDiaParam.AsDouble());
 
-            Parameter Otherpipetest2 = pipe2.get_Parameter(BuiltInParameter.RBS_REFERENCE_INSULATION_THICKNESS);
-            double pipetest2V = Unit.FeetToMM(Otherpipetest2.AsDouble());
+            Parameter otherInsulParam = pipe2.get_Parameter(BuiltInParameter.RBS_REFERENCE_INSULATION_THICKNESS);
+            double otherInsul = Unit.FeetToMM(otherInsulParam.AsDouble());
 
 
             double dist1 = Unit.FeetToMM(intPt1XYZ.DistanceTo(midPt));
@@ -623,7 +618,7 @@ namespace PELROLIN
 
 
 
-            double distanceBtwDirPipe = dist1 - (pipeDV / 2.0 + pipetestV / 2.0 + pipeInsulV + pipetest2V);
+            double distanceBtwDirPipe = dist1 - (pipeDV / 2.0 + otherOuterDia / 2.0 + pipeInsulV + otherInsul);
 
 
 
