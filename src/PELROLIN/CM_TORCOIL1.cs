@@ -677,13 +677,13 @@ namespace PELROLIN
             js = rm11 + b_vct * (pch12 + edPt_t1);
             retList.Add(cs);
             retList1.Add(js);
-            bool na = true;
+            bool continueSpiral = true;
             int prCount = 0;
             // Outer spiral. Each pass places one corner, and prCount % 4 picks the side: 0 is
             // toward side 2-3, 1 toward 3-4, 2 toward 4-1, 3 back toward 1-2. The first lap
             // (prCount < 4) measures from the room walls. Later laps intersect the previous lap's
             // legs and step inward, so each lap depends on the points stored from the lap before.
-            while (na)
+            while (continueSpiral)
             {
                 if (prCount % 4 == 0)
                 {
@@ -692,8 +692,8 @@ namespace PELROLIN
                         ce = CRS_DST_PNT(rm22, rm33, cs, t_vct, edPt_d, uiapp, doc);
                         // For the first lap, stop only when this side is not longer than the two
                         // adjacent wall pitches combined. Otherwise the spiral keeps going.
-                        if (Math.Floor(WELBENO.Utils.Unit.FeetToMM(dd12 - edPt_d)) > WELBENO.Utils.Unit.FeetToMM(pch23 + pch41)) na = true;
-                        else na = false;
+                        if (Math.Floor(WELBENO.Utils.Unit.FeetToMM(dd12 - edPt_d)) > WELBENO.Utils.Unit.FeetToMM(pch23 + pch41)) continueSpiral = true;
+                        else continueSpiral = false;
                         cs = ce;
                     }
                     else
@@ -719,7 +719,7 @@ namespace PELROLIN
                         // pitches. The 0.01 tolerance is in millimetres, because ht3 has already
                         // been converted and floored.
                         if (ht3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(ht3 - WELBENO.Utils.Unit.FeetToMM(cdst * 2)) < 0.01)
-                            na = false;
+                            continueSpiral = false;
                         cs = ce;
                     }
                     retList.Add(cs);
@@ -730,8 +730,8 @@ namespace PELROLIN
                     {
                         de = CRS_DST_PNT(rm33, rm44, cs, r_vct, edPt_d1, uiapp, doc);
                         if (Math.Floor(WELBENO.Utils.Unit.FeetToMM(dd23 - (stPt_d1 + edPt_d1))) > WELBENO.Utils.Unit.FeetToMM(pch34 + pch12))
-                            na = true;
-                        else na = false;
+                            continueSpiral = true;
+                        else continueSpiral = false;
                         ds = de;
                     }
                     else
@@ -747,7 +747,7 @@ namespace PELROLIN
                         var ht2 = WELBENO.Utils.Unit.FeetToMM(gs.DistanceTo(cs));
                         var ht3 = Math.Floor(ht2 - ht1);
                         if (ht3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(ht3 - WELBENO.Utils.Unit.FeetToMM(cdst * 2)) < 0.01)
-                            na = false;
+                            continueSpiral = false;
                         ds = de;
                     }
                     retList.Add(ds);
@@ -758,9 +758,9 @@ namespace PELROLIN
                     {
                         e_pnt = CRS_DST_PNT(rm44, rm11, ds, m_vct, edPt_t, uiapp, doc);
                         if (Math.Floor(WELBENO.Utils.Unit.FeetToMM(dd34 - (stPt_t + edPt_t))) > WELBENO.Utils.Unit.FeetToMM(pch23 + pch41))
-                            na = true;
+                            continueSpiral = true;
                         else
-                            na = false;
+                            continueSpiral = false;
                         es = e_pnt;
                     }
                     else
@@ -774,7 +774,7 @@ namespace PELROLIN
                         var ht2 = WELBENO.Utils.Unit.FeetToMM(gs.DistanceTo(ds));
                         var ht3 = Math.Floor(ht2 - ht1);
                         if (ht3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(ht3 - WELBENO.Utils.Unit.FeetToMM(cdst * 2)) < 0.01)
-                            na = false;
+                            continueSpiral = false;
                         es = e_pnt;
                     }
                     retList.Add(es);
@@ -787,8 +787,8 @@ namespace PELROLIN
                         // This leaves room for the inner spiral to enter between the first and
                         // last outer legs.
                         fs = CRS_DST_PNT(rm11, rm22, es, b_vct, edPt_t1 + pch12 * 2, uiapp, doc);
-                        if (Math.Floor(WELBENO.Utils.Unit.FeetToMM(dd41 - (stPt_t1 + edPt_t1 + pch12 * 2))) > WELBENO.Utils.Unit.FeetToMM(pch34 + pch12)) na = true;
-                        else na = false;
+                        if (Math.Floor(WELBENO.Utils.Unit.FeetToMM(dd41 - (stPt_t1 + edPt_t1 + pch12 * 2))) > WELBENO.Utils.Unit.FeetToMM(pch34 + pch12)) continueSpiral = true;
+                        else continueSpiral = false;
                         fe = fs;
                     }
                     else
@@ -802,7 +802,7 @@ namespace PELROLIN
                         var ht2 = WELBENO.Utils.Unit.FeetToMM(gs.DistanceTo(es));
                         var ht3 = Math.Floor(ht2 - ht1);
                         if (ht3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(ht3 - WELBENO.Utils.Unit.FeetToMM(cdst * 2)) < 0.01)
-                            na = false;
+                            continueSpiral = false;
                         fe = fs;
                     }
                     retList.Add(fe);
@@ -810,20 +810,20 @@ namespace PELROLIN
                 }
                 prCount++;
             }
-            na = true;
+            continueSpiral = true;
             prCount = 0;
             // Inner spiral. It follows the same side order as the outer one, offset by one pitch
             // inward, and always advances by 2*cdst after lap welNum. It is later reversed and
             // appended, so the coil runs in on one spiral and back out on the other.
-            while (na)
+            while (continueSpiral)
             {
                 if (prCount % 4 == 0)
                 {
                     if (prCount < 4)
                     {
                         js = CRS_DST_PNT(rm22, rm33, js, t_vct, edPt_d + pch23, uiapp, doc);
-                        if (Math.Floor(WELBENO.Utils.Unit.FeetToMM(dd12 - (stPt_d + pch23))) > WELBENO.Utils.Unit.FeetToMM(pch23 + pch41)) na = true;
-                        else na = false;
+                        if (Math.Floor(WELBENO.Utils.Unit.FeetToMM(dd12 - (stPt_d + pch23))) > WELBENO.Utils.Unit.FeetToMM(pch23 + pch41)) continueSpiral = true;
+                        else continueSpiral = false;
                     }
                     else
                     {
@@ -835,7 +835,7 @@ namespace PELROLIN
                         var ht2 = WELBENO.Utils.Unit.FeetToMM(gs.DistanceTo(he));
                         var ht3 = Math.Floor(ht2 - ht1);
                         if (ht3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(ht3 - WELBENO.Utils.Unit.FeetToMM(cdst * 2)) < 0.01)
-                            na = false;
+                            continueSpiral = false;
                         js = id;
 
                     }
@@ -847,8 +847,8 @@ namespace PELROLIN
                     if (prCount < 4)
                     {
                         ke = CRS_DST_PNT(rm33, rm44, js, r_vct, edPt_d1 + pch34, uiapp, doc);
-                        if (Math.Floor(WELBENO.Utils.Unit.FeetToMM(dd23 - (stPt_d1 + edPt_d1 + pch34 + pch12))) > WELBENO.Utils.Unit.FeetToMM(pch34 + pch12)) na = true;
-                        else na = false;
+                        if (Math.Floor(WELBENO.Utils.Unit.FeetToMM(dd23 - (stPt_d1 + edPt_d1 + pch34 + pch12))) > WELBENO.Utils.Unit.FeetToMM(pch34 + pch12)) continueSpiral = true;
+                        else continueSpiral = false;
                     }
                     else
                     {
@@ -860,7 +860,7 @@ namespace PELROLIN
                         var ht2 = WELBENO.Utils.Unit.FeetToMM(gs.DistanceTo(js));
                         var ht3 = Math.Floor(ht2 - ht1);
                         if (ht3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(ht3 - WELBENO.Utils.Unit.FeetToMM(cdst * 2)) < 0.01)
-                            na = false;
+                            continueSpiral = false;
                         ke = je;
                     }
                     retList1.Add(ke);
@@ -870,8 +870,8 @@ namespace PELROLIN
                     if (prCount < 4)
                     {
                         is_ = CRS_DST_PNT(rm44, rm11, ke, m_vct, edPt_t + pch41, uiapp, doc);
-                        if (Math.Floor(WELBENO.Utils.Unit.FeetToMM(dd34 - (stPt_t + edPt_t + pch23 + pch41))) > WELBENO.Utils.Unit.FeetToMM(pch23 + pch41)) na = true;
-                        else na = false;
+                        if (Math.Floor(WELBENO.Utils.Unit.FeetToMM(dd34 - (stPt_t + edPt_t + pch23 + pch41))) > WELBENO.Utils.Unit.FeetToMM(pch23 + pch41)) continueSpiral = true;
+                        else continueSpiral = false;
                     }
                     else
                     {
@@ -883,7 +883,7 @@ namespace PELROLIN
                         var ht2 = WELBENO.Utils.Unit.FeetToMM(gs.DistanceTo(ke));
                         var ht3 = Math.Floor(ht2 - ht1);
                         if (ht3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(ht3 - WELBENO.Utils.Unit.FeetToMM(cdst * 2)) < 0.01)
-                            na = false;
+                            continueSpiral = false;
                         is_ = ie;
                     }
                     retList1.Add(is_);
@@ -896,12 +896,12 @@ namespace PELROLIN
                         // than the outer lap. This keeps the two spirals interleaved at one pitch
                         // apart.
                         he = CRS_DST_PNT(rm11, rm22, is_, b_vct, edPt_t1 + pch12 * 3, uiapp, doc);
-                        if (Math.Floor(WELBENO.Utils.Unit.FeetToMM(dd41 - (stPt_t1 + edPt_t1 + pch12 * 3))) > WELBENO.Utils.Unit.FeetToMM(pch34 + pch12)) na = true;
-                        else na = false;
+                        if (Math.Floor(WELBENO.Utils.Unit.FeetToMM(dd41 - (stPt_t1 + edPt_t1 + pch12 * 3))) > WELBENO.Utils.Unit.FeetToMM(pch34 + pch12)) continueSpiral = true;
+                        else continueSpiral = false;
                         // 0.0000328084 ft is 0.01 mm. The first inner lap also stops if its last
                         // two corners are closer than two pitches.
                         if (WELBENO.Utils.Unit.FeetToMM(is_.DistanceTo(he)) < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(is_.DistanceTo(he) - cdst * 2) < 0.0000328084)
-                            na = false;
+                            continueSpiral = false;
                     }
                     else
                     {
@@ -913,7 +913,7 @@ namespace PELROLIN
                         var ht2 = WELBENO.Utils.Unit.FeetToMM(gs.DistanceTo(is_));
                         var ht3 = Math.Floor(ht2 - ht1);
                         if (ht3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(ht3 - WELBENO.Utils.Unit.FeetToMM(cdst * 2)) < 0.01)
-                            na = false;
+                            continueSpiral = false;
                         he = ko;
                     }
                     retList1.Add(he);
@@ -1048,9 +1048,9 @@ namespace PELROLIN
 
             ret_list.Add(sp1);
             ret_list1.Add(bb);
-            bool nx = true;
+            bool continueSpiral = true;
             int rCount = 0;
-            while (nx)
+            while (continueSpiral)
             {
                 if (rCount % 4 == 0)
                 {
@@ -1060,9 +1060,9 @@ namespace PELROLIN
                         // 2-3. Unlike the outer lap in PLINE, no extra inset is added here.
                         sp2 = GetIntersectionPoint(rm22, rm33, sp1, WELBENO.Utils.Util.Polar(sp1, rm11, rm22, pch23));
                         if (Math.Floor(WELBENO.Utils.Unit.FeetToMM(rm1 - eCnt)) > WELBENO.Utils.Unit.FeetToMM(pch23 + pch41))
-                            nx = true;
+                            continueSpiral = true;
                         else
-                            nx = false;
+                            continueSpiral = false;
                         sp1 = sp2;
                     }
                     else
@@ -1078,7 +1078,7 @@ namespace PELROLIN
                         var ht2 = WELBENO.Utils.Unit.FeetToMM(gs.DistanceTo(ep1));
                         var ht3 = Math.Floor(ht2 - ht1);
                         if (ht3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(ht3 - WELBENO.Utils.Unit.FeetToMM(cdst * 2)) < 0.01)
-                            nx = false;
+                            continueSpiral = false;
                         sp1 = sp2;
                     }
                     ret_list.Add(sp1);
@@ -1089,9 +1089,9 @@ namespace PELROLIN
                     {
                         ph = CRS_DST_PNT(rm33, rm44, sp1, r_vct, numRem_t, uiapp, doc);
                         if (Math.Floor(WELBENO.Utils.Unit.FeetToMM(rm2 - (numRem_d + numRem_t))) > WELBENO.Utils.Unit.FeetToMM(pch34 + pch12))
-                            nx = true;
+                            continueSpiral = true;
                         else
-                            nx = false;
+                            continueSpiral = false;
                         h1 = ph;
                     }
                     else
@@ -1107,7 +1107,7 @@ namespace PELROLIN
                         var ht2 = WELBENO.Utils.Unit.FeetToMM(gs.DistanceTo(sp1));
                         var ht3 = Math.Floor(ht2 - ht1);
                         if (ht3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(ht3 - WELBENO.Utils.Unit.FeetToMM(cdst * 2)) < 0.01)
-                            nx = false;
+                            continueSpiral = false;
                         h1 = ph;
                     }
                     ret_list.Add(h1);
@@ -1118,8 +1118,8 @@ namespace PELROLIN
                     {
                         ep = GetIntersectionPoint(rm44, rm11, h1, WELBENO.Utils.Util.Polar(h1, rm33, rm44, pch41));
                         if (Math.Floor(WELBENO.Utils.Unit.FeetToMM(rm3 - (stPt_d + stPt_t))) > WELBENO.Utils.Unit.FeetToMM(pch23 + pch41))
-                            nx = true;
-                        else nx = false;
+                            continueSpiral = true;
+                        else continueSpiral = false;
                         e1 = ep;
                     }
                     else
@@ -1135,7 +1135,7 @@ namespace PELROLIN
                         var ht2 = WELBENO.Utils.Unit.FeetToMM(gs.DistanceTo(h1));
                         var ht3 = Math.Floor(ht2 - ht1);
                         if (ht3<WELBENO.Utils.Unit.FeetToMM(cdst*2) || Math.Abs(ht3- WELBENO.Utils.Unit.FeetToMM(cdst * 2)) < 0.01)
-                            nx = false;
+                            continueSpiral = false;
                         e1 = ep;
                     }
                     ret_list.Add(e1);
@@ -1146,9 +1146,9 @@ namespace PELROLIN
                     {
                         ep2 = CRS_DST_PNT(rm11, rm22, e1, b_vct, edPt_t + pch12 * 2, uiapp, doc);
                         if (Math.Floor(WELBENO.Utils.Unit.FeetToMM(rm4 - (edPt_d + edPt_t) + pch12 * 2)) > WELBENO.Utils.Unit.FeetToMM(pch34 + pch12))
-                            nx = true;
+                            continueSpiral = true;
                         else
-                            nx = false;
+                            continueSpiral = false;
                         ep1 = ep2;
                     }
                     else
@@ -1164,7 +1164,7 @@ namespace PELROLIN
                         var ht2 = WELBENO.Utils.Unit.FeetToMM(gs.DistanceTo(e1));
                         var ht3 = Math.Floor(ht2 - ht1);
                         if (ht3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(ht3 - WELBENO.Utils.Unit.FeetToMM(cdst * 2)) < 0.01)
-                            nx = false;
+                            continueSpiral = false;
                         ep1 = ep2;
                     }
                     ret_list.Add(ep1);
@@ -1172,10 +1172,10 @@ namespace PELROLIN
                 rCount++;
             }//end while
 
-            nx = true;
+            continueSpiral = true;
             rCount = 0;
 
-            while(nx)
+            while(continueSpiral)
             {
                 if (rCount % 4 == 0)
                 {
@@ -1183,9 +1183,9 @@ namespace PELROLIN
                     {
                         bb = CRS_DST_PNT(rm22, rm33, bb, t_vct, pch23, uiapp, doc);
                         if (Math.Floor(WELBENO.Utils.Unit.FeetToMM(rm1 - (eCnt + pch23))) > WELBENO.Utils.Unit.FeetToMM(pch23 + pch41))
-                            nx = true;
+                            continueSpiral = true;
                         else
-                            nx = false;
+                            continueSpiral = false;
                     }
                     else
                     {
@@ -1201,7 +1201,7 @@ namespace PELROLIN
                         var ht3 = Math.Floor(ht2 - ht1);
                         // This leg uses a 0.001 mm tolerance, while the others use 0.01.
                         if (ht3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(ht3 - WELBENO.Utils.Unit.FeetToMM(cdst * 2)) < 0.001)
-                            nx = false;
+                            continueSpiral = false;
                         bb = by;
                     }
                     ret_list1.Add(bb);
@@ -1213,9 +1213,9 @@ namespace PELROLIN
                     {
                         ch = CRS_DST_PNT(rm33, rm44, bb, r_vct, numRem_t + pch34, uiapp, doc);
                         if (Math.Floor(WELBENO.Utils.Unit.FeetToMM(rm2 - (numRem_d + numRem_t + pch34 + pch12))) > WELBENO.Utils.Unit.FeetToMM(pch34 + pch12))
-                            nx = true;
+                            continueSpiral = true;
                         else
-                            nx = false;
+                            continueSpiral = false;
                     }
                     else
                     {
@@ -1230,7 +1230,7 @@ namespace PELROLIN
                         var ht2 = WELBENO.Utils.Unit.FeetToMM(gs.DistanceTo(bb));
                         var ht3 = Math.Floor(ht2 - ht1);
                         if (ht3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(ht3 - WELBENO.Utils.Unit.FeetToMM(cdst * 2)) < 0.01)
-                            nx = false;
+                            continueSpiral = false;
                         ch = co;
                     }
                     ret_list1.Add(ch);
@@ -1242,9 +1242,9 @@ namespace PELROLIN
                     {
                         cs = CRS_DST_PNT(rm44, rm11, ch, m_vct, pch12, uiapp, doc);
                         if (Math.Floor(WELBENO.Utils.Unit.FeetToMM(rm3 - (stPt_d + stPt_t + pch23 + pch41))) > WELBENO.Utils.Unit.FeetToMM(pch23 + pch41))
-                            nx = true;
+                            continueSpiral = true;
                         else
-                            nx = false;
+                            continueSpiral = false;
                     }
                     else
                     {
@@ -1259,7 +1259,7 @@ namespace PELROLIN
                         var ht2 = WELBENO.Utils.Unit.FeetToMM(gs.DistanceTo(ch));
                         var ht3 = Math.Floor(ht2 - ht1);
                         if (ht3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(ht3 - WELBENO.Utils.Unit.FeetToMM(cdst*2))<0.01)
-                            nx = false;
+                            continueSpiral = false;
                         cs = ct;
                     }
                     ret_list1.Add(cs);
@@ -1270,9 +1270,9 @@ namespace PELROLIN
                     {
                         cv = CRS_DST_PNT(rm11, rm22, cs, b_vct, edPt_t + pch12 * 3, uiapp, doc);
                         if (Math.Floor(WELBENO.Utils.Unit.FeetToMM(rm4 - (edPt_d + edPt_t + pch12 * 3 + pch34))) > WELBENO.Utils.Unit.FeetToMM(pch34 + pch12))
-                            nx = true;
+                            continueSpiral = true;
                         else
-                            nx = false;
+                            continueSpiral = false;
                     }
                     else
                     {
@@ -1287,7 +1287,7 @@ namespace PELROLIN
                         var ht2 = WELBENO.Utils.Unit.FeetToMM(gs.DistanceTo(cs));
                         var ht3 = Math.Floor(ht2 - ht1);
                         if (ht3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(ht3 - WELBENO.Utils.Unit.FeetToMM(cdst * 2)) < 0.01)
-                            nx = false;
+                            continueSpiral = false;
                         cv = dv;
                     }
                     ret_list1.Add(cv);
