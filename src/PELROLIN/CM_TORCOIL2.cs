@@ -731,11 +731,11 @@ namespace PELROLIN
             m_B1 = rm11 + vec14 * (pch12 + DDpach);
             FPntLST.Add(m_P1);
             BPntLST.Add(m_B1);
-            bool MyFlg = true;
+            bool continueSpiral = true;
             int KNum = 0;
             // KNum % 4 picks the side being turned (0: toward 2-3, 1: toward 3-4, 2: toward 4-1,
             // 3: back toward 1-2). KNum / 4 is the ring number.
-            while (MyFlg)
+            while (continueSpiral)
             {
                 if (KNum % 4 == 0)
                 {
@@ -745,9 +745,9 @@ namespace PELROLIN
                     {
                         m_P2 = CRS_DST_PNT(rm22, rm33, m_P1, vec21, LLpach, uiapp, doc);
                         if (Math.Floor(WELBENO.Utils.Unit.FeetToMM(Ydst12 - LLpach)) > WELBENO.Utils.Unit.FeetToMM(pch23 + pch41))
-                            MyFlg = true;
+                            continueSpiral = true;
                         else
-                            MyFlg = false;
+                            continueSpiral = false;
                         m_P1 = m_P2;
                     }
                     else
@@ -770,7 +770,7 @@ namespace PELROLIN
                         // The front run stops when the gap left to the opposite leg is two
                         // spacings or less, within 0.01 mm.
                         if (tDst3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(tDst3 - WELBENO.Utils.Unit.FeetToMM(cdst * 2)) < 0.01)
-                            MyFlg = false;
+                            continueSpiral = false;
                         m_P1 = m_P2;
                     }
                     FPntLST.Add(m_P1);
@@ -781,9 +781,9 @@ namespace PELROLIN
                     {
                         m_P4 = CRS_DST_PNT(rm33, rm44, m_P1, vec32, UUpach, uiapp, doc);
                         if (Math.Floor(WELBENO.Utils.Unit.FeetToMM(Ydst23 - (DDpach + UUpach))) > WELBENO.Utils.Unit.FeetToMM(pch34 + pch12))
-                            MyFlg = true;
+                            continueSpiral = true;
                         else
-                            MyFlg = false;
+                            continueSpiral = false;
                         m_Pt1 = m_P4;
                     }
                     else
@@ -801,7 +801,7 @@ namespace PELROLIN
                         double tDst3 = Math.Floor(tDst2 - tDst1);
 
                         if (tDst3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(tDst3 - WELBENO.Utils.Unit.FeetToMM(cdst * 2)) < 0.01)
-                            MyFlg = false;
+                            continueSpiral = false;
                         m_Pt1 = m_P4;
                     }
                     FPntLST.Add(m_Pt1);
@@ -812,9 +812,9 @@ namespace PELROLIN
                     {
                         m_P6 = CRS_DST_PNT(rm44, rm11, m_Pt1, vec43, RRpach, uiapp, doc);
                         if (Math.Floor(WELBENO.Utils.Unit.FeetToMM(Xdst34 - (LLOrgRem + RRemOrgRem))) > WELBENO.Utils.Unit.FeetToMM(pch23 + pch41))
-                            MyFlg = true;
+                            continueSpiral = true;
                         else
-                            MyFlg = false;
+                            continueSpiral = false;
                         m_P8 = m_P6;
                     }
                     else
@@ -832,7 +832,7 @@ namespace PELROLIN
                         double tDst3 = Math.Floor(tDst2 - tDst1);
 
                         if (tDst3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(tDst3 - WELBENO.Utils.Unit.FeetToMM(cdst * 2)) < 0.01)
-                            MyFlg = false;
+                            continueSpiral = false;
                         m_P8 = m_P6;
                     }
                     FPntLST.Add(m_P8);
@@ -845,9 +845,9 @@ namespace PELROLIN
                         // start on side 4-1, which leaves a lane for the back run to enter.
                         m_P0 = CRS_DST_PNT(rm11, rm22, m_P8, vec14, DDpach + pch12 * 2, uiapp, doc);
                         if (Math.Floor(WELBENO.Utils.Unit.FeetToMM(Xdst41 - (UUOrgRem + DDOrgRem + pch12 * 2))) > WELBENO.Utils.Unit.FeetToMM(pch34 + pch12))
-                            MyFlg = true;
+                            continueSpiral = true;
                         else
-                            MyFlg = false;
+                            continueSpiral = false;
                         m_Pot = m_P0;
                     }
                     else
@@ -865,7 +865,7 @@ namespace PELROLIN
                         double tDst3 = Math.Floor(tDst2 - tDst1);
 
                         if (tDst3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(tDst3 - WELBENO.Utils.Unit.FeetToMM(cdst * 2)) < 0.01)
-                            MyFlg = false;
+                            continueSpiral = false;
                         m_Pot = m_P0;
                     }
                     FPntLST.Add(m_Pot);
@@ -873,9 +873,9 @@ namespace PELROLIN
                 KNum = KNum + 1;
             }
 
-            MyFlg = true;
+            continueSpiral = true;
             KNum = 0;
-            while (MyFlg)
+            while (continueSpiral)
             {
                 if (KNum % 4 == 0)
                 {
@@ -883,9 +883,9 @@ namespace PELROLIN
                     {
                         m_B1 = CRS_DST_PNT(rm22, rm33, m_B1, vec21, LLpach + pch23, uiapp, doc);
                         if (Math.Floor(WELBENO.Utils.Unit.FeetToMM(Ydst12 - (LLpach + pch23))) > WELBENO.Utils.Unit.FeetToMM(pch23 + pch41))
-                            MyFlg = true;
+                            continueSpiral = true;
                         else
-                            MyFlg = false;
+                            continueSpiral = false;
                     }
                     else
                     {
@@ -901,7 +901,7 @@ namespace PELROLIN
                         double tDst3 = Math.Floor(tDst2 - tDst1);
 
                         if (tDst3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(tDst3 - WELBENO.Utils.Unit.FeetToMM(cdst * 2)) < 0.01)
-                            MyFlg = false;
+                            continueSpiral = false;
                         m_B1 = m_B2;
                     }
                     BPntLST.Add(m_B1);
@@ -913,9 +913,9 @@ namespace PELROLIN
                     {
                         m_B3 = CRS_DST_PNT(rm33, rm44, m_B1, vec32, DDpach + pch34, uiapp, doc);
                         if (Math.Floor(WELBENO.Utils.Unit.FeetToMM(Ydst23 - (UUpach + DDpach + pch34 + pch12))) > WELBENO.Utils.Unit.FeetToMM(pch34 + pch12))
-                            MyFlg = true;
+                            continueSpiral = true;
                         else
-                            MyFlg = false;
+                            continueSpiral = false;
                     }
                     else
                     {
@@ -931,7 +931,7 @@ namespace PELROLIN
                         double tDst3 = Math.Floor(tDst2 - tDst1);
 
                         if (tDst3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(tDst3 - WELBENO.Utils.Unit.FeetToMM(cdst * 2)) < 0.01)
-                            MyFlg = false;
+                            continueSpiral = false;
                         m_B3 = m_B4;
                     }
                     BPntLST.Add(m_B3);
@@ -943,9 +943,9 @@ namespace PELROLIN
                     {
                         m_B5 = CRS_DST_PNT(rm44, rm11, m_B3, vec43, RRpach + pch41, uiapp, doc);
                         if (Math.Floor(WELBENO.Utils.Unit.FeetToMM(Xdst34 - (LLOrgRem + RRemOrgRem + pch23 + pch41))) > WELBENO.Utils.Unit.FeetToMM(pch23 + pch41))
-                            MyFlg = true;
+                            continueSpiral = true;
                         else
-                            MyFlg = false;
+                            continueSpiral = false;
                     }
                     else
                     {
@@ -961,7 +961,7 @@ namespace PELROLIN
                         double tDst3 = Math.Floor(tDst2 - tDst1);
 
                         if (tDst3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(tDst3 - WELBENO.Utils.Unit.FeetToMM(cdst * 2)) < 0.01)
-                            MyFlg = false;
+                            continueSpiral = false;
                         m_B5 = m_B6;
                     }
                     BPntLST.Add(m_B5);
@@ -975,13 +975,13 @@ namespace PELROLIN
                         // the two runs stay one pitch apart.
                         m_B7 = CRS_DST_PNT(rm11, rm22, m_B5, vec14, DDpach + pch12 * 3, uiapp, doc);
                         if (Math.Floor(WELBENO.Utils.Unit.FeetToMM(Xdst41 - (UUOrgRem + DDOrgRem + pch12 * 3))) > WELBENO.Utils.Unit.FeetToMM(pch34 + pch12))
-                            MyFlg = true;
+                            continueSpiral = true;
                         else
-                            MyFlg = false;
+                            continueSpiral = false;
                         // The back run also stops when its last two corners are at most two
                         // spacings apart. 0.0000328084 ft is 0.01 mm.
                         if (WELBENO.Utils.Unit.FeetToMM(m_B5.DistanceTo(m_B7)) < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(m_B5.DistanceTo(m_B7) - cdst * 2) < 0.0000328084)
-                            MyFlg = false;
+                            continueSpiral = false;
                     }
                     else
                     {
@@ -997,7 +997,7 @@ namespace PELROLIN
                         double tDst3 = Math.Floor(tDst2 - tDst1);
 
                         if (tDst3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(tDst3 - WELBENO.Utils.Unit.FeetToMM(cdst * 2)) < 0.01)
-                            MyFlg = false;
+                            continueSpiral = false;
                         m_B7 = m_B8;
                     }
                     BPntLST.Add(m_B7);
@@ -1179,9 +1179,9 @@ namespace PELROLIN
             m_B1 = rm11 + m_vec14 * (pch12 + DDOrgRem);
             FPntLST.Add(m_P1);
             BPntLST.Add(m_B1);
-            bool MyFlg = true;
+            bool continueSpiral = true;
             int KNum = 0;
-            while (MyFlg)
+            while (continueSpiral)
             {
                 if (KNum % 4 == 0)
                 {
@@ -1191,9 +1191,9 @@ namespace PELROLIN
                         // because the strip edge is already set back by the caller.
                         m_P2 = GetIntersectionPoint(rm22, rm33, m_P1, WELBENO.Utils.Util.Polar(m_P1, m_vec12, pch23));
                         if (Math.Floor(WELBENO.Utils.Unit.FeetToMM(Ydst12 - LLpach)) > WELBENO.Utils.Unit.FeetToMM(pch23 + pch41))
-                            MyFlg = true;
+                            continueSpiral = true;
                         else
-                            MyFlg = false;
+                            continueSpiral = false;
                         m_P1 = m_P2;
 
                     }
@@ -1212,7 +1212,7 @@ namespace PELROLIN
                         double tDst3 = Math.Floor(tDst2 - tDst1);
 
                         if (tDst3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(tDst3 - WELBENO.Utils.Unit.FeetToMM(cdst * 2)) < 0.01)
-                            MyFlg = false;
+                            continueSpiral = false;
                         m_P1 = m_P2;
 
                     }
@@ -1225,9 +1225,9 @@ namespace PELROLIN
                     {
                         m_P4 = CRS_DST_PNT(rm33, rm44, m_P1, m_vec32, UUOrgRem, uiapp, doc);
                         if (Math.Floor(WELBENO.Utils.Unit.FeetToMM(Ydst23 - (LLOrgRem + UUOrgRem))) > WELBENO.Utils.Unit.FeetToMM(pch34 + pch12))
-                            MyFlg = true;
+                            continueSpiral = true;
                         else
-                            MyFlg = false;
+                            continueSpiral = false;
                         m_Pt1 = m_P4;
                     }
                     else
@@ -1245,7 +1245,7 @@ namespace PELROLIN
                         double tDst3 = Math.Floor(tDst2 - tDst1);
 
                         if (tDst3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(tDst3 - WELBENO.Utils.Unit.FeetToMM(cdst * 2)) < 0.01)
-                            MyFlg = false;
+                            continueSpiral = false;
                         m_Pt1 = m_P4;
                     }
                     FPntLST.Add(m_Pt1);
@@ -1257,9 +1257,9 @@ namespace PELROLIN
                     {
                         m_P6 = GetIntersectionPoint(rm44, rm11, m_Pt1, WELBENO.Utils.Util.Polar(m_Pt1, m_vec34, pch41));
                         if (Math.Floor(WELBENO.Utils.Unit.FeetToMM(Xdst34 - (RRpach + UUpach))) > WELBENO.Utils.Unit.FeetToMM(pch23 + pch41))
-                            MyFlg = true;
+                            continueSpiral = true;
                         else
-                            MyFlg = false;
+                            continueSpiral = false;
                         m_P8 = m_P6;
                     }
                     else
@@ -1277,7 +1277,7 @@ namespace PELROLIN
                         double tDst3 = Math.Floor(tDst2 - tDst1);
 
                         if (tDst3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(tDst3 - WELBENO.Utils.Unit.FeetToMM(cdst * 2)) < 0.01)
-                            MyFlg = false;
+                            continueSpiral = false;
                         m_P8 = m_P6;
                     }
                     FPntLST.Add(m_P8);
@@ -1289,9 +1289,9 @@ namespace PELROLIN
                     {
                         m_P0 = CRS_DST_PNT(rm11, rm22, m_P8, m_vec14, DDOrgRem + pch12 * 2, uiapp, doc);
                         if (Math.Floor(WELBENO.Utils.Unit.FeetToMM(Xdst41 - (RRemOrgRem + DDOrgRem + pch12 * 2))) > WELBENO.Utils.Unit.FeetToMM(pch34 + pch12))
-                            MyFlg = true;
+                            continueSpiral = true;
                         else
-                            MyFlg = false;
+                            continueSpiral = false;
                         m_Pot = m_P0;
                     }
                     else
@@ -1309,7 +1309,7 @@ namespace PELROLIN
                         double tDst3 = Math.Floor(tDst2 - tDst1);
 
                         if (tDst3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(tDst3 - WELBENO.Utils.Unit.FeetToMM(cdst * 2)) < 0.01)
-                            MyFlg = false;
+                            continueSpiral = false;
                         m_Pot = m_P0;
                     }
                     FPntLST.Add(m_Pot);
@@ -1318,9 +1318,9 @@ namespace PELROLIN
                 KNum = KNum + 1;
             }
 
-            MyFlg = true;
+            continueSpiral = true;
             KNum = 0;
-            while (MyFlg)
+            while (continueSpiral)
             {
                 if (KNum % 4 == 0)
                 {
@@ -1329,9 +1329,9 @@ namespace PELROLIN
                         m_B1 = CRS_DST_PNT(rm22, rm33, m_B1, m_vec21, pch23, uiapp, doc);
 
                         if (Math.Floor(WELBENO.Utils.Unit.FeetToMM(Ydst12 - (LLpach + pch23))) > WELBENO.Utils.Unit.FeetToMM(pch23 + pch41))
-                            MyFlg = true;
+                            continueSpiral = true;
                         else
-                            MyFlg = false;
+                            continueSpiral = false;
                     }
                     else
                     {
@@ -1349,7 +1349,7 @@ namespace PELROLIN
                         double tDst3 = Math.Floor(tDst2 - tDst1);
 
                         if (tDst3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(tDst3 - WELBENO.Utils.Unit.FeetToMM(cdst * 2)) < 0.01)
-                            MyFlg = false;
+                            continueSpiral = false;
                         m_B1 = m_B2;
                     }
                     BPntLST.Add(m_B1);
@@ -1361,9 +1361,9 @@ namespace PELROLIN
                     {
                         m_B3 = CRS_DST_PNT(rm33, rm44, m_B1, m_vec32, UUOrgRem + pch34, uiapp, doc);
                         if (Math.Floor(WELBENO.Utils.Unit.FeetToMM(Ydst23 - (LLOrgRem + UUOrgRem + pch34 + pch12))) > WELBENO.Utils.Unit.FeetToMM(pch34 + pch12))
-                            MyFlg = true;
+                            continueSpiral = true;
                         else
-                            MyFlg = false;
+                            continueSpiral = false;
                     }
                     else
                     {
@@ -1381,7 +1381,7 @@ namespace PELROLIN
                         double tDst3 = Math.Floor(tDst2 - tDst1);
 
                         if (tDst3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(tDst3 - WELBENO.Utils.Unit.FeetToMM(cdst * 2)) < 0.01)
-                            MyFlg = false;
+                            continueSpiral = false;
                         m_B3 = m_B4;
                     }
                     BPntLST.Add(m_B3);
@@ -1393,9 +1393,9 @@ namespace PELROLIN
                     {
                         m_B5 = CRS_DST_PNT(rm44, rm11, m_B3, m_vec43, pch41, uiapp, doc);
                         if (Math.Floor(WELBENO.Utils.Unit.FeetToMM(Xdst34 - (RRpach + UUpach + pch23 + pch41))) > WELBENO.Utils.Unit.FeetToMM(pch23 + pch41))
-                            MyFlg = true;
+                            continueSpiral = true;
                         else
-                            MyFlg = false;
+                            continueSpiral = false;
                     }
                     else
                     {
@@ -1413,7 +1413,7 @@ namespace PELROLIN
                         double tDst3 = Math.Floor(tDst2 - tDst1);
 
                         if (tDst3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(tDst3 - WELBENO.Utils.Unit.FeetToMM(cdst * 2)) < 0.01)
-                            MyFlg = false;
+                            continueSpiral = false;
                         m_B5 = m_B6;
                     }
                     BPntLST.Add(m_B5);
@@ -1425,9 +1425,9 @@ namespace PELROLIN
                     {
                         m_B7 = CRS_DST_PNT(rm11, rm22, m_B5, m_vec14, DDOrgRem + pch12 * 3, uiapp, doc);
                         if (Math.Floor(WELBENO.Utils.Unit.FeetToMM(Xdst41 - (RRemOrgRem + DDOrgRem + pch12 * 3 + pch34))) > WELBENO.Utils.Unit.FeetToMM(pch34 + pch12))
-                            MyFlg = true;
+                            continueSpiral = true;
                         else
-                            MyFlg = false;
+                            continueSpiral = false;
                     }
                     else
                     {
@@ -1445,7 +1445,7 @@ namespace PELROLIN
                         double tDst3 = Math.Floor(tDst2 - tDst1);
 
                         if (tDst3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(tDst3 - WELBENO.Utils.Unit.FeetToMM(cdst * 2)) < 0.01)
-                            MyFlg = false;
+                            continueSpiral = false;
                         m_B7 = m_B8;
                     }
                     BPntLST.Add(m_B7);
