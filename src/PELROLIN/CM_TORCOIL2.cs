@@ -231,9 +231,9 @@ namespace PELROLIN
             }
             // With one zone a single spiral is built. With more zones the room is cut into strips
             // along side 1-2 and each strip gets its own run.
-            int yynn = form.ZoneCount; //동일구간의 개수
-            int OrgYn = yynn;
-            if (yynn == 1)
+            int zonesLeft = form.ZoneCount; //동일구간의 개수
+            int zoneTotal = zonesLeft;
+            if (zonesLeft == 1)
             {
                 // The first pick repeats until one of the four guide lines is hit. ESC or a failed
                 // pick leaves the loop without tightening any side.
@@ -417,7 +417,7 @@ namespace PELROLIN
                 // This is the number of coil spacings per zone left on side 1-2 after two spacings
                 // per zone are reserved. With a 6000 mm side, a 200 mm spacing and 2 zones: (6000
                 // − 800) / 2 / 200 = 13.
-                double OrgNum1 = Math.Floor((rm1.DistanceTo(rm2) - cdst * OrgYn * 2) / yynn / cdst);
+                double OrgNum1 = Math.Floor((rm1.DistanceTo(rm2) - cdst * zoneTotal * 2) / zonesLeft / cdst);
 
                 /// 라인입력
                 if (FLG41) pch41 = cdst;
@@ -461,7 +461,7 @@ namespace PELROLIN
                 // The loop count must be even so that supply and return end on the same side. An
                 // even CenNum is shortened by one spacing, and more zones leave a further two
                 // spacings for the connection lanes.
-                if (OrgYn == 2)
+                if (zoneTotal == 2)
                 {
                     if (CenNum % 2 == 0)
                         m_P1 = m_P2 + vec_214 * (cdst * (CenNum - 1));
@@ -485,7 +485,7 @@ namespace PELROLIN
                 // its own width.
                 RemainLen = OrgRem12 + cdst * CenNum;
 
-                PntLst2 = WYN_PLINE_DRW2(m_P1, m_P2, m_P3, m_Pot, yynn, uiapp, doc);
+                PntLst2 = WYN_PLINE_DRW2(m_P1, m_P2, m_P3, m_Pot, zonesLeft, uiapp, doc);
                 // Null or empty means the strip is smaller than four spacings on a side. Nothing
                 // more is built and the call still counts as done.
                 if (PntLst2 == null || PntLst2.Count() == 0) return true;
@@ -499,7 +499,7 @@ namespace PELROLIN
 
                     // Converts the strip plan to model lines, adds the lead-out legs back to side
                     // 1-2 and drops the first and last points.
-                    ElemLS = END_PLINE_DRW2(PntLst_Elevation, yynn, OrgYn, rm2, m_P1, trm1, trm2, trm3, trm4, uiapp, doc, offset);
+                    ElemLS = END_PLINE_DRW2(PntLst_Elevation, zonesLeft, zoneTotal, rm2, m_P1, trm1, trm2, trm3, trm4, uiapp, doc, offset);
                     CreatePipe1(uidoc, doc, ElemLS, coilDia, CoilType, CoilSysType);
 
                     TR.Commit();
@@ -507,14 +507,14 @@ namespace PELROLIN
 
                 // Middle strips do not tighten side 2-3, even if it was picked.
                 if (FLG23) pch23 = cdst;
-                yynn = yynn - 1;
+                zonesLeft = zonesLeft - 1;
                 // Each further strip starts one spacing past the previous strip's far edge and two
                 // spacings further along, which leaves room for the lead-out lanes.
-                while (yynn > 0)
+                while (zonesLeft > 0)
                 {
                     // Only the last strip tightens the 4-1 wall, because only it touches that
                     // wall.
-                    if (FLG41 && yynn == 1) pch41 = cdst * 0.5;
+                    if (FLG41 && zonesLeft == 1) pch41 = cdst * 0.5;
 
                     XYZ vec_la = null;
 
@@ -524,7 +524,7 @@ namespace PELROLIN
 
                     // The last strip runs to the far wall. Its start is placed from side 1-2,
                     // shifted by all reserved lanes plus the edge gap.
-                    if (yynn == 1)
+                    if (zonesLeft == 1)
                     {
                         vec_la = (trm3 - trm2).Normalize();
                         m_P4 = m_P3 + vec_la * cdst;
@@ -535,8 +535,8 @@ namespace PELROLIN
                         m_Pot = GetIntersectionPoint(trm1, trm2, m_P2, m_P4);
 
                         vec_la = (trm3 - trm2).Normalize();
-                        m_P1 = m_P1 + vec_la * (cdst * OrgYn * 2 + OrgRem12);
-                        m_Pot = m_Pot + vec_la * (cdst * OrgYn * 2 + OrgRem12);
+                        m_P1 = m_P1 + vec_la * (cdst * zoneTotal * 2 + OrgRem12);
+                        m_Pot = m_Pot + vec_la * (cdst * zoneTotal * 2 + OrgRem12);
                     }
                     else
                     {
@@ -544,7 +544,7 @@ namespace PELROLIN
                         if (CenNum % 2 == 1) CenNum--;
                         // With more than three zones, the strip before the last is made two
                         // spacings wider than the others.
-                        if (OrgYn > 3 && yynn == 2)
+                        if (zoneTotal > 3 && zonesLeft == 2)
                         {
                             vec_la = (trm2 - trm3).Normalize();
                             m_P1 = m_P3 + vec_la * (cdst * (CenNum + 1));
@@ -562,7 +562,7 @@ namespace PELROLIN
 
                     RemainLen = RemainLen + cdst * (CenNum + 1);
                     PntLst2.Clear();
-                    PntLst2 = WYN_PLINE_DRW2(m_P1, m_P3, m_P2, m_Pot, yynn, uiapp, doc);
+                    PntLst2 = WYN_PLINE_DRW2(m_P1, m_P3, m_P2, m_Pot, zonesLeft, uiapp, doc);
                     // A strip that is too small ends the loop, so the remaining zones are not
                     // built. Strips already committed are kept.
                     if (PntLst2 == null || PntLst2.Count == 0) break;
@@ -574,12 +574,12 @@ namespace PELROLIN
                         if (PntLst_Elevation == null) return false;
 
                         ElemLS.Clear();
-                        ElemLS = END_PLINE_DRW2(PntLst_Elevation, yynn, OrgYn, m_P3, m_P1, trm1, trm2, trm3, trm4, uiapp, doc, offset);
+                        ElemLS = END_PLINE_DRW2(PntLst_Elevation, zonesLeft, zoneTotal, m_P3, m_P1, trm1, trm2, trm3, trm4, uiapp, doc, offset);
                         CreatePipe1(uidoc, doc, ElemLS, coilDia, CoilType, CoilSysType);
 
                         TR.Commit();
                     }
-                    yynn = yynn - 1;
+                    zonesLeft = zonesLeft - 1;
                 }
             }
             return true;
