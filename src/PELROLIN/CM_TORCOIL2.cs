@@ -1528,7 +1528,7 @@ namespace PELROLIN
         //<summary>
         //와이어 쪽 라인 그림
         //<summary>
-        public List<Autodesk.Revit.DB.Element> END_PLINE_DRW2(List<XYZ> APP, int yynn, int OrgYn, XYZ rm2, XYZ prm1, 
+        public List<Autodesk.Revit.DB.Element> END_PLINE_DRW2(List<XYZ> stripPoints, int zonesLeft, int zoneTotal, XYZ rm2, XYZ prm1, 
             XYZ trm1, XYZ trm2, XYZ trm3, XYZ trm4, UIApplication uiapp, Document doc, double offset)
         {
             Level lev = doc.ActiveView.GenLevel;
@@ -1539,43 +1539,43 @@ namespace PELROLIN
             XYZ m_P5;
             XYZ m_P6;
             XYZ m_Pot;
-            XYZ m_vvvv;
+            XYZ direction;
 
             List<Autodesk.Revit.DB.Element> ELEMLS = new List<Autodesk.Revit.DB.Element>();
-            APP.RemoveAt(0);
-            APP.RemoveAt(APP.Count() - 1);
+            stripPoints.RemoveAt(0);
+            stripPoints.RemoveAt(stripPoints.Count() - 1);
 
-            if (yynn > 1)
+            if (zonesLeft > 1)
             {
-                m_P2 = APP.Last();
+                m_P2 = stripPoints.Last();
 
-                m_vvvv = (trm3 - trm2).Normalize();
+                direction = (trm3 - trm2).Normalize();
                 // The 1 ft step only sets a direction, so that the end can be projected onto side
                 // 1-2.
-                m_P1 = m_P2 + m_vvvv * 1;
+                m_P1 = m_P2 + direction * 1;
                 m_Pot = GetIntersectionPoint(trm1, trm2, m_P2, m_P1);
 
-                m_vvvv = (trm3 - trm2).Normalize();
+                direction = (trm3 - trm2).Normalize();
                 // The return lane is one spacing past the supply lane. For example, with 3 zones,
                 // strip 2, a 200 mm spacing and a 100 mm edge gap: 2 × 200 + 100 + 200 = 700 mm
                 // from the 1-2 line.
-                m_Pot = m_Pot + m_vvvv * ((OrgYn - yynn) * 2 * cdst + OrgRem12 + cdst);
+                m_Pot = m_Pot + direction * ((zoneTotal - zonesLeft) * 2 * cdst + OrgRem12 + cdst);
 
-                m_vvvv = (trm1 - trm2).Normalize();
-                m_P1 = m_Pot + m_vvvv * cdst;
+                direction = (trm1 - trm2).Normalize();
+                m_P1 = m_Pot + direction * cdst;
 
                 m_P5 = GetIntersectionPoint(trm1, trm4, m_Pot, m_P1);
 
-                m_P3 = APP.First();
-                m_vvvv = (trm3 - trm2).Normalize();
-                m_P1 = m_P3 + m_vvvv * 1;
+                m_P3 = stripPoints.First();
+                direction = (trm3 - trm2).Normalize();
+                m_P1 = m_P3 + direction * 1;
                 m_P4 = GetIntersectionPoint(trm1, trm2, m_P3, m_P1);
 
-                m_vvvv = (trm3 - trm2).Normalize();
-                m_P4 = m_P4 + m_vvvv * ((OrgYn - yynn) * 2 * cdst + OrgRem12);
+                direction = (trm3 - trm2).Normalize();
+                m_P4 = m_P4 + direction * ((zoneTotal - zonesLeft) * 2 * cdst + OrgRem12);
 
-                m_vvvv = (trm1 - trm2).Normalize();
-                m_P1 = m_P4 + m_vvvv * cdst;
+                direction = (trm1 - trm2).Normalize();
+                m_P1 = m_P4 + direction * cdst;
 
                 m_P6 = GetIntersectionPoint(trm1, trm4, m_P4, m_P1);
 
@@ -1588,42 +1588,42 @@ namespace PELROLIN
 
                 // Adding, reversing, adding and reversing again puts m_Pot and m_P5 at the end and
                 // m_P4 and m_P6 before the start, keeping the path in one direction.
-                APP.Add(m_Pot);
-                APP.Add(m_P5);
-                APP.Reverse();
-                APP.Add(m_P4);
-                APP.Add(m_P6);
-                APP.Reverse();
+                stripPoints.Add(m_Pot);
+                stripPoints.Add(m_P5);
+                stripPoints.Reverse();
+                stripPoints.Add(m_P4);
+                stripPoints.Add(m_P6);
+                stripPoints.Reverse();
 
 
             }
-            else if (OrgYn > yynn)
+            else if (zoneTotal > zonesLeft)
             {
-                m_P2 = APP.Last();
+                m_P2 = stripPoints.Last();
 
-                m_vvvv = (trm2 - trm3).Normalize();
-                m_P1 = m_P2 + m_vvvv * 1;
+                direction = (trm2 - trm3).Normalize();
+                m_P1 = m_P2 + direction * 1;
                 m_Pot = GetIntersectionPoint(trm1, trm2, m_P2, m_P1);
 
-                m_vvvv = (trm3 - trm2).Normalize();
-                m_Pot = m_Pot + m_vvvv * ((OrgYn - yynn) * 2 * cdst + OrgRem12 + cdst);
+                direction = (trm3 - trm2).Normalize();
+                m_Pot = m_Pot + direction * ((zoneTotal - zonesLeft) * 2 * cdst + OrgRem12 + cdst);
 
-                m_vvvv = (trm1 - trm2).Normalize();
-                m_P1 = m_Pot + m_vvvv * 1;
+                direction = (trm1 - trm2).Normalize();
+                m_P1 = m_Pot + direction * 1;
 
                 m_P5 = GetIntersectionPoint(trm1, trm4, m_Pot, m_P1);
 
-                m_P3 = APP.First();
+                m_P3 = stripPoints.First();
 
-                m_vvvv = (trm2 - trm3).Normalize();
-                m_P1 = m_P3 + m_vvvv * 1;
+                direction = (trm2 - trm3).Normalize();
+                m_P1 = m_P3 + direction * 1;
                 m_P4 = GetIntersectionPoint(trm1, trm2, m_P3, m_P1);
 
-                m_vvvv = (trm3 - trm2).Normalize();
-                m_P4 = m_P4 + m_vvvv * ((OrgYn - yynn) * 2 * cdst + OrgRem12);
+                direction = (trm3 - trm2).Normalize();
+                m_P4 = m_P4 + direction * ((zoneTotal - zonesLeft) * 2 * cdst + OrgRem12);
 
-                m_vvvv = (trm1 - trm2).Normalize();
-                m_P1 = m_P4 + m_vvvv * 1;
+                direction = (trm1 - trm2).Normalize();
+                m_P1 = m_P4 + direction * 1;
 
                 m_P6 = GetIntersectionPoint(trm1, trm4, m_P4, m_P1);
 
@@ -1632,22 +1632,22 @@ namespace PELROLIN
                 m_P4 = new XYZ(m_P4.X, m_P4.Y, lev.Elevation + offset);
                 m_P6 = new XYZ(m_P6.X, m_P6.Y, lev.Elevation + offset);
 
-                APP.Add(m_Pot);
-                APP.Add(m_P5);
-                APP.Reverse();
-                APP.Add(m_P4);
-                APP.Add(m_P6);
-                APP.Reverse();
+                stripPoints.Add(m_Pot);
+                stripPoints.Add(m_P5);
+                stripPoints.Reverse();
+                stripPoints.Add(m_P4);
+                stripPoints.Add(m_P6);
+                stripPoints.Reverse();
 
             }
 
             Autodesk.Revit.DB.View curView = doc.ActiveView;
 
-            for(int i=0; i<APP.Count - 1; i++)
+            for(int i=0; i<stripPoints.Count - 1; i++)
             {
                 ModelCurve modelcurve;
                 modelcurve = WELBENO.Utils.Util.NewModelLine(uiapp, curView.SketchPlane.GetPlane(),
-                    APP.ElementAt(i), APP.ElementAt(i + 1));
+                    stripPoints.ElementAt(i), stripPoints.ElementAt(i + 1));
 
 
                 ELEMLS.Add(modelcurve);
