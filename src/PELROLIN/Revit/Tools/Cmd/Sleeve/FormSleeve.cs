@@ -8,14 +8,14 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
 {
     /// <summary>
     /// Sleeve options: which run kinds and hosts to treat, penetrating or formed sleeves, forced
-    /// insulation and the gaps (mm) around pipes and ducts. The results are read only when mbRes
+    /// insulation and the gaps (mm) around pipes and ducts. The results are read only when bConfirmed
     /// is true (OK).
     /// </summary>
     public class FormSleeve : Form
     {
-        public bool mbRes = false;
-        public List<string> mlstString1 = new List<string>();
-        public List<string> mlstString2 = new List<string>();
+        public bool bConfirmed = false;
+        public List<string> lstInsulationTargets = new List<string>();
+        public List<string> lstSleeveTargets = new List<string>();
         public double dPipeOffsetValue = 0;
         public double dDuctOffsetValue = 0;
 
@@ -64,11 +64,11 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
             Place(btnCancel, 240, 290, 80, 28);
             btnOK.Click += (s, e) =>
             {
-                mlstString1 = clbInsulation.CheckedItems.Cast<string>().ToList();
-                mlstString2 = clbSleeve.CheckedItems.Cast<string>().ToList();
+                lstInsulationTargets = clbInsulation.CheckedItems.Cast<string>().ToList();
+                lstSleeveTargets = clbSleeve.CheckedItems.Cast<string>().ToList();
                 dPipeOffsetValue = (double)nudPipeGap.Value;
                 dDuctOffsetValue = (double)nudDuctGap.Value;
-                mbRes = true;
+                bConfirmed = true;
             };
             AcceptButton = btnOK;
             CancelButton = btnCancel;

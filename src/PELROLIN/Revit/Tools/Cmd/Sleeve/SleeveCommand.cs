@@ -412,13 +412,13 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
             }
              
             // The form can change the target lists and the settings table; its results are read
-            // back only when mbRes is true, and closing it any other way ends the command without
+            // back only when bConfirmed is true, and closing it any other way ends the command without
             // changes.
             FormSleeve form = new FormSleeve(lstTargetInsulation, lstTargetSleeve, PipeData);
             form.label3.Text = "슬리브 대상";
             form.ShowDialog();
 
-            if (!form.mbRes)
+            if (!form.bConfirmed)
             {
                 return Result.Succeeded;
             }
@@ -438,8 +438,8 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
             double dblPipeSleeveGapValue =WELBENO.Utils.Unit.MMToFeet(form.dPipeOffsetValue);
             double dblDuctSleeveGapValue =WELBENO.Utils.Unit.MMToFeet(form.dDuctOffsetValue);
 
-            lstTargetInsulation = form.mlstString1;
-            lstTargetSleeve = form.mlstString2;
+            lstTargetInsulation = form.lstInsulationTargets;
+            lstTargetSleeve = form.lstSleeveTargets;
 
             // Registry value naming the settings category whose rows supply the forced insulation,
             // both for sizing sleeves and for SetInsulation.
