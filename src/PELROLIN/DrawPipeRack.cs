@@ -144,7 +144,7 @@ namespace PELROLIN
                     }
                 }
 
-                BoltType = frm.m_Radidx;
+                BoltType = frm.m_SupportType;
 
                 if (IsInstallBase == true)
                 {

@@ -23,7 +23,7 @@ namespace PELROLIN
         /// <summary>
         /// 0 is guide shoe, 1 is U-bolt and 2 is none. The same numbers are stored under Rack_Type.
         /// </summary>
-        public int m_Radidx = 0;        
+        public int m_SupportType = 0;        
 
         double m_offset;
 
@@ -134,18 +134,18 @@ namespace PELROLIN
             if (Reg.getReg("Rack_Type") == "")
             {
                 // The first run stores 0 without checking a type button.
-                m_Radidx = 0;
-                Reg.setReg("Rack_Type", m_Radidx.ToString());
+                m_SupportType = 0;
+                Reg.setReg("Rack_Type", m_SupportType.ToString());
             }
             else
             {
                 string strTemp = Reg.getReg("Rack_Type");
                 // A non-numeric stored value throws here. A number outside 0 to 2 checks no type
-                // button but stays in m_Radidx.
-                m_Radidx = int.Parse(strTemp);
-                if (m_Radidx == 0) rad_guideShoe.Checked = true;
-                else if (m_Radidx == 1) rad_Ubolt.Checked = true;
-                else if (m_Radidx == 2) radNon.Checked = true;
+                // button but stays in m_SupportType.
+                m_SupportType = int.Parse(strTemp);
+                if (m_SupportType == 0) rad_guideShoe.Checked = true;
+                else if (m_SupportType == 1) rad_Ubolt.Checked = true;
+                else if (m_SupportType == 2) radNon.Checked = true;
             }
 
             if (Reg.getReg("Rack_MarginDist") != "" || Reg.getReg("Rack_MarginDist") != string.Empty)
@@ -231,20 +231,20 @@ namespace PELROLIN
         /// </summary>
         private void rad_guideShoe_CheckedChanged(object sender, EventArgs e)
         {
-            m_Radidx = 0;
-            Reg.setReg("Rack_Type", m_Radidx.ToString());
+            m_SupportType = 0;
+            Reg.setReg("Rack_Type", m_SupportType.ToString());
         }
 
         private void rad_Ubolt_CheckedChanged(object sender, EventArgs e)
         {
-            m_Radidx = 1;
-            Reg.setReg("Rack_Type", m_Radidx.ToString());
+            m_SupportType = 1;
+            Reg.setReg("Rack_Type", m_SupportType.ToString());
         }
 
         private void radNon_CheckedChanged(object sender, EventArgs e)
         {
-            m_Radidx = 2;
-            Reg.setReg("Rack_Type", m_Radidx.ToString());
+            m_SupportType = 2;
+            Reg.setReg("Rack_Type", m_SupportType.ToString());
         }
 
         private void radioButtonInstallTypeLevel_CheckedChanged(object sender, EventArgs e)
