@@ -231,9 +231,9 @@ namespace PELROLIN
             }
             // With one zone a single spiral is built. With more zones the room is cut into strips
             // along side 1-2 and each strip gets its own run.
-            int yynn = form.ZoneCount; //동일구간의 개수
-            int OrgYn = yynn;
-            if (yynn == 1)
+            int zonesLeft = form.ZoneCount; //동일구간의 개수
+            int zoneTotal = zonesLeft;
+            if (zonesLeft == 1)
             {
                 // The first pick repeats until one of the four guide lines is hit. ESC or a failed
                 // pick leaves the loop without tightening any side.
@@ -417,7 +417,7 @@ namespace PELROLIN
                 // This is the number of coil spacings per zone left on side 1-2 after two spacings
                 // per zone are reserved. With a 6000 mm side, a 200 mm spacing and 2 zones: (6000
                 // − 800) / 2 / 200 = 13.
-                double OrgNum1 = Math.Floor((rm1.DistanceTo(rm2) - cdst * OrgYn * 2) / yynn / cdst);
+                double OrgNum1 = Math.Floor((rm1.DistanceTo(rm2) - cdst * zoneTotal * 2) / zonesLeft / cdst);
 
                 /// 라인입력
                 if (FLG41) pch41 = cdst;
@@ -461,7 +461,7 @@ namespace PELROLIN
                 // The loop count must be even so that supply and return end on the same side. An
                 // even CenNum is shortened by one spacing, and more zones leave a further two
                 // spacings for the connection lanes.
-                if (OrgYn == 2)
+                if (zoneTotal == 2)
                 {
                     if (CenNum % 2 == 0)
                         m_P1 = m_P2 + vec_214 * (cdst * (CenNum - 1));
@@ -485,7 +485,7 @@ namespace PELROLIN
                 // its own width.
                 RemainLen = OrgRem12 + cdst * CenNum;
 
-                PntLst2 = WYN_PLINE_DRW2(m_P1, m_P2, m_P3, m_Pot, yynn, uiapp, doc);
+                PntLst2 = WYN_PLINE_DRW2(m_P1, m_P2, m_P3, m_Pot, zonesLeft, uiapp, doc);
                 // Null or empty means the strip is smaller than four spacings on a side. Nothing
                 // more is built and the call still counts as done.
                 if (PntLst2 == null || PntLst2.Count() == 0) return true;
@@ -499,7 +499,7 @@ namespace PELROLIN
 
                     // Converts the strip plan to model lines, adds the lead-out legs back to side
                     // 1-2 and drops the first and last points.
-                    ElemLS = END_PLINE_DRW2(PntLst_Elevation, yynn, OrgYn, rm2, m_P1, trm1, trm2, trm3, trm4, uiapp, doc, offset);
+                    ElemLS = END_PLINE_DRW2(PntLst_Elevation, zonesLeft, zoneTotal, rm2, m_P1, trm1, trm2, trm3, trm4, uiapp, doc, offset);
                     CreatePipe1(uidoc, doc, ElemLS, coilDia, CoilType, CoilSysType);
 
                     TR.Commit();
@@ -507,14 +507,14 @@ namespace PELROLIN
 
                 // Middle strips do not tighten side 2-3, even if it was picked.
                 if (FLG23) pch23 = cdst;
-                yynn = yynn - 1;
+                zonesLeft = zonesLeft - 1;
                 // Each further strip starts one spacing past the previous strip's far edge and two
                 // spacings further along, which leaves room for the lead-out lanes.
-                while (yynn > 0)
+                while (zonesLeft > 0)
                 {
                     // Only the last strip tightens the 4-1 wall, because only it touches that
                     // wall.
-                    if (FLG41 && yynn == 1) pch41 = cdst * 0.5;
+                    if (FLG41 && zonesLeft == 1) pch41 = cdst * 0.5;
 
                     XYZ vec_la = null;
 
@@ -524,7 +524,7 @@ namespace PELROLIN
 
                     // The last strip runs to the far wall. Its start is placed from side 1-2,
                     // shifted by all reserved lanes plus the edge gap.
-                    if (yynn == 1)
+                    if (zonesLeft == 1)
                     {
                         vec_la = (trm3 - trm2).Normalize();
                         m_P4 = m_P3 + vec_la * cdst;
@@ -535,8 +535,8 @@ namespace PELROLIN
                         m_Pot = GetIntersectionPoint(trm1, trm2, m_P2, m_P4);
 
                         vec_la = (trm3 - trm2).Normalize();
-                        m_P1 = m_P1 + vec_la * (cdst * OrgYn * 2 + OrgRem12);
-                        m_Pot = m_Pot + vec_la * (cdst * OrgYn * 2 + OrgRem12);
+                        m_P1 = m_P1 + vec_la * (cdst * zoneTotal * 2 + OrgRem12);
+                        m_Pot = m_Pot + vec_la * (cdst * zoneTotal * 2 + OrgRem12);
                     }
                     else
                     {
@@ -544,7 +544,7 @@ namespace PELROLIN
                         if (CenNum % 2 == 1) CenNum--;
                         // With more than three zones, the strip before the last is made two
                         // spacings wider than the others.
-                        if (OrgYn > 3 && yynn == 2)
+                        if (zoneTotal > 3 && zonesLeft == 2)
                         {
                             vec_la = (trm2 - trm3).Normalize();
                             m_P1 = m_P3 + vec_la * (cdst * (CenNum + 1));
@@ -562,7 +562,7 @@ namespace PELROLIN
 
                     RemainLen = RemainLen + cdst * (CenNum + 1);
                     PntLst2.Clear();
-                    PntLst2 = WYN_PLINE_DRW2(m_P1, m_P3, m_P2, m_Pot, yynn, uiapp, doc);
+                    PntLst2 = WYN_PLINE_DRW2(m_P1, m_P3, m_P2, m_Pot, zonesLeft, uiapp, doc);
                     // A strip that is too small ends the loop, so the remaining zones are not
                     // built. Strips already committed are kept.
                     if (PntLst2 == null || PntLst2.Count == 0) break;
@@ -574,12 +574,12 @@ namespace PELROLIN
                         if (PntLst_Elevation == null) return false;
 
                         ElemLS.Clear();
-                        ElemLS = END_PLINE_DRW2(PntLst_Elevation, yynn, OrgYn, m_P3, m_P1, trm1, trm2, trm3, trm4, uiapp, doc, offset);
+                        ElemLS = END_PLINE_DRW2(PntLst_Elevation, zonesLeft, zoneTotal, m_P3, m_P1, trm1, trm2, trm3, trm4, uiapp, doc, offset);
                         CreatePipe1(uidoc, doc, ElemLS, coilDia, CoilType, CoilSysType);
 
                         TR.Commit();
                     }
-                    yynn = yynn - 1;
+                    zonesLeft = zonesLeft - 1;
                 }
             }
             return true;
@@ -731,11 +731,11 @@ namespace PELROLIN
             m_B1 = rm11 + vec14 * (pch12 + DDpach);
             FPntLST.Add(m_P1);
             BPntLST.Add(m_B1);
-            bool MyFlg = true;
+            bool continueSpiral = true;
             int KNum = 0;
             // KNum % 4 picks the side being turned (0: toward 2-3, 1: toward 3-4, 2: toward 4-1,
             // 3: back toward 1-2). KNum / 4 is the ring number.
-            while (MyFlg)
+            while (continueSpiral)
             {
                 if (KNum % 4 == 0)
                 {
@@ -745,9 +745,9 @@ namespace PELROLIN
                     {
                         m_P2 = CRS_DST_PNT(rm22, rm33, m_P1, vec21, LLpach, uiapp, doc);
                         if (Math.Floor(WELBENO.Utils.Unit.FeetToMM(Ydst12 - LLpach)) > WELBENO.Utils.Unit.FeetToMM(pch23 + pch41))
-                            MyFlg = true;
+                            continueSpiral = true;
                         else
-                            MyFlg = false;
+                            continueSpiral = false;
                         m_P1 = m_P2;
                     }
                     else
@@ -770,7 +770,7 @@ namespace PELROLIN
                         // The front run stops when the gap left to the opposite leg is two
                         // spacings or less, within 0.01 mm.
                         if (tDst3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(tDst3 - WELBENO.Utils.Unit.FeetToMM(cdst * 2)) < 0.01)
-                            MyFlg = false;
+                            continueSpiral = false;
                         m_P1 = m_P2;
                     }
                     FPntLST.Add(m_P1);
@@ -781,9 +781,9 @@ namespace PELROLIN
                     {
                         m_P4 = CRS_DST_PNT(rm33, rm44, m_P1, vec32, UUpach, uiapp, doc);
                         if (Math.Floor(WELBENO.Utils.Unit.FeetToMM(Ydst23 - (DDpach + UUpach))) > WELBENO.Utils.Unit.FeetToMM(pch34 + pch12))
-                            MyFlg = true;
+                            continueSpiral = true;
                         else
-                            MyFlg = false;
+                            continueSpiral = false;
                         m_Pt1 = m_P4;
                     }
                     else
@@ -801,7 +801,7 @@ namespace PELROLIN
                         double tDst3 = Math.Floor(tDst2 - tDst1);
 
                         if (tDst3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(tDst3 - WELBENO.Utils.Unit.FeetToMM(cdst * 2)) < 0.01)
-                            MyFlg = false;
+                            continueSpiral = false;
                         m_Pt1 = m_P4;
                     }
                     FPntLST.Add(m_Pt1);
@@ -812,9 +812,9 @@ namespace PELROLIN
                     {
                         m_P6 = CRS_DST_PNT(rm44, rm11, m_Pt1, vec43, RRpach, uiapp, doc);
                         if (Math.Floor(WELBENO.Utils.Unit.FeetToMM(Xdst34 - (LLOrgRem + RRemOrgRem))) > WELBENO.Utils.Unit.FeetToMM(pch23 + pch41))
-                            MyFlg = true;
+                            continueSpiral = true;
                         else
-                            MyFlg = false;
+                            continueSpiral = false;
                         m_P8 = m_P6;
                     }
                     else
@@ -832,7 +832,7 @@ namespace PELROLIN
                         double tDst3 = Math.Floor(tDst2 - tDst1);
 
                         if (tDst3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(tDst3 - WELBENO.Utils.Unit.FeetToMM(cdst * 2)) < 0.01)
-                            MyFlg = false;
+                            continueSpiral = false;
                         m_P8 = m_P6;
                     }
                     FPntLST.Add(m_P8);
@@ -845,9 +845,9 @@ namespace PELROLIN
                         // start on side 4-1, which leaves a lane for the back run to enter.
                         m_P0 = CRS_DST_PNT(rm11, rm22, m_P8, vec14, DDpach + pch12 * 2, uiapp, doc);
                         if (Math.Floor(WELBENO.Utils.Unit.FeetToMM(Xdst41 - (UUOrgRem + DDOrgRem + pch12 * 2))) > WELBENO.Utils.Unit.FeetToMM(pch34 + pch12))
-                            MyFlg = true;
+                            continueSpiral = true;
                         else
-                            MyFlg = false;
+                            continueSpiral = false;
                         m_Pot = m_P0;
                     }
                     else
@@ -865,7 +865,7 @@ namespace PELROLIN
                         double tDst3 = Math.Floor(tDst2 - tDst1);
 
                         if (tDst3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(tDst3 - WELBENO.Utils.Unit.FeetToMM(cdst * 2)) < 0.01)
-                            MyFlg = false;
+                            continueSpiral = false;
                         m_Pot = m_P0;
                     }
                     FPntLST.Add(m_Pot);
@@ -873,9 +873,9 @@ namespace PELROLIN
                 KNum = KNum + 1;
             }
 
-            MyFlg = true;
+            continueSpiral = true;
             KNum = 0;
-            while (MyFlg)
+            while (continueSpiral)
             {
                 if (KNum % 4 == 0)
                 {
@@ -883,9 +883,9 @@ namespace PELROLIN
                     {
                         m_B1 = CRS_DST_PNT(rm22, rm33, m_B1, vec21, LLpach + pch23, uiapp, doc);
                         if (Math.Floor(WELBENO.Utils.Unit.FeetToMM(Ydst12 - (LLpach + pch23))) > WELBENO.Utils.Unit.FeetToMM(pch23 + pch41))
-                            MyFlg = true;
+                            continueSpiral = true;
                         else
-                            MyFlg = false;
+                            continueSpiral = false;
                     }
                     else
                     {
@@ -901,7 +901,7 @@ namespace PELROLIN
                         double tDst3 = Math.Floor(tDst2 - tDst1);
 
                         if (tDst3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(tDst3 - WELBENO.Utils.Unit.FeetToMM(cdst * 2)) < 0.01)
-                            MyFlg = false;
+                            continueSpiral = false;
                         m_B1 = m_B2;
                     }
                     BPntLST.Add(m_B1);
@@ -913,9 +913,9 @@ namespace PELROLIN
                     {
                         m_B3 = CRS_DST_PNT(rm33, rm44, m_B1, vec32, DDpach + pch34, uiapp, doc);
                         if (Math.Floor(WELBENO.Utils.Unit.FeetToMM(Ydst23 - (UUpach + DDpach + pch34 + pch12))) > WELBENO.Utils.Unit.FeetToMM(pch34 + pch12))
-                            MyFlg = true;
+                            continueSpiral = true;
                         else
-                            MyFlg = false;
+                            continueSpiral = false;
                     }
                     else
                     {
@@ -931,7 +931,7 @@ namespace PELROLIN
                         double tDst3 = Math.Floor(tDst2 - tDst1);
 
                         if (tDst3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(tDst3 - WELBENO.Utils.Unit.FeetToMM(cdst * 2)) < 0.01)
-                            MyFlg = false;
+                            continueSpiral = false;
                         m_B3 = m_B4;
                     }
                     BPntLST.Add(m_B3);
@@ -943,9 +943,9 @@ namespace PELROLIN
                     {
                         m_B5 = CRS_DST_PNT(rm44, rm11, m_B3, vec43, RRpach + pch41, uiapp, doc);
                         if (Math.Floor(WELBENO.Utils.Unit.FeetToMM(Xdst34 - (LLOrgRem + RRemOrgRem + pch23 + pch41))) > WELBENO.Utils.Unit.FeetToMM(pch23 + pch41))
-                            MyFlg = true;
+                            continueSpiral = true;
                         else
-                            MyFlg = false;
+                            continueSpiral = false;
                     }
                     else
                     {
@@ -961,7 +961,7 @@ namespace PELROLIN
                         double tDst3 = Math.Floor(tDst2 - tDst1);
 
                         if (tDst3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(tDst3 - WELBENO.Utils.Unit.FeetToMM(cdst * 2)) < 0.01)
-                            MyFlg = false;
+                            continueSpiral = false;
                         m_B5 = m_B6;
                     }
                     BPntLST.Add(m_B5);
@@ -975,13 +975,13 @@ namespace PELROLIN
                         // the two runs stay one pitch apart.
                         m_B7 = CRS_DST_PNT(rm11, rm22, m_B5, vec14, DDpach + pch12 * 3, uiapp, doc);
                         if (Math.Floor(WELBENO.Utils.Unit.FeetToMM(Xdst41 - (UUOrgRem + DDOrgRem + pch12 * 3))) > WELBENO.Utils.Unit.FeetToMM(pch34 + pch12))
-                            MyFlg = true;
+                            continueSpiral = true;
                         else
-                            MyFlg = false;
+                            continueSpiral = false;
                         // The back run also stops when its last two corners are at most two
                         // spacings apart. 0.0000328084 ft is 0.01 mm.
                         if (WELBENO.Utils.Unit.FeetToMM(m_B5.DistanceTo(m_B7)) < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(m_B5.DistanceTo(m_B7) - cdst * 2) < 0.0000328084)
-                            MyFlg = false;
+                            continueSpiral = false;
                     }
                     else
                     {
@@ -997,7 +997,7 @@ namespace PELROLIN
                         double tDst3 = Math.Floor(tDst2 - tDst1);
 
                         if (tDst3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(tDst3 - WELBENO.Utils.Unit.FeetToMM(cdst * 2)) < 0.01)
-                            MyFlg = false;
+                            continueSpiral = false;
                         m_B7 = m_B8;
                     }
                     BPntLST.Add(m_B7);
@@ -1179,9 +1179,9 @@ namespace PELROLIN
             m_B1 = rm11 + m_vec14 * (pch12 + DDOrgRem);
             FPntLST.Add(m_P1);
             BPntLST.Add(m_B1);
-            bool MyFlg = true;
+            bool continueSpiral = true;
             int KNum = 0;
-            while (MyFlg)
+            while (continueSpiral)
             {
                 if (KNum % 4 == 0)
                 {
@@ -1191,9 +1191,9 @@ namespace PELROLIN
                         // because the strip edge is already set back by the caller.
                         m_P2 = GetIntersectionPoint(rm22, rm33, m_P1, WELBENO.Utils.Util.Polar(m_P1, m_vec12, pch23));
                         if (Math.Floor(WELBENO.Utils.Unit.FeetToMM(Ydst12 - LLpach)) > WELBENO.Utils.Unit.FeetToMM(pch23 + pch41))
-                            MyFlg = true;
+                            continueSpiral = true;
                         else
-                            MyFlg = false;
+                            continueSpiral = false;
                         m_P1 = m_P2;
 
                     }
@@ -1212,7 +1212,7 @@ namespace PELROLIN
                         double tDst3 = Math.Floor(tDst2 - tDst1);
 
                         if (tDst3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(tDst3 - WELBENO.Utils.Unit.FeetToMM(cdst * 2)) < 0.01)
-                            MyFlg = false;
+                            continueSpiral = false;
                         m_P1 = m_P2;
 
                     }
@@ -1225,9 +1225,9 @@ namespace PELROLIN
                     {
                         m_P4 = CRS_DST_PNT(rm33, rm44, m_P1, m_vec32, UUOrgRem, uiapp, doc);
                         if (Math.Floor(WELBENO.Utils.Unit.FeetToMM(Ydst23 - (LLOrgRem + UUOrgRem))) > WELBENO.Utils.Unit.FeetToMM(pch34 + pch12))
-                            MyFlg = true;
+                            continueSpiral = true;
                         else
-                            MyFlg = false;
+                            continueSpiral = false;
                         m_Pt1 = m_P4;
                     }
                     else
@@ -1245,7 +1245,7 @@ namespace PELROLIN
                         double tDst3 = Math.Floor(tDst2 - tDst1);
 
                         if (tDst3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(tDst3 - WELBENO.Utils.Unit.FeetToMM(cdst * 2)) < 0.01)
-                            MyFlg = false;
+                            continueSpiral = false;
                         m_Pt1 = m_P4;
                     }
                     FPntLST.Add(m_Pt1);
@@ -1257,9 +1257,9 @@ namespace PELROLIN
                     {
                         m_P6 = GetIntersectionPoint(rm44, rm11, m_Pt1, WELBENO.Utils.Util.Polar(m_Pt1, m_vec34, pch41));
                         if (Math.Floor(WELBENO.Utils.Unit.FeetToMM(Xdst34 - (RRpach + UUpach))) > WELBENO.Utils.Unit.FeetToMM(pch23 + pch41))
-                            MyFlg = true;
+                            continueSpiral = true;
                         else
-                            MyFlg = false;
+                            continueSpiral = false;
                         m_P8 = m_P6;
                     }
                     else
@@ -1277,7 +1277,7 @@ namespace PELROLIN
                         double tDst3 = Math.Floor(tDst2 - tDst1);
 
                         if (tDst3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(tDst3 - WELBENO.Utils.Unit.FeetToMM(cdst * 2)) < 0.01)
-                            MyFlg = false;
+                            continueSpiral = false;
                         m_P8 = m_P6;
                     }
                     FPntLST.Add(m_P8);
@@ -1289,9 +1289,9 @@ namespace PELROLIN
                     {
                         m_P0 = CRS_DST_PNT(rm11, rm22, m_P8, m_vec14, DDOrgRem + pch12 * 2, uiapp, doc);
                         if (Math.Floor(WELBENO.Utils.Unit.FeetToMM(Xdst41 - (RRemOrgRem + DDOrgRem + pch12 * 2))) > WELBENO.Utils.Unit.FeetToMM(pch34 + pch12))
-                            MyFlg = true;
+                            continueSpiral = true;
                         else
-                            MyFlg = false;
+                            continueSpiral = false;
                         m_Pot = m_P0;
                     }
                     else
@@ -1309,7 +1309,7 @@ namespace PELROLIN
                         double tDst3 = Math.Floor(tDst2 - tDst1);
 
                         if (tDst3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(tDst3 - WELBENO.Utils.Unit.FeetToMM(cdst * 2)) < 0.01)
-                            MyFlg = false;
+                            continueSpiral = false;
                         m_Pot = m_P0;
                     }
                     FPntLST.Add(m_Pot);
@@ -1318,9 +1318,9 @@ namespace PELROLIN
                 KNum = KNum + 1;
             }
 
-            MyFlg = true;
+            continueSpiral = true;
             KNum = 0;
-            while (MyFlg)
+            while (continueSpiral)
             {
                 if (KNum % 4 == 0)
                 {
@@ -1329,9 +1329,9 @@ namespace PELROLIN
                         m_B1 = CRS_DST_PNT(rm22, rm33, m_B1, m_vec21, pch23, uiapp, doc);
 
                         if (Math.Floor(WELBENO.Utils.Unit.FeetToMM(Ydst12 - (LLpach + pch23))) > WELBENO.Utils.Unit.FeetToMM(pch23 + pch41))
-                            MyFlg = true;
+                            continueSpiral = true;
                         else
-                            MyFlg = false;
+                            continueSpiral = false;
                     }
                     else
                     {
@@ -1349,7 +1349,7 @@ namespace PELROLIN
                         double tDst3 = Math.Floor(tDst2 - tDst1);
 
                         if (tDst3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(tDst3 - WELBENO.Utils.Unit.FeetToMM(cdst * 2)) < 0.01)
-                            MyFlg = false;
+                            continueSpiral = false;
                         m_B1 = m_B2;
                     }
                     BPntLST.Add(m_B1);
@@ -1361,9 +1361,9 @@ namespace PELROLIN
                     {
                         m_B3 = CRS_DST_PNT(rm33, rm44, m_B1, m_vec32, UUOrgRem + pch34, uiapp, doc);
                         if (Math.Floor(WELBENO.Utils.Unit.FeetToMM(Ydst23 - (LLOrgRem + UUOrgRem + pch34 + pch12))) > WELBENO.Utils.Unit.FeetToMM(pch34 + pch12))
-                            MyFlg = true;
+                            continueSpiral = true;
                         else
-                            MyFlg = false;
+                            continueSpiral = false;
                     }
                     else
                     {
@@ -1381,7 +1381,7 @@ namespace PELROLIN
                         double tDst3 = Math.Floor(tDst2 - tDst1);
 
                         if (tDst3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(tDst3 - WELBENO.Utils.Unit.FeetToMM(cdst * 2)) < 0.01)
-                            MyFlg = false;
+                            continueSpiral = false;
                         m_B3 = m_B4;
                     }
                     BPntLST.Add(m_B3);
@@ -1393,9 +1393,9 @@ namespace PELROLIN
                     {
                         m_B5 = CRS_DST_PNT(rm44, rm11, m_B3, m_vec43, pch41, uiapp, doc);
                         if (Math.Floor(WELBENO.Utils.Unit.FeetToMM(Xdst34 - (RRpach + UUpach + pch23 + pch41))) > WELBENO.Utils.Unit.FeetToMM(pch23 + pch41))
-                            MyFlg = true;
+                            continueSpiral = true;
                         else
-                            MyFlg = false;
+                            continueSpiral = false;
                     }
                     else
                     {
@@ -1413,7 +1413,7 @@ namespace PELROLIN
                         double tDst3 = Math.Floor(tDst2 - tDst1);
 
                         if (tDst3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(tDst3 - WELBENO.Utils.Unit.FeetToMM(cdst * 2)) < 0.01)
-                            MyFlg = false;
+                            continueSpiral = false;
                         m_B5 = m_B6;
                     }
                     BPntLST.Add(m_B5);
@@ -1425,9 +1425,9 @@ namespace PELROLIN
                     {
                         m_B7 = CRS_DST_PNT(rm11, rm22, m_B5, m_vec14, DDOrgRem + pch12 * 3, uiapp, doc);
                         if (Math.Floor(WELBENO.Utils.Unit.FeetToMM(Xdst41 - (RRemOrgRem + DDOrgRem + pch12 * 3 + pch34))) > WELBENO.Utils.Unit.FeetToMM(pch34 + pch12))
-                            MyFlg = true;
+                            continueSpiral = true;
                         else
-                            MyFlg = false;
+                            continueSpiral = false;
                     }
                     else
                     {
@@ -1445,7 +1445,7 @@ namespace PELROLIN
                         double tDst3 = Math.Floor(tDst2 - tDst1);
 
                         if (tDst3 < WELBENO.Utils.Unit.FeetToMM(cdst * 2) || Math.Abs(tDst3 - WELBENO.Utils.Unit.FeetToMM(cdst * 2)) < 0.01)
-                            MyFlg = false;
+                            continueSpiral = false;
                         m_B7 = m_B8;
                     }
                     BPntLST.Add(m_B7);
@@ -1528,7 +1528,7 @@ namespace PELROLIN
         //<summary>
         //와이어 쪽 라인 그림
         //<summary>
-        public List<Autodesk.Revit.DB.Element> END_PLINE_DRW2(List<XYZ> APP, int yynn, int OrgYn, XYZ rm2, XYZ prm1, 
+        public List<Autodesk.Revit.DB.Element> END_PLINE_DRW2(List<XYZ> stripPoints, int zonesLeft, int zoneTotal, XYZ rm2, XYZ prm1, 
             XYZ trm1, XYZ trm2, XYZ trm3, XYZ trm4, UIApplication uiapp, Document doc, double offset)
         {
             Level lev = doc.ActiveView.GenLevel;
@@ -1539,43 +1539,43 @@ namespace PELROLIN
             XYZ m_P5;
             XYZ m_P6;
             XYZ m_Pot;
-            XYZ m_vvvv;
+            XYZ direction;
 
             List<Autodesk.Revit.DB.Element> ELEMLS = new List<Autodesk.Revit.DB.Element>();
-            APP.RemoveAt(0);
-            APP.RemoveAt(APP.Count() - 1);
+            stripPoints.RemoveAt(0);
+            stripPoints.RemoveAt(stripPoints.Count() - 1);
 
-            if (yynn > 1)
+            if (zonesLeft > 1)
             {
-                m_P2 = APP.Last();
+                m_P2 = stripPoints.Last();
 
-                m_vvvv = (trm3 - trm2).Normalize();
+                direction = (trm3 - trm2).Normalize();
                 // The 1 ft step only sets a direction, so that the end can be projected onto side
                 // 1-2.
-                m_P1 = m_P2 + m_vvvv * 1;
+                m_P1 = m_P2 + direction * 1;
                 m_Pot = GetIntersectionPoint(trm1, trm2, m_P2, m_P1);
 
-                m_vvvv = (trm3 - trm2).Normalize();
+                direction = (trm3 - trm2).Normalize();
                 // The return lane is one spacing past the supply lane. For example, with 3 zones,
                 // strip 2, a 200 mm spacing and a 100 mm edge gap: 2 × 200 + 100 + 200 = 700 mm
                 // from the 1-2 line.
-                m_Pot = m_Pot + m_vvvv * ((OrgYn - yynn) * 2 * cdst + OrgRem12 + cdst);
+                m_Pot = m_Pot + direction * ((zoneTotal - zonesLeft) * 2 * cdst + OrgRem12 + cdst);
 
-                m_vvvv = (trm1 - trm2).Normalize();
-                m_P1 = m_Pot + m_vvvv * cdst;
+                direction = (trm1 - trm2).Normalize();
+                m_P1 = m_Pot + direction * cdst;
 
                 m_P5 = GetIntersectionPoint(trm1, trm4, m_Pot, m_P1);
 
-                m_P3 = APP.First();
-                m_vvvv = (trm3 - trm2).Normalize();
-                m_P1 = m_P3 + m_vvvv * 1;
+                m_P3 = stripPoints.First();
+                direction = (trm3 - trm2).Normalize();
+                m_P1 = m_P3 + direction * 1;
                 m_P4 = GetIntersectionPoint(trm1, trm2, m_P3, m_P1);
 
-                m_vvvv = (trm3 - trm2).Normalize();
-                m_P4 = m_P4 + m_vvvv * ((OrgYn - yynn) * 2 * cdst + OrgRem12);
+                direction = (trm3 - trm2).Normalize();
+                m_P4 = m_P4 + direction * ((zoneTotal - zonesLeft) * 2 * cdst + OrgRem12);
 
-                m_vvvv = (trm1 - trm2).Normalize();
-                m_P1 = m_P4 + m_vvvv * cdst;
+                direction = (trm1 - trm2).Normalize();
+                m_P1 = m_P4 + direction * cdst;
 
                 m_P6 = GetIntersectionPoint(trm1, trm4, m_P4, m_P1);
 
@@ -1588,42 +1588,42 @@ namespace PELROLIN
 
                 // Adding, reversing, adding and reversing again puts m_Pot and m_P5 at the end and
                 // m_P4 and m_P6 before the start, keeping the path in one direction.
-                APP.Add(m_Pot);
-                APP.Add(m_P5);
-                APP.Reverse();
-                APP.Add(m_P4);
-                APP.Add(m_P6);
-                APP.Reverse();
+                stripPoints.Add(m_Pot);
+                stripPoints.Add(m_P5);
+                stripPoints.Reverse();
+                stripPoints.Add(m_P4);
+                stripPoints.Add(m_P6);
+                stripPoints.Reverse();
 
 
             }
-            else if (OrgYn > yynn)
+            else if (zoneTotal > zonesLeft)
             {
-                m_P2 = APP.Last();
+                m_P2 = stripPoints.Last();
 
-                m_vvvv = (trm2 - trm3).Normalize();
-                m_P1 = m_P2 + m_vvvv * 1;
+                direction = (trm2 - trm3).Normalize();
+                m_P1 = m_P2 + direction * 1;
                 m_Pot = GetIntersectionPoint(trm1, trm2, m_P2, m_P1);
 
-                m_vvvv = (trm3 - trm2).Normalize();
-                m_Pot = m_Pot + m_vvvv * ((OrgYn - yynn) * 2 * cdst + OrgRem12 + cdst);
+                direction = (trm3 - trm2).Normalize();
+                m_Pot = m_Pot + direction * ((zoneTotal - zonesLeft) * 2 * cdst + OrgRem12 + cdst);
 
-                m_vvvv = (trm1 - trm2).Normalize();
-                m_P1 = m_Pot + m_vvvv * 1;
+                direction = (trm1 - trm2).Normalize();
+                m_P1 = m_Pot + direction * 1;
 
                 m_P5 = GetIntersectionPoint(trm1, trm4, m_Pot, m_P1);
 
-                m_P3 = APP.First();
+                m_P3 = stripPoints.First();
 
-                m_vvvv = (trm2 - trm3).Normalize();
-                m_P1 = m_P3 + m_vvvv * 1;
+                direction = (trm2 - trm3).Normalize();
+                m_P1 = m_P3 + direction * 1;
                 m_P4 = GetIntersectionPoint(trm1, trm2, m_P3, m_P1);
 
-                m_vvvv = (trm3 - trm2).Normalize();
-                m_P4 = m_P4 + m_vvvv * ((OrgYn - yynn) * 2 * cdst + OrgRem12);
+                direction = (trm3 - trm2).Normalize();
+                m_P4 = m_P4 + direction * ((zoneTotal - zonesLeft) * 2 * cdst + OrgRem12);
 
-                m_vvvv = (trm1 - trm2).Normalize();
-                m_P1 = m_P4 + m_vvvv * 1;
+                direction = (trm1 - trm2).Normalize();
+                m_P1 = m_P4 + direction * 1;
 
                 m_P6 = GetIntersectionPoint(trm1, trm4, m_P4, m_P1);
 
@@ -1632,22 +1632,22 @@ namespace PELROLIN
                 m_P4 = new XYZ(m_P4.X, m_P4.Y, lev.Elevation + offset);
                 m_P6 = new XYZ(m_P6.X, m_P6.Y, lev.Elevation + offset);
 
-                APP.Add(m_Pot);
-                APP.Add(m_P5);
-                APP.Reverse();
-                APP.Add(m_P4);
-                APP.Add(m_P6);
-                APP.Reverse();
+                stripPoints.Add(m_Pot);
+                stripPoints.Add(m_P5);
+                stripPoints.Reverse();
+                stripPoints.Add(m_P4);
+                stripPoints.Add(m_P6);
+                stripPoints.Reverse();
 
             }
 
             Autodesk.Revit.DB.View curView = doc.ActiveView;
 
-            for(int i=0; i<APP.Count - 1; i++)
+            for(int i=0; i<stripPoints.Count - 1; i++)
             {
                 ModelCurve modelcurve;
                 modelcurve = WELBENO.Utils.Util.NewModelLine(uiapp, curView.SketchPlane.GetPlane(),
-                    APP.ElementAt(i), APP.ElementAt(i + 1));
+                    stripPoints.ElementAt(i), stripPoints.ElementAt(i + 1));
 
 
                 ELEMLS.Add(modelcurve);
