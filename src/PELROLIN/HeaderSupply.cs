@@ -221,68 +221,68 @@ namespace PELROLIN
             #region "Variables"
             double zero = 0.0;
             double num = zero; double num3 = zero; double num4 = zero; double num6 = zero; double num7 = zero; double num8 = zero;
-            double num2 = zero;
-            double num5 = zero;
-            bool flag = false;
-            int num9 = 0;
+            double supportDia = zero;
+            double maxSpan = zero;
+            bool searching = false;
+            int attempts = 0;
             #endregion
             if (hd1 == 200.0)
             {
-                num2 = 100.0;
-                num5 = 1250.0;
+                supportDia = 100.0;
+                maxSpan = 1250.0;
             }
             else if (hd1 == 250.0)
             {
-                num2 = 120.0;
-                num5 = 1500.0;
+                supportDia = 120.0;
+                maxSpan = 1500.0;
             }
             else if (hd1 >= 300.0)
             {
-                num2 = 150.0;
-                num5 = 1750.0;
+                supportDia = 150.0;
+                maxSpan = 1750.0;
             }
-            footdia = num2;
-            flag = true;
-            num9 = 0;
-            // num9 goes up once for each attempt, so when the loop ends it equals the number of
+            footdia = supportDia;
+            searching = true;
+            attempts = 0;
+            // attempts goes up once per try, so when the loop ends it equals the number of
             // splits returned minus one. Example: hd2 = 2000 and limit 1250. The 2-span middle
             // part is 1000, which fits, so gi_ListEA = 2 and totalfooter = 1.
-            while (flag)
+            while (searching)
             {
-                switch (num9)
+                switch (attempts)
                 {
                     case 0:
-                        gi_ListEA = this.HDR_2D(hd2, num5);
-                        num9++;
+                        gi_ListEA = this.HDR_2D(hd2, maxSpan);
+                        attempts++;
                         break;
 
                     case 1:
-                        gi_ListEA = this.HDR_3D(hd2, num5);
-                        num9++;
+                        gi_ListEA = this.HDR_3D(hd2, maxSpan);
+                        attempts++;
                         break;
 
                     case 2:
-                        gi_ListEA = this.HDR_4D(hd2, num5);
-                        num9++;
+                        gi_ListEA = this.HDR_4D(hd2, maxSpan);
+                        attempts++;
                         break;
 
                     case 3:
-                        gi_ListEA = this.HDR_5D(hd2, num5);
-                        num9++;
+                        gi_ListEA = this.HDR_5D(hd2, maxSpan);
+                        attempts++;
                         break;
 
                     default:
-                        flag = false;
+                        searching = false;
                         break;
                 }
                 if (gi_ListEA != 0)
                 {
-                    flag = false;
+                    searching = false;
                 }
             }
             // totalfooter is one less than the span count. LoadFamily uses it both as the last
             // gd_List index it writes and as the cut-off for showing feet 3 to 5.
-            totalfooter = num9;
+            totalfooter = attempts;
             
         }
 
