@@ -996,17 +996,16 @@ namespace PELROLIN
         /// </summary>
         private double SL(double index1, double index2)
         {
-            int num1 = 0;
-            int num2 = this.m_ArrValue.Count<HeValue>();
-            for (; num1 < num2; ++num1)
+            int i = 0;
+            int count = this.m_ArrValue.Count<HeValue>();
+            for (; i < count; ++i)
             {
-                HeValue mArrValue = this.m_ArrValue[num1];
-                double num3 = Convert.ToDouble(mArrValue.he);
-                double num4 = Convert.ToDouble(mArrValue.we);
-                if ((Math.Abs(num3 - index1) < 0.001 && Math.Abs(num4 - index2) < 0.001 || Math.Abs(num3 - index2) < 0.001 && Math.Abs(num4 - index1) < 0.001) && (num3 != 0.0 && num4 != 0.0))
+                HeValue mArrValue = this.m_ArrValue[i];
+                double bore1 = Convert.ToDouble(mArrValue.he);
+                double bore2 = Convert.ToDouble(mArrValue.we);
+                if ((Math.Abs(bore1 - index1) < 0.001 && Math.Abs(bore2 - index2) < 0.001 || Math.Abs(bore1 - index2) < 0.001 && Math.Abs(bore2 - index1) < 0.001) && (bore1 != 0.0 && bore2 != 0.0))
                 {
-                    double num5 = Convert.ToDouble(mArrValue.val);
-                    return num5;
+                    return Convert.ToDouble(mArrValue.val);
                 }
             }
             return 0.0;
