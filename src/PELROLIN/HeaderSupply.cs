@@ -315,14 +315,14 @@ namespace PELROLIN
             bool succeeded = false;
             //------------Header Loading------------
 
-            string str1 = WELBENO.Utils.Util.GetPELROLINLibraryFolder("Libraries\\Header");;
+            string headerFolder = WELBENO.Utils.Util.GetPELROLINLibraryFolder("Libraries\\Header");;
             // The level is taken from the active plan view so the header lands on the sheet the
             // user is working in. The code needs the active view to be a plan.
             ViewPlan viewPlan = this.doc.ActiveView as ViewPlan;
             // A도면이 아닌 B도면에 있을 때, 심볼이 A도면에 생성.
             Level level = viewPlan.GenLevel;
 
-            string fileName = str1 + "\\family\\" + VersionNumber + "\\new Steam Header.rfa";
+            string fileName = headerFolder + "\\family\\" + VersionNumber + "\\new Steam Header.rfa";
 
             string familyName = "Hot Water Header (Supply)";
 
@@ -392,8 +392,8 @@ namespace PELROLIN
                     // spacing parameters are written twice; the second pass repeats the first.
                     for (int i = 0; i <= totalfooter; i++)
                     {
-                        string str2 = string.Format("footer_{0}", (i + 1));
-                        definition = GetDefinition(element, str2);
+                        string paramName = string.Format("footer_{0}", (i + 1));
+                        definition = GetDefinition(element, paramName);
                         param = element.get_Parameter(definition);
                         succeeded = param.Set(Unit.MMToFeet(gd_List[i]));
                     }
@@ -404,8 +404,8 @@ namespace PELROLIN
                     {
                         for (int i = 3; i <= 5; i++)
                         {
-                            string str2 = string.Format("footer_{0}", i);
-                            definition = GetDefinition(element, str2);
+                            string paramName = string.Format("footer_{0}", i);
+                            definition = GetDefinition(element, paramName);
                             param = element.get_Parameter(definition);
                             if (i - 1 > totalfooter)
                             {
@@ -415,8 +415,8 @@ namespace PELROLIN
                     }
                     for (int i = 0; i <= totalfooter; i++)
                     {
-                        string str2 = string.Format("footer_{0}", (i + 1));
-                        definition = GetDefinition(element, str2);
+                        string paramName = string.Format("footer_{0}", (i + 1));
+                        definition = GetDefinition(element, paramName);
                         param = element.get_Parameter(definition);
                         succeeded = param.Set(Unit.MMToFeet(gd_List[i]));
                     }
@@ -424,8 +424,8 @@ namespace PELROLIN
                     {
                         for (int i = 3; i <= 5; i++)
                         {
-                            string str2 = string.Format("FootVisible_{0}", i);
-                            definition = GetDefinition(element, str2);
+                            string paramName = string.Format("FootVisible_{0}", i);
+                            definition = GetDefinition(element, paramName);
                             param = element.get_Parameter(definition);
                             if (i - 1 > totalfooter)
                                 succeeded = param.Set(0);
@@ -437,8 +437,8 @@ namespace PELROLIN
                     // unfilled 0.
                     for (int i = 0; i <= hd_loc_dst.Length - 1; i++)
                     {
-                        string str2 = string.Format("part_{0}", (i + 1));
-                        definition = GetDefinition(element, str2);
+                        string paramName = string.Format("part_{0}", (i + 1));
+                        definition = GetDefinition(element, paramName);
                         param = element.get_Parameter(definition);
                         succeeded = param.Set(Unit.MMToFeet(hd_loc_dst[i]));
                     }
@@ -654,16 +654,16 @@ namespace PELROLIN
                     {
                         for (int i = 0; i <= borlst.Length - 1; i++)
                         {
-                            string str2 = string.Format("part{0}_dia", (i + arrcntNo));
-                            definition = GetDefinition(element, str2);
+                            string paramName = string.Format("part{0}_dia", (i + arrcntNo));
+                            definition = GetDefinition(element, paramName);
                             param = element.get_Parameter(definition);
                             succeeded = param.Set(Unit.MMToFeet(borlst[i]));
                         }
                     }
                     if (ai_type == (int)ModelMode.ModelMode_Header_S)
                     {
-                        string str2 = string.Format("part1_dia");
-                        definition = GetDefinition(element, str2);
+                        string paramName = string.Format("part1_dia");
+                        definition = GetDefinition(element, paramName);
                         param = element.get_Parameter(definition);
                         succeeded = param.Set(Unit.MMToFeet(32));
                     }
@@ -672,15 +672,15 @@ namespace PELROLIN
                     // segments.
                     for (int i = hd_loc_dst.Length; i <= 40; i++)
                     {
-                        string str2 = string.Format("part_{0}", i);
-                        definition = GetDefinition(element, str2);
+                        string paramName = string.Format("part_{0}", i);
+                        definition = GetDefinition(element, paramName);
                         param = element.get_Parameter(definition);
                         succeeded = param.Set(Unit.MMToFeet(0));
                     }
                     for (int i = 1; i <= 40; i++)
                     {
-                        string str2 = string.Format("PartVisible_{0}", i);
-                        definition = GetDefinition(element, str2);
+                        string paramName = string.Format("PartVisible_{0}", i);
+                        definition = GetDefinition(element, paramName);
                         param = element.get_Parameter(definition);
                         if (i < hd_loc_dst.Length - 1)
                             succeeded = param.Set(1);
@@ -917,19 +917,19 @@ namespace PELROLIN
         /// </summary>
         private FamilySymbol LoadFamilys(string famroot, string famname)
         {
-            string str1 = WELBENO.Utils.Util.GetPELROLINLibraryFolder("Libraries\\Header");
+            string headerFolder = WELBENO.Utils.Util.GetPELROLINLibraryFolder("Libraries\\Header");
             ;
             Level currentLevel = this.uidoc.Document.GetElement(this.uidoc.ActiveView.LevelId) as Level;
             FamilySymbol BFfamilySymbol = null;
-            string CellingFamPath = str1 + famroot;
+            string CellingFamPath = headerFolder + famroot;
             string FamName1 = famname;
 
             FamilyInstance CellingFamInstance = null;
 
             Family loadedFam = null;
             Autodesk.Revit.DB.ElementType PG = null;
-            bool bol1 = this.uidoc.Document.LoadFamily(CellingFamPath, out loadedFam);
-            if (bol1)
+            bool loaded = this.uidoc.Document.LoadFamily(CellingFamPath, out loadedFam);
+            if (loaded)
             {
                 ISet<ElementId> SymbolsInFamily = loadedFam.GetFamilySymbolIds(); //로딩된 fmaily의 종류를 set자료형에 담음.
                 List<string> FamilySymbolNames = new List<string>();
@@ -952,8 +952,8 @@ namespace PELROLIN
             string FamName1 = Path.GetFileNameWithoutExtension(FamilyPath);
 
             Family loadedFam = null;
-            bool bol1 = this.uidoc.Document.LoadFamily(CellingFamPath, out loadedFam);
-            if (bol1)
+            bool loaded = this.uidoc.Document.LoadFamily(CellingFamPath, out loadedFam);
+            if (loaded)
             {
                 ISet<ElementId> SymbolsInFamily = loadedFam.GetFamilySymbolIds(); //로딩된 fmaily의 종류를 set자료형에 담음.
                 List<string> FamilySymbolNames = new List<string>();
