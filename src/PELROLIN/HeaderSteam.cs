@@ -182,46 +182,41 @@ namespace PELROLIN
             // branches, ListBoxCnt2 is 2, giving 3 spacings and 5 parts in all.
             hd_loc_dst = new double[ListBoxCnt2 + 4];
 
-            int jk;
-            int k = 0;
-            int so = 0;
-            double yy;
-            double hg2;
+            int i;
+            int next = 0;
+            int index = 0;
 
             XYZ lo = inp;
 
-            hd_loc_dst[so] = 250;
-            so++;
+            hd_loc_dst[index] = 250;
+            index++;
 
-            for (jk = 0; jk < ListBoxCnt2 + 1; jk++)
+            for (i = 0; i < ListBoxCnt2 + 1; i++)
             {
-                k++;
+                next++;
 
                 // The spacing between two neighbouring outlets comes from the table by bore pair.
                 // An unlisted pair yields 0, which then adds nothing to the total length.
-                hg2 = SL(borlst[jk], borlst[k]);
-                hd_loc_dst[so] = hg2;
-                so++;
+                hd_loc_dst[index] = SL(borlst[i], borlst[next]);
+                index++;
             }
 
-            hd_loc_dst[so] = 250;
-            so++;
+            hd_loc_dst[index] = 250;
+            index++;
 
             FL(hd1);
 
             // The flange diameter is half the FLGOD value from the flange table. If no table row
             // matches hd1, flst keeps its previous values, or zeros on the first run.
-            yy = flst[6] * 0.5;
-
-            flangedia = yy;
+            flangedia = flst[6] * 0.5;
 
             // hd2 is the total header length in mm. For example, parts of 250, 400, 350 and 250
             // give hd2 = 1250.
             hd2 = 0;
 
-            for (jk = 0; jk < so; jk++)
+            for (i = 0; i < index; i++)
             {
-                hd2 = hd2 + hd_loc_dst[jk];
+                hd2 = hd2 + hd_loc_dst[i];
             }
         }
 
