@@ -391,7 +391,7 @@ namespace PELROLIN
 
 
                     Parameter rP1 = newID.get_Parameter(BuiltInParameter.INSTANCE_ELEVATION_PARAM);
-                    double ddddddd = Unit.FeetToMM(rP1.AsDouble());
+                    double oldElevationMM = Unit.FeetToMM(rP1.AsDouble());
                     rP1.Set(0.0);
 
                     uidoc.Document.Regenerate();
@@ -634,7 +634,7 @@ namespace PELROLIN
                                 valvesymbol.Activate();
                             
 
-                            bool bbbbbbb = valvesymbol.IsActive;
+                            bool isActive = valvesymbol.IsActive;
                             // The valve is created at the origin and turned into a vertical
                             // orientation first. It is then moved by pp3, which is an absolute
                             // point and so works as an offset from the origin.
