@@ -363,7 +363,7 @@ namespace PELROLIN
             if (succeeded)
             {
                 Level lev = uidoc.Document.ActiveView.GenLevel;
-                FamilyInstance newID = null;
+                FamilyInstance headerInstance = null;
                 Parameter p = null;
 
                 using (Transaction trans = new Transaction(doc))
@@ -376,12 +376,12 @@ namespace PELROLIN
                     // parameter is applied, so the family sits on the level.
                     p1 = new XYZ(p1.X, p1.Y, 0);
 
-                    newID = uidoc.Document.Create.NewFamilyInstance(p1, famSymbol, StructuralType.NonStructural);
+                    headerInstance = uidoc.Document.Create.NewFamilyInstance(p1, famSymbol, StructuralType.NonStructural);
                     uidoc.Document.Regenerate();
 
                     #region Set Family Parameters
-                    definition = GetDefinition(newID, "foot1dist");
-                    p = newID.get_Parameter(definition);
+                    definition = GetDefinition(headerInstance, "foot1dist");
+                    p = headerInstance.get_Parameter(definition);
                     // The Revit parameters take internal feet, while every dialog and table value
                     // is in mm.
                     succeeded = p.Set(Unit.MMToFeet(m_headHight));
@@ -390,7 +390,7 @@ namespace PELROLIN
 
 
 
-                    Parameter rP1 = newID.get_Parameter(BuiltInParameter.INSTANCE_ELEVATION_PARAM);
+                    Parameter rP1 = headerInstance.get_Parameter(BuiltInParameter.INSTANCE_ELEVATION_PARAM);
                     double oldElevationMM = Unit.FeetToMM(rP1.AsDouble());
                     rP1.Set(0.0);
 
@@ -399,24 +399,24 @@ namespace PELROLIN
 
 
 
-                    definition = GetDefinition(newID, "FSize");
-                    p = newID.get_Parameter(definition);
+                    definition = GetDefinition(headerInstance, "FSize");
+                    p = headerInstance.get_Parameter(definition);
                     succeeded = p.Set(Unit.MMToFeet(flangelen));
 
-                    definition = GetDefinition(newID, "Fdia");
-                    p = newID.get_Parameter(definition);
+                    definition = GetDefinition(headerInstance, "Fdia");
+                    p = headerInstance.get_Parameter(definition);
                     succeeded = p.Set(Unit.MMToFeet(flangedia));
 
-                    definition = GetDefinition(newID, "footerdia");
-                    p = newID.get_Parameter(definition);
+                    definition = GetDefinition(headerInstance, "footerdia");
+                    p = headerInstance.get_Parameter(definition);
                     succeeded = p.Set(Unit.MMToFeet(footdia));
 
-                    definition = GetDefinition(newID, "HeaderDia");
-                    p = newID.get_Parameter(definition);
+                    definition = GetDefinition(headerInstance, "HeaderDia");
+                    p = headerInstance.get_Parameter(definition);
                     succeeded = p.Set(Unit.MMToFeet(hd1));
 
-                    definition = GetDefinition(newID, "Totaldistance");
-                    p = newID.get_Parameter(definition);
+                    definition = GetDefinition(headerInstance, "Totaldistance");
+                    p = headerInstance.get_Parameter(definition);
                     succeeded = p.Set(Unit.MMToFeet(hd2));
 
                     // footer_1 up to footer_(totalfooter+1) get the spacings computed by HDR_2D to
@@ -424,8 +424,8 @@ namespace PELROLIN
                     for (int i = 0; i <= totalfooter; i++)
                     {
                         String re = string.Format("footer_{0}", i + 1);
-                        definition = GetDefinition(newID, re);
-                        p = newID.get_Parameter(definition);
+                        definition = GetDefinition(headerInstance, re);
+                        p = headerInstance.get_Parameter(definition);
                         succeeded = p.Set(Unit.MMToFeet(gd_List[i]));
                     }
 
@@ -434,8 +434,8 @@ namespace PELROLIN
                         for (int i = 3; i <= 5; i++)
                         {
                             String re = string.Format("footer_{0}", i);
-                            definition = GetDefinition(newID, re);
-                            p = newID.get_Parameter(definition);
+                            definition = GetDefinition(headerInstance, re);
+                            p = headerInstance.get_Parameter(definition);
 
                             // Footers beyond the chosen layout are zeroed. footer_i is used when i
                             // - 1 <= totalfooter.
@@ -449,8 +449,8 @@ namespace PELROLIN
                     for (int i = 0; i <= totalfooter; i++)
                     {
                         String re = string.Format("footer_{0}", i + 1);
-                        definition = GetDefinition(newID, re);
-                        p = newID.get_Parameter(definition);
+                        definition = GetDefinition(headerInstance, re);
+                        p = headerInstance.get_Parameter(definition);
                         succeeded = p.Set(Unit.MMToFeet(gd_List[i]));
                     }
 
@@ -459,8 +459,8 @@ namespace PELROLIN
                         for (int i = 3; i <= 5; i++)
                         {
                             String re = string.Format("FootVisible_{0}", i);
-                            definition = GetDefinition(newID, re);
-                            p = newID.get_Parameter(definition);
+                            definition = GetDefinition(headerInstance, re);
+                            p = headerInstance.get_Parameter(definition);
 
                             if (i - 1 > totalfooter)
                                 succeeded = p.Set(0);
@@ -473,8 +473,8 @@ namespace PELROLIN
                     for (int i = 0; i <= hd_loc_dst.Length - 1; i++)
                     {
                         String re = string.Format("part_{0}", i + 1);
-                        definition = GetDefinition(newID, re);
-                        p = newID.get_Parameter(definition);
+                        definition = GetDefinition(headerInstance, re);
+                        p = headerInstance.get_Parameter(definition);
 
                         succeeded = p.Set(Unit.MMToFeet(hd_loc_dst[i]));
                     }
@@ -488,16 +488,16 @@ namespace PELROLIN
 
                     doc.Regenerate();
 
-                    Family family = newID.Symbol.Family;
+                    Family family = headerInstance.Symbol.Family;
                     ConnectorSetIterator csi = null;
-                    if (newID.MEPModel != null)
+                    if (headerInstance.MEPModel != null)
                     {
                         int l1 = 0;
 
                         DinoComparer dc = new DinoComparer();
                         List<Connector> list2 = new List<Connector>();
 
-                        List<Connector> list1 = Util.GetElementConnectors(newID);
+                        List<Connector> list1 = Util.GetElementConnectors(headerInstance);
                         list1.Sort(dc);
                         // Connectors are split by height. Those level with the highest connector
                         // become branch outlets in regList, and the rest go to list2. list2 is
@@ -721,8 +721,8 @@ namespace PELROLIN
                         for (int i = 0; i < borlst.Length - 1; i++)
                         {
                             String re = string.Format("part{0}_dia", i + co);
-                            definition = GetDefinition(newID, re);
-                            p = newID.get_Parameter(definition);
+                            definition = GetDefinition(headerInstance, re);
+                            p = headerInstance.get_Parameter(definition);
                             succeeded = p.Set(Unit.MMToFeet(borlst[i]));
                         }
                     }
@@ -732,16 +732,16 @@ namespace PELROLIN
                     for (int i = hd_loc_dst.Length; i <= 40; i++)
                     {
                         String re = string.Format("part_{0}", i);
-                        definition = GetDefinition(newID, re);
-                        p = newID.get_Parameter(definition);
+                        definition = GetDefinition(headerInstance, re);
+                        p = headerInstance.get_Parameter(definition);
                         succeeded = p.Set(Unit.MMToFeet(0));
                     }
 
                     for (int i = 1; i <= 40; i++)
                     {
                         String re = string.Format("PartVisible_{0}", i);
-                        definition = GetDefinition(newID, re);
-                        p = newID.get_Parameter(definition);
+                        definition = GetDefinition(headerInstance, re);
+                        p = headerInstance.get_Parameter(definition);
 
                         // Only the first hd_loc_dst.Length - 2 parts are shown.
                         if (i < hd_loc_dst.Length - 1)
@@ -750,8 +750,8 @@ namespace PELROLIN
                             succeeded = p.Set(0);
                     }
 
-                    definition = GetDefinition(newID, "PartVisible_trap");
-                    p = newID.get_Parameter(definition);
+                    definition = GetDefinition(headerInstance, "PartVisible_trap");
+                    p = headerInstance.get_Parameter(definition);
                     p.Set(1);
                     //===============================
                     //TrapPipe
