@@ -125,35 +125,32 @@ namespace PELROLIN
             // tail section. Its length of ListBoxCnt2 + 4 is one larger than the count of slots
             // filled, and the last slot is left at 0.
             hd_loc_dst = new double[ListBoxCnt2 + 4];
-            int num;
-            int num2 = 0, num3 = 0;
-            double num4, num5;
+            int i;
+            int next = 0, index = 0;
             XYZ xYZ = inp;
-            hd_loc_dst[num3] = 150;
-            ++num3;
-            for (num = 0; num < ListBoxCnt2 + 1; num++)
+            hd_loc_dst[index] = 150;
+            ++index;
+            for (i = 0; i < ListBoxCnt2 + 1; i++)
             {
-                ++num2;
+                ++next;
                 // Each section length comes from the m_ArrValue table looked up by the two
                 // neighbouring bores, so a header with N branches has N+1 inner sections. A pair
                 // not in the table yields 0 and makes that section zero length.
-                num5 = SL(borlst[num], borlst[num2]);
-                hd_loc_dst[num3] = num5;
-                ++num3;
+                hd_loc_dst[index] = SL(borlst[i], borlst[next]);
+                ++index;
             }
-            hd_loc_dst[num3] = 250;
-            ++num3;
+            hd_loc_dst[index] = 250;
+            ++index;
             FL(hd1);
             // flst[6] is the flange outer diameter from the row whose HDDIA equals hd1. The row
             // match is exact, so if no row matches, flst keeps its earlier values, zeros on the
             // first run.
-            num4 = flst[6] * 0.5;
-            flangedia = num4;
+            flangedia = flst[6] * 0.5;
             hd2 = 0;
             // hd2 is the full header length in mm. For example, 150 + 300 + 400 + 250 = 1100.
-            for (num = 0; num < num3; num++)
+            for (i = 0; i < index; i++)
             {
-                hd2 += hd_loc_dst[num];
+                hd2 += hd_loc_dst[i];
             }
         }
 
