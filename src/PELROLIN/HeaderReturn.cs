@@ -178,48 +178,48 @@ namespace PELROLIN
             }
 
             footdia = Origdia;
-            bool BreakArm = true;
-            int bizArm = 0;
+            bool searching = true;
+            int attempts = 0;
             // The layouts are tried from two supports upward, and the first one whose middle span
             // fits within chg2 is kept. For example, with hd2 = 3000 and chg2 = 1500: the
             // two-support span is 1500, which is not above the limit, so that layout is accepted.
-            while (BreakArm == true)
+            while (searching == true)
             {
-                switch (bizArm)
+                switch (attempts)
                 {
                     case 0:
                         ListEA = HDR_2D(hd2, chg2);
 
-                        bizArm++;
+                        attempts++;
                         break;
 
                     case 1:
                         ListEA = HDR_3D(hd2, chg2);
 
-                        bizArm++;
+                        attempts++;
                         break;
 
                     case 2:
                         ListEA = HDR_4D(hd2, chg2);
 
-                        bizArm++;
+                        attempts++;
                         break;
 
                     case 3:
                         ListEA = HDR_5D(hd2, chg2);
 
-                        bizArm++;
+                        attempts++;
                         break;
 
                     default:
-                        BreakArm = false;
+                        searching = false;
                         break;
                 }
-                if (ListEA != 0) { BreakArm = false; }
+                if (ListEA != 0) { searching = false; }
             }
-            // bizArm has already been incremented past the case that succeeded, so this is one
+            // attempts has already been incremented past the case that succeeded, so this is one
             // more than the HDR_nD return value. If all four layouts fail, it ends at 5.
-            totalfooter = bizArm;
+            totalfooter = attempts;
         }
 
         private void LoadFamily(int ai_type)
