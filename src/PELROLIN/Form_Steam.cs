@@ -62,7 +62,7 @@ namespace PELROLIN
         #region Member
         public List<string> HeaderSysTypeLst = new List<string>();
         public PipingSystemType HeaderSysType = null;
-        public List<PipingSystemType> SelectedSysTypeNameLst = new List<PipingSystemType>();
+        public List<PipingSystemType> SelectedSysTypeLst = new List<PipingSystemType>();
         public Document doc = null;
 
         public double HeadHeight
@@ -393,7 +393,7 @@ namespace PELROLIN
 
             // Each click appends the current system type, pairing it with the diameter added just
             // above.
-            SelectedSysTypeNameLst.Add(HeaderSysType);
+            SelectedSysTypeLst.Add(HeaderSysType);
         }
 
         private void btn_itemedit_Click(object sender, EventArgs e)
@@ -410,7 +410,7 @@ namespace PELROLIN
             if (cmb_pipedia.Text != "")
                 list_Sup.Items.Add(cmb_pipedia.Text);
 
-            SelectedSysTypeNameLst.Add(HeaderSysType);
+            SelectedSysTypeLst.Add(HeaderSysType);
         }
 
         private void btn_itemdel_Click(object sender, EventArgs e)
@@ -420,9 +420,9 @@ namespace PELROLIN
             if (idx < 0) return;
             list_Sup.Items.RemoveAt(idx);
 
-            // This removes by the list box index, so it relies on SelectedSysTypeNameLst holding
+            // This removes by the list box index, so it relies on SelectedSysTypeLst holding
             // one entry per list item in the same order.
-            SelectedSysTypeNameLst.RemoveAt(idx);
+            SelectedSysTypeLst.RemoveAt(idx);
         }
 
         /// <summary>

@@ -72,7 +72,7 @@ namespace PELROLIN
         /// <summary>
         /// One entry is appended per add click and removed per delete, alongside list_Sup.
         /// </summary>
-        public List<PipingSystemType> SelectedSysTypeNameLst = new List<PipingSystemType>();
+        public List<PipingSystemType> SelectedSysTypeLst = new List<PipingSystemType>();
         public PipingSystemType HeaderSysType = null;
         #endregion
 
@@ -121,7 +121,7 @@ namespace PELROLIN
                 this.list_Sup.Items.Add(this.cmb_pipedia.Text);
 
             // Records the header system type that is current when the diameter is added.
-            SelectedSysTypeNameLst.Add(HeaderSysType);
+            SelectedSysTypeLst.Add(HeaderSysType);
         }
 
         #region 관경 관리버튼 3개 [항목수정/항목추가/항목삭제]
@@ -142,7 +142,7 @@ namespace PELROLIN
             if (this.cmb_pipedia.Text != "")
                 this.list_Sup.Items.Add(this.cmb_pipedia.Text);
 
-            SelectedSysTypeNameLst.Add(HeaderSysType);
+            SelectedSysTypeLst.Add(HeaderSysType);
         }
 
         //관경 리스트-항목삭제
@@ -151,9 +151,9 @@ namespace PELROLIN
             int itemIndex = this.list_Sup.SelectedIndex;
             if (itemIndex < 0) return;
             this.list_Sup.Items.RemoveAt(itemIndex);
-            // Removes the same index from both lists, which treats SelectedSysTypeNameLst as
+            // Removes the same index from both lists, which treats SelectedSysTypeLst as
             // index-aligned with list_Sup.
-            this.SelectedSysTypeNameLst.RemoveAt(itemIndex);
+            this.SelectedSysTypeLst.RemoveAt(itemIndex);
         }
 
         #endregion

@@ -81,7 +81,7 @@ namespace PELROLIN
                     str_Safepath = form_return.m_Safepath;
                     str_PGpath = form_return.m_PGpath;
                     m_ControlValHgt = form_return.m_ValHgt;
-                    SysTypeNameLst = form_return.SelectedSysTypeNameLst;
+                    SysTypeLst = form_return.SelectedSysTypeLst;
                     m_ArrValue = form_return.m_ArrValue;
                     m_ArrHdValue = form_return.m_ArrHdValue;
                     m_ArrDia = form_return.m_ArrDia;
@@ -481,9 +481,9 @@ namespace PELROLIN
                                 XYZ end = new XYZ(connectorsLst[u].Origin.X, connectorsLst[u].Origin.Y, connectorsLst[u].Origin.Z + (differ * 2));
                                 Autodesk.Revit.DB.Plumbing.Pipe pipe3 = null;
                                 // System types are taken in the same order as the branches, so
-                                // SysTypeNameLst must have at least as many entries as there are
+                                // SysTypeLst must have at least as many entries as there are
                                 // branches.
-                                pSysType = SysTypeNameLst[i];
+                                pSysType = SysTypeLst[i];
                                 pipe3 = Autodesk.Revit.DB.Plumbing.Pipe.Create(doc, pSysType.Id, pipeType.Id, level1.Id, connectorsLst[u].Origin, end);
 
                                 List<Connector> connectorSet2 = Util.GetElementConnectors(pipe3);
@@ -1017,7 +1017,7 @@ namespace PELROLIN
         public FamilyInstance PGfamily = null;
         public Autodesk.Revit.DB.Plumbing.PipingSystemType pSysType = null;
         public double m_ControlValHgt = 0;
-        public List<Autodesk.Revit.DB.Plumbing.PipingSystemType> SysTypeNameLst = new List<Autodesk.Revit.DB.Plumbing.PipingSystemType>();
+        public List<Autodesk.Revit.DB.Plumbing.PipingSystemType> SysTypeLst = new List<Autodesk.Revit.DB.Plumbing.PipingSystemType>();
 
         string versionNumber = "";
         public string str_BFpath = null;

@@ -51,7 +51,7 @@ namespace PELROLIN
         public string str_Safepath = null;
         public PipingSystemType pSysType = null;
         public double m_ControlValHgt = 0;
-        public List<PipingSystemType> SysTypeNameLst = new List<PipingSystemType>();
+        public List<PipingSystemType> SysTypeLst = new List<PipingSystemType>();
         Autodesk.Revit.Creation.ItemFactoryBase m_CreationBase = null;
 
         double hd1 = 0;
@@ -120,7 +120,7 @@ namespace PELROLIN
                     m_ArrValue = form.m_ArrValue;
                     m_ArrHdValue = form.m_ArrHdValue;
                     m_ArrDia = form.m_ArrDia;
-                    SysTypeNameLst = form.SelectedSysTypeNameLst;
+                    SysTypeLst = form.SelectedSysTypeLst;
                     ListBoxCnt2 = form.listboxcnt - 1;
                     hd1 = form.mainHeaderDia;
                     ListBoxCnt = form.listboxcnt;
@@ -595,9 +595,9 @@ namespace PELROLIN
 
                                 Pipe ndpipe = null;
 
-                                // SysTypeNameLst needs one system type per branch, in the same
+                                // SysTypeLst needs one system type per branch, in the same
                                 // order as regList.
-                                pSysType = SysTypeNameLst[l1];
+                                pSysType = SysTypeLst[l1];
 
 
                                 ndpipe = Pipe.Create(doc, pSysType.Id, typePipe.Id, lve.Id, regList[i].Origin, stpt1);

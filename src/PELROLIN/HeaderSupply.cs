@@ -59,7 +59,7 @@ namespace PELROLIN
         //RFA File Family
         public FamilyInstance PGfamily=null;
 
-        public List<PipingSystemType> SysTypeNameLst = new List<PipingSystemType>();
+        public List<PipingSystemType> SysTypeLst = new List<PipingSystemType>();
         public string str_BFpath = null;
         public string str_Drainpath = null;
         public string str_Safepath = null;
@@ -93,7 +93,7 @@ namespace PELROLIN
             try
             {
                 // Only the names go to the dialog. The dialog hands back the chosen
-                // PipingSystemType objects in SelectedSysTypeNameLst.
+                // PipingSystemType objects in SelectedSysTypeLst.
                 List<string> sys_lst = new List<string>(); //배관계통유형 List
                 ICollection<Element> sys_types = new FilteredElementCollector(doc).OfClass(typeof(PipingSystemType)).ToElements();
 
@@ -126,7 +126,7 @@ namespace PELROLIN
                     m_ArrHdValue = form.m_ArrHdValue;
                     m_ArrDia = form.m_ArrDia;
                     // Form에서 설정한 System 타입명 반영 되도록.
-                    SysTypeNameLst = form.SelectedSysTypeNameLst;
+                    SysTypeLst = form.SelectedSysTypeLst;
                     ListBoxCnt2 = form.listboxcnt;
                     hd1 = form.mainHeaderDia;
                     ListBoxCnt = form.listboxcnt;
@@ -549,7 +549,7 @@ namespace PELROLIN
                                 double aLen = Unit.MMToFeet( m_ControlValHgt) - (lsc_conn[i].Origin.Z - genZ);
                                 XYZ p2 = new XYZ(lsc_conn[i].Origin.X, lsc_conn[i].Origin.Y, lsc_conn[i].Origin.Z + (aLen * 2));
                                 Pipe newPipe = null;
-                                pSysType = SysTypeNameLst[borCntnum];
+                                pSysType = SysTypeLst[borCntnum];
                                 newPipe = Pipe.Create(doc, pSysType.Id, TypeId.Id, level.Id, lsc_conn[i].Origin, p2);
                                 List<Connector> lsc_pipeCons = newPipe.GetElementConnectors();
                                 foreach (Connector aCon in lsc_pipeCons)
