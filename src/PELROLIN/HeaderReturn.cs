@@ -81,7 +81,7 @@ namespace PELROLIN
                     str_Safepath = form_return.m_Safepath;
                     str_PGpath = form_return.m_PGpath;
                     m_ControlValHgt = form_return.m_ValHgt;
-                    SysTypeNameLst = form_return.SelectedSysTypeNameLst;
+                    SysTypeLst = form_return.SelectedSysTypeLst;
                     m_ArrValue = form_return.m_ArrValue;
                     m_ArrHdValue = form_return.m_ArrHdValue;
                     m_ArrDia = form_return.m_ArrDia;
@@ -125,35 +125,32 @@ namespace PELROLIN
             // tail section. Its length of ListBoxCnt2 + 4 is one larger than the count of slots
             // filled, and the last slot is left at 0.
             hd_loc_dst = new double[ListBoxCnt2 + 4];
-            int num;
-            int num2 = 0, num3 = 0;
-            double num4, num5;
+            int i;
+            int next = 0, index = 0;
             XYZ xYZ = inp;
-            hd_loc_dst[num3] = 150;
-            ++num3;
-            for (num = 0; num < ListBoxCnt2 + 1; num++)
+            hd_loc_dst[index] = 150;
+            ++index;
+            for (i = 0; i < ListBoxCnt2 + 1; i++)
             {
-                ++num2;
+                ++next;
                 // Each section length comes from the m_ArrValue table looked up by the two
                 // neighbouring bores, so a header with N branches has N+1 inner sections. A pair
                 // not in the table yields 0 and makes that section zero length.
-                num5 = SL(borlst[num], borlst[num2]);
-                hd_loc_dst[num3] = num5;
-                ++num3;
+                hd_loc_dst[index] = SL(borlst[i], borlst[next]);
+                ++index;
             }
-            hd_loc_dst[num3] = 250;
-            ++num3;
+            hd_loc_dst[index] = 250;
+            ++index;
             FL(hd1);
             // flst[6] is the flange outer diameter from the row whose HDDIA equals hd1. The row
             // match is exact, so if no row matches, flst keeps its earlier values, zeros on the
             // first run.
-            num4 = flst[6] * 0.5;
-            flangedia = num4;
+            flangedia = flst[6] * 0.5;
             hd2 = 0;
             // hd2 is the full header length in mm. For example, 150 + 300 + 400 + 250 = 1100.
-            for (num = 0; num < num3; num++)
+            for (i = 0; i < index; i++)
             {
-                hd2 += hd_loc_dst[num];
+                hd2 += hd_loc_dst[i];
             }
         }
 
@@ -181,48 +178,48 @@ namespace PELROLIN
             }
 
             footdia = Origdia;
-            bool BreakArm = true;
-            int bizArm = 0;
+            bool searching = true;
+            int attempts = 0;
             // The layouts are tried from two supports upward, and the first one whose middle span
             // fits within chg2 is kept. For example, with hd2 = 3000 and chg2 = 1500: the
             // two-support span is 1500, which is not above the limit, so that layout is accepted.
-            while (BreakArm == true)
+            while (searching == true)
             {
-                switch (bizArm)
+                switch (attempts)
                 {
                     case 0:
                         ListEA = HDR_2D(hd2, chg2);
 
-                        bizArm++;
+                        attempts++;
                         break;
 
                     case 1:
                         ListEA = HDR_3D(hd2, chg2);
 
-                        bizArm++;
+                        attempts++;
                         break;
 
                     case 2:
                         ListEA = HDR_4D(hd2, chg2);
 
-                        bizArm++;
+                        attempts++;
                         break;
 
                     case 3:
                         ListEA = HDR_5D(hd2, chg2);
 
-                        bizArm++;
+                        attempts++;
                         break;
 
                     default:
-                        BreakArm = false;
+                        searching = false;
                         break;
                 }
-                if (ListEA != 0) { BreakArm = false; }
+                if (ListEA != 0) { searching = false; }
             }
-            // bizArm has already been incremented past the case that succeeded, so this is one
+            // attempts has already been incremented past the case that succeeded, so this is one
             // more than the HDR_nD return value. If all four layouts fail, it ends at 5.
-            totalfooter = bizArm;
+            totalfooter = attempts;
         }
 
         private void LoadFamily(int ai_type)
@@ -484,9 +481,9 @@ namespace PELROLIN
                                 XYZ end = new XYZ(connectorsLst[u].Origin.X, connectorsLst[u].Origin.Y, connectorsLst[u].Origin.Z + (differ * 2));
                                 Autodesk.Revit.DB.Plumbing.Pipe pipe3 = null;
                                 // System types are taken in the same order as the branches, so
-                                // SysTypeNameLst must have at least as many entries as there are
+                                // SysTypeLst must have at least as many entries as there are
                                 // branches.
-                                pSysType = SysTypeNameLst[i];
+                                pSysType = SysTypeLst[i];
                                 pipe3 = Autodesk.Revit.DB.Plumbing.Pipe.Create(doc, pSysType.Id, pipeType.Id, level1.Id, connectorsLst[u].Origin, end);
 
                                 List<Connector> connectorSet2 = Util.GetElementConnectors(pipe3);
@@ -1020,7 +1017,7 @@ namespace PELROLIN
         public FamilyInstance PGfamily = null;
         public Autodesk.Revit.DB.Plumbing.PipingSystemType pSysType = null;
         public double m_ControlValHgt = 0;
-        public List<Autodesk.Revit.DB.Plumbing.PipingSystemType> SysTypeNameLst = new List<Autodesk.Revit.DB.Plumbing.PipingSystemType>();
+        public List<Autodesk.Revit.DB.Plumbing.PipingSystemType> SysTypeLst = new List<Autodesk.Revit.DB.Plumbing.PipingSystemType>();
 
         string versionNumber = "";
         public string str_BFpath = null;

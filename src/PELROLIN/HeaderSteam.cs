@@ -51,7 +51,7 @@ namespace PELROLIN
         public string str_Safepath = null;
         public PipingSystemType pSysType = null;
         public double m_ControlValHgt = 0;
-        public List<PipingSystemType> SysTypeNameLst = new List<PipingSystemType>();
+        public List<PipingSystemType> SysTypeLst = new List<PipingSystemType>();
         Autodesk.Revit.Creation.ItemFactoryBase m_CreationBase = null;
 
         double hd1 = 0;
@@ -120,7 +120,7 @@ namespace PELROLIN
                     m_ArrValue = form.m_ArrValue;
                     m_ArrHdValue = form.m_ArrHdValue;
                     m_ArrDia = form.m_ArrDia;
-                    SysTypeNameLst = form.SelectedSysTypeNameLst;
+                    SysTypeLst = form.SelectedSysTypeLst;
                     ListBoxCnt2 = form.listboxcnt - 1;
                     hd1 = form.mainHeaderDia;
                     ListBoxCnt = form.listboxcnt;
@@ -182,46 +182,41 @@ namespace PELROLIN
             // branches, ListBoxCnt2 is 2, giving 3 spacings and 5 parts in all.
             hd_loc_dst = new double[ListBoxCnt2 + 4];
 
-            int jk;
-            int k = 0;
-            int so = 0;
-            double yy;
-            double hg2;
+            int i;
+            int next = 0;
+            int index = 0;
 
             XYZ lo = inp;
 
-            hd_loc_dst[so] = 250;
-            so++;
+            hd_loc_dst[index] = 250;
+            index++;
 
-            for (jk = 0; jk < ListBoxCnt2 + 1; jk++)
+            for (i = 0; i < ListBoxCnt2 + 1; i++)
             {
-                k++;
+                next++;
 
                 // The spacing between two neighbouring outlets comes from the table by bore pair.
                 // An unlisted pair yields 0, which then adds nothing to the total length.
-                hg2 = SL(borlst[jk], borlst[k]);
-                hd_loc_dst[so] = hg2;
-                so++;
+                hd_loc_dst[index] = SL(borlst[i], borlst[next]);
+                index++;
             }
 
-            hd_loc_dst[so] = 250;
-            so++;
+            hd_loc_dst[index] = 250;
+            index++;
 
             FL(hd1);
 
             // The flange diameter is half the FLGOD value from the flange table. If no table row
             // matches hd1, flst keeps its previous values, or zeros on the first run.
-            yy = flst[6] * 0.5;
-
-            flangedia = yy;
+            flangedia = flst[6] * 0.5;
 
             // hd2 is the total header length in mm. For example, parts of 250, 400, 350 and 250
             // give hd2 = 1250.
             hd2 = 0;
 
-            for (jk = 0; jk < so; jk++)
+            for (i = 0; i < index; i++)
             {
-                hd2 = hd2 + hd_loc_dst[jk];
+                hd2 = hd2 + hd_loc_dst[i];
             }
         }
 
@@ -368,7 +363,7 @@ namespace PELROLIN
             if (succeeded)
             {
                 Level lev = uidoc.Document.ActiveView.GenLevel;
-                FamilyInstance newID = null;
+                FamilyInstance headerInstance = null;
                 Parameter p = null;
 
                 using (Transaction trans = new Transaction(doc))
@@ -381,12 +376,12 @@ namespace PELROLIN
                     // parameter is applied, so the family sits on the level.
                     p1 = new XYZ(p1.X, p1.Y, 0);
 
-                    newID = uidoc.Document.Create.NewFamilyInstance(p1, famSymbol, StructuralType.NonStructural);
+                    headerInstance = uidoc.Document.Create.NewFamilyInstance(p1, famSymbol, StructuralType.NonStructural);
                     uidoc.Document.Regenerate();
 
                     #region Set Family Parameters
-                    definition = GetDefinition(newID, "foot1dist");
-                    p = newID.get_Parameter(definition);
+                    definition = GetDefinition(headerInstance, "foot1dist");
+                    p = headerInstance.get_Parameter(definition);
                     // The Revit parameters take internal feet, while every dialog and table value
                     // is in mm.
                     succeeded = p.Set(Unit.MMToFeet(m_headHight));
@@ -395,8 +390,8 @@ namespace PELROLIN
 
 
 
-                    Parameter rP1 = newID.get_Parameter(BuiltInParameter.INSTANCE_ELEVATION_PARAM);
-                    double ddddddd = Unit.FeetToMM(rP1.AsDouble());
+                    Parameter rP1 = headerInstance.get_Parameter(BuiltInParameter.INSTANCE_ELEVATION_PARAM);
+                    double oldElevationMM = Unit.FeetToMM(rP1.AsDouble());
                     rP1.Set(0.0);
 
                     uidoc.Document.Regenerate();
@@ -404,24 +399,24 @@ namespace PELROLIN
 
 
 
-                    definition = GetDefinition(newID, "FSize");
-                    p = newID.get_Parameter(definition);
+                    definition = GetDefinition(headerInstance, "FSize");
+                    p = headerInstance.get_Parameter(definition);
                     succeeded = p.Set(Unit.MMToFeet(flangelen));
 
-                    definition = GetDefinition(newID, "Fdia");
-                    p = newID.get_Parameter(definition);
+                    definition = GetDefinition(headerInstance, "Fdia");
+                    p = headerInstance.get_Parameter(definition);
                     succeeded = p.Set(Unit.MMToFeet(flangedia));
 
-                    definition = GetDefinition(newID, "footerdia");
-                    p = newID.get_Parameter(definition);
+                    definition = GetDefinition(headerInstance, "footerdia");
+                    p = headerInstance.get_Parameter(definition);
                     succeeded = p.Set(Unit.MMToFeet(footdia));
 
-                    definition = GetDefinition(newID, "HeaderDia");
-                    p = newID.get_Parameter(definition);
+                    definition = GetDefinition(headerInstance, "HeaderDia");
+                    p = headerInstance.get_Parameter(definition);
                     succeeded = p.Set(Unit.MMToFeet(hd1));
 
-                    definition = GetDefinition(newID, "Totaldistance");
-                    p = newID.get_Parameter(definition);
+                    definition = GetDefinition(headerInstance, "Totaldistance");
+                    p = headerInstance.get_Parameter(definition);
                     succeeded = p.Set(Unit.MMToFeet(hd2));
 
                     // footer_1 up to footer_(totalfooter+1) get the spacings computed by HDR_2D to
@@ -429,8 +424,8 @@ namespace PELROLIN
                     for (int i = 0; i <= totalfooter; i++)
                     {
                         String re = string.Format("footer_{0}", i + 1);
-                        definition = GetDefinition(newID, re);
-                        p = newID.get_Parameter(definition);
+                        definition = GetDefinition(headerInstance, re);
+                        p = headerInstance.get_Parameter(definition);
                         succeeded = p.Set(Unit.MMToFeet(gd_List[i]));
                     }
 
@@ -439,8 +434,8 @@ namespace PELROLIN
                         for (int i = 3; i <= 5; i++)
                         {
                             String re = string.Format("footer_{0}", i);
-                            definition = GetDefinition(newID, re);
-                            p = newID.get_Parameter(definition);
+                            definition = GetDefinition(headerInstance, re);
+                            p = headerInstance.get_Parameter(definition);
 
                             // Footers beyond the chosen layout are zeroed. footer_i is used when i
                             // - 1 <= totalfooter.
@@ -454,8 +449,8 @@ namespace PELROLIN
                     for (int i = 0; i <= totalfooter; i++)
                     {
                         String re = string.Format("footer_{0}", i + 1);
-                        definition = GetDefinition(newID, re);
-                        p = newID.get_Parameter(definition);
+                        definition = GetDefinition(headerInstance, re);
+                        p = headerInstance.get_Parameter(definition);
                         succeeded = p.Set(Unit.MMToFeet(gd_List[i]));
                     }
 
@@ -464,8 +459,8 @@ namespace PELROLIN
                         for (int i = 3; i <= 5; i++)
                         {
                             String re = string.Format("FootVisible_{0}", i);
-                            definition = GetDefinition(newID, re);
-                            p = newID.get_Parameter(definition);
+                            definition = GetDefinition(headerInstance, re);
+                            p = headerInstance.get_Parameter(definition);
 
                             if (i - 1 > totalfooter)
                                 succeeded = p.Set(0);
@@ -478,8 +473,8 @@ namespace PELROLIN
                     for (int i = 0; i <= hd_loc_dst.Length - 1; i++)
                     {
                         String re = string.Format("part_{0}", i + 1);
-                        definition = GetDefinition(newID, re);
-                        p = newID.get_Parameter(definition);
+                        definition = GetDefinition(headerInstance, re);
+                        p = headerInstance.get_Parameter(definition);
 
                         succeeded = p.Set(Unit.MMToFeet(hd_loc_dst[i]));
                     }
@@ -493,16 +488,16 @@ namespace PELROLIN
 
                     doc.Regenerate();
 
-                    Family family = newID.Symbol.Family;
+                    Family family = headerInstance.Symbol.Family;
                     ConnectorSetIterator csi = null;
-                    if (newID.MEPModel != null)
+                    if (headerInstance.MEPModel != null)
                     {
                         int l1 = 0;
 
                         DinoComparer dc = new DinoComparer();
                         List<Connector> list2 = new List<Connector>();
 
-                        List<Connector> list1 = Util.GetElementConnectors(newID);
+                        List<Connector> list1 = Util.GetElementConnectors(headerInstance);
                         list1.Sort(dc);
                         // Connectors are split by height. Those level with the highest connector
                         // become branch outlets in regList, and the rest go to list2. list2 is
@@ -600,9 +595,9 @@ namespace PELROLIN
 
                                 Pipe ndpipe = null;
 
-                                // SysTypeNameLst needs one system type per branch, in the same
+                                // SysTypeLst needs one system type per branch, in the same
                                 // order as regList.
-                                pSysType = SysTypeNameLst[l1];
+                                pSysType = SysTypeLst[l1];
 
 
                                 ndpipe = Pipe.Create(doc, pSysType.Id, typePipe.Id, lve.Id, regList[i].Origin, stpt1);
@@ -639,7 +634,7 @@ namespace PELROLIN
                                 valvesymbol.Activate();
                             
 
-                            bool bbbbbbb = valvesymbol.IsActive;
+                            bool isActive = valvesymbol.IsActive;
                             // The valve is created at the origin and turned into a vertical
                             // orientation first. It is then moved by pp3, which is an absolute
                             // point and so works as an offset from the origin.
@@ -726,8 +721,8 @@ namespace PELROLIN
                         for (int i = 0; i < borlst.Length - 1; i++)
                         {
                             String re = string.Format("part{0}_dia", i + co);
-                            definition = GetDefinition(newID, re);
-                            p = newID.get_Parameter(definition);
+                            definition = GetDefinition(headerInstance, re);
+                            p = headerInstance.get_Parameter(definition);
                             succeeded = p.Set(Unit.MMToFeet(borlst[i]));
                         }
                     }
@@ -737,16 +732,16 @@ namespace PELROLIN
                     for (int i = hd_loc_dst.Length; i <= 40; i++)
                     {
                         String re = string.Format("part_{0}", i);
-                        definition = GetDefinition(newID, re);
-                        p = newID.get_Parameter(definition);
+                        definition = GetDefinition(headerInstance, re);
+                        p = headerInstance.get_Parameter(definition);
                         succeeded = p.Set(Unit.MMToFeet(0));
                     }
 
                     for (int i = 1; i <= 40; i++)
                     {
                         String re = string.Format("PartVisible_{0}", i);
-                        definition = GetDefinition(newID, re);
-                        p = newID.get_Parameter(definition);
+                        definition = GetDefinition(headerInstance, re);
+                        p = headerInstance.get_Parameter(definition);
 
                         // Only the first hd_loc_dst.Length - 2 parts are shown.
                         if (i < hd_loc_dst.Length - 1)
@@ -755,8 +750,8 @@ namespace PELROLIN
                             succeeded = p.Set(0);
                     }
 
-                    definition = GetDefinition(newID, "PartVisible_trap");
-                    p = newID.get_Parameter(definition);
+                    definition = GetDefinition(headerInstance, "PartVisible_trap");
+                    p = headerInstance.get_Parameter(definition);
                     p.Set(1);
                     //===============================
                     //TrapPipe

@@ -59,7 +59,7 @@ namespace PELROLIN
         //RFA File Family
         public FamilyInstance PGfamily=null;
 
-        public List<PipingSystemType> SysTypeNameLst = new List<PipingSystemType>();
+        public List<PipingSystemType> SysTypeLst = new List<PipingSystemType>();
         public string str_BFpath = null;
         public string str_Drainpath = null;
         public string str_Safepath = null;
@@ -93,7 +93,7 @@ namespace PELROLIN
             try
             {
                 // Only the names go to the dialog. The dialog hands back the chosen
-                // PipingSystemType objects in SelectedSysTypeNameLst.
+                // PipingSystemType objects in SelectedSysTypeLst.
                 List<string> sys_lst = new List<string>(); //배관계통유형 List
                 ICollection<Element> sys_types = new FilteredElementCollector(doc).OfClass(typeof(PipingSystemType)).ToElements();
 
@@ -126,7 +126,7 @@ namespace PELROLIN
                     m_ArrHdValue = form.m_ArrHdValue;
                     m_ArrDia = form.m_ArrDia;
                     // Form에서 설정한 System 타입명 반영 되도록.
-                    SysTypeNameLst = form.SelectedSysTypeNameLst;
+                    SysTypeLst = form.SelectedSysTypeLst;
                     ListBoxCnt2 = form.listboxcnt;
                     hd1 = form.mainHeaderDia;
                     ListBoxCnt = form.listboxcnt;
@@ -221,68 +221,68 @@ namespace PELROLIN
             #region "Variables"
             double zero = 0.0;
             double num = zero; double num3 = zero; double num4 = zero; double num6 = zero; double num7 = zero; double num8 = zero;
-            double num2 = zero;
-            double num5 = zero;
-            bool flag = false;
-            int num9 = 0;
+            double supportDia = zero;
+            double maxSpan = zero;
+            bool searching = false;
+            int attempts = 0;
             #endregion
             if (hd1 == 200.0)
             {
-                num2 = 100.0;
-                num5 = 1250.0;
+                supportDia = 100.0;
+                maxSpan = 1250.0;
             }
             else if (hd1 == 250.0)
             {
-                num2 = 120.0;
-                num5 = 1500.0;
+                supportDia = 120.0;
+                maxSpan = 1500.0;
             }
             else if (hd1 >= 300.0)
             {
-                num2 = 150.0;
-                num5 = 1750.0;
+                supportDia = 150.0;
+                maxSpan = 1750.0;
             }
-            footdia = num2;
-            flag = true;
-            num9 = 0;
-            // num9 goes up once for each attempt, so when the loop ends it equals the number of
+            footdia = supportDia;
+            searching = true;
+            attempts = 0;
+            // attempts goes up once per try, so when the loop ends it equals the number of
             // splits returned minus one. Example: hd2 = 2000 and limit 1250. The 2-span middle
             // part is 1000, which fits, so gi_ListEA = 2 and totalfooter = 1.
-            while (flag)
+            while (searching)
             {
-                switch (num9)
+                switch (attempts)
                 {
                     case 0:
-                        gi_ListEA = this.HDR_2D(hd2, num5);
-                        num9++;
+                        gi_ListEA = this.HDR_2D(hd2, maxSpan);
+                        attempts++;
                         break;
 
                     case 1:
-                        gi_ListEA = this.HDR_3D(hd2, num5);
-                        num9++;
+                        gi_ListEA = this.HDR_3D(hd2, maxSpan);
+                        attempts++;
                         break;
 
                     case 2:
-                        gi_ListEA = this.HDR_4D(hd2, num5);
-                        num9++;
+                        gi_ListEA = this.HDR_4D(hd2, maxSpan);
+                        attempts++;
                         break;
 
                     case 3:
-                        gi_ListEA = this.HDR_5D(hd2, num5);
-                        num9++;
+                        gi_ListEA = this.HDR_5D(hd2, maxSpan);
+                        attempts++;
                         break;
 
                     default:
-                        flag = false;
+                        searching = false;
                         break;
                 }
                 if (gi_ListEA != 0)
                 {
-                    flag = false;
+                    searching = false;
                 }
             }
             // totalfooter is one less than the span count. LoadFamily uses it both as the last
             // gd_List index it writes and as the cut-off for showing feet 3 to 5.
-            totalfooter = num9;
+            totalfooter = attempts;
             
         }
 
@@ -315,14 +315,14 @@ namespace PELROLIN
             bool succeeded = false;
             //------------Header Loading------------
 
-            string str1 = WELBENO.Utils.Util.GetPELROLINLibraryFolder("Libraries\\Header");;
+            string headerFolder = WELBENO.Utils.Util.GetPELROLINLibraryFolder("Libraries\\Header");;
             // The level is taken from the active plan view so the header lands on the sheet the
             // user is working in. The code needs the active view to be a plan.
             ViewPlan viewPlan = this.doc.ActiveView as ViewPlan;
             // A도면이 아닌 B도면에 있을 때, 심볼이 A도면에 생성.
             Level level = viewPlan.GenLevel;
 
-            string fileName = str1 + "\\family\\" + VersionNumber + "\\new Steam Header.rfa";
+            string fileName = headerFolder + "\\family\\" + VersionNumber + "\\new Steam Header.rfa";
 
             string familyName = "Hot Water Header (Supply)";
 
@@ -392,8 +392,8 @@ namespace PELROLIN
                     // spacing parameters are written twice; the second pass repeats the first.
                     for (int i = 0; i <= totalfooter; i++)
                     {
-                        string str2 = string.Format("footer_{0}", (i + 1));
-                        definition = GetDefinition(element, str2);
+                        string paramName = string.Format("footer_{0}", (i + 1));
+                        definition = GetDefinition(element, paramName);
                         param = element.get_Parameter(definition);
                         succeeded = param.Set(Unit.MMToFeet(gd_List[i]));
                     }
@@ -404,8 +404,8 @@ namespace PELROLIN
                     {
                         for (int i = 3; i <= 5; i++)
                         {
-                            string str2 = string.Format("footer_{0}", i);
-                            definition = GetDefinition(element, str2);
+                            string paramName = string.Format("footer_{0}", i);
+                            definition = GetDefinition(element, paramName);
                             param = element.get_Parameter(definition);
                             if (i - 1 > totalfooter)
                             {
@@ -415,8 +415,8 @@ namespace PELROLIN
                     }
                     for (int i = 0; i <= totalfooter; i++)
                     {
-                        string str2 = string.Format("footer_{0}", (i + 1));
-                        definition = GetDefinition(element, str2);
+                        string paramName = string.Format("footer_{0}", (i + 1));
+                        definition = GetDefinition(element, paramName);
                         param = element.get_Parameter(definition);
                         succeeded = param.Set(Unit.MMToFeet(gd_List[i]));
                     }
@@ -424,8 +424,8 @@ namespace PELROLIN
                     {
                         for (int i = 3; i <= 5; i++)
                         {
-                            string str2 = string.Format("FootVisible_{0}", i);
-                            definition = GetDefinition(element, str2);
+                            string paramName = string.Format("FootVisible_{0}", i);
+                            definition = GetDefinition(element, paramName);
                             param = element.get_Parameter(definition);
                             if (i - 1 > totalfooter)
                                 succeeded = param.Set(0);
@@ -437,8 +437,8 @@ namespace PELROLIN
                     // unfilled 0.
                     for (int i = 0; i <= hd_loc_dst.Length - 1; i++)
                     {
-                        string str2 = string.Format("part_{0}", (i + 1));
-                        definition = GetDefinition(element, str2);
+                        string paramName = string.Format("part_{0}", (i + 1));
+                        definition = GetDefinition(element, paramName);
                         param = element.get_Parameter(definition);
                         succeeded = param.Set(Unit.MMToFeet(hd_loc_dst[i]));
                     }
@@ -549,7 +549,7 @@ namespace PELROLIN
                                 double aLen = Unit.MMToFeet( m_ControlValHgt) - (lsc_conn[i].Origin.Z - genZ);
                                 XYZ p2 = new XYZ(lsc_conn[i].Origin.X, lsc_conn[i].Origin.Y, lsc_conn[i].Origin.Z + (aLen * 2));
                                 Pipe newPipe = null;
-                                pSysType = SysTypeNameLst[borCntnum];
+                                pSysType = SysTypeLst[borCntnum];
                                 newPipe = Pipe.Create(doc, pSysType.Id, TypeId.Id, level.Id, lsc_conn[i].Origin, p2);
                                 List<Connector> lsc_pipeCons = newPipe.GetElementConnectors();
                                 foreach (Connector aCon in lsc_pipeCons)
@@ -654,16 +654,16 @@ namespace PELROLIN
                     {
                         for (int i = 0; i <= borlst.Length - 1; i++)
                         {
-                            string str2 = string.Format("part{0}_dia", (i + arrcntNo));
-                            definition = GetDefinition(element, str2);
+                            string paramName = string.Format("part{0}_dia", (i + arrcntNo));
+                            definition = GetDefinition(element, paramName);
                             param = element.get_Parameter(definition);
                             succeeded = param.Set(Unit.MMToFeet(borlst[i]));
                         }
                     }
                     if (ai_type == (int)ModelMode.ModelMode_Header_S)
                     {
-                        string str2 = string.Format("part1_dia");
-                        definition = GetDefinition(element, str2);
+                        string paramName = string.Format("part1_dia");
+                        definition = GetDefinition(element, paramName);
                         param = element.get_Parameter(definition);
                         succeeded = param.Set(Unit.MMToFeet(32));
                     }
@@ -672,15 +672,15 @@ namespace PELROLIN
                     // segments.
                     for (int i = hd_loc_dst.Length; i <= 40; i++)
                     {
-                        string str2 = string.Format("part_{0}", i);
-                        definition = GetDefinition(element, str2);
+                        string paramName = string.Format("part_{0}", i);
+                        definition = GetDefinition(element, paramName);
                         param = element.get_Parameter(definition);
                         succeeded = param.Set(Unit.MMToFeet(0));
                     }
                     for (int i = 1; i <= 40; i++)
                     {
-                        string str2 = string.Format("PartVisible_{0}", i);
-                        definition = GetDefinition(element, str2);
+                        string paramName = string.Format("PartVisible_{0}", i);
+                        definition = GetDefinition(element, paramName);
                         param = element.get_Parameter(definition);
                         if (i < hd_loc_dst.Length - 1)
                             succeeded = param.Set(1);
@@ -917,19 +917,19 @@ namespace PELROLIN
         /// </summary>
         private FamilySymbol LoadFamilys(string famroot, string famname)
         {
-            string str1 = WELBENO.Utils.Util.GetPELROLINLibraryFolder("Libraries\\Header");
+            string headerFolder = WELBENO.Utils.Util.GetPELROLINLibraryFolder("Libraries\\Header");
             ;
             Level currentLevel = this.uidoc.Document.GetElement(this.uidoc.ActiveView.LevelId) as Level;
             FamilySymbol BFfamilySymbol = null;
-            string CellingFamPath = str1 + famroot;
+            string CellingFamPath = headerFolder + famroot;
             string FamName1 = famname;
 
             FamilyInstance CellingFamInstance = null;
 
             Family loadedFam = null;
             Autodesk.Revit.DB.ElementType PG = null;
-            bool bol1 = this.uidoc.Document.LoadFamily(CellingFamPath, out loadedFam);
-            if (bol1)
+            bool loaded = this.uidoc.Document.LoadFamily(CellingFamPath, out loadedFam);
+            if (loaded)
             {
                 ISet<ElementId> SymbolsInFamily = loadedFam.GetFamilySymbolIds(); //로딩된 fmaily의 종류를 set자료형에 담음.
                 List<string> FamilySymbolNames = new List<string>();
@@ -952,8 +952,8 @@ namespace PELROLIN
             string FamName1 = Path.GetFileNameWithoutExtension(FamilyPath);
 
             Family loadedFam = null;
-            bool bol1 = this.uidoc.Document.LoadFamily(CellingFamPath, out loadedFam);
-            if (bol1)
+            bool loaded = this.uidoc.Document.LoadFamily(CellingFamPath, out loadedFam);
+            if (loaded)
             {
                 ISet<ElementId> SymbolsInFamily = loadedFam.GetFamilySymbolIds(); //로딩된 fmaily의 종류를 set자료형에 담음.
                 List<string> FamilySymbolNames = new List<string>();
@@ -996,17 +996,16 @@ namespace PELROLIN
         /// </summary>
         private double SL(double index1, double index2)
         {
-            int num1 = 0;
-            int num2 = this.m_ArrValue.Count<HeValue>();
-            for (; num1 < num2; ++num1)
+            int i = 0;
+            int count = this.m_ArrValue.Count<HeValue>();
+            for (; i < count; ++i)
             {
-                HeValue mArrValue = this.m_ArrValue[num1];
-                double num3 = Convert.ToDouble(mArrValue.he);
-                double num4 = Convert.ToDouble(mArrValue.we);
-                if ((Math.Abs(num3 - index1) < 0.001 && Math.Abs(num4 - index2) < 0.001 || Math.Abs(num3 - index2) < 0.001 && Math.Abs(num4 - index1) < 0.001) && (num3 != 0.0 && num4 != 0.0))
+                HeValue mArrValue = this.m_ArrValue[i];
+                double bore1 = Convert.ToDouble(mArrValue.he);
+                double bore2 = Convert.ToDouble(mArrValue.we);
+                if ((Math.Abs(bore1 - index1) < 0.001 && Math.Abs(bore2 - index2) < 0.001 || Math.Abs(bore1 - index2) < 0.001 && Math.Abs(bore2 - index1) < 0.001) && (bore1 != 0.0 && bore2 != 0.0))
                 {
-                    double num5 = Convert.ToDouble(mArrValue.val);
-                    return num5;
+                    return Convert.ToDouble(mArrValue.val);
                 }
             }
             return 0.0;
