@@ -218,7 +218,7 @@ namespace PELROLIN
                 if (ListEA != 0) { searching = false; }
             }
             // attempts has already been incremented past the case that succeeded, so this is one
-            // more than the HDR_nD return value. If all four layouts fail, it ends at 5.
+            // less than the HDR_nD return value. If all four layouts fail, it ends at 4.
             totalfooter = attempts;
         }
 
