@@ -311,26 +311,26 @@ namespace PELROLIN
                     succeeded = parameter1.Set(Unit.MMToFeet(hd2));
 
                     //footer setting
-                    for (int num45 = 0; num45 <= totalfooter; num45++)
+                    for (int footerIdx = 0; footerIdx <= totalfooter; footerIdx++)
                     {
                         string footname;
-                        footname = string.Format("footer_{0}", num45 + 1);
+                        footname = string.Format("footer_{0}", footerIdx + 1);
                         definition = GetDefinition(fi1, footname);
                         parameter1 = fi1.get_Parameter(definition);
-                        succeeded = parameter1.Set(Unit.MMToFeet(gd_List[num45]));
+                        succeeded = parameter1.Set(Unit.MMToFeet(gd_List[footerIdx]));
                     }
                     if (totalfooter >= 1)
                     {
-                        for (int num46 = 3; num46 <= 5; num46++)
+                        for (int footerNo = 3; footerNo <= 5; footerNo++)
                         {
                             string footname;
-                            footname = string.Format("footer_{0}", num46);
+                            footname = string.Format("footer_{0}", footerNo);
                             definition = GetDefinition(fi1, footname);
                             parameter1 = fi1.get_Parameter(definition);
 
                             // Support parameters 3 to 5 that lie beyond the chosen layout are set
                             // to zero length, so unused supports take up no distance.
-                            if ((num46 - 1) > totalfooter)
+                            if ((footerNo - 1) > totalfooter)
                             {
                                 parameter1.Set(Unit.MMToFeet(0));
                             }
@@ -338,24 +338,24 @@ namespace PELROLIN
                     }
                     // The same footer values are written again after the zeroing pass, so the
                     // slots that are in use end up with the computed spans.
-                    for (int num45 = 0; num45 <= totalfooter; num45++)
+                    for (int footerIdx = 0; footerIdx <= totalfooter; footerIdx++)
                     {
                         String footname;
-                        footname = String.Format("footer_{0}", num45 + 1);
+                        footname = String.Format("footer_{0}", footerIdx + 1);
                         definition = GetDefinition(fi1, footname);
                         parameter1 = fi1.get_Parameter(definition);
-                        succeeded = parameter1.Set(Unit.MMToFeet(gd_List[num45]));
+                        succeeded = parameter1.Set(Unit.MMToFeet(gd_List[footerIdx]));
 
                     }
                     if (totalfooter >= 1)
                     {
-                        for (int num46 = 3; num46 <= 5; num46++)
+                        for (int footerNo = 3; footerNo <= 5; footerNo++)
                         {
                             String footname;
-                            footname = String.Format("FootVisible_{0}", num46);
+                            footname = String.Format("FootVisible_{0}", footerNo);
                             definition = GetDefinition(fi1, footname);
                             parameter1 = fi1.get_Parameter(definition);
-                            if ((num46 - 1) <= totalfooter)
+                            if ((footerNo - 1) <= totalfooter)
                                 succeeded = parameter1.Set(1);
                             else
                                 succeeded = parameter1.Set(0);
@@ -364,13 +364,13 @@ namespace PELROLIN
 
                     // part_N receives the section lengths in order. The header family is expected
                     // to expose one part_N parameter per section.
-                    for (int num42 = 0; num42 <= hd_loc_dst.Length - 1; num42++)
+                    for (int partIdx = 0; partIdx <= hd_loc_dst.Length - 1; partIdx++)
                     {
                         string Partname;
-                        Partname = string.Format("part_{0}", num42 + 1);
+                        Partname = string.Format("part_{0}", partIdx + 1);
                         definition = GetDefinition(fi1, Partname);
                         parameter1 = fi1.get_Parameter(definition);
-                        succeeded = parameter1.Set(Unit.MMToFeet(hd_loc_dst[num42]));
+                        succeeded = parameter1.Set(Unit.MMToFeet(hd_loc_dst[partIdx]));
                     }
                     FilteredElementCollector pipeCol = new FilteredElementCollector(uidoc.Document);
                     pipeCol.OfClass(typeof(Autodesk.Revit.DB.Plumbing.PipeType));
@@ -591,39 +591,39 @@ namespace PELROLIN
 
                     if (ai_type == 2 || ai_type == 3)
                     {
-                        for (int num41 = 0; num41 <= borlst.Length - 1; num41++)
+                        for (int boreIdx = 0; boreIdx <= borlst.Length - 1; boreIdx++)
                         {
                             string Partname;
                             // Diameter parameters are offset by Cntnum3, so in mode 3 they run
                             // from part1_dia to part(N+2)_dia, following the borlst slots
                             // including both 32 mm ends.
-                            Partname = string.Format("part{0}_dia", num41 + Cntnum3);
+                            Partname = string.Format("part{0}_dia", boreIdx + Cntnum3);
                             definition = GetDefinition(fi1, Partname);
                             parameter1 = fi1.get_Parameter(definition);
-                            succeeded = parameter1.Set(Unit.MMToFeet(borlst[num41]));
+                            succeeded = parameter1.Set(Unit.MMToFeet(borlst[boreIdx]));
                         }
                     }
                     // Parameters from part_(length) to part_40 are zeroed, which clears the
                     // unused section and any sections left over from the family's defaults. The
                     // family is expected to define at least 40 parts.
-                    for (int num44 = hd_loc_dst.Length; num44 <= 40; num44++)
+                    for (int partNo = hd_loc_dst.Length; partNo <= 40; partNo++)
 
                     {
                         string Partname;
-                        Partname = string.Format("part_{0}", num44);
+                        Partname = string.Format("part_{0}", partNo);
                         definition = GetDefinition(fi1, Partname);
                         parameter1 = fi1.get_Parameter(definition);
                         succeeded = parameter1.Set(Unit.MMToFeet(0));
                     }
-                    for (int num46 = 1; num46 <= 40; num46++)
+                    for (int partNo = 1; partNo <= 40; partNo++)
                     {
                         string Partname;
-                        Partname = string.Format("PartVisible_{0}", num46);
+                        Partname = string.Format("PartVisible_{0}", partNo);
                         definition = GetDefinition(fi1, Partname);
                         parameter1 = fi1.get_Parameter(definition);
                         // Only the first hd_loc_dst.Length - 2 sections are made visible, which
                         // matches the number of sections that were filled.
-                        if (num46 < hd_loc_dst.Length - 1)
+                        if (partNo < hd_loc_dst.Length - 1)
                             succeeded = parameter1.Set(1);
                         else
                             succeeded = parameter1.Set(0);
