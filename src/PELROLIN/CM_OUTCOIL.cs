@@ -15,7 +15,7 @@ namespace PELROLIN
     internal class CM_OUTCOIL
     {
         //내방향 OUT AIR GRILLE
-        int OrgYn = 0;
+        int zoneTotal = 0;
 
         //내방향 zone 개수 
         double welNum = 0;
@@ -299,7 +299,7 @@ namespace PELROLIN
                 return false;
             }
             yn = zoneForm.ZoneCount;
-            OrgYn = yn;
+            zoneTotal = yn;
 
             if (yn == 0 || yn == 1)
             {
@@ -444,7 +444,7 @@ namespace PELROLIN
 
                 XYZ zrm1, zrm4, prevRm3;
 
-                if (OrgYn == 2)
+                if (zoneTotal == 2)
                 {
                     zrm1 = Util.Polar(rm2, rm2, rm1, ptch * ycnt);
                     zrm4 = Util.Polar(rm3, rm3, rm4, ptch * ycnt);
@@ -520,7 +520,7 @@ namespace PELROLIN
                         }
                         else
                         {
-                            if (OrgYn == 2)
+                            if (zoneTotal == 2)
                             {
                                 zrm1 = Util.Polar(rm2, Util.RotateVector(vec12, Math.PI),
                                                          (ptch) * (ycnt));
@@ -579,7 +579,7 @@ namespace PELROLIN
             return true;
         }
 
-        public List<Element> EX1_BAND_PL_DRW(List<XYZ> APP, int yynn, XYZ PRM1,
+        public List<Element> EX1_BAND_PL_DRW(List<XYZ> APP, int zonesLeft, XYZ PRM1,
                                  XYZ trm1, XYZ trm2, XYZ trm3, XYZ trm4,
                                  UIApplication uiapp, Document doc, double offset)
         {
@@ -592,9 +592,9 @@ namespace PELROLIN
 
             List<Element> return_ele = new List<Element>();
 
-            // With yynn not equal to 1, lead-in and lead-out points are projected onto wall 1-4 at
+            // With zonesLeft not equal to 1, lead-in and lead-out points are projected onto wall 1-4 at
             // both ends of the band, so both pipe ends reach that wall.
-            if (yynn != 1)
+            if (zonesLeft != 1)
             {
                 pt1 = APP.First();
                 pt2 = APP.Last();

@@ -495,7 +495,7 @@ namespace PELROLIN
             return true;
         }
 
-        public List<Element> END_PLINE_DRW1(List<XYZ> app, int yynn, XYZ prm1, XYZ prm2, XYZ prm3, XYZ prm4, XYZ rm1, XYZ rm2, XYZ rm3, XYZ rm4, UIApplication uiapp, Document doc, double offset)
+        public List<Element> END_PLINE_DRW1(List<XYZ> app, int zonesLeft, XYZ prm1, XYZ prm2, XYZ prm3, XYZ prm4, XYZ rm1, XYZ rm2, XYZ rm3, XYZ rm4, UIApplication uiapp, Document doc, double offset)
         {
             Level curLevel = doc.ActiveView.GenLevel;
             XYZ sdt, ept, tVec, retP, cRetP, stVec;
