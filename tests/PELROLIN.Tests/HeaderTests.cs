@@ -72,11 +72,12 @@ namespace PELROLIN.Tests
             }
         }
 
-        /// <summary>The header sits on the plan's level; each bore's branch leaves it at the header height, so many mm along it, from a connector of its bore.</summary>
+        /// <summary>The header sits on the plan's level and its parts make its whole length; each bore's branch leaves it at the header height, so many mm along it, from a connector of its bore.</summary>
         private void BranchesAt(double[] alongMm, params double[] bores)
         {
             var header = Instances("new Steam Header").Single();
             var at = ((LocationPoint)header.Location).Point;
+            Assert.Equal(Mm(header, "Totaldistance"), Enumerable.Range(1, 40).Sum(i => Mm(header, "part_" + i)), 3);   // the parts, the 250 mm tail too, make the whole length
             Assert.Equal(LevelMm, FeetToMM(at.Z), 3);
             var feet = bores.Select(b => All<Pipe>().Where(p => Math.Abs(FeetToMM(p.Diameter) - b) < 0.01)
                 .Select(p => ((LocationCurve)p.Location).Curve.GetEndPoint(0)).OrderBy(q => q.Z).First()).ToList();
@@ -97,7 +98,6 @@ namespace PELROLIN.Tests
             Assert.Equal(200, Mm(header, "HeaderDia"), 3);
             Assert.Equal(new double[] { 32, 32, 50, 65, 100, 32 }, Enumerable.Range(1, 6).Select(i => Math.Round(Mm(header, "part" + i + "_dia"), 3)));
             BranchesAt(new double[] { 550, 820, 1120 }, 50, 65, 100);   // HEAD.csv: 150 + 150 + 250 (32-50) + 270 (50-65) + 300 (65-100)
-            Assert.Equal(Mm(header, "Totaldistance"), Enumerable.Range(1, 40).Sum(i => Mm(header, "part_" + i)), 3);   // the parts, the 250 mm tail too, make the whole length
             Assert.Equal(1, Pipes(50));                    // no valve on a 50 branch: one piece
             Assert.Equal(2, Pipes(65));                    // split around its valve
             Assert.Equal(2, Pipes(100));
@@ -138,7 +138,6 @@ namespace PELROLIN.Tests
             var header = Instances("new Steam Header").Single();
             Assert.Equal(new double[] { 65, 100, 125, 32 }, Enumerable.Range(1, 4).Select(i => Math.Round(Mm(header, "part" + i + "_dia"), 3)));
             BranchesAt(new double[] { 250, 600, 980 }, 65, 100, 125);   // STEAM.csv: 250 + 350 (65-100) + 380 (100-125)
-            Assert.Equal(Mm(header, "Totaldistance"), Enumerable.Range(1, 40).Sum(i => Mm(header, "part_" + i)), 3);   // the parts, the 250 mm tail too, make the whole length
             Assert.Equal(1, header.LookupParameter("PartVisible_trap").AsInteger());
             Assert.Equal(2, Pipes(65));
             Assert.Equal(2, Pipes(100));
@@ -157,7 +156,6 @@ namespace PELROLIN.Tests
             var header = Instances("new Steam Header").Single();
             Assert.Equal(new double[] { 32, 50, 65, 80, 32 }, Enumerable.Range(1, 5).Select(i => Math.Round(Mm(header, "part" + i + "_dia"), 3)));
             BranchesAt(new double[] { 400, 670, 950 }, 50, 65, 80);     // HEAD.csv: 150 + 250 (32-50) + 270 (50-65) + 280 (65-80)
-            Assert.Equal(Mm(header, "Totaldistance"), Enumerable.Range(1, 40).Sum(i => Mm(header, "part_" + i)), 3);   // the parts, the 250 mm tail too, make the whole length
             Assert.Equal(1, Pipes(50));
             Assert.Equal(2, Pipes(65));
             Assert.Equal(2, Pipes(80));
