@@ -120,12 +120,12 @@ namespace PELROLIN
                         foreach (Element st in structs)
                         {
                             BoundingBoxXYZ stObb = st.get_BoundingBox(null);
-                            // Picks the floor whose top lies closest below the bottom of each
-                            // pipe's bounding box. Floors above or touching the pipe are skipped.
-                            // Because of the loop, the last pipe's result wins. If no floor lies
-                            // below, sel stays null.
+                            // Picks the floor under each pipe in plan whose top lies closest
+                            // below the bottom of the pipe's bounding box. Floors above or touching
+                            // the pipe are skipped. Because of the loop, the last pipe's result
+                            // wins. If no floor lies below, sel stays null.
                             double vDiff = pipeObb.Min.Z - stObb.Max.Z;
-                            if (vDiff > 0)
+                            if (vDiff > 0 && stObb.Min.X <= pipeObb.Max.X && pipeObb.Min.X <= stObb.Max.X && stObb.Min.Y <= pipeObb.Max.Y && pipeObb.Min.Y <= stObb.Max.Y)
                             {
                                 if (vDiff < diff)
                                 {
@@ -186,7 +186,7 @@ namespace PELROLIN
                 if (GuideShoe == null) GuideShoe = getNameByFamily("Guide_Shoe");
 
                 // The user can place racks one after another. Each click commits its own
-                // transaction, and cancelling the pick throws an exception, which the empty catch
+                // transaction, and cancelling the pick throws an exception, which the catch for it
                 // turns into Succeeded.
                 while (true)
                 {
@@ -300,9 +300,14 @@ namespace PELROLIN
                     }
                 }
             }
-            catch (Exception)
+            catch (Autodesk.Revit.Exceptions.OperationCanceledException)
             {
 
+            }
+            catch (Exception ex)
+            {
+                message = ex.Message;
+                return Result.Failed;
             }
             return Result.Succeeded;
         }

@@ -18,14 +18,14 @@ namespace PELROLIN.Tests
             => doc.AllElements.OfType<FamilyInstance>().Where(f => f.Symbol.Family.Name == family).ToArray();
         private static double Param(Element e, string name) => e.LookupParameter(name).AsDouble();
 
-        /// <summary>Picks the pipes, answers the dialog (level base, given type, 100 mm margin; 배치 or Enter), then clicks pipe 101 at x = 5.</summary>
-        private static RunResult Rack(Runner runner, string typeRadio, bool enter = false)
+        /// <summary>Picks the pipes, answers the dialog (level base unless given, given type, 100 mm margin; 배치 or Enter), then clicks pipe 101 at x = 5.</summary>
+        private static RunResult Rack(Runner runner, string typeRadio, bool enter = false, string baseRadio = "radioButtonInstallTypeLevel")
         {
             runner.QueuePick(101, 102);
             runner.QueuePick(new[] { new ElementId(101) }, new XYZ(5, 0, 3));
             return DialogDriver.Answer(() => runner.Run("가대"), form =>
             {
-                DialogDriver.Find<RadioButton>(form, "radioButtonInstallTypeLevel").Checked = true;
+                DialogDriver.Find<RadioButton>(form, baseRadio).Checked = true;
                 DialogDriver.Find<RadioButton>(form, typeRadio).Checked = true;
                 DialogDriver.Find<TextBox>(form, "txt_RackMarginDist").Text = ".";   // the digits of "1." deleted: an entry not yet a number
                 DialogDriver.Find<TextBox>(form, "txt_RackMarginDist").Text = "100";
@@ -98,6 +98,23 @@ namespace PELROLIN.Tests
             Assert.Equal(0.164, Param(bolts[0], "OutDiameter"), 6);
             Assert.Equal(60 / 304.8, Param(bolts[1], "OutDiameter"), 6);
             Assert.Equal(12 / 304.8, Param(bolts[1], "Bolt_Diameter"), 6);
+        }
+
+        [Fact]
+        public void RackOnTheStructureStandsOnTheFloorUnderThePipesAndFailsWithoutOne()
+        {
+            // pipes 3 ft over 2F (12 ft); a floor on 2F elsewhere in plan, and (first run) one on 1F under the pipes
+            JObject Floor(int id, int level, double x, double z) => new JObject { ["id"] = id, ["class"] = "Floor", ["level"] = level,
+                ["outline"] = new JArray(new JArray(x, -5, z), new JArray(x + 25, -5, z), new JArray(x + 25, 5, z), new JArray(x, 5, z)) };
+            TestModel Model() => TestModel.Basic().Add(new JObject { ["id"] = 5, ["class"] = "Level", ["name"] = "2F", ["elevation"] = 12.0 })
+                .Add(Floor(9, 5, 30, 12)).Pipe(101, new XYZ(0, 0, 15), new XYZ(10, 0, 15), level: 5).Pipe(102, new XYZ(0, 1, 15), new XYZ(10, 1, 15), level: 5);
+            var runner = Model().Add(Floor(6, 1, -5, 0)).Start();
+            Assert.Equal(Result.Succeeded, Rack(runner, "rad_Ubolt", baseRadio: "radioButtonInstallTypeStructure").Result);
+            Assert.Equal(15 - 0.164 / 2, Param(Instances(runner.Document, "Chanel_Support_lower").Single(), "Support_Height1"), 6);   // from 1F's floor
+
+            var none = Rack(Model().Start(), "rad_Ubolt", baseRadio: "radioButtonInstallTypeStructure");
+            Assert.Equal(Result.Failed, none.Result);
+            Assert.Empty(none.Added);
         }
 
         [Fact]
