@@ -94,8 +94,8 @@ namespace PELROLIN
                     {
                         // Two extra slots are kept at index 0 and index ListBoxCnt + 1 for the end
                         // bores that HDR_MDRAW writes. When ListBoxCnt is 0, borlst stays null and
-                        // HDR_MDRAW throws. The empty catch in Execute then ends the command
-                        // without drawing anything.
+                        // HDR_MDRAW throws. The catch in Execute then ends the command as
+                        // failed without drawing anything.
                         borlst = new double[ListBoxCnt + 2];
                         for (int i = 0; i < ListBoxCnt; i++)
                         {
@@ -109,7 +109,15 @@ namespace PELROLIN
                     LoadFamily(3);
                 }
             }
-            catch { }
+            catch (Autodesk.Revit.Exceptions.OperationCanceledException)
+            {
+                return Result.Cancelled;
+            }
+            catch (Exception ex)
+            {
+                message = ex.Message;
+                return Result.Failed;
+            }
             return Autodesk.Revit.UI.Result.Succeeded;
         }
 

@@ -161,8 +161,14 @@ namespace PELROLIN
 
                 }
             }
-            catch
+            catch (Autodesk.Revit.Exceptions.OperationCanceledException)
             {
+                return Result.Cancelled;
+            }
+            catch (Exception ex)
+            {
+                message = ex.Message;
+                return Result.Failed;
             }
 
             #endregion 증기배관 Main header
@@ -309,8 +315,10 @@ namespace PELROLIN
                     loopflg = false;
             }
 
-            // i_type is one past the last case tried, so totalfooter equals the number of
-            // spacings, 2 to 5. The footer loops below write totalfooter + 1 entries of gd_List.
+            // i_type is one past the last case tried, so totalfooter is one less than the HDR_nD
+            // return value (the support count), 1 to 4. The footer loops below write totalfooter
+            // + 1 entries of gd_List, one per support; the last entry, the tail past the last
+            // support, is no footer.
             totalfooter = i_type;
         }
 
@@ -804,8 +812,8 @@ namespace PELROLIN
             }
             else
             {
-                // Any exception here is swallowed by the empty catch in Execute, so the command
-                // still reports success.
+                // Any exception here ends the command in Execute's catch, which reports it as
+                // failed.
                 throw new Exception("Couldn't load ");
             }
         }

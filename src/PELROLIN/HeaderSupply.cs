@@ -153,9 +153,14 @@ namespace PELROLIN
                 }
 
             }
+            catch (Autodesk.Revit.Exceptions.OperationCanceledException)
+            {
+                return Result.Cancelled;
+            }
             catch (Exception e)
             {
                 MessageBox.Show(e.ToString());
+                return Result.Failed;
             }
             return Result.Succeeded;
 

@@ -18,6 +18,8 @@ namespace PELROLIN.Tests
         private Document doc;
         private string plan = "1F plan";
         private Runner runner;
+        private bool point = true;
+        private Action<Form> failed = box => throw new Exception("the command failed: " + DialogDriver.Message(box));
 
         /// <summary>Runs a header button on <see cref="plan"/> (1F at 0, 2F at 12 ft): branch bores on a header bore, header 800 / valve 1300 mm; closes with OK, Enter or Cancel.</summary>
         private RunResult Run(string button, string close, string headDia, params string[] bores)
@@ -25,12 +27,13 @@ namespace PELROLIN.Tests
             if (runner == null)
             {
                 var model = TestModel.Basic().Add(new JObject { ["id"] = 5, ["class"] = "Level", ["name"] = "2F", ["elevation"] = 12.0 })
-                    .Add(new JObject { ["id"] = 6, ["class"] = "ViewPlan", ["name"] = "2F plan", ["level"] = 5 });
+                    .Add(new JObject { ["id"] = 6, ["class"] = "ViewPlan", ["name"] = "2F plan", ["level"] = 5 })
+                    .Add(new JObject { ["id"] = 7, ["class"] = "ViewSchedule", ["name"] = "Schedule" });
                 model.ActiveView = plan;
                 runner = model.Start();
                 doc = runner.Document;
             }
-            runner.QueuePoint(10, 5, 0);
+            if (point) runner.QueuePoint(10, 5, 0);
             return DialogDriver.Answer(() => runner.Run(button), form =>
             {
                 DialogDriver.Find<ComboBox>(form, "cmb_headdia").SelectedItem = headDia;
@@ -46,7 +49,7 @@ namespace PELROLIN.Tests
                     typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { new KeyEventArgs(Keys.Return) });
                 else
                     DialogDriver.Click(form, close);
-            }, then: box => throw new Exception("the command failed: " + DialogDriver.Message(box)));
+            }, then: failed);
         }
 
         private static double FeetToMM(double feet) => feet * 304.8;
@@ -116,6 +119,21 @@ namespace PELROLIN.Tests
             Assert.Equal(Result.Succeeded, Run(button, "button5", "200", "65").Result);
             Assert.Equal(Result.Succeeded, Run(button, "button5", "200", "65").Result);
             Assert.Equal(2, Instances("new Steam Header").Count);
+        }
+
+        /// <summary>Esc at the insertion point cancels; on a schedule, not a plan, the header fails (supply shows the error); neither changes the model.</summary>
+        [Theory, InlineData("공급헤더"), InlineData("스팀헤더"), InlineData("환수헤더")]
+        public void EscAtThePointCancelsAndOffAPlanTheHeaderFails(string button)
+        {
+            point = false;
+            var esc = Run(button, "button5", "200", "65");
+            Assert.Equal(Result.Cancelled, esc.Result);
+            Assert.Empty(esc.Added);
+
+            (plan, runner, point, failed) = ("Schedule", null, true, box => box.DialogResult = DialogResult.OK);
+            var off = Run(button, "button5", "200", "65");
+            Assert.Equal(Result.Failed, off.Result);
+            Assert.Empty(off.Added);
         }
 
         [Fact]
