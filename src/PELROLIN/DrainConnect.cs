@@ -688,12 +688,12 @@ namespace PELROLIN
                         // ---NomRad1, NomRad2 파라메타 넣기.
                         doc.Regenerate();
                         Definition def = GetDefinition(YFam, "NomRad1");
-                        Parameter param = YFam.get_Parameter(def);
+                        Parameter param = def == null ? null : YFam.get_Parameter(def);
                         if (param != null)
                             param.Set(mainPipe.Diameter / 2);
 
                         def = GetDefinition(YFam, "NomRad2");
-                        param = YFam.get_Parameter(def);
+                        param = def == null ? null : YFam.get_Parameter(def);
                         if (param != null)
                             param.Set(LastGenPipe.Diameter / 2);
                         //------------------
@@ -1080,7 +1080,7 @@ namespace PELROLIN
                             mainPipe.Diameter == Unit.MMToFeet(80) || mainPipe.Diameter == Unit.MMToFeet(100) || mainPipe.Diameter == Unit.MMToFeet(125))
                         {
                             Definition def = GetDefinition(YFam, "NomRad1");
-                            Parameter param = YFam.get_Parameter(def);
+                            Parameter param = def == null ? null : YFam.get_Parameter(def);
                             if (param != null)
                                 param.Set(mainPipe.Diameter / 2);
                         }
@@ -1100,7 +1100,7 @@ namespace PELROLIN
                             LastGenPipe.Diameter == Unit.MMToFeet(80) || LastGenPipe.Diameter == Unit.MMToFeet(100) || LastGenPipe.Diameter == Unit.MMToFeet(125))
                         {
                             Definition def1 = GetDefinition(YFam, "NomRad2");
-                            Parameter param1 = YFam.get_Parameter(def1);
+                            Parameter param1 = def1 == null ? null : YFam.get_Parameter(def1);
                             if (param1 != null)
                                 param1.Set(LastGenPipe.Diameter / 2);
                         }

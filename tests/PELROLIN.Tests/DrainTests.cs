@@ -37,7 +37,7 @@ namespace PELROLIN.Tests
         }
 
         /// <summary>A drain main (100 mm) along X at z 0, fixtures with a 50 mm outlet 1.5 ft up beside it at x 5, 12 and 25 (past its end).</summary>
-        private static Runner DrainModel()
+        private static Runner DrainModel(string yFamily = null)
         {
             var m = new TestModel()
                 .Add(new JObject { ["id"] = 1, ["class"] = "Level", ["name"] = "1F", ["elevation"] = 0.0 })
@@ -60,22 +60,15 @@ namespace PELROLIN.Tests
                 m.Add(new JObject { ["id"] = id++, ["class"] = "FamilyInstance", ["type"] = 31, ["level"] = 1, ["point"] = P(x, 2, 2) });
             var runner = m.Start();
             var doc = runner.Document;
-            using (doc.Loading()) doc.LoadFamily(WELBENO.Utils.Util.GetPELROLINLibraryFolder("Libraries\\DrainConnect") + "\\Drain_Y.rfa");
+            using (doc.Loading()) doc.LoadFamily(yFamily ?? WELBENO.Utils.Util.GetPELROLINLibraryFolder("Libraries\\DrainConnect") + "\\Drain_Y.rfa");
             return runner;
         }
 
         private static void Drain(int layout, string fitting, string unreached)
         {
             var runner = DrainModel();
+            var (run, messages) = RunDrain(runner, layout);
             var doc = runner.Document;
-            runner.QueuePick(100);
-            runner.QueuePick(101, 102, 103);
-            var messages = new List<string>();
-            var run = Dialogs(() => runner.Run("배수 연결"), messages, f =>
-            {
-                DialogDriver.Find<RadioButton>(f, "rad" + (layout + 1)).Checked = true;
-                DialogDriver.Click(f, "btnOK");
-            });
 
             Assert.Equal(Result.Succeeded, run.Result);
             var added = run.Added.Select(i => doc.GetElement(new ElementId(i))).ToList();
@@ -90,10 +83,41 @@ namespace PELROLIN.Tests
             Assert.Contains(unreached, Assert.Single(messages));
         }
 
+        /// <summary>Picks the main and the fixtures and runs 배수 연결 with the layout; the dialog's default Y family.</summary>
+        private static (RunResult, List<string>) RunDrain(Runner runner, int layout)
+        {
+            runner.QueuePick(100);
+            runner.QueuePick(101, 102, 103);
+            var messages = new List<string>();
+            var run = Dialogs(() => runner.Run("배수 연결"), messages, f =>
+            {
+                DialogDriver.Find<RadioButton>(f, "rad" + (layout + 1)).Checked = true;
+                DialogDriver.Click(f, "btnOK");
+            });
+            return (run, messages);
+        }
+
         [Fact] public void DrainT1FacingTees() => Drain(0, "Tee", "1개의 위생기기와 메인배관이 교차하지 않습니다.");
         [Fact] public void DrainT2RightAngleTees() => Drain(1, "Tee", "1개의 파이프와 메인배관이 교차하지 않습니다.");
         [Fact] public void DrainY1FacingWyes() => Drain(2, "Drain_Y", "1개의 45도 파이프가 메인관에 교차하지 않습니다.");
         [Fact] public void DrainY2RightAngleWyes() => Drain(3, "Drain_Y", "1개의 45도 파이프와 메인배관이 교차하지 않습니다.");
+
+        /// <summary>A Y family without the NomRad1/NomRad2 parameters keeps its own sizes, and both reached fixtures still get their Y.</summary>
+        [Theory, InlineData(2), InlineData(3)]
+        public void DrainYFamilyWithoutSizeParameters(int layout)
+        {
+            var y = JObject.Parse(System.IO.File.ReadAllText(WELBENO.Utils.Util.GetPELROLINLibraryFolder("Libraries\\DrainConnect") + "\\Drain_Y.rfa"));
+            y.Remove("parameters");
+            foreach (JObject c in y["connectors"]) c.Remove("formulas");
+            var file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "pelrolin-" + Guid.NewGuid().ToString("N"), "Drain_Y.rfa");
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(file));
+            System.IO.File.WriteAllText(file, y.ToString());
+            var runner = DrainModel(file);
+
+            var (run, _) = RunDrain(runner, layout);
+            Assert.Equal(Result.Succeeded, run.Result);
+            Assert.Equal(2, run.Added.Select(i => runner.Document.GetElement(new ElementId(i))).OfType<FamilyInstance>().Count(f => f.Symbol.FamilyName == "Drain_Y"));
+        }
         /// <summary>Reference pipe 100 (100 mm) along X; pipes 101-103 (50, 65, 80 mm; 102 with 20 mm insulation) beside and above it, unevenly.</summary>
         [Fact]
         public void PipeIntervalHorizontalThenVertical()
