@@ -66,31 +66,33 @@ namespace PELROLIN.Tests
             return m;
         }
 
-        /// <summary>settings.kins: one JSON string holding the table; category "기본" gives pipes Glass Fiber by outer diameter: Standard 100 → 25 mm, 125 → 40 mm, SGP 60 → 20 mm.</summary>
-        private void WriteSettings()
+        /// <summary>settings.kins: one JSON string holding the table; category "기본" gives pipes Glass Fiber by outer diameter: Standard 100 → 25 mm, 125 → 40 mm, SGP 60 → 20 mm,
+        /// and ducts Duct Ins 25 mm; a <paramref name="lagging"/> name takes the place of both insulation types.</summary>
+        private void WriteSettings(string lagging = null)
         {
+            var pipeLagging = lagging ?? "Glass Fiber";
             var table = new JObject
             {
                 ["기본"] = new JObject
                 {
-                    ["pipe"] = new JArray(new JObject { ["strType"] = "Standard", ["strLaggingType"] = "Glass Fiber", ["dblLaggingThickness"] = 25.0, ["BoreList"] = new JArray(new JObject { ["nDiameter"] = 100, ["dblThickness"] = 25.0 }, new JObject { ["nDiameter"] = 125, ["dblThickness"] = 40.0 }) },
-                        new JObject { ["strType"] = "SGP", ["strLaggingType"] = "Glass Fiber", ["dblLaggingThickness"] = 25.0, ["BoreList"] = new JArray(new JObject { ["nDiameter"] = 60, ["dblThickness"] = 20.0 }) }),
-                    ["duct"] = new JArray(new JObject { ["strType"] = "Rect", ["strLaggingType"] = "Duct Ins", ["dblLaggingThickness"] = 25.0, ["BoreList"] = new JArray() }),
+                    ["pipe"] = new JArray(new JObject { ["strType"] = "Standard", ["strLaggingType"] = pipeLagging, ["dblLaggingThickness"] = 25.0, ["BoreList"] = new JArray(new JObject { ["nDiameter"] = 100, ["dblThickness"] = 25.0 }, new JObject { ["nDiameter"] = 125, ["dblThickness"] = 40.0 }) },
+                        new JObject { ["strType"] = "SGP", ["strLaggingType"] = pipeLagging, ["dblLaggingThickness"] = 25.0, ["BoreList"] = new JArray(new JObject { ["nDiameter"] = 60, ["dblThickness"] = 20.0 }) }),
+                    ["duct"] = new JArray(new JObject { ["strType"] = "Rect", ["strLaggingType"] = lagging ?? "Duct Ins", ["dblLaggingThickness"] = 25.0, ["BoreList"] = new JArray() }),
                 },
             };
             Directory.CreateDirectory(Path.GetDirectoryName(_settings));
             File.WriteAllText(_settings, JsonConvert.SerializeObject(table.ToString(Formatting.None)));
         }
 
-        /// <summary>Runs 슬리브 on 101–105 with forced insulation on pipes (gaps 25 mm / 50 mm).</summary>
-        private RunResult PlaceSleeves(Runner runner)
+        /// <summary>Runs 슬리브 on 101–105 with forced insulation on pipes (gaps 25 mm / 50 mm), and on ducts too with <paramref name="ducts"/>; settings.kins as <see cref="WriteSettings"/> writes it.</summary>
+        private RunResult PlaceSleeves(Runner runner, string lagging = null, bool ducts = false)
         {
-            WriteSettings();
+            WriteSettings(lagging);
             runner.QueuePick(101, 102, 103, 104, 105);
             return DialogDriver.Answer(() => runner.Run("슬리브"), form =>
             {
                 DialogDriver.Find<CheckBox>(form, "chkInsulation").Checked = true;
-                DialogDriver.Find<CheckBox>(form, "chkApplyDuct").Checked = false;
+                DialogDriver.Find<CheckBox>(form, "chkApplyDuct").Checked = ducts;
                 DialogDriver.Click(form, "btnOK");
             });
         }
@@ -144,6 +146,44 @@ namespace PELROLIN.Tests
             Assert.Equal(MMToFeet(200), D(wallDuct, "Thickness"), 9);
             Assert.Equal("Wall", S(wallDuct, "Slv_Slv_Type"));
             Assert.Equal("1F", S(wallDuct, "Slv_Slv_Level"));
+        }
+
+        [Fact]
+        public void EachLinkOfTheSameModelPlacesItsSleevesThroughItsOwnTransform()
+        {
+            // the same model linked a second time, moved 8 ft in x: its wall (the same id 4) at x = 18, its slab over x 8..16, clear of pipe 102
+            var runner = HostModel()
+                .Add(new JObject { ["id"] = 15, ["class"] = "RevitLinkInstance", ["type"] = 11, ["model"] = Path.GetFileName(LinkModel()), ["origin"] = P(8, 0, 0) })
+                .Start();
+            var doc = runner.Document;
+
+            var run = PlaceSleeves(runner);
+
+            Assert.Equal(Result.Succeeded, run.Result);
+            var origins = doc.AllElements.OfType<FamilyInstance>().Select(s => s.GetTransform().Origin).ToList();
+            var expected = new[] { 12.0, 18.0 }.SelectMany(x => new[] { 0.0, 3.0, 6.0, 10.0 }.Select(y => new XYZ(x - MMToFeet(100), y, 5))).Append(new XYZ(5, 5, 10)).ToList();
+            Assert.Equal(expected.Count, origins.Count);
+            foreach (var p in expected)
+                Assert.Single(origins, o => o.IsAlmostEqualTo(p, 1e-6));
+        }
+
+        [Fact]
+        public void InsulationTypesOfSettingsMissingFromTheModelAreSkippedAndTheSleevesStillPlaced()
+        {
+            // pipe 101 already insulated (Glass Fiber 30 mm); settings.kins names "Old Ins", which the model does not have, for pipes and ducts
+            var runner = HostModel()
+                .Add(new JObject { ["id"] = 20, ["class"] = "PipeInsulation", ["host"] = 101, ["type"] = 9, ["thickness"] = MMToFeet(30) })
+                .Start();
+            var doc = runner.Document;
+
+            var run = PlaceSleeves(runner, "Old Ins", ducts: true);
+
+            Assert.Equal(Result.Succeeded, run.Result);
+            Assert.Equal(5, doc.AllElements.OfType<FamilyInstance>().Count());
+            var insulation = Assert.Single(doc.AllElements.OfType<InsulationLiningBase>());
+            Assert.Equal(20, insulation.Id.IntegerValue);
+            Assert.Equal(9, insulation.GetTypeId().IntegerValue);
+            Assert.Equal(MMToFeet(30), insulation.Thickness, 9);
         }
 
         [Fact]

@@ -41,15 +41,15 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
 
         /// <summary>
         /// Walls and floors come from loaded linked models, not from the host document; rliRefFace
-        /// maps each one's Id to the link instance it came from so its geometry can be moved into
+        /// maps each one to the link instance it came from so its geometry can be moved into
         /// host coordinates.
         /// </summary>
         List<Wall> m_walls = new List<Wall>();
         List<Floor> m_floors = new List<Floor>();
         /// <summary>
-        /// Keyed by ElementId from the linked document, so two links can hold elements with the
-        /// same Id; only the first instance seen is stored, and later duplicates are mapped to that
-        /// first link.
+        /// Keyed by the collected Wall or Floor object itself, not its Id: two links (or the same
+        /// model linked twice) can hold elements with the same Id, and each collected element keeps
+        /// the instance it was collected through.
         /// </summary>
         Hashtable rliRefFace = new Hashtable();
 
@@ -507,7 +507,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                             // Walls are mapped when they are collected, so this lookup finds a
                             // link instance; the transform moves the linked wall's location line
                             // into host coordinates.
-                            RevitLinkInstance linkInstance = rliRefFace[wall.Id] as RevitLinkInstance;
+                            RevitLinkInstance linkInstance = rliRefFace[wall] as RevitLinkInstance;
 
                             //Revit Link에 있는 Wall 좌표를 현재 프로젝트좌표로 옮겨서 사용
                             Curve curve = wallLoc.Curve.CreateTransformed(linkInstance.GetTransform());
@@ -993,7 +993,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                         {
                             Reference linkFaceRef = null;
 
-                            RevitLinkInstance linkInstance = rliRefFace[floor.Id] as RevitLinkInstance;
+                            RevitLinkInstance linkInstance = rliRefFace[floor] as RevitLinkInstance;
 
                             if (linkInstance == null)
                             {
@@ -1695,9 +1695,9 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                     {
                         Reference refWall = new Reference(wl).CreateLinkReference(inst);
                         m_walls.Add(wl);
-                        if (!rliRefFace.Contains(wl.Id))
+                        if (!rliRefFace.Contains(wl))
                         {
-                            rliRefFace.Add(wl.Id, inst);
+                            rliRefFace.Add(wl, inst);
                         }
                     }
 
@@ -1707,9 +1707,9 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                     {
                         Reference refFloor = new Reference(fl).CreateLinkReference(inst);
                         m_floors.Add(fl);
-                        if (!rliRefFace.Contains(fl.Id))
+                        if (!rliRefFace.Contains(fl))
                         {
-                            rliRefFace.Add(fl.Id, inst);
+                            rliRefFace.Add(fl, inst);
                         }
                     }
                 }
@@ -1833,7 +1833,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                         if (pi != null)
                         {
                             //기존에 보온재가 설정되어 있을때
-                            if (GetPipeInsulationType(PipeData.Find(ForcedOpeningInsulationType, true, pipe.PipeType.Name).strLaggingType).Id != null)
+                            if (GetPipeInsulationType(PipeData.Find(ForcedOpeningInsulationType, true, pipe.PipeType.Name)?.strLaggingType)?.Id != null)
                             {
                                 if (!bKeepInsulation)//기존 보온재를 유지하지 않는 경우
                                 {
@@ -1862,7 +1862,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                 }
                 else
                 {
-                    if (GetPipeInsulationType(PipeData.Find(ForcedOpeningInsulationType, true, pipe.PipeType.Name).strLaggingType).Id != null)
+                    if (GetPipeInsulationType(PipeData.Find(ForcedOpeningInsulationType, true, pipe.PipeType.Name)?.strLaggingType)?.Id != null)
                     {
                             Parameter dia1Param = pipe.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
                             double dia = WELBENO.Utils.Unit.FeetToMM(dia1Param.AsDouble());
@@ -1898,7 +1898,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                         if (di != null)
                         {
                             //기존에 보온재가 설정되어 있을때
-                            if (GetDuctInsulationType(PipeData.Find(ForcedOpeningInsulationType, false, duct.DuctType.Name).strLaggingType).Id != null)
+                            if (GetDuctInsulationType(PipeData.Find(ForcedOpeningInsulationType, false, duct.DuctType.Name)?.strLaggingType)?.Id != null)
                             {
                                 if (!bKeepInsulation)//기존 보온재를 유지하지 않는 경우
                                 {
@@ -1920,10 +1920,10 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                 }
                 else
                 {
-                    string ductInsulType = PipeData.Find(ForcedOpeningInsulationType, false, duct.DuctType.Name).strLaggingType;
+                    string ductInsulType = PipeData.Find(ForcedOpeningInsulationType, false, duct.DuctType.Name)?.strLaggingType;
                     Element dt = GetDuctInsulationType(ductInsulType);
 
-                    if (dt.Id != null)
+                    if (dt?.Id != null)
                     {
                             double dblThickness = PipeData.Find(ForcedOpeningInsulationType, false, duct.DuctType.Name).dblLaggingThickness;
 
@@ -2001,7 +2001,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                             if (di != null)
                             {
                                 //기존에 보온재가 설정되어 있을때
-                                if (GetDuctInsulationType(PipeData.Find(ForcedOpeningInsulationType, false, duct.DuctType.Name).strLaggingType).Id != null)
+                                if (GetDuctInsulationType(PipeData.Find(ForcedOpeningInsulationType, false, duct.DuctType.Name)?.strLaggingType)?.Id != null)
                                 {
                                     if (!bKeepInsulation)//기존 보온재를 유지하지 않는 경우
                                     {
@@ -2023,10 +2023,10 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                     }
                     else
                     {
-                        string ductInsulType = PipeData.Find(ForcedOpeningInsulationType, false, duct.DuctType.Name).strLaggingType;
+                        string ductInsulType = PipeData.Find(ForcedOpeningInsulationType, false, duct.DuctType.Name)?.strLaggingType;
                         Element dt = GetDuctInsulationType(ductInsulType);
 
-                        if (dt.Id != null)
+                        if (dt?.Id != null)
                         {
                                 double dblThickness = PipeData.Find(ForcedOpeningInsulationType, false, duct.DuctType.Name).dblLaggingThickness;
 
@@ -2059,7 +2059,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                             if (pi != null)
                             {
                                 //기존에 보온재가 설정되어 있을때
-                                if (GetPipeInsulationType(PipeData.Find(ForcedOpeningInsulationType, true, pipe.PipeType.Name).strLaggingType).Id != null)
+                                if (GetPipeInsulationType(PipeData.Find(ForcedOpeningInsulationType, true, pipe.PipeType.Name)?.strLaggingType)?.Id != null)
                                 {
                                     if (!bKeepInsulation)//기존 보온재를 유지하지 않는 경우
                                     {
@@ -2086,7 +2086,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                     }
                     else
                     {
-                        if (GetPipeInsulationType(PipeData.Find(ForcedOpeningInsulationType, true, pipe.PipeType.Name).strLaggingType).Id != null)
+                        if (GetPipeInsulationType(PipeData.Find(ForcedOpeningInsulationType, true, pipe.PipeType.Name)?.strLaggingType)?.Id != null)
                         {
                                 Parameter dia1Param = pipe.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
                                 double dia = WELBENO.Utils.Unit.FeetToMM(dia1Param.AsDouble());
@@ -2124,7 +2124,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                             if (pi != null)
                             {
                                 //기존에 보온재가 설정되어 있을때
-                                if (GetPipeInsulationType(PipeData.Find(ForcedOpeningInsulationType, true, pipe.PipeType.Name).strLaggingType).Id != null)
+                                if (GetPipeInsulationType(PipeData.Find(ForcedOpeningInsulationType, true, pipe.PipeType.Name)?.strLaggingType)?.Id != null)
                                 {
                                     if (!bKeepInsulation)//기존 보온재를 유지하지 않는 경우
                                     {
@@ -2151,7 +2151,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                     }
                     else
                     {
-                        if (GetPipeInsulationType(PipeData.Find(ForcedOpeningInsulationType, true, pipe.PipeType.Name).strLaggingType).Id != null)
+                        if (GetPipeInsulationType(PipeData.Find(ForcedOpeningInsulationType, true, pipe.PipeType.Name)?.strLaggingType)?.Id != null)
                         {
                                 Parameter dia1Param = pipe.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
                                 double dia = WELBENO.Utils.Unit.FeetToMM(dia1Param.AsDouble());
@@ -2189,7 +2189,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                             if (di != null)
                             {
                                 //기존에 보온재가 설정되어 있을때
-                                if (GetDuctInsulationType(PipeData.Find(ForcedOpeningInsulationType, false, duct.DuctType.Name).strLaggingType).Id != null)
+                                if (GetDuctInsulationType(PipeData.Find(ForcedOpeningInsulationType, false, duct.DuctType.Name)?.strLaggingType)?.Id != null)
                                 {
                                     if (!bKeepInsulation)//기존 보온재를 유지하지 않는 경우
                                     {
@@ -2211,10 +2211,10 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                     }
                     else
                     {
-                        string ductInsulType = PipeData.Find(ForcedOpeningInsulationType, false, duct.DuctType.Name).strLaggingType;
+                        string ductInsulType = PipeData.Find(ForcedOpeningInsulationType, false, duct.DuctType.Name)?.strLaggingType;
                         Element dt = GetDuctInsulationType(ductInsulType);
 
-                        if (dt.Id != null)
+                        if (dt?.Id != null)
                         {
                             double dblThickness = PipeData.Find(ForcedOpeningInsulationType, false, duct.DuctType.Name).dblLaggingThickness;
 
