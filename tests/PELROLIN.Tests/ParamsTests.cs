@@ -212,6 +212,26 @@ namespace PELROLIN.Tests
         }
 
         [Fact]
+        public void InsulationTypesRenamedSinceTheSettingsWereSavedAreSkipped()
+        {
+            var doc = OpenInsulationModel();
+            runner.QueuePick(101, 201);
+            DialogDriver.Answer(() => runner.Run("보온재"), Thickness(null, null));
+            using (var t = new Transaction(doc))   // the types renamed in the project after the settings were saved
+            {
+                t.Start("rename");
+                doc.GetElement(new ElementId(9)).Name = "암면";
+                doc.GetElement(new ElementId(10)).Name = "덕트 암면";
+                t.Commit();
+            }
+
+            runner.QueuePick(101, 201);
+            var run = DialogDriver.Answer(() => runner.Run("보온재"), Thickness("40", "50"));
+            Assert.Equal(Result.Succeeded, run.Result);
+            Assert.Equal(new[] { 25.0, 25 }, new[] { 101, 201 }.Select(id => InsulationMm(doc, id)));
+        }
+
+        [Fact]
         public void InsulationWithoutAPipeInsulationTypeSaysSoAndFails()
         {
             OpenInsulationModel(pipeInsulationType: false);

@@ -377,7 +377,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
                         PipeInsulation pipeInsulation = elInsul as PipeInsulation;
                         if (pipeInsulation != null)
                         {
-                            if (GetPipeInsulationType(PipeData.Find(strcategory, true, p.PipeType.Name).strLaggingType).Id != null)//장비가 설정되어 잇을 때
+                            if (GetPipeInsulationType(PipeData.Find(strcategory, true, p.PipeType.Name).strLaggingType)?.Id != null)//장비가 설정되어 잇을 때
                             {
                                 Parameter outerDiaParam = p.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
                                 // The outer diameter is converted from Revit feet to mm and cut to
@@ -409,7 +409,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
                 {
                     // A pipe without insulation gets it only when its size is listed with a
                     // thickness above 0. Zero or unlisted sizes create nothing.
-                    if (GetPipeInsulationType(PipeData.Find(strcategory, true, p.PipeType.Name).strLaggingType).Id != null)
+                    if (GetPipeInsulationType(PipeData.Find(strcategory, true, p.PipeType.Name).strLaggingType)?.Id != null)
                     {
                         Parameter outerDiaParam = p.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
                         double dia = Unit.FeetToMM(outerDiaParam.AsDouble());
@@ -441,7 +441,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
 
                         if (ductInsulation != null)
                         {
-                            if (GetDuctInsulationType(PipeData.Find(strcategory, false, d.DuctType.Name).strLaggingType).Id != null)//장비가 설정되어 잇을 때
+                            if (GetDuctInsulationType(PipeData.Find(strcategory, false, d.DuctType.Name).strLaggingType)?.Id != null)//장비가 설정되어 잇을 때
                             {
                                 // A duct thickness of 0 deletes the existing insulation.
                                 if (PipeData.Find(strcategory, false, d.DuctType.Name).dblLaggingThickness > 0)
@@ -461,7 +461,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
                 {
                     String strType = PipeData.Find(strcategory, false, d.DuctType.Name).strLaggingType;
                     Element insulType = GetDuctInsulationType(strType);
-                    if (insulType.Id != null)
+                    if (insulType?.Id != null)
                     {
                         // New duct insulation is created only for a thickness above 0.
                         if (PipeData.Find(strcategory, false, d.DuctType.Name).dblLaggingThickness > 0)
@@ -531,7 +531,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
                             DuctInsulation ductInsulation = elInsul as DuctInsulation;
                             if (ductInsulation != null)
                             {
-                                if (GetDuctInsulationType(PipeData.Find(strcategory, false, d.DuctType.Name).strLaggingType).Id != null)//장비가 설정되어 잇을 때
+                                if (GetDuctInsulationType(PipeData.Find(strcategory, false, d.DuctType.Name).strLaggingType)?.Id != null)//장비가 설정되어 잇을 때
                                 {
                                     if (PipeData.Find(strcategory, false, d.DuctType.Name).dblLaggingThickness > 0)
                                     {
@@ -552,7 +552,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
                         // thickness.
                         String strType = PipeData.Find(strcategory, false, d.DuctType.Name).strLaggingType;
                         Element insulType = GetDuctInsulationType(strType);
-                        if (insulType.Id != null)
+                        if (insulType?.Id != null)
                         {
                             if (PipeData.Find(strcategory, false, d.DuctType.Name).dblLaggingThickness > 0)
                             {
@@ -580,7 +580,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
                             PipeInsulation pipeInsulation = elInsul as PipeInsulation;
                             if (pipeInsulation != null)
                             {
-                                if (GetPipeInsulationType(PipeData.Find(strcategory, true, p.PipeType.Name).strLaggingType).Id != null)//장비가 설정되어 잇을 때
+                                if (GetPipeInsulationType(PipeData.Find(strcategory, true, p.PipeType.Name).strLaggingType)?.Id != null)//장비가 설정되어 잇을 때
                                 {
                                     // The size lookup uses the neighbouring pipe's outer diameter,
                                     // not the fitting's own size.
@@ -610,7 +610,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
                         // has a thickness above 0.
                         String strType = PipeData.Find(strcategory, true, p.PipeType.Name).strLaggingType;
                         Element insulType = GetPipeInsulationType(strType);
-                        if (insulType.Id != null)
+                        if (insulType?.Id != null)
                         {
                             Parameter outerDiaParam = p.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
                             double dia = Unit.FeetToMM(outerDiaParam.AsDouble());
@@ -644,7 +644,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
                             PipeInsulation pipeInsulation = elInsul as PipeInsulation;
                             if (pipeInsulation != null)
                             {
-                                if (GetPipeInsulationType(PipeData.Find(strcategory, true, p.PipeType.Name).strLaggingType).Id != null)//장비가 설정되어 잇을 때
+                                if (GetPipeInsulationType(PipeData.Find(strcategory, true, p.PipeType.Name).strLaggingType)?.Id != null)//장비가 설정되어 잇을 때
                                 {
                                     // The diameter comes from the attached pipe, converted from
                                     // feet to mm and cut to whole mm, and must equal a stored size.
@@ -673,7 +673,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
                         // a thickness above 0.
                         String strType = PipeData.Find(strcategory, true, p.PipeType.Name).strLaggingType;
                         Element insulType = GetPipeInsulationType(strType);
-                        if (insulType.Id != null)
+                        if (insulType?.Id != null)
                         {
                             Parameter outerDiaParam = p.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
                             double dia = Unit.FeetToMM(outerDiaParam.AsDouble());
@@ -706,7 +706,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
                             DuctInsulation ductInsulation = elInsul as DuctInsulation;
                             if (ductInsulation != null)
                             {
-                                if (GetDuctInsulationType(PipeData.Find(strcategory, false, d.DuctType.Name).strLaggingType).Id != null)//장비가 설정되어 잇을 때
+                                if (GetDuctInsulationType(PipeData.Find(strcategory, false, d.DuctType.Name).strLaggingType)?.Id != null)//장비가 설정되어 잇을 때
                                 {
                                     if (PipeData.Find(strcategory, false, d.DuctType.Name).dblLaggingThickness > 0)
                                     {
@@ -727,7 +727,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
                         // when the thickness is above 0.
                         String strType = PipeData.Find(strcategory, false, d.DuctType.Name).strLaggingType;
                         Element insulType = GetDuctInsulationType(strType);
-                        if (insulType.Id != null)
+                        if (insulType?.Id != null)
                         {
                             if (PipeData.Find(strcategory, false, d.DuctType.Name).dblLaggingThickness > 0)
                             {
