@@ -116,7 +116,7 @@ namespace PELROLIN
                 //esc를 누르면 선택된게 없어서 반환된 값이 null
                 if (selectElements == null) return Result.Succeeded;
                 //복사할 파라미터
-                copyPrams = GetCopyParameterList(selectElements);
+                copyPrams = GetCopyParameterList(new List<Element> { e });
 
                 //선택요소의 패밀리 및 Symbol type 구하기 및 값변경하기
                 List<Element> targetElements;//덕트 파이프 변경후 다시 선택하게 하기 위함
@@ -464,7 +464,7 @@ namespace PELROLIN
         public void ChangeDuctProperties(Element eTarget, List<Parameter> pa, FamilyInstance famInst)
         {
             //덕트 부속
-            if (eTarget.Category.Name.ToString() == "덕트 부속")
+            if (eTarget.Category.Name.ToString() == "덕트 부속류")
             {
                 Parameter eParameter_partType = famInst.Symbol.Family.get_Parameter(BuiltInParameter.FAMILY_CONTENT_PART_TYPE);
                 PartType partType_code = (PartType)eParameter_partType.AsInteger();

@@ -7,7 +7,7 @@ namespace Autodesk.Revit.DB
 {
     public partial class Document
     {
-        /// <summary>Shown name by built-in category or parameter, e.g. "OST_DuctFitting": "덕트 부속", "RBS_CURVE_WIDTH_PARAM": "폭".</summary>
+        /// <summary>Shown name by built-in category or parameter, e.g. "OST_DuctFitting": "덕트 부속류", "RBS_CURVE_WIDTH_PARAM": "폭".</summary>
         internal readonly Dictionary<string, string> DisplayNames = new Dictionary<string, string>();
 
         internal void SetDisplayNames(JObject names)

@@ -101,9 +101,10 @@ namespace PELROLIN.Tests
                 })
                 .Add(new JObject { ["id"] = 31, ["class"] = "FamilySymbol", ["name"] = "표준", ["family"] = 30, ["active"] = true })
                 .Add(new JObject { ["id"] = 203, ["class"] = "FamilyInstance", ["type"] = 31, ["level"] = 1, ["point"] = P(20, 20, 10) })
+                .Add(new JObject { ["id"] = 204, ["class"] = "FamilyInstance", ["type"] = 31, ["level"] = 1, ["point"] = P(30, 20, 10) })
                 .Duct(201, new XYZ(0, 0, 10), new XYZ(10, 0, 10), Mm(800), Mm(400), 7, 8)
                 .Duct(202, new XYZ(0, 5, 10), new XYZ(10, 5, 10), Mm(300), Mm(200), 7, 8);
-            model.Names = new JObject { ["OST_DuctFitting"] = "덕트 부속", ["RBS_CURVE_WIDTH_PARAM"] = "폭", ["RBS_CURVE_HEIGHT_PARAM"] = "높이" };
+            model.Names = new JObject { ["OST_DuctFitting"] = "덕트 부속류", ["RBS_CURVE_WIDTH_PARAM"] = "폭", ["RBS_CURVE_HEIGHT_PARAM"] = "높이" };
             var doc = Open(model);
 
             runner.QueuePick(201);
@@ -115,6 +116,11 @@ namespace PELROLIN.Tests
             Assert.Equal("400 mm", Par(doc, 202, "높이"));
             Assert.Equal(Mm(800), doc.GetElement(new ElementId(203)).LookupParameter("덕트 폭").AsDouble(), 9);
             Assert.Equal(Mm(400), doc.GetElement(new ElementId(203)).LookupParameter("덕트 높이").AsDouble(), 9);
+
+            runner.QueuePick(201);
+            runner.QueuePick(204);   // a fitting alone takes the source's sizes
+            Assert.Equal(Result.Succeeded, DialogDriver.Answer(() => runner.Run("속성 일치"), Choose("Dimensions/폭", "Dimensions/높이")).Result);
+            Assert.Equal(Mm(800), doc.GetElement(new ElementId(204)).LookupParameter("덕트 폭").AsDouble(), 9);
         }
 
         [Fact]
