@@ -109,8 +109,6 @@ namespace PELROLIN.Revit.Tools.Utils
             }
             catch (Exception ex)
             {
-                // A failed save also clears the values held in memory.
-                _configuration.Clear();
             }
 
             return false;

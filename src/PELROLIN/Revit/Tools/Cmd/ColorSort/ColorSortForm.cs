@@ -215,7 +215,7 @@ namespace PELROLIN.Revit.Tools.Cmd.ColorSort
 
                     if (param != null)
                     {
-                        sv.ValueToShow = GetParameterValue(param).ToString();
+                        sv.ValueToShow = GetParameterValue(param)?.ToString();
 
                         if (sv.ValueToShow == null) continue;
 
@@ -232,8 +232,7 @@ namespace PELROLIN.Revit.Tools.Cmd.ColorSort
 
                 foreach (var v in svList) {
 
-                    byte[] name = System.Text.Encoding.Default.GetBytes(selParam);
-                    string NAME = System.Text.Encoding.UTF8.GetString(name);
+                    string NAME = selParam;
 
 
                     // Reference level values are level names, so they stay as text. All other

@@ -755,6 +755,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Filter
                 ds.categoryName = node.data.category;
                 ds.parameterName = node.data.parameter;
                 DataByValue dbv = new DataByValue();
+                break;
             }
         }
         private void btn_Import_Click(object sender, EventArgs e)

@@ -179,12 +179,12 @@ namespace PELROLIN.Revit.Tools.Cmd.Hanger
             XYZ lastCP = this.StartPoint;
             XYZ direction = null;
             bool isFirstHanger = false;
+            XYZ curPt = null;
             for (int i = 0; i < listMEPCurve.Count; i++)
             {
                 UnitInstallOption option = InstallOption.Options[0];
                 if (option == null) continue;
                 Line line = HangerSchema.GetLine(listMEPCurve[i]);
-                XYZ curPt = null;
                 double dist;
                 // At a segment start, the direction and start point are found from the next curve
                 // in the run, or from the previous contact point, before spacing begins.
@@ -214,7 +214,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Hanger
 
                     if (curPt == null)
                     {
-                        // curPt is always null at this point, so the first hanger is the
+                        // curPt is null only before the run's first hanger, which is the
                         // projection of the user's start point onto this curve.
                         curPt = line.Project(this.StartPoint).XYZPoint;
                         int currentPointOn = GetLineIndex(line, curPt);
