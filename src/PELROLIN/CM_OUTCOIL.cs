@@ -496,10 +496,9 @@ namespace PELROLIN
                         prevRm3 = rm3;
                         rm3 = GetIntersectionPoint(bpnt1, bpnt2, rm3, rm4);
 
-                        // Reference comparison against XYZ.Zero; it is true only when the exact
-                        // same object is returned, so a computed point that merely sits at the
-                        // origin does not take this branch.
-                        if ((object)rm3 == (object)XYZ.Zero)
+                        // GetIntersectionPoint returns null when the line through the band's last
+                        // two points is parallel to side 3-4, so there is no intersection.
+                        if (rm3 == null)
                         {
                             PntLst.Reverse();
                             bpnt1 = PntLst.First();
@@ -508,8 +507,8 @@ namespace PELROLIN
 
                             rm2 = bpnt1;
 
-                            // When the first intersection comes back as the Zero object, the last
-                            // two points of PntLst are used instead, against the previous rm3.
+                            // When the first intersection comes back null, the last two points of
+                            // PntLst are used instead, against the previous rm3.
                             rm3 = GetIntersectionPoint(bpnt1, bpnt2, prevRm3, rm4);
                         }
 
@@ -543,6 +542,7 @@ namespace PELROLIN
                         Elevation.Clear();
 
                         PntLst = EX1_BAND_DRW_PNT(zrm1, rm2, rm3, zrm4, yn, rem12, trm1, trm2, trm3, uiapp, doc);
+                        if (PntLst == null) return false;
                         PntLst.RemoveAt(0);
 
                         Elevation = PtsElevation(PntLst, offset);
@@ -1566,7 +1566,8 @@ namespace PELROLIN
 
             crsPt = GetIntersectionPoint(rm1, rm2, trm2, trm3);
             // The extra size check runs only for zone index 2 and up. It returns null here, while
-            // every other failure returns a list, so callers must be able to handle null.
+            // every other failure returns a list; the zone loop in DrawOutCoil, the only caller
+            // passing a zone index above 1, stops on null.
             if (wyn > 1)
             {
                 if (trm1.DistanceTo(trm2) < rm1.DistanceTo(crsPt))

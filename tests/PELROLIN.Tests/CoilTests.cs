@@ -31,8 +31,8 @@ namespace PELROLIN.Tests
             .Add(new JObject { ["id"] = 3, ["class"] = "PipeType", ["name"] = "Standard", ["fittings"] = new JObject { ["Elbows"] = 11 } })
             .Add(new JObject { ["id"] = 4, ["class"] = "PipingSystemType", ["name"] = "Hydronic Supply" });
 
-        /// <summary>Runs 코일 with the given layout on a room of w × h mm picked as 4 corners; every dialog is answered OK.</summary>
-        private RunResult Draw(int layout, double w, double h)
+        /// <summary>Runs 코일 with the given layout on a room of w × h mm picked as 4 corners and the given zone count; every dialog is answered OK.</summary>
+        private RunResult Draw(int layout, double w, double h, int zones = 1)
         {
             runner = Model().Start();
             double x = w / 304.8, y = h / 304.8;
@@ -48,7 +48,11 @@ namespace PELROLIN.Tests
                     DialogDriver.Find<ListBox>(form, "lstLayout").SelectedIndex = layout;
                     DialogDriver.Find<TextBox>(form, "txtCoilOffset").Text = OffsetMm.ToString();
                 }
-                if (form.GetType().Name == "FormCoilZone") coilLength = DialogDriver.Find<Label>(form, "lblCoilLength").Text;
+                if (form.GetType().Name == "FormCoilZone")
+                {
+                    coilLength = DialogDriver.Find<Label>(form, "lblCoilLength").Text;
+                    DialogDriver.Find<TextBox>(form, "txtZoneCount").Text = zones.ToString();
+                }
                 DialogDriver.Click(form, "btnOK");
             };
             timer.Start();
@@ -103,6 +107,15 @@ namespace PELROLIN.Tests
             var length = AssertCoilDrawn(run, 6000, 4000);
             Assert.InRange(double.Parse(coilLength), length - 0.5, length + 0.5);
             Assert.Contains("FormCoilOutAir2", forms);
+        }
+
+        [Fact]
+        public void Coil3StopsWithAWarningWhenAZoneNoLongerFits()
+        {
+            var run = Draw(2, 3200, 4000, 5);
+            Assert.Equal(Result.Succeeded, run.Result);
+            Assert.Null(run.Exception);
+            Assert.Contains("TaskDialog: 오류: 지정된 방의 크기가 작아서 작도할 수 없습니다.", run.Dialogs);
         }
 
         [Theory]
