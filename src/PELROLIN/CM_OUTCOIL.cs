@@ -456,6 +456,7 @@ namespace PELROLIN
                 }
 
                 PntLst = EX1_BAND_DRW_PNT(zrm1, rm2, rm3, zrm4, 0, rem12, trm1, trm2, trm3, uiapp, doc);
+                if (PntLst.Count() == 0) return false;
                 PntLst.RemoveAt(0);
 
                 List<XYZ> Elevation = PtsElevation(PntLst, offset);

@@ -109,10 +109,13 @@ namespace PELROLIN.Tests
             Assert.Contains("FormCoilOutAir2", forms);
         }
 
-        [Fact]
-        public void Coil3StopsWithAWarningWhenAZoneNoLongerFits()
+        /// <summary>A later zone (5 zones in 3200 mm) or the first one (10 zones in 6000 mm) too narrow for the band.</summary>
+        [Theory]
+        [InlineData(3200, 5)]
+        [InlineData(6000, 10)]
+        public void Coil3StopsWithAWarningWhenAZoneNoLongerFits(double width, int zones)
         {
-            var run = Draw(2, 3200, 4000, 5);
+            var run = Draw(2, width, 4000, zones);
             Assert.Equal(Result.Succeeded, run.Result);
             Assert.Null(run.Exception);
             Assert.Contains("TaskDialog: 오류: 지정된 방의 크기가 작아서 작도할 수 없습니다.", run.Dialogs);
