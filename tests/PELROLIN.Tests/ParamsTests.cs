@@ -147,12 +147,14 @@ namespace PELROLIN.Tests
 
         private static string SettingsFile => Path.Combine(WELBENO.Utils.Util.GetPELROLINLibraryFolder("Libraries\\Insulation"), "settings.kins");
 
-        /// <summary>Pipe types 3 "Standard" and 5 "강관" (segment 20: 50A, outer 60.5 mm), duct type 7, insulation types 9/10 (unless left out), pipe 101 (50A "강관"), duct 201.</summary>
+        /// <summary>Pipe types 3 "Standard" and 5 "강관" (segment 20: 50A, outer 60.5 mm) and 22 "PVC" (segment 21: outer 165 mm, which comes back from feet as 164.99999… mm), duct type 7, insulation types 9/10 (unless left out), pipe 101 (50A "강관"), duct 201.</summary>
         private Document OpenInsulationModel(bool pipeInsulationType = true, params JObject[] more)
         {
             var m = TestModel.Basic()
                 .Add(new JObject { ["id"] = 20, ["class"] = "PipeSegment", ["name"] = "강관 - KS D 3507", ["sizes"] = new JArray { new JArray(Mm(50), Mm(52.9), Mm(60.5)) } })
                 .Add(new JObject { ["id"] = 5, ["class"] = "PipeType", ["name"] = "강관", ["segment"] = 20, ["wallThickness"] = Mm(5.25) })
+                .Add(new JObject { ["id"] = 21, ["class"] = "PipeSegment", ["name"] = "PVC", ["sizes"] = new JArray { new JArray(Mm(150), Mm(155), Mm(165)) } })
+                .Add(new JObject { ["id"] = 22, ["class"] = "PipeType", ["name"] = "PVC", ["segment"] = 21 })
                 .DuctTypes(7, 8)
                 .Add(new JObject { ["id"] = 10, ["class"] = "DuctInsulationType", ["name"] = "덕트 보온" })
                 .Pipe(101, new XYZ(0, 0, 10), new XYZ(10, 0, 10), Mm(50), type: 5)
@@ -184,7 +186,8 @@ namespace PELROLIN.Tests
             runner.QueuePick(101, 201);
             Assert.Equal(Result.Succeeded, DialogDriver.Answer(() => runner.Run("보온재"), Thickness(null, null)).Result);
             var saved = JObject.Parse((string)JToken.Parse(File.ReadAllText(SettingsFile)));
-            Assert.Equal(new[] { "Standard", "강관" }, saved["기본"]["pipe"].Select(r => (string)r["strType"]).OrderBy(s => s, StringComparer.Ordinal));
+            Assert.Equal(new[] { "PVC", "Standard", "강관" }, saved["기본"]["pipe"].Select(r => (string)r["strType"]).OrderBy(s => s, StringComparer.Ordinal));
+            Assert.Equal(165, (int)saved["기본"]["pipe"].Single(r => (string)r["strType"] == "PVC")["BoreList"].Single()["nDiameter"]);
             Assert.Equal(25.0, (double)saved["기본"]["pipe"].Single(r => (string)r["strType"] == "강관")["BoreList"].Single()["dblThickness"]);
             Assert.Equal(25.0, (double)saved["기본"]["duct"].Single()["dblLaggingThickness"]);
             Assert.Equal(25, InsulationMm(doc, 101));

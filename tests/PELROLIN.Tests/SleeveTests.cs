@@ -40,7 +40,7 @@ namespace PELROLIN.Tests
             .Add(new JObject { ["id"] = 6, ["class"] = "Floor", ["type"] = 5, ["level"] = 1, ["outline"] = new JArray(P(0, 0, 10), P(8, 0, 10), P(8, 8, 10), P(0, 8, 10)) })
             .WriteTempFile();
 
-        /// <summary>Levels 1F (0) and 2F (10), pipe types 3 on segment 6 and 13 "SGP" (50A, outer 60.5 mm); pipes 101, 104 (125 mm), 105 (SGP 50A) through the wall and 102 up through the slab,
+        /// <summary>Levels 1F (0) and 2F (10), pipe types 3 on segment 6 and 13 "SGP" (50A, outer 60.5 mm); pipes 101, 104 (165 mm, which comes back from feet as 164.99999… mm), 105 (SGP 50A) through the wall and 102 up through the slab,
         /// rectangular duct 103 through the wall, insulation types unless left out; the link, named by a path relative to this model's file, moved 2 ft in x (wall at x = 12).</summary>
         private static TestModel HostModel(bool pipeInsulationType = true)
         {
@@ -60,13 +60,13 @@ namespace PELROLIN.Tests
                 .Pipe(101, new XYZ(0, 0, 5), new XYZ(20, 0, 5), MMToFeet(100))
                 .Pipe(102, new XYZ(5, 5, 2), new XYZ(5, 5, 15), MMToFeet(100))
                 .Duct(103, new XYZ(0, 10, 5), new XYZ(20, 10, 5), 1.0, 0.5, 7, 8)
-                .Pipe(104, new XYZ(0, 3, 5), new XYZ(20, 3, 5), MMToFeet(125))
+                .Pipe(104, new XYZ(0, 3, 5), new XYZ(20, 3, 5), MMToFeet(165))
                 .Pipe(105, new XYZ(0, 6, 5), new XYZ(20, 6, 5), MMToFeet(50), type: 13);
             if (pipeInsulationType) m.Add(new JObject { ["id"] = 9, ["class"] = "PipeInsulationType", ["name"] = "Glass Fiber" });
             return m;
         }
 
-        /// <summary>settings.kins: one JSON string holding the table; category "기본" gives pipes Glass Fiber by outer diameter: Standard 100 → 25 mm, 125 → 40 mm, SGP 60 → 20 mm,
+        /// <summary>settings.kins: one JSON string holding the table; category "기본" gives pipes Glass Fiber by outer diameter: Standard 100 → 25 mm, 165 → 40 mm, SGP 60 → 20 mm,
         /// and ducts Duct Ins 25 mm; a <paramref name="lagging"/> name takes the place of both insulation types.</summary>
         private void WriteSettings(string lagging = null)
         {
@@ -75,7 +75,7 @@ namespace PELROLIN.Tests
             {
                 ["기본"] = new JObject
                 {
-                    ["pipe"] = new JArray(new JObject { ["strType"] = "Standard", ["strLaggingType"] = pipeLagging, ["dblLaggingThickness"] = 25.0, ["BoreList"] = new JArray(new JObject { ["nDiameter"] = 100, ["dblThickness"] = 25.0 }, new JObject { ["nDiameter"] = 125, ["dblThickness"] = 40.0 }) },
+                    ["pipe"] = new JArray(new JObject { ["strType"] = "Standard", ["strLaggingType"] = pipeLagging, ["dblLaggingThickness"] = 25.0, ["BoreList"] = new JArray(new JObject { ["nDiameter"] = 100, ["dblThickness"] = 25.0 }, new JObject { ["nDiameter"] = 165, ["dblThickness"] = 40.0 }) },
                         new JObject { ["strType"] = "SGP", ["strLaggingType"] = pipeLagging, ["dblLaggingThickness"] = 25.0, ["BoreList"] = new JArray(new JObject { ["nDiameter"] = 60, ["dblThickness"] = 20.0 }) }),
                     ["duct"] = new JArray(new JObject { ["strType"] = "Rect", ["strLaggingType"] = lagging ?? "Duct Ins", ["dblLaggingThickness"] = 25.0, ["BoreList"] = new JArray() }),
                 },
@@ -119,8 +119,8 @@ namespace PELROLIN.Tests
             // forced insulation first: each pipe its row's thickness from settings.kins, and the pipe sleeves grow by it (100 + 2·25 + 2·25 → 200)
             foreach (var (id, mm) in new[] { (101, 25), (102, 25), (104, 40), (105, 20) })
                 Assert.Equal(MMToFeet(mm), doc.AllElements.OfType<PipeInsulation>().Single(i => i.HostElementId.IntegerValue == id).Thickness, 9);
-            // 125 + 2·40 + 2·25 → 300; SGP 50A: 50 + 2·20 + 2·25 = 140, above its sizes → 140 + 50
-            foreach (var (y, outer, ins, size) in new[] { (3.0, 125.0, 40.0, 300.0), (6.0, 60.5, 20.0, 190.0) })
+            // 165 + 2·40 + 2·25 → 300; SGP 50A: 50 + 2·20 + 2·25 = 140, above its sizes → 140 + 50
+            foreach (var (y, outer, ins, size) in new[] { (3.0, 165.0, 40.0, 300.0), (6.0, 60.5, 20.0, 190.0) })
             {
                 var s = At(new XYZ(12 - MMToFeet(100), y, 5));
                 Assert.Equal(MMToFeet(outer), D(s, "Diameter"), 9);

@@ -371,7 +371,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                         // Segment sizes are cast to int, so a fractional size in mm is truncated,
                         // for example 15.9 becomes 15. SetInsulation later matches bore entries by
                         // the outer diameter cut the same way.
-                        pipeType.BoreList.Add(new PipeDiameterOfThickness((int)size, 25));
+                        pipeType.BoreList.Add(new PipeDiameterOfThickness((int)Math.Round(size, 3), 25));
                     }
 
                     lstPipeType.Add(pipeType);
@@ -398,7 +398,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                         // Each bore entry takes the row's default thickness; the bores are added
                         // through Find so they go to the stored row and not to the temporary
                         // DataStorage.
-                        PipeData.Find(tableRow.Key, true, type.strType).BoreList.Add(new PipeDiameterOfThickness((int)size, (int)type.dblLaggingThickness));
+                        PipeData.Find(tableRow.Key, true, type.strType).BoreList.Add(new PipeDiameterOfThickness((int)Math.Round(size, 3), (int)type.dblLaggingThickness));
                     }
                 }
             }
@@ -1483,9 +1483,8 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                 {
                     PlanarFace pf = f as PlanarFace;
 
-                    // The cast result is used without a null check; a non-planar face throws here,
-                    // and the catch leaves both faces null so the method returns.
-                    if (WELBENO.Utils.Util.IsParallel(wallOrientation, pf.FaceNormal))
+                    // A non-planar face (a curved wall's side, an arched cut) is passed over.
+                    if (pf != null && WELBENO.Utils.Util.IsParallel(wallOrientation, pf.FaceNormal))
                     {
                         fList.Add(f);
                     }
@@ -1841,8 +1840,9 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                                     double dia=WELBENO.Utils.Unit.FeetToMM(dia1Param.AsDouble());
 
                                     // The bore list matches on the outer diameter in mm cut to whole
-                                    // mm, as the stored sizes are; an unlisted size is left unchanged.
-                                    PipeDiameterOfThickness pdot = PipeData.Find(ForcedOpeningInsulationType, true, pipe.PipeType.Name).BoreList.Find(i => i.nDiameter == (int)dia);
+                                    // mm, as the stored sizes are, once the conversion's float noise
+                                    // is rounded off (99.9999999 is 100); an unlisted size is left unchanged.
+                                    PipeDiameterOfThickness pdot = PipeData.Find(ForcedOpeningInsulationType, true, pipe.PipeType.Name).BoreList.Find(i => i.nDiameter == (int)Math.Round(dia, 3));
                                     if(pdot!=null)
                                     {
                                         if (pdot.dblThickness > 0)//강제용 보온두께가 0이상일때
@@ -1867,7 +1867,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                             Parameter dia1Param = pipe.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
                             double dia = WELBENO.Utils.Unit.FeetToMM(dia1Param.AsDouble());
 
-                            PipeDiameterOfThickness pdot = PipeData.Find(ForcedOpeningInsulationType, true, pipe.PipeType.Name).BoreList.Find(i => i.nDiameter == (int)dia);
+                            PipeDiameterOfThickness pdot = PipeData.Find(ForcedOpeningInsulationType, true, pipe.PipeType.Name).BoreList.Find(i => i.nDiameter == (int)Math.Round(dia, 3));
                             if (pdot != null)
                             {
                                 if (pdot.dblThickness > 0)//강제용 보온두께가 0이상일때
@@ -2066,7 +2066,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                                         Parameter dia1Param = pipe.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
                                         double dia = WELBENO.Utils.Unit.FeetToMM(dia1Param.AsDouble());
 
-                                        PipeDiameterOfThickness pdot = PipeData.Find(ForcedOpeningInsulationType, true, pipe.PipeType.Name).BoreList.Find(i => i.nDiameter == (int)dia);
+                                        PipeDiameterOfThickness pdot = PipeData.Find(ForcedOpeningInsulationType, true, pipe.PipeType.Name).BoreList.Find(i => i.nDiameter == (int)Math.Round(dia, 3));
                                         if (pdot != null)
                                         {
                                             if (pdot.dblThickness > 0)//강제용 보온두께가 0이상일때
@@ -2091,7 +2091,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                                 Parameter dia1Param = pipe.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
                                 double dia = WELBENO.Utils.Unit.FeetToMM(dia1Param.AsDouble());
 
-                                PipeDiameterOfThickness pdot = PipeData.Find(ForcedOpeningInsulationType, true, pipe.PipeType.Name).BoreList.Find(i => i.nDiameter == (int)dia);
+                                PipeDiameterOfThickness pdot = PipeData.Find(ForcedOpeningInsulationType, true, pipe.PipeType.Name).BoreList.Find(i => i.nDiameter == (int)Math.Round(dia, 3));
                                 if (pdot != null)
                                 {
                                     if (pdot.dblThickness > 0)//강제용 보온두께가 0이상일때
@@ -2131,7 +2131,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                                         Parameter dia1Param = pipe.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
                                         double dia=WELBENO.Utils.Unit.FeetToMM(dia1Param.AsDouble());
 
-                                        PipeDiameterOfThickness pdot = PipeData.Find(ForcedOpeningInsulationType, true, pipe.PipeType.Name).BoreList.Find(i => i.nDiameter == (int)dia);
+                                        PipeDiameterOfThickness pdot = PipeData.Find(ForcedOpeningInsulationType, true, pipe.PipeType.Name).BoreList.Find(i => i.nDiameter == (int)Math.Round(dia, 3));
                                         if (pdot != null)
                                         {
                                             if (pdot.dblThickness > 0)//강제용 보온두께가 0이상일때
@@ -2156,7 +2156,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                                 Parameter dia1Param = pipe.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
                                 double dia = WELBENO.Utils.Unit.FeetToMM(dia1Param.AsDouble());
 
-                                PipeDiameterOfThickness pdot = PipeData.Find(ForcedOpeningInsulationType, true, pipe.PipeType.Name).BoreList.Find(i => i.nDiameter == (int)dia);
+                                PipeDiameterOfThickness pdot = PipeData.Find(ForcedOpeningInsulationType, true, pipe.PipeType.Name).BoreList.Find(i => i.nDiameter == (int)Math.Round(dia, 3));
                                 if (pdot != null)
                                 {
                                     if (pdot.dblThickness > 0)//강제용 보온두께가 0이상일때
