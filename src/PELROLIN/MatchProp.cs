@@ -413,9 +413,10 @@ namespace PELROLIN
             else if (elem is Duct)
                 connectorSet = (elem as Duct).ConnectorManager.Connectors;
             else if (elem is FamilyInstance)
-                connectorSet = (elem as FamilyInstance).MEPModel.ConnectorManager.Connectors;
+                connectorSet = (elem as FamilyInstance).MEPModel?.ConnectorManager?.Connectors;
 
-            // Other element kinds have no connector set and return null rather than an empty list.
+            // Other element kinds, and family instances without an MEP model, have no connector set
+            // and return null rather than an empty list.
             if (connectorSet == null)
                 return null;
 

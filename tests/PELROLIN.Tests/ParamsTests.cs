@@ -124,6 +124,24 @@ namespace PELROLIN.Tests
         }
 
         [Fact]
+        public void MatchPropertiesCopiesCommentsOntoAnOrdinaryFamilyInstance()
+        {
+            // a box: a generic model family, without connectors
+            var doc = Open(TestModel.Basic()
+                .Pipe(101, new XYZ(0, 0, 10), new XYZ(10, 0, 10), Mm(100), parameters: new JObject { ["Comments"] = "온수 공급" })
+                .Add(new JObject { ["id"] = 30, ["class"] = "Family", ["name"] = "Box", ["category"] = "OST_GenericModel" })
+                .Add(new JObject { ["id"] = 31, ["class"] = "FamilySymbol", ["name"] = "1200", ["family"] = 30, ["active"] = true })
+                .Add(new JObject { ["id"] = 301, ["class"] = "FamilyInstance", ["type"] = 31, ["level"] = 1, ["point"] = P(20, 20, 0) }));
+
+            runner.QueuePick(101);
+            runner.QueuePick(301);
+            var run = DialogDriver.Answer(() => runner.Run("속성 일치"), Choose("Identity Data/Comments"));
+
+            Assert.Equal(Result.Succeeded, run.Result);
+            Assert.Equal("온수 공급", Par(doc, 301, "Comments"));
+        }
+
+        [Fact]
         public void MatchPropertiesFromAPipeStopsAtADuctAndLeavesThePipeTargetAsItWas()
         {
             var doc = Open(TestModel.Basic().DuctTypes(7, 8)
