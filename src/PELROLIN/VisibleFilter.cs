@@ -163,10 +163,10 @@ namespace PELROLIN
                             }
                             break;
                         default:
-                            // An unknown operator shows this message once per element of the
-                            // matching category, not once per filter.
+                            // An unknown operator shows this message once per filter, at its
+                            // first element of the matching category, and matches nothing.
                             MessageBox.Show("비교연산자를 선택해주세요.");
-                            break;
+                            return res;
                     }
                 }
             }

@@ -1,4 +1,5 @@
 // 필터 (PELROLIN.VisibleFilter + FilterForm): rules built in the dialog select the matching elements of the active view.
+using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -85,6 +86,26 @@ namespace PELROLIN.Tests
             });
             Assert.Equal("해당 카테고리는 조건으로 사용 할 수 없습니다.", message);
             Assert.Equal(Result.Cancelled, run.Result);
+            Assert.Empty(Selected(runner));
+        }
+
+        [Fact]
+        public void RuleWithoutAComparisonShowsItsMessageOnceAndFiltersNothing()
+        {
+            var runner = Start();
+            int boxes = 0;
+            Action<Form> answer = form =>
+            {
+                if (DialogDriver.Message(form) != null) { boxes++; form.DialogResult = DialogResult.OK; return; }
+                FirstPick(form);
+                Rule(form, DialogDriver.Find<Panel>(form, "panel1"), "Pipes", "Diameter", 0, "65");
+                DialogDriver.Find<Control>(form, "tablePanel1").Controls.OfType<UserControlValue>().Last().cb_Comparison.SelectedIndex = -1;   // the operator erased from its box
+                DialogDriver.Click(form, "btn_Confirm");
+            };
+            // the dialog, then a message for each of the three pipes at most
+            var run = DialogDriver.Answer(() => DialogDriver.Answer(() => DialogDriver.Answer(() => DialogDriver.Answer(() => runner.Run("필터"), answer), answer), answer), answer);
+            Assert.Equal(Result.Succeeded, run.Result);
+            Assert.Equal(1, boxes);
             Assert.Empty(Selected(runner));
         }
 
