@@ -899,8 +899,8 @@ namespace PELROLIN
             else
                 tp = (mainPipeEp - mainPipeSp).Normalize();
 
-            // The transaction is opened outside the try and Commit runs after the catch, so any
-            // pipes made before an exception are still kept.
+            // The transaction is opened outside the try and Commit ends the try, so an exception
+            // rolls back the pipes made before it, as in the other layouts.
             using (Transaction trans = new Transaction(doc))
             {
                 trans.Start("Start");
@@ -1272,12 +1272,12 @@ namespace PELROLIN
 
                     if (msgTmp != "")
                         MessageBox.Show(msgTmp, "오류");
+                    trans.Commit();
                 }
                 catch (Exception ex)
                 {
                     
                 }
-                trans.Commit();
             }
         }
         //**************************************************************************************

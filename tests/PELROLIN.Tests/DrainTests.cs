@@ -102,21 +102,38 @@ namespace PELROLIN.Tests
         [Fact] public void DrainY1FacingWyes() => Drain(2, "Drain_Y", "1개의 45도 파이프가 메인관에 교차하지 않습니다.");
         [Fact] public void DrainY2RightAngleWyes() => Drain(3, "Drain_Y", "1개의 45도 파이프와 메인배관이 교차하지 않습니다.");
 
+        /// <summary>The shipped Drain_Y.rfa as <paramref name="edit"/> leaves it, in a file of its own.</summary>
+        private static string YFamily(Action<JObject> edit)
+        {
+            var y = JObject.Parse(System.IO.File.ReadAllText(WELBENO.Utils.Util.GetPELROLINLibraryFolder("Libraries\\DrainConnect") + "\\Drain_Y.rfa"));
+            edit(y);
+            var file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "pelrolin-" + Guid.NewGuid().ToString("N"), "Drain_Y.rfa");
+            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(file));
+            System.IO.File.WriteAllText(file, y.ToString());
+            return file;
+        }
+
         /// <summary>A Y family without the NomRad1/NomRad2 parameters keeps its own sizes, and both reached fixtures still get their Y.</summary>
         [Theory, InlineData(2), InlineData(3)]
         public void DrainYFamilyWithoutSizeParameters(int layout)
         {
-            var y = JObject.Parse(System.IO.File.ReadAllText(WELBENO.Utils.Util.GetPELROLINLibraryFolder("Libraries\\DrainConnect") + "\\Drain_Y.rfa"));
-            y.Remove("parameters");
-            foreach (JObject c in y["connectors"]) c.Remove("formulas");
-            var file = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "pelrolin-" + Guid.NewGuid().ToString("N"), "Drain_Y.rfa");
-            System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(file));
-            System.IO.File.WriteAllText(file, y.ToString());
-            var runner = DrainModel(file);
+            var runner = DrainModel(YFamily(y =>
+            {
+                y.Remove("parameters");
+                foreach (JObject c in y["connectors"]) c.Remove("formulas");
+            }));
 
             var (run, _) = RunDrain(runner, layout);
             Assert.Equal(Result.Succeeded, run.Result);
             Assert.Equal(2, run.Added.Select(i => runner.Document.GetElement(new ElementId(i))).OfType<FamilyInstance>().Count(f => f.Symbol.FamilyName == "Drain_Y"));
+        }
+
+        /// <summary>A Y family without its branch connector fails Y2 at the first fixture, after its pipes and Y are drawn: the run keeps none of them.</summary>
+        [Fact]
+        public void DrainY2FailingPartwayKeepsNothing()
+        {
+            var (run, _) = RunDrain(DrainModel(YFamily(y => ((JArray)y["connectors"]).RemoveAt(2))), 3);
+            Assert.Empty(run.Added);
         }
         /// <summary>Reference pipe 100 (100 mm) along X; pipes 101-103 (50, 65, 80 mm; 102 with 20 mm insulation) beside and above it, unevenly.</summary>
         [Fact]
