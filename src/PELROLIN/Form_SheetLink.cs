@@ -211,6 +211,9 @@ namespace PELROLIN
             }
             foreach (var item in ChkItmLst)
                 listView_SL_SelParameter.Items.Remove(item);
+            // The selected backing list is refilled from the items kept, in their order.
+            foreach (ListViewItem item in listView_SL_SelParameter.Items)
+                m_SelLstBoxItemLst.Add(FindParameterInfo(m_ParamLst, item.Text));
             #endregion
 
             // The backing list is rebuilt with every parameter, including those still in the
@@ -230,9 +233,9 @@ namespace PELROLIN
             foreach (string item in m_ChkLstBoxItemLst)
             {
                 // The placeholder text "검색.." is treated as an empty filter so that all categories
-                // show.
+                // show. A checked category is shown checked again.
                 if (item.StartsWith(txt_SL_CatSearch.Text, StringComparison.CurrentCultureIgnoreCase) || txt_SL_CatSearch.Text == "검색..")
-                    chkLst_SL_Category.Items.Add(item);
+                    chkLst_SL_Category.Items.Add(item, m_chkTextLst.Contains(item));
             }
         }
         #endregion
@@ -273,8 +276,8 @@ namespace PELROLIN
                 {
                     int j = chkLst_SL_Category.Items.IndexOf(item);
 
-                    // IndexOf returns -1 when a checked name is not in the full list, and
-                    // SetItemChecked throws in that case.
+                    // A switch of scope clears m_chkTextLst with the list, so each checked name is
+                    // in the full list and IndexOf finds it.
                     chkLst_SL_Category.SetItemChecked(j, true);
                 }
             }
@@ -1379,6 +1382,7 @@ namespace PELROLIN
 
             chkLst_SL_Category.Items.Clear();
             m_ChkLstBoxItemLst.Clear();
+            m_chkTextLst.Clear();
             foreach (var item in m_Modelcatlst)
             {
                 chkLst_SL_Category.Items.Add(item.Name);
@@ -1399,6 +1403,7 @@ namespace PELROLIN
 
             chkLst_SL_Category.Items.Clear();
             m_ChkLstBoxItemLst.Clear();
+            m_chkTextLst.Clear();
             foreach (var item in m_Modelcatlst)
             {
                 chkLst_SL_Category.Items.Add(item.Name);

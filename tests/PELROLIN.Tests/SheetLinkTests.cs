@@ -146,6 +146,34 @@ namespace PELROLIN.Tests
             Assert.Equal(10, P(101, "Length").AsDouble(), 9);
         }
 
+        /// <summary>A second category checked keeps the chosen parameters for their search; the category search keeps the checks; hide-unchecked after a switch of scope lists the new scope.</summary>
+        [Fact]
+        public void SearchesAndScopeKeepTheListsInStep()
+        {
+            var runner = Start();
+            runner.UIDocument.Selection.SetElementIds(new[] { new ElementId(101) });
+            string[] chosen = null, checkedCats = null, listed = null;
+            DialogDriver.Answer(() => runner.Run("카테고리별 물량산출"), form =>
+            {
+                var cats = DialogDriver.Find<CheckedListBox>(form, "chkLst_SL_Category");
+                Choose(form, "rad_SL_Total", "Pipes", "Comments", "Length");
+                Choose(form, "rad_SL_Total", "Ducts");
+                DialogDriver.Find<TextBox>(form, "txt_SL_SelParamSearch").Text = "Co";
+                chosen = DialogDriver.Find<ListView>(form, "listView_SL_SelParameter").Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
+                DialogDriver.Find<TextBox>(form, "txt_SL_CatSearch").Text = "";
+                checkedCats = cats.CheckedItems.Cast<string>().OrderBy(c => c).ToArray();
+                DialogDriver.Find<RadioButton>(form, "Rad_SL_SelElem").Checked = true;
+                var hide = DialogDriver.Find<CheckBox>(form, "chk_SL_HideUnChk");
+                hide.Checked = true;
+                hide.Checked = false;
+                listed = cats.Items.Cast<string>().ToArray();
+                form.DialogResult = DialogResult.Cancel;
+            });
+            Assert.Equal(new[] { "Comments" }, chosen);
+            Assert.Equal(new[] { "Ducts", "Pipes" }, checkedCats);
+            Assert.Equal(new[] { "Pipes" }, listed);
+        }
+
         [Fact]
         public void SavingWithNoParameterChosenGivesTheCodesMessage()
         {
