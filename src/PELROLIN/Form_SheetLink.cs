@@ -158,7 +158,8 @@ namespace PELROLIN
         {
             //체크된 카테고리에 따라 매개변수 업데이트
             #region 체크된 카테고리를 String 리스트에 추가
-            m_chkTextLst.Clear();
+            // Checked categories that the category search hides stay checked.
+            m_chkTextLst.RemoveAll(n => chkLst_SL_Category.Items.Contains(n));
             listView_SL_Parameter.Items.Clear();
             m_LstBoxItemLst.Clear();
             m_SelLstBoxItemLst.Clear();

@@ -146,7 +146,7 @@ namespace PELROLIN.Tests
             Assert.Equal(10, P(101, "Length").AsDouble(), 9);
         }
 
-        /// <summary>A second category checked keeps the chosen parameters for their search; the category search keeps the checks; hide-unchecked after a switch of scope lists the new scope.</summary>
+        /// <summary>A second category checked, found by the category search, keeps the chosen parameters for their search; the category search keeps the checks; hide-unchecked after a switch of scope lists the new scope.</summary>
         [Fact]
         public void SearchesAndScopeKeepTheListsInStep()
         {
@@ -157,6 +157,7 @@ namespace PELROLIN.Tests
             {
                 var cats = DialogDriver.Find<CheckedListBox>(form, "chkLst_SL_Category");
                 Choose(form, "rad_SL_Total", "Pipes", "Comments", "Length");
+                DialogDriver.Find<TextBox>(form, "txt_SL_CatSearch").Text = "Du";
                 Choose(form, "rad_SL_Total", "Ducts");
                 DialogDriver.Find<TextBox>(form, "txt_SL_SelParamSearch").Text = "Co";
                 chosen = DialogDriver.Find<ListView>(form, "listView_SL_SelParameter").Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
