@@ -141,10 +141,10 @@ namespace PELROLIN
         private void chk_SL_TotalCategory_CheckedChanged(object sender, EventArgs e)
         {
             
-                // All categories are re-added and checked, whichever way the box changed.
+                // All categories are re-added, checked or unchecked as the box now is.
                 chkLst_SL_Category.Items.Clear();
             foreach (string item in m_ChkLstBoxItemLst)
-                chkLst_SL_Category.Items.Add(item, true);
+                chkLst_SL_Category.Items.Add(item, chk_SL_TotalCategory.Checked);
             // Setting SelectedIndex raises SelectedIndexChanged, which rebuilds the parameter
             // lists for the newly checked categories.
             if (chkLst_SL_Category.Items.Count > 0)

@@ -176,6 +176,28 @@ namespace PELROLIN.Tests
         }
 
         [Fact]
+        public void AllCategoriesBoxChecksThemAllAndUnchecksThemAll()
+        {
+            var runner = Start();
+            int listed = 0, on = -1, off = -1;
+            DialogDriver.Answer(() => runner.Run("카테고리별 물량산출"), form =>
+            {
+                DialogDriver.Find<RadioButton>(form, "rad_SL_Total").Checked = true;
+                var all = DialogDriver.Find<CheckBox>(form, "chk_SL_TotalCategory");
+                var cats = DialogDriver.Find<CheckedListBox>(form, "chkLst_SL_Category");
+                listed = cats.Items.Count;
+                all.Checked = true;
+                on = cats.CheckedItems.Count;
+                all.Checked = false;
+                off = cats.CheckedItems.Count;
+                form.DialogResult = DialogResult.Cancel;
+            });
+            Assert.True(listed > 0);
+            Assert.Equal(listed, on);
+            Assert.Equal(0, off);
+        }
+
+        [Fact]
         public void SavingWithNoParameterChosenGivesTheCodesMessage()
         {
             var runner = Start();
