@@ -45,6 +45,14 @@ namespace PELROLIN.Tests
             DialogDriver.ClickCell(form, "grd_Parameter", "Diameter");
         }
 
+        /// <summary>Gives the named parameter of every element another kind of data (the model file names none), as a multiline text or angle parameter of Revit.</summary>
+        public static Runner WithSpec(Runner runner, string parameter, ForgeTypeId spec)
+        {
+            foreach (var e in new FilteredElementCollector(runner.Document).WhereElementIsNotElementType().ToElements().Where(e => e.LookupParameter(parameter) != null))
+                typeof(Definition).GetField("_dataType", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(e.LookupParameter(parameter).Definition, spec);
+            return runner;
+        }
+
         public static System.Collections.Generic.IEnumerable<Control> All(Control c) => c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x)));
 
         private static int[] Selected(Runner runner) => runner.UIDocument.Selection.GetElementIds().Select(i => i.IntegerValue).OrderBy(i => i).ToArray();
@@ -130,6 +138,20 @@ namespace PELROLIN.Tests
             });
             Assert.Equal(Result.Succeeded, run.Result);
             Assert.Equal(new[] { 101, 103, 201 }, Selected(second));
+        }
+
+        [Fact]
+        public void EachParameterOfferedListsItsValuesAlsoBesideAMultilineText()
+        {
+            var runner = WithSpec(Start(), "Comments", new ForgeTypeId("spec:string.multilineText"));
+            var run = DialogDriver.Answer(() => runner.Run("필터"), form =>
+            {
+                DialogDriver.ClickCell(form, "grd_Category", "Pipes");
+                foreach (var row in DialogDriver.Find<DataGridView>(form, "grd_Parameter").Rows.Cast<DataGridViewRow>().ToList())
+                    DialogDriver.ClickCell(form, "grd_Parameter", (string)row.Cells[0].Value);
+                DialogDriver.Click(form, "btn_Close");
+            });
+            Assert.Equal(Result.Cancelled, run.Result);
         }
     }
 }

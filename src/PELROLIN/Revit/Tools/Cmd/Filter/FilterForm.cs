@@ -133,9 +133,9 @@ namespace PELROLIN.Revit.Tools.Cmd.Filter
             foreach (Parameter p in il)
             {
                 ParameterInfo pi = new ParameterInfo();
-                // Text parameters are skipped, leaving only parameters whose values can be
-                // compared as numbers.
-                if (p.Definition.GetDataType() == SpecTypeId.String.Text)
+                // Text parameters (any kind stored as a string) are skipped, leaving only
+                // parameters whose values can be compared as numbers.
+                if (p.StorageType == StorageType.String)
                 {
                 }
                 else
