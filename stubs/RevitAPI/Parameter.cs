@@ -168,6 +168,8 @@ namespace Autodesk.Revit.DB
     {
         public static ForgeTypeId Length => new ForgeTypeId("spec:length");
         public static ForgeTypeId Angle => new ForgeTypeId("spec:angle");
+        public static ForgeTypeId Area => new ForgeTypeId("spec:area");
+        public static ForgeTypeId Volume => new ForgeTypeId("spec:volume");
         public static ForgeTypeId Number => new ForgeTypeId("spec:number");
         public static ForgeTypeId PipeSize => new ForgeTypeId("spec:pipeSize");
         public static ForgeTypeId DuctSize => new ForgeTypeId("spec:ductSize");

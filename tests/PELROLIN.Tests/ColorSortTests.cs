@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
+using Newtonsoft.Json.Linq;
 using PELROLIN.Revit.Tools.Cmd.ColorSort;
 using RevitHost;
 using Xunit;
@@ -117,6 +118,23 @@ namespace PELROLIN.Tests
             var run = DialogDriver.Answer(() => runner.Run("색상 지정"), form => { Ranges(form); Pick(form, "dgv_SelectColorByRange", 0, Cancel); DialogDriver.Click(form, "btn_Confirm"); });
             Assert.Equal(Result.Succeeded, run.Result);
             Assert.Equal(new[] { "255,0,0", "0,0,255", "0,0,255" }, new[] { 101, 102, 103 }.Select(id => Colour(runner, id)));
+        }
+
+        [Fact]
+        public void AnAngleIsListedInDegreesAndAMultilineTextIsNotOffered()
+        {
+            JObject Bend(double degrees) => new JObject { ["Bend"] = degrees * Math.PI / 180 };
+            var runner = TestModel.Basic().Pipe(101, new XYZ(0, 0, 10), new XYZ(20, 0, 10), parameters: Bend(30))
+                .Pipe(102, new XYZ(0, 5, 10), new XYZ(20, 5, 10), parameters: Bend(45)).Pipe(103, new XYZ(0, 9, 10), new XYZ(20, 9, 10), parameters: Bend(90)).Start();
+            FilterTests.WithSpec(FilterTests.WithSpec(runner, "Bend", SpecTypeId.Angle), "Comments", new ForgeTypeId("spec:string.multilineText"));
+            DialogDriver.Answer(() => runner.Run("색상 지정"), form =>
+            {
+                DialogDriver.ClickCell(form, "dgv_Category", "Pipes");
+                Assert.DoesNotContain("Comments", DialogDriver.Find<DataGridView>(form, "dgv_Parameter").Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells[0].Value));
+                DialogDriver.ClickCell(form, "dgv_Parameter", "Bend");
+                Assert.Equal(new[] { "30", "45", "90" }, DialogDriver.Find<DataGridView>(form, "dgv_SelectColorByValue").Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells[0].Value));
+                DialogDriver.Click(form, "btn_Close");
+            });
         }
     }
 }

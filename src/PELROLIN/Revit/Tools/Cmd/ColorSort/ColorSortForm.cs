@@ -124,8 +124,9 @@ namespace PELROLIN.Revit.Tools.Cmd.ColorSort
             this.piList.Clear();
 
             foreach (var parameter in list) {
-                // Text-typed parameters are left out, so only non-text parameters can be chosen.
-                if (parameter.Definition.GetDataType() != SpecTypeId.String.Text)
+                // Text parameters (any kind stored as a string) are left out, so only non-text
+                // parameters can be chosen.
+                if (parameter.StorageType != StorageType.String)
                 {
                     var pi = new ParameterInfo();
                     pi.Name = parameter.Definition.Name;
@@ -365,9 +366,13 @@ namespace PELROLIN.Revit.Tools.Cmd.ColorSort
                 switch (parameter.StorageType)
                 {
                     case StorageType.Double:
-                        // Doubles are stored in Revit's internal units. They are converted and
-                        // rounded to a whole number before being shown or compared.
-                        parameterValue = Math.Round(WELBENO.Utils.Unit.FeetToMM(parameter.AsDouble()));
+                        // Doubles are stored in Revit's internal units. Areas are converted from
+                        // square feet to m², volumes from cubic feet to m³, angles from radians to
+                        // degrees and other values as lengths from feet to mm, then rounded to a
+                        // whole number before being shown or compared.
+                        ForgeTypeId spec = parameter.Definition.GetDataType();
+                        parameterValue = Math.Round(spec == SpecTypeId.Area ? parameter.AsDouble() * 0.09290304 : spec == SpecTypeId.Volume ? parameter.AsDouble() * 0.028316846592
+                            : spec == SpecTypeId.Angle ? parameter.AsDouble() * 180 / Math.PI : WELBENO.Utils.Unit.FeetToMM(parameter.AsDouble()));
                         break;
                     case StorageType.ElementId:
                         // Reference level gives its display string (the level name) rather than an
