@@ -6,7 +6,6 @@ using System.Reflection;
 using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using Newtonsoft.Json.Linq;
 using PELROLIN.Revit.Tools.Cmd.ColorSort;
 using RevitHost;
 using Xunit;
@@ -123,14 +122,12 @@ namespace PELROLIN.Tests
         [Fact]
         public void AnAngleIsListedInDegreesAndAMultilineTextIsNotOffered()
         {
-            JObject Bend(double degrees) => new JObject { ["Bend"] = degrees * Math.PI / 180 };
-            var runner = TestModel.Basic().Pipe(101, new XYZ(0, 0, 10), new XYZ(20, 0, 10), parameters: Bend(30))
-                .Pipe(102, new XYZ(0, 5, 10), new XYZ(20, 5, 10), parameters: Bend(45)).Pipe(103, new XYZ(0, 9, 10), new XYZ(20, 9, 10), parameters: Bend(90)).Start();
-            FilterTests.WithSpec(FilterTests.WithSpec(runner, "Bend", SpecTypeId.Angle), "Comments", new ForgeTypeId("spec:string.multilineText"));
+            var runner = FilterTests.With(FilterTests.With(FilterTests.Start(), "Bend", StorageType.Double, SpecTypeId.Angle, Math.PI / 6, Math.PI / 4, Math.PI / 2),
+                "Remarks", StorageType.String, new ForgeTypeId("spec:string.multilineText"), "line 1\nline 2");
             DialogDriver.Answer(() => runner.Run("색상 지정"), form =>
             {
                 DialogDriver.ClickCell(form, "dgv_Category", "Pipes");
-                Assert.DoesNotContain("Comments", DialogDriver.Find<DataGridView>(form, "dgv_Parameter").Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells[0].Value));
+                Assert.DoesNotContain("Remarks", DialogDriver.Find<DataGridView>(form, "dgv_Parameter").Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells[0].Value));
                 DialogDriver.ClickCell(form, "dgv_Parameter", "Bend");
                 Assert.Equal(new[] { "30", "45", "90" }, DialogDriver.Find<DataGridView>(form, "dgv_SelectColorByValue").Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells[0].Value));
                 DialogDriver.Click(form, "btn_Close");

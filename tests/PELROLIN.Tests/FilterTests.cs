@@ -46,11 +46,11 @@ namespace PELROLIN.Tests
             DialogDriver.ClickCell(form, "grd_Parameter", "Diameter");
         }
 
-        /// <summary>Gives the named parameter of every element another kind of data (the model file names none), as a multiline text or angle parameter of Revit.</summary>
-        public static Runner WithSpec(Runner runner, string parameter, ForgeTypeId spec)
+        /// <summary>Gives pipes 101, 102, ... in turn the values of a parameter of a kind of data the model file doesn't name (a multiline text, an angle).</summary>
+        public static Runner With(Runner runner, string name, StorageType storage, ForgeTypeId spec, params object[] values)
         {
-            foreach (var e in new FilteredElementCollector(runner.Document).WhereElementIsNotElementType().ToElements().Where(e => e.LookupParameter(parameter) != null))
-                typeof(Definition).GetField("_dataType", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(e.LookupParameter(parameter).Definition, spec);
+            for (int i = 0; i < values.Length; i++)
+                runner.Document.GetElement(new ElementId(101 + i)).AddParameter(name, storage, values[i], dataType: spec);
             return runner;
         }
 
@@ -164,7 +164,7 @@ namespace PELROLIN.Tests
         [Fact]
         public void EachParameterOfferedListsItsValuesAlsoBesideAMultilineText()
         {
-            var runner = WithSpec(Start(), "Comments", new ForgeTypeId("spec:string.multilineText"));
+            var runner = With(Start(), "Remarks", StorageType.String, new ForgeTypeId("spec:string.multilineText"), "line 1\nline 2");
             var run = DialogDriver.Answer(() => runner.Run("필터"), form =>
             {
                 DialogDriver.ClickCell(form, "grd_Category", "Pipes");
@@ -173,6 +173,22 @@ namespace PELROLIN.Tests
                 DialogDriver.Click(form, "btn_Close");
             });
             Assert.Equal(Result.Cancelled, run.Result);
+        }
+
+        [Fact]
+        public void AnAngleRuleListsAndComparesDegrees()
+        {
+            var runner = With(Start(), "Bend", StorageType.Double, SpecTypeId.Angle, Math.PI / 6, Math.PI / 4, Math.PI / 2);
+            var run = DialogDriver.Answer(() => runner.Run("필터"), form =>
+            {
+                DialogDriver.ClickCell(form, "grd_Category", "Pipes");
+                DialogDriver.ClickCell(form, "grd_Parameter", "Bend");
+                Rule(form, DialogDriver.Find<Panel>(form, "panel1"), "Pipes", "Bend", 3, "45");
+                Assert.Equal(new[] { "30", "45", "90" }, DialogDriver.Find<Control>(form, "tablePanel1").Controls.OfType<UserControlValue>().Last().cb_Values.Items.Cast<string>());
+                DialogDriver.Click(form, "btn_Confirm");
+            });
+            Assert.Equal(Result.Succeeded, run.Result);
+            Assert.Equal(new[] { 102, 103 }, Selected(runner));
         }
     }
 }
