@@ -119,10 +119,8 @@ namespace PELROLIN
                     // 선택한 카테고리명과 해당 element의 카테고리명이 같은것만 실시
                     Parameter param = element.LookupParameter(parameter);
                     // Lengths are compared in whole millimetres, areas in whole m², volumes in whole m³, angles in whole degrees, integers and element ids by their integer value, as the form offers values.
-                    ForgeTypeId spec = param?.Definition.GetDataType();
                     double pv = param == null ? 0
-                        : param.StorageType == StorageType.Double ? Math.Round(spec == SpecTypeId.Area ? param.AsDouble() * 0.09290304 : spec == SpecTypeId.Volume ? param.AsDouble() * 0.028316846592
-                            : spec == SpecTypeId.Angle ? param.AsDouble() * 180 / Math.PI : Unit.FeetToMM(param.AsDouble()))
+                        : param.StorageType == StorageType.Double ? Math.Round(Unit.FromInternal(param.AsDouble(), param.Definition.GetDataType()))
                         : param.StorageType == StorageType.Integer ? param.AsInteger()
                         : param.StorageType == StorageType.ElementId ? param.AsElementId().IntegerValue : param.AsDouble();
                     switch (comparison)

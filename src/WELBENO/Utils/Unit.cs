@@ -1,7 +1,11 @@
+using System;
+using Autodesk.Revit.DB;
+
 namespace WELBENO.Utils
 {
     /// <summary>
-    /// Length conversions between millimetres and Revit's internal unit, feet.
+    /// Length conversions between millimetres and Revit's internal unit, feet, and the units the filter
+    /// and colour dialogs show values of other kinds in.
     /// </summary>
     public static class Unit
     {
@@ -15,6 +19,13 @@ namespace WELBENO.Utils
         public static double FeetToMM(double feet)
         {
             return feet * MMPerFoot;
+        }
+
+        /// <summary>A value in Revit's internal units as the filter and colour dialogs show it: an area in m², a volume in m³, an angle in degrees, anything else as a length in mm.</summary>
+        public static double FromInternal(double value, ForgeTypeId spec)
+        {
+            return spec == SpecTypeId.Area ? value * 0.09290304 : spec == SpecTypeId.Volume ? value * 0.028316846592
+                : spec == SpecTypeId.Angle ? value * 180 / Math.PI : FeetToMM(value);
         }
     }
 }

@@ -370,9 +370,7 @@ namespace PELROLIN.Revit.Tools.Cmd.ColorSort
                         // square feet to m², volumes from cubic feet to m³, angles from radians to
                         // degrees and other values as lengths from feet to mm, then rounded to a
                         // whole number before being shown or compared.
-                        ForgeTypeId spec = parameter.Definition.GetDataType();
-                        parameterValue = Math.Round(spec == SpecTypeId.Area ? parameter.AsDouble() * 0.09290304 : spec == SpecTypeId.Volume ? parameter.AsDouble() * 0.028316846592
-                            : spec == SpecTypeId.Angle ? parameter.AsDouble() * 180 / Math.PI : WELBENO.Utils.Unit.FeetToMM(parameter.AsDouble()));
+                        parameterValue = Math.Round(WELBENO.Utils.Unit.FromInternal(parameter.AsDouble(), parameter.Definition.GetDataType()));
                         break;
                     case StorageType.ElementId:
                         // Reference level gives its display string (the level name) rather than an

@@ -223,9 +223,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Filter
                         // Lengths are stored in feet and shown as whole millimetres, for example
                         // 3.2808 ft becomes 1000; areas in whole m², volumes in whole m³ and
                         // angles in whole degrees.
-                        ForgeTypeId spec = parameter.Definition.GetDataType();
-                        parameterValue = Math.Round(spec == SpecTypeId.Area ? parameter.AsDouble() * 0.09290304 : spec == SpecTypeId.Volume ? parameter.AsDouble() * 0.028316846592
-                            : spec == SpecTypeId.Angle ? parameter.AsDouble() * 180 / Math.PI : WELBENO.Utils.Unit.FeetToMM(parameter.AsDouble()));
+                        parameterValue = Math.Round(WELBENO.Utils.Unit.FromInternal(parameter.AsDouble(), parameter.Definition.GetDataType()));
                         break;
                     case StorageType.ElementId:
                         // The reference level is shown by its display text; other element ids are
