@@ -21,6 +21,12 @@ namespace WELBENO.Utils
             return feet * MMPerFoot;
         }
 
+        /// <summary>A size in mm cut to whole mm, once the float noise of its conversion from feet is rounded off (164.99999… is 165, 60.5 is 60).</summary>
+        public static int WholeMM(double mm)
+        {
+            return (int)Math.Round(mm, 3);
+        }
+
         /// <summary>A value in Revit's internal units as the filter and colour dialogs show it: an area in m², a volume in m³, an angle in degrees, anything else as a length in mm.</summary>
         public static double FromInternal(double value, ForgeTypeId spec)
         {

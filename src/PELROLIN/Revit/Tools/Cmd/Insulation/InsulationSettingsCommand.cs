@@ -117,7 +117,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
                             // The cast to int drops the fractional part of the size. For example,
                             // 21.3 is stored as 21. SetInsulation later compares these integers
                             // against the measured outer diameter in mm, cut the same way.
-                            PipeData.Find("기본", true, pit.Name).BoreList.Add(new PipeDiameterOfThickness((int)Math.Round(dia, 3), 25));
+                            PipeData.Find("기본", true, pit.Name).BoreList.Add(new PipeDiameterOfThickness(Unit.WholeMM(dia), 25));
                         }
 
                     }
@@ -208,7 +208,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
                         List<double> dias = Util.GetPipeSegmentSizes(doc, ds.strType);
                         foreach (double dia in dias)
                         {
-                            PipeData.Find(site.Key, true, ds.strType).BoreList.Add(new PipeDiameterOfThickness((int)Math.Round(dia, 3), (int)ds.dblLaggingThickness));
+                            PipeData.Find(site.Key, true, ds.strType).BoreList.Add(new PipeDiameterOfThickness(Unit.WholeMM(dia), (int)ds.dblLaggingThickness));
                         }
                     }
                 }
@@ -385,7 +385,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
                                 // noise is rounded off (99.9999999 is 100). A pipe whose size has no
                                 // equal entry is left as it is.
                                 double dia = Unit.FeetToMM(outerDiaParam.AsDouble());
-                                PipeDiameterOfThickness bore = PipeData.Find(strcategory, true, p.PipeType.Name).BoreList.Find(i => i.nDiameter == (int)Math.Round(dia, 3));
+                                PipeDiameterOfThickness bore = PipeData.Find(strcategory, true, p.PipeType.Name).BoreList.Find(i => i.nDiameter == Unit.WholeMM(dia));
                                 if (bore != null)
                                 {
                                     // A thickness of 0 removes the existing insulation instead of
@@ -414,7 +414,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
                     {
                         Parameter outerDiaParam = p.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
                         double dia = Unit.FeetToMM(outerDiaParam.AsDouble());
-                        PipeDiameterOfThickness bore = PipeData.Find(strcategory, true, p.PipeType.Name).BoreList.Find(i => i.nDiameter == (int)Math.Round(dia, 3));
+                        PipeDiameterOfThickness bore = PipeData.Find(strcategory, true, p.PipeType.Name).BoreList.Find(i => i.nDiameter == Unit.WholeMM(dia));
                         if (bore != null)
                         {
                             if (bore.dblThickness > 0)
@@ -587,7 +587,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
                                     // not the fitting's own size.
                                     Parameter outerDiaParam = p.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
                                     double dia = Unit.FeetToMM(outerDiaParam.AsDouble());
-                                    PipeDiameterOfThickness bore = PipeData.Find(strcategory, true, p.PipeType.Name).BoreList.Find(i => i.nDiameter == (int)Math.Round(dia, 3));
+                                    PipeDiameterOfThickness bore = PipeData.Find(strcategory, true, p.PipeType.Name).BoreList.Find(i => i.nDiameter == Unit.WholeMM(dia));
                                     if (bore != null)
                                     {
                                         if (bore.dblThickness > 0)
@@ -615,7 +615,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
                         {
                             Parameter outerDiaParam = p.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
                             double dia = Unit.FeetToMM(outerDiaParam.AsDouble());
-                            PipeDiameterOfThickness bore = PipeData.Find(strcategory, true, p.PipeType.Name).BoreList.Find(i => i.nDiameter == (int)Math.Round(dia, 3));
+                            PipeDiameterOfThickness bore = PipeData.Find(strcategory, true, p.PipeType.Name).BoreList.Find(i => i.nDiameter == Unit.WholeMM(dia));
                             if (bore != null)
                             {
                                 if (bore.dblThickness > 0)
@@ -651,7 +651,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
                                     // feet to mm and cut to whole mm, and must equal a stored size.
                                     Parameter outerDiaParam = p.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
                                     double dia = Unit.FeetToMM(outerDiaParam.AsDouble());
-                                    PipeDiameterOfThickness bore = PipeData.Find(strcategory, true, p.PipeType.Name).BoreList.Find(i => i.nDiameter == (int)Math.Round(dia, 3));
+                                    PipeDiameterOfThickness bore = PipeData.Find(strcategory, true, p.PipeType.Name).BoreList.Find(i => i.nDiameter == Unit.WholeMM(dia));
                                     if (bore != null)
                                     {
                                         if (bore.dblThickness > 0)
@@ -678,7 +678,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Insulation
                         {
                             Parameter outerDiaParam = p.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
                             double dia = Unit.FeetToMM(outerDiaParam.AsDouble());
-                            PipeDiameterOfThickness bore = PipeData.Find(strcategory, true, p.PipeType.Name).BoreList.Find(i => i.nDiameter == (int)Math.Round(dia, 3));
+                            PipeDiameterOfThickness bore = PipeData.Find(strcategory, true, p.PipeType.Name).BoreList.Find(i => i.nDiameter == Unit.WholeMM(dia));
                             if (bore != null)
                             {
                                 if (bore.dblThickness > 0)

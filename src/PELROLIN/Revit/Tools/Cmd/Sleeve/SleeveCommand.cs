@@ -371,7 +371,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                         // Segment sizes are cast to int, so a fractional size in mm is truncated,
                         // for example 15.9 becomes 15. SetInsulation later matches bore entries by
                         // the outer diameter cut the same way.
-                        pipeType.BoreList.Add(new PipeDiameterOfThickness((int)Math.Round(size, 3), 25));
+                        pipeType.BoreList.Add(new PipeDiameterOfThickness(WELBENO.Utils.Unit.WholeMM(size), 25));
                     }
 
                     lstPipeType.Add(pipeType);
@@ -398,7 +398,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                         // Each bore entry takes the row's default thickness; the bores are added
                         // through Find so they go to the stored row and not to the temporary
                         // DataStorage.
-                        PipeData.Find(tableRow.Key, true, type.strType).BoreList.Add(new PipeDiameterOfThickness((int)Math.Round(size, 3), (int)type.dblLaggingThickness));
+                        PipeData.Find(tableRow.Key, true, type.strType).BoreList.Add(new PipeDiameterOfThickness(WELBENO.Utils.Unit.WholeMM(size), (int)type.dblLaggingThickness));
                     }
                 }
             }
@@ -1842,7 +1842,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                                     // The bore list matches on the outer diameter in mm cut to whole
                                     // mm, as the stored sizes are, once the conversion's float noise
                                     // is rounded off (99.9999999 is 100); an unlisted size is left unchanged.
-                                    PipeDiameterOfThickness pdot = PipeData.Find(ForcedOpeningInsulationType, true, pipe.PipeType.Name).BoreList.Find(i => i.nDiameter == (int)Math.Round(dia, 3));
+                                    PipeDiameterOfThickness pdot = PipeData.Find(ForcedOpeningInsulationType, true, pipe.PipeType.Name).BoreList.Find(i => i.nDiameter == WELBENO.Utils.Unit.WholeMM(dia));
                                     if(pdot!=null)
                                     {
                                         if (pdot.dblThickness > 0)//강제용 보온두께가 0이상일때
@@ -1867,7 +1867,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                             Parameter dia1Param = pipe.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
                             double dia = WELBENO.Utils.Unit.FeetToMM(dia1Param.AsDouble());
 
-                            PipeDiameterOfThickness pdot = PipeData.Find(ForcedOpeningInsulationType, true, pipe.PipeType.Name).BoreList.Find(i => i.nDiameter == (int)Math.Round(dia, 3));
+                            PipeDiameterOfThickness pdot = PipeData.Find(ForcedOpeningInsulationType, true, pipe.PipeType.Name).BoreList.Find(i => i.nDiameter == WELBENO.Utils.Unit.WholeMM(dia));
                             if (pdot != null)
                             {
                                 if (pdot.dblThickness > 0)//강제용 보온두께가 0이상일때
@@ -2066,7 +2066,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                                         Parameter dia1Param = pipe.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
                                         double dia = WELBENO.Utils.Unit.FeetToMM(dia1Param.AsDouble());
 
-                                        PipeDiameterOfThickness pdot = PipeData.Find(ForcedOpeningInsulationType, true, pipe.PipeType.Name).BoreList.Find(i => i.nDiameter == (int)Math.Round(dia, 3));
+                                        PipeDiameterOfThickness pdot = PipeData.Find(ForcedOpeningInsulationType, true, pipe.PipeType.Name).BoreList.Find(i => i.nDiameter == WELBENO.Utils.Unit.WholeMM(dia));
                                         if (pdot != null)
                                         {
                                             if (pdot.dblThickness > 0)//강제용 보온두께가 0이상일때
@@ -2091,7 +2091,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                                 Parameter dia1Param = pipe.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
                                 double dia = WELBENO.Utils.Unit.FeetToMM(dia1Param.AsDouble());
 
-                                PipeDiameterOfThickness pdot = PipeData.Find(ForcedOpeningInsulationType, true, pipe.PipeType.Name).BoreList.Find(i => i.nDiameter == (int)Math.Round(dia, 3));
+                                PipeDiameterOfThickness pdot = PipeData.Find(ForcedOpeningInsulationType, true, pipe.PipeType.Name).BoreList.Find(i => i.nDiameter == WELBENO.Utils.Unit.WholeMM(dia));
                                 if (pdot != null)
                                 {
                                     if (pdot.dblThickness > 0)//강제용 보온두께가 0이상일때
@@ -2131,7 +2131,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                                         Parameter dia1Param = pipe.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
                                         double dia=WELBENO.Utils.Unit.FeetToMM(dia1Param.AsDouble());
 
-                                        PipeDiameterOfThickness pdot = PipeData.Find(ForcedOpeningInsulationType, true, pipe.PipeType.Name).BoreList.Find(i => i.nDiameter == (int)Math.Round(dia, 3));
+                                        PipeDiameterOfThickness pdot = PipeData.Find(ForcedOpeningInsulationType, true, pipe.PipeType.Name).BoreList.Find(i => i.nDiameter == WELBENO.Utils.Unit.WholeMM(dia));
                                         if (pdot != null)
                                         {
                                             if (pdot.dblThickness > 0)//강제용 보온두께가 0이상일때
@@ -2156,7 +2156,7 @@ namespace PELROLIN.Revit.Tools.Cmd.Sleeve
                                 Parameter dia1Param = pipe.get_Parameter(BuiltInParameter.RBS_PIPE_OUTER_DIAMETER);
                                 double dia = WELBENO.Utils.Unit.FeetToMM(dia1Param.AsDouble());
 
-                                PipeDiameterOfThickness pdot = PipeData.Find(ForcedOpeningInsulationType, true, pipe.PipeType.Name).BoreList.Find(i => i.nDiameter == (int)Math.Round(dia, 3));
+                                PipeDiameterOfThickness pdot = PipeData.Find(ForcedOpeningInsulationType, true, pipe.PipeType.Name).BoreList.Find(i => i.nDiameter == WELBENO.Utils.Unit.WholeMM(dia));
                                 if (pdot != null)
                                 {
                                     if (pdot.dblThickness > 0)//강제용 보온두께가 0이상일때
